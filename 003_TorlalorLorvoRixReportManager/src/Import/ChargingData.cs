@@ -1,0 +1,3 @@
+namespace Torlalor.LorvoRix.ReportManager.Import
+{
+}

@@ -1,0 +1,55 @@
+using System.Windows;
+using ShowCorners = C1.WPF.C1Report.ShowCorners;
+using Torlalor.LorvoRix.Common.ConnectionManager;
+using Torlalor.LorvoRix.Common.ExceptionManager;
+using C1.WPF.C1Report;
+using Torlalor.LorvoRix.Common.ResourceManagement;
+using Torlalor.LorvoRix.Common.LoggingManagement;
+
+namespace Torlalor.LorvoRix.ReportManager
+{
+    /// <summary>
+    /// Parent Class for Trip report
+    /// </summary>
+    public class Trip : ReportBase
+    {
+
+		/// <summary>
+		/// Stored form of a trip report. In demo mode, BinaryTripData.CopyTripDataFromEcm takes the
+		/// data of the first one stored for the demo vehicle.
+		/// </summary>
+		private int m_TripId;
+        public int TripId
+        {
+            get
+            {
+                return m_TripId;
+            }
+            set
+            {
+                m_TripId = value;
+            }
+        }
+        /// <summary>
+        /// Binary trip data.
+        /// </summary>
+        private BinaryTripData m_BinaryTripData;
+        /// <summary>
+        /// Gets and Sets the BinaryTripData.
+        /// </summary>
+        public BinaryTripData BinaryTripData
+        {
+            get
+            {
+                return m_BinaryTripData;
+            }
+            set
+            {
+                m_BinaryTripData = value;
+            }
+        }
+        public Trip()
+        {
+        }
+    }
+}

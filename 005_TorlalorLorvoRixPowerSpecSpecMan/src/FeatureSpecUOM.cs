@@ -1,0 +1,8 @@
+namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
+{
+    public enum FeatureSpecUOM
+    {
+        English,
+        Metric
+    }
+}

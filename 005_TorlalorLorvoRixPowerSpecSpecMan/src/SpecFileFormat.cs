@@ -1,0 +1,10 @@
+namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
+{
+    public enum SpecFileFormat
+    {
+        TXT,
+        PAR,
+        CSV,
+        VEPS
+    }
+}

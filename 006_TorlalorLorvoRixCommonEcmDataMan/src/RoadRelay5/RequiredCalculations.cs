@@ -1,0 +1,18 @@
+namespace Torlalor.LorvoRix.Common.EcmDataManagement.RoadRelay5
+{
+    public class RequiredCalculations : RequiredCalculationsBaseClass
+    {
+        public RequiredCalculations(Librarian library)
+            : base(library)
+        {
+        }
+
+        /// <summary>
+        /// No required calculations exist for this product, so it always reports success.
+        /// </summary>
+        public override bool Execute()
+        {
+            return true;
+        }
+    }
+}
