@@ -1,7 +1,6 @@
 using System;
 using Torlalor.LorvoRix.Common.Logging;
 using Torlalor.LorvoRix.Common.Serialization;
-using Torlalor.LorvoRix.PowerSpec.LicenseManager;
 using Torlalor.LorvoRix.PowerSpec.VehicleGearing;
 
 namespace Torlalor.LorvoRix.PowerSpec.SpecManagement

@@ -9,17 +9,8 @@ using System.Resources;
 using Torlalor.LorvoRix.Common.Exceptions;
 using Torlalor.LorvoRix.PowerSpec.ProfileManagement;
 using Torlalor.LorvoRix.Common.EcmDataManagement;
-using Torlalor.LorvoRix.Common.SerializationService;
-using Torlalor.LorvoRix.Common.ConfigurationFileManager;
-using Torlalor.LorvoRix.Common.ConfigurationFileManager.IRISConfigurationManager;
-using Torlalor.LorvoRix.GearingManager;
 using Torlalor.LorvoRix.Common.Logging;
-using Torlalor.LorvoRix.Common.ExceptionManager;
-using Torlalor.LorvoRix.Common.AnalyticsManager;
 using UnitConversionManager = Torlalor.LorvoRix.Common.UnitConversionManager;
-using Torlalor.LorvoRix.PowerSpec.ApplicationLayer;
-using Torlalor.LorvoRix.PowerSpec.ServicesLayer;
-using Torlalor.LorvoRix.PowerSpec.DatabaseLayer;
 using System.Windows.Forms;
 using Torlalor.LorvoRix.Common.Licensing;
 using MultilingualFramework.ViewModels;
@@ -49,15 +40,15 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
 
                 foreach (TemplateStructure parameter in m_FeatureSpec.Parameters)
                 {
-                    if (parameter.EcmSystemName == (int)SystemName.IMS_Engine_Performance_Tracking ||
-                        parameter.EcmSystemName == (int)SystemName.IMS_New_Power_Tracking ||
-                        parameter.EcmSystemName == (int)SystemName.IMS_New_Power_Tracking_Secondary_Switch)
+                    if (parameter.EcmSystemName == SystemName.IMS_Engine_Performance_Tracking ||
+                        parameter.EcmSystemName == SystemName.IMS_New_Power_Tracking ||
+                        parameter.EcmSystemName == SystemName.IMS_New_Power_Tracking_Secondary_Switch)
                     {
                         TrimStructure trimRecord = libraryInterface.TrimData.RetrieveTrimRecord((SystemName)parameter.SystemNameId);
                         // The trim dependency rewiring happens only when the spec also contains
                         // Injector_Drift_Compensation; otherwise the tracking trims keep the
                         // dependencies they already have.
-                        if (m_FeatureSpec.Parameters.Any(x => x.EcmSystemName == (int)SystemName.Injector_Drift_Compensation))
+                        if (m_FeatureSpec.Parameters.Any(x => x.EcmSystemName == SystemName.Injector_Drift_Compensation))
                         {
                             EngineType engineType = EngineProfile.GetEngineProfile().EngineType;
                             string emissionType = null;
@@ -109,7 +100,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                         }
                     }
 
-                    if (parameter.EcmSystemName == (int)SystemName.Cruise_Control_Set_Speed_Control_Intervention)
+                    if (parameter.EcmSystemName == SystemName.Cruise_Control_Set_Speed_Control_Intervention)
                     {
                         try
                         {

@@ -10,9 +10,9 @@ using Torlalor.LorvoRix.Common.EcmDataManagement;
 using Torlalor.LorvoRix.Common.Serialization;
 
 using Torlalor.LorvoRix.PowerSpec.ProfileManagement;
-using Torlalor.LorvoRix.Common.DatabaseService;
 
 using Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeSpec;
+using SystemName = Torlalor.LorvoRix.Common.EcmDataManagement.SystemName;
 
 using System.ComponentModel;
 using MultilingualFramework.ViewModels;

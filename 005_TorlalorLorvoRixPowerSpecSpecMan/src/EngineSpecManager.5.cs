@@ -1,20 +1,15 @@
 using Torlalor.LorvoRix.Common;
-using Torlalor.LorvoRix.Common.Ecms;
 using Torlalor.LorvoRix.Common.EcmDataManagement;
 using Torlalor.LorvoRix.Common.Logging;
-using Torlalor.LorvoRix.Common.UnitsManagement;
 using Torlalor.LorvoRix.PowerSpec.ProfileManagement;
 using System;
 using System.ComponentModel;
-using PowerSpecServices;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlServerCe;
 using System.Data.OleDb;
 using System.Resources;
 using System.Text;
-using UnitConversionManager;
-using GearingManager.DataManagement;
 using System.Linq;
 using MultilingualFramework.ViewModels;
 

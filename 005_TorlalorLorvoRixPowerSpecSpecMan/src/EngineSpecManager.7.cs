@@ -1,10 +1,5 @@
 using Torlalor.LorvoRix.Common.Logging;
-using Torlalor.LorvoRix.PowerSpec.EcmManagement;
-using Torlalor.LorvoRix.PowerSpec.ProductManagement;
 using Torlalor.LorvoRix.PowerSpec.ProfileManagement;
-using Torlalor.LorvoRix.PowerSpec.ReportManagement;
-using Torlalor.LorvoRix.PowerSpec.ReportManagement.Factories;
-using Torlalor.LorvoRix.PowerSpec.UnitConversionManagement;
 using MultilingualFramework.ViewModels;
 using System;
 using System.Collections.Generic;

@@ -10,10 +10,7 @@ using System.Text;
 using Torlalor.LorvoRix.Common.EcmDataManagement;
 using Torlalor.LorvoRix.Common.Logging;
 using Torlalor.LorvoRix.Common.SecurityServices;
-using Torlalor.LorvoRix.PowerSpec.EcmDataManagement;
 using Torlalor.LorvoRix.PowerSpec.ProfileManagement;
-using Torlalor.LorvoRix.PowerSpec.SerializationServices;
-using Torlalor.LorvoRix.PowerSpec.SharedServices;
 using MultilingualFramework.ViewModels;
 
 #endregion

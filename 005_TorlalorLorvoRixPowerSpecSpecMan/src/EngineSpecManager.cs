@@ -8,22 +8,14 @@ using System.Reflection;
 using System.Resources;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using Torlalor.LorvoRix.PowerSpec.ViewModels;
 using Torlalor.LorvoRix.Common;
 using Torlalor.LorvoRix.Common.EcmDataManagement;
-using Torlalor.LorvoRix.Common.EcmManagement;
-using Torlalor.LorvoRix.Common.LicenseManagement;
 using Torlalor.LorvoRix.Common.SecurityServices;
 using Torlalor.LorvoRix.Common.Serialization;
-using Torlalor.LorvoRix.Common.UnitConversionManagement;
 using Torlalor.LorvoRix.PowerSpec.ProfileManagement;
-using Torlalor.LorvoRix.PowerSpec.Window_ManagementHelper.ViewModels;
-using GearingManagement;
 using System.Data.SqlServerCe;
 using System.Text;
 using MultilingualFramework.ViewModels;
-using Torlalor.LorvoRix.PowerSpec.Window_ManagementHelper.Events;
-using Torlalor.LorvoRix.Common.UnitConversionManagement.Service;
 
 namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
 {
@@ -814,7 +806,8 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
 
         public void ConvertOldSpec(ref List<Profile> profile, ref FeatureSpec featureSpec)
         {
-            EngineProfile engineProfile = EngineProfile.CreateProfile(ProfileType.CREATE_MODE);
+            EngineProfile.CreateProfile(ProfileType.CREATE_MODE);
+            EngineProfile engineProfile = EngineProfile.GetEngineProfile();
             engineProfile.Profile = ProfileManager.ProfileDatabase.InitProfile(ProfileType.CREATE_MODE, ref engineProfile);
             ConvertOlderEngineSpec(ref profile, ref featureSpec, engineProfile);
             EngineProfile.SetProfile(engineProfile);

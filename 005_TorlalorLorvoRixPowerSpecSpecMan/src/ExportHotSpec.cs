@@ -108,7 +108,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
             SecurityService security = new SecurityService();
             StringBuilder rawPassword = new StringBuilder();
             // The encrypted text is returned through the builder passed by reference.
-            security.EncryptString(password, ref rawPassword);
+            security.EncryptString(password, out rawPassword);
             return rawPassword.ToString();
 
         } // EncryptPassword()

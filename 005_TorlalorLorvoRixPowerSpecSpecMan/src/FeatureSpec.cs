@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Xml.Serialization;
 
-using Torlalor.LorvoRix.PowerSpec.CoolingAssistant;
 using Torlalor.LorvoRix.PowerSpec.ProfileManagement;
 using Torlalor.LorvoRix.Common;
 using Torlalor.LorvoRix.Common.Serialization;

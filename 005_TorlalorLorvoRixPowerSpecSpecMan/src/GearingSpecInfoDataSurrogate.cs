@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using Torlalor.LorvoRix.Common.Logging;
 using Torlalor.LorvoRix.Common.Serialization;
-using Torlalor.LorvoRix.Common.MultilingualFramework;
 using Torlalor.LorvoRix.PowerSpec.ProfileManagement;
 using Torlalor.LorvoRix.Common;
 

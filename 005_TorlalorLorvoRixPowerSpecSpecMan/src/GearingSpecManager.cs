@@ -11,6 +11,8 @@ using Torlalor.LorvoRix.Common.SecurityServices;
 using Torlalor.LorvoRix.Common.Logging;
 using Torlalor.LorvoRix.Common.Serialization;
 using Torlalor.LorvoRix.PowerSpec.ProfileManagement;
+using HP = Torlalor.LorvoRix.PowerSpec.VehicleGearing.HP;
+using SqlEngine = Torlalor.LorvoRix.PowerSpec.VehicleGearing.SqlEngine;
 
 namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
 {

@@ -512,7 +512,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
             listViewModel.GeraingProfilevm.GearingProfile.UpdateGearingClass();
 
             msg = string.Empty;
-            GearingManager.Instance.GetGearingRecommendation(ref recommendation_list, listViewModel.GeraingProfilevm.GearingProfile, ref msg);
+            GearingManager.Instance.GetGearingRecommendation(ref recommendation_list, listViewModel.GeraingProfilevm.GearingProfile, out msg);
             if (msg.Length > 0)
                 return true;
 

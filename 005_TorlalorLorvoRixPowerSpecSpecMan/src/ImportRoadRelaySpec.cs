@@ -7,11 +7,8 @@ using System.Xml.Serialization;
 using System.Text;
 using System.Globalization;
 
-using Torlalor.LorvoRix.PowerSpec.Resources;
-using Torlalor.LorvoRix.Production.PowerSpec.Services;
-using Torlalor.LorvoRix.Production.PowerSpec.EcmDataDownload;
 using Torlalor.LorvoRix.Common.SecurityServices;
-using PSSecurityService = Torlalor.LorvoRix.PowerSpec.SecurityService.SecurityService;
+using PSSecurityService = Torlalor.LorvoRix.Common.SecurityServices.SecurityService;
 using Torlalor.LorvoRix.Common.Logging;
 
 namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
@@ -300,9 +297,9 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
 
         private string DecryptPassword(string password)
         {
-            // DecryptString writes its result into this builder by reference.
+            // DecryptString writes its result into this builder.
             StringBuilder decrypt = new StringBuilder();//need an stringBuilder obj
-            new PSSecurityService().DecryptString(password, ref decrypt);
+            new PSSecurityService().DecryptString(password, out decrypt);
 
             return decrypt.ToString();
         }

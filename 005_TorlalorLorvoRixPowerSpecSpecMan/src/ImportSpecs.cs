@@ -12,11 +12,9 @@ using Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeSpec;
 using Torlalor.LorvoRix.Common.Licensing;
 using Torlalor.LorvoRix.Common.SecurityServices;
 using MultilingualFramework.ViewModels;
-using Torlalor.LorvoRix.PowerSpec.SerializationServices;
 using Torlalor.LorvoRix.Common.EcmDataManagement;
-using MultilingualFramework.Services;
-using ResourceManager = Torlalor.LorvoRix.CommonUtilities.ResourceManager;
-using Torlalor.LorvoRix.PowerSpec.GearingManager;
+using SystemName = Torlalor.LorvoRix.Common.EcmDataManagement.SystemName;
+using ApplicationType = Torlalor.LorvoRix.PowerSpec.ProfileManagement.ApplicationType;
 
 namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
 {
@@ -1231,7 +1229,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
          {
              StringBuilder masterPasswordStringBuilder = new StringBuilder();
              SecurityService secServObj = new SecurityService();
-             secServObj.DecryptString(password, ref masterPasswordStringBuilder);
+             secServObj.DecryptString(password, out masterPasswordStringBuilder);
              return masterPasswordStringBuilder.ToString();
          }
 

@@ -186,7 +186,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
             // writes the current DriverIdList.
             get
             {
-                securityService.EncryptString(m_DriverIdList, ref m_encodedString);
+                securityService.EncryptString(m_DriverIdList, out m_encodedString);
                 return m_encodedString.ToString();
             }
 
@@ -195,7 +195,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
             set
             {
                 m_encodedString.Append(value);
-                securityService.DecryptString(m_encodedString.ToString(), ref m_DcodedString);
+                securityService.DecryptString(m_encodedString.ToString(), out m_DcodedString);
                 m_DriverIdList = m_DcodedString.ToString();
             }
 

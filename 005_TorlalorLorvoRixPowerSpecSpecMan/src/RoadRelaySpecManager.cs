@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using Torlalor.LorvoRix.PowerSpec.Specs;
 using Torlalor.LorvoRix.Common.Serialization;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Resources;
 using System.Windows.Forms;
 using Torlalor.LorvoRix.Common;
-using Torlalor.LorvoRix.MultilingualFramework.ViewModels;
+using MultilingualFramework.ViewModels;
 
 
 namespace Torlalor.LorvoRix.PowerSpec.SpecManagement

@@ -83,6 +83,53 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
             // default.
             TypeSurrogateSelector.Instance.Register(new RoadRelaySpecInfoDataSurrogate(), 42);
 
+            // The US, China and Brazil gearing models stored by GearingSpecManager.
+            TypeSurrogateSelector.Instance.Register(new BrazilApplicationModelDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new BrazilBrazilApplicationModelDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new BrazilCabStyleDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new BrazilGearingAxelDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new BrazilGearingAxleModelStructDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new BrazilGearingProfileModelDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new BrazilGearingTireDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new BrazilGearingTireModelStructDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new BrazilGearingTransmissionDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new BrazilGearingTransmissionModelStructDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new BrazilListItemDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new BrazilRoadSurfaceDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new BrazilTopographyDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new BrazilUserGaugeDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new ChinaApplicationModelDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new ChinaCabStyleDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new ChinaChinaApplicationModelDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new ChinaChinaListItemDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new ChinaGearingAxelDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new ChinaGearingAxleModelStructDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new ChinaGearingTireDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new ChinaGearingTireModelStructDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new ChinaGearingTransmissionDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new ChinaGearingTransmissionModelStructDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new ChinaRoadSurfaceDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new ChinaTopographyDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new ChinaUserGaugeDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new GearingProfileModelDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new USApplicationDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new USApplicationModelDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new USCabStyleDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new USDriveLinesDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new USEmissionDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new USEnginesDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new USGearingAxelDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new USGearingAxleModelStructDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new USGearingProfileModelDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new USGearingTireDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new USGearingTireModelStructDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new USGearingTransmissionDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new USGearingTransmissionModelStructDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new USRoadSurfaceDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new USSleeperDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new USTrailerDataSurrogate());
+            TypeSurrogateSelector.Instance.Register(new USUserGaugeDataSurrogate());
+
 
         }
 

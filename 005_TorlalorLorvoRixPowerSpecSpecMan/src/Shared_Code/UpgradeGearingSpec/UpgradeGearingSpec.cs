@@ -5,6 +5,7 @@ using System.Text;
 using Torlalor.LorvoRix.Common.Logging;
 using Torlalor.LorvoRix.PowerSpec.ProfileManagement;
 using Torlalor.LorvoRix.PowerSpec.VehicleGearing;
+using HP = Torlalor.LorvoRix.PowerSpec.VehicleGearing.HP;
 using System.Data.SqlServerCe;
 using System.IO;
 using System.Xml;
@@ -1805,7 +1806,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeGearingS
 
                     for (int i = 0; i < weightProfile.SelectionIds.Length; i++)
                     {
-                        VehicleGearing.GearingCalculator.GetMinMax(null, weightProfile.SelectionsText[i], out minValue, out maxValue);
+                        VehicleGearing.GearingCalculator.GetMinMax(null, weightProfile.SelectionsText[i], ref minValue, ref maxValue);
                         // Both bounds are exclusive, so a weight exactly on a bin edge matches no
                         // bin.
                         if ((weight > minValue) && (weight < maxValue))

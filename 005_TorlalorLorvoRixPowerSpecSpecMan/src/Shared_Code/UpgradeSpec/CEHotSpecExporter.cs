@@ -261,19 +261,19 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeSpec
                         if (item.EcmSystemName.ToString().Contains("Password_Master_New"))  //added onFeature.NewMasterPassword 
                         {
                             StringBuilder PasswordToEncrypt = new StringBuilder(spec5x.SpecInfo.NewMasterPassword);
-                            m_securityService.EncryptString(PasswordToEncrypt.ToString(), ref PWResult);
+                            m_securityService.EncryptString(PasswordToEncrypt.ToString(), out PWResult);
                             specInfo.Passwords[1] = PWResult.ToString();
                         }
                         else if (item.EcmSystemName.ToString().Contains("Password_Master")) //added onFeature.MasterPassword 
                         {
                             StringBuilder PasswordToEncrypt = new StringBuilder(spec5x.SpecInfo.MasterPassword);
-                            m_securityService.EncryptString(PasswordToEncrypt.ToString(), ref PWResult);
+                            m_securityService.EncryptString(PasswordToEncrypt.ToString(), out PWResult);
                             specInfo.Passwords[0] = PWResult.ToString();
                         }
                         else if (item.EcmSystemName.ToString().Contains("Password_Reset_New")) //added feature.NewResetPassword
                         {
                             StringBuilder PasswordToEncrypt = new StringBuilder(spec5x.SpecInfo.NewResetPassword);
-                            m_securityService.EncryptString(PasswordToEncrypt.ToString(), ref PWResult);
+                            m_securityService.EncryptString(PasswordToEncrypt.ToString(), out PWResult);
                             specInfo.Passwords[2] = PWResult.ToString();
                         }
 
