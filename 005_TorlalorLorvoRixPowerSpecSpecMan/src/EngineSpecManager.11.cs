@@ -360,28 +360,28 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                
                 try
                 {
-                    // A failure in the feature write is only logged; the trim write still runs and
-                    // the method can still return success.
                     ecmManager.WriteEcmData.WriteEcmFeatureData(false);
                 }
                 catch (Exception ex)
                 {
                     LoggingManager.Logger.Log(LoggingLevels.ERROR, "From TrasnferSpec.cs - WriteEcmData: write feature encountered an error: " + ex.Message + ex.StackTrace);
                     LoggingManager.Logger.WriteLogToFile();
+                    returnCode = TransferReturnCode.Write_Features_Failed;
+                    return GetErrorText(returnCode);
                 }
                 LoggingManager.Logger.Log(LoggingLevels.DEBUG, "From TrasnferSpec.cs - WriteEcmData: write features ended");
                 
                 LoggingManager.Logger.Log(LoggingLevels.DEBUG, "From TrasnferSpec.cs - WriteEcmData: write trims started");
                 try
                 {
-                    // As with features, a trim write failure is logged and does not change
-                    // returnCode.
                     ecmManager.WriteEcmData.WriteEcmTrimData(false);
                 }
                 catch (Exception ex)
                 {
                     LoggingManager.Logger.Log(LoggingLevels.ERROR, "From TrasnferSpec.cs - WriteEcmData: write trim encountered an error: " + ex.Message + ex.StackTrace);
                     LoggingManager.Logger.WriteLogToFile();
+                    returnCode = TransferReturnCode.Write_Trims_Failed;
+                    return GetErrorText(returnCode);
                 }
                 LoggingManager.Logger.Log(LoggingLevels.DEBUG, "From TrasnferSpec.cs - WriteEcmData: write trims passeded");
                 ((EcmManager)ecmManager).LibraryInterface.AuxiliaryFunctions.AuxiliaryFunction4();

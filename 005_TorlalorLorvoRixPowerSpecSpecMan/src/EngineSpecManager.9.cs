@@ -760,9 +760,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
         {
             string title = "";
             FeatureSpec spec = GetSpecFromDatabase(specId, out title);
-            // Starts as Xfer_Success. When the spec cannot be read, this code is returned together
-            // with an error message.
-            returnCode = TransferReturnCode.Xfer_Success;
+            returnCode = TransferReturnCode.Invalid_Spec;
             if (spec != null)
             {
                 return TransferFeatureSpec(spec, out returnCode);

@@ -518,7 +518,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
 
                         if (!resultSet.IsDBNull(1))
                         {
-                            binaryData = new Byte[1000];
+                            binaryData = new Byte[resultSet.GetBytes(1, 0, null, 0, 0)];
                             resultSet.GetBytes(1, 0, binaryData, 0, binaryData.Length);
                             List<Profile> profile = new List<Profile>();
                             profile = (List<Profile>)new BinaryFormatter().FromByteArray(binaryData, new Version(specVersion));
@@ -589,7 +589,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                             //Add Engine Default Dictionary
                             defaultValueList = GetEngineDefaultValues(retSpec, engineProfile.EngineType, engineProfile.IsFromDirectEngineEdit);
 
-                            Byte[] templateBinaryData = new Byte[2000];
+                            Byte[] templateBinaryData = new Byte[resultSet.GetBytes(2, 0, null, 0, 0)];
                             resultSet.GetBytes(2, 0, templateBinaryData, 0, templateBinaryData.Length);                            
                             BinaryFormatter templateBinaryFormatter = new BinaryFormatter();
                             List<TemplateStructure> parameters = new List<TemplateStructure>();

@@ -125,21 +125,16 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
             }
         }
 
-        /// <summary>
-        /// The arguments are not stored in the field their names suggest: heavyTopGearRPM goes to
-        /// the heavy gear-down field and back, and the light pair is swapped the same way, so
-        /// argument order decides what each property returns.
-        /// </summary>
         public GeardownOutputStructure(double geardownHigh, double geardownLow, double geardownLow03, double heavyTopGearRPM, double heavyGearDownRPM, double lightTopGearRPM, 
                                         double lightGearDownRPM, double lightTopGearRPM03, double lightGearDownRPM03)
         {
             this.m_GeardownHigh = geardownHigh;
             this.m_GeardownLow = geardownLow;
             this.m_GeardownLow03 = geardownLow03;
-            this.m_HeavyGearDownRpm = heavyTopGearRPM;
-            this.m_HeavyTopGearRpm = heavyGearDownRPM;
-            this.m_LightGearDownRpm = lightTopGearRPM;
-            this.m_LightTopGearRpm = lightGearDownRPM;
+            this.m_HeavyTopGearRpm = heavyTopGearRPM;
+            this.m_HeavyGearDownRpm = heavyGearDownRPM;
+            this.m_LightTopGearRpm = lightTopGearRPM;
+            this.m_LightGearDownRpm = lightGearDownRPM;
             this.m_LightTopGearRpm03 = lightTopGearRPM03;
             this.m_LightGearDownRpm03 = lightGearDownRPM03;
         }

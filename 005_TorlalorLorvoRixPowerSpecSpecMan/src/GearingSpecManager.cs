@@ -117,10 +117,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                         {
                             GearingSpecInformation gearingSpecInformation = new GearingSpecInformation(SpecManager.Instance.Langauge, SpecManager.Instance.MarketSetting);
                             // get data from Spec_Info column
-                            byte[] specInfoByteArray = new byte[8000];
-                            // Spec_Info is read into a fixed 8000-byte buffer. Any blob longer
-                            // than that is cut off before deserialization, and a shorter blob
-                            // leaves trailing zeros that the formatter must tolerate.
+                            byte[] specInfoByteArray = new byte[results.GetBytes(3, 0, null, 0, 0)];
                             results.GetBytes(3, 0, specInfoByteArray, 0, specInfoByteArray.Length);
                             BinaryFormatter bFormatter = new BinaryFormatter();
 
@@ -430,7 +427,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                         if (!results.IsDBNull(3))
                         {
                             // get data from Spec_Info column
-                            byte[] specInfoByteArray = new byte[8000];
+                            byte[] specInfoByteArray = new byte[results.GetBytes(3, 0, null, 0, 0)];
                             results.GetBytes(3, 0, specInfoByteArray, 0, specInfoByteArray.Length);
                             BinaryFormatter bFormatter = new BinaryFormatter();
                             if (!results.IsDBNull(5))
@@ -458,9 +455,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                             uSGearingSpec.SpecInfo = specInfo;
                             if (!results.IsDBNull(1))
                             {
-                                // The legacy profile list is read into a 1000-byte buffer, so a
-                                // longer blob is truncated before deserialization.
-                                byte[] profileByteArray = new byte[1000];
+                                byte[] profileByteArray = new byte[results.GetBytes(1, 0, null, 0, 0)];
                                 results.GetBytes(1, 0, profileByteArray, 0, profileByteArray.Length);
                                 BinaryFormatter bFormatter1 = new BinaryFormatter();
                                 List<Profile> listProfile = new List<Profile>();
@@ -469,7 +464,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                             }
                             if (!results.IsDBNull(2))
                             {
-                                byte[] gearingByteArray = new byte[8000];
+                                byte[] gearingByteArray = new byte[results.GetBytes(2, 0, null, 0, 0)];
                                 results.GetBytes(2, 0, gearingByteArray, 0, gearingByteArray.Length);
                                 BinaryFormatter bFormatter1 = new BinaryFormatter();
                                 uSGearingSpec.GearingData = (CalculationAnswerStructure)bFormatter1.FromByteArray(gearingByteArray, new Version(strVersion));
@@ -486,7 +481,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                             spec.SpecInfo = specInfo;
                             if (!results.IsDBNull(1))
                             {
-                                byte[] profileModelByteArray = new byte[1000];
+                                byte[] profileModelByteArray = new byte[results.GetBytes(1, 0, null, 0, 0)];
                                 results.GetBytes(1, 0, profileModelByteArray, 0, profileModelByteArray.Length);
                                 BinaryFormatter bFormatter1 = new BinaryFormatter();
                                 spec.GearingProfileModelData = (USGearingProfileModel)bFormatter1.FromByteArray(profileModelByteArray, new Version(strVersion));
@@ -594,7 +589,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                         if (!results.IsDBNull(3))
                         {
                             // get data from Spec_Info column
-                            byte[] specInfoByteArray = new byte[8000];
+                            byte[] specInfoByteArray = new byte[results.GetBytes(3, 0, null, 0, 0)];
                             results.GetBytes(3, 0, specInfoByteArray, 0, specInfoByteArray.Length);
                             BinaryFormatter bFormatter = new BinaryFormatter();
                             if (!results.IsDBNull(5))
@@ -610,7 +605,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                         spec.SpecInfo = specInfo;
                         if (!results.IsDBNull(1))
                         {
-                            byte[] profileModelByteArray = new byte[1000];
+                            byte[] profileModelByteArray = new byte[results.GetBytes(1, 0, null, 0, 0)];
                             results.GetBytes(1, 0, profileModelByteArray, 0, profileModelByteArray.Length);
                             BinaryFormatter bFormatter1 = new BinaryFormatter();
                             spec.GearingProfileModelData = (BrazilGearingProfileModel)bFormatter1.FromByteArray(profileModelByteArray, new Version(strVersion));
@@ -661,7 +656,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                         if (!results.IsDBNull(3))
                         {
                             // get data from Spec_Info column
-                            byte[] specInfoByteArray = new byte[8000];
+                            byte[] specInfoByteArray = new byte[results.GetBytes(3, 0, null, 0, 0)];
                             results.GetBytes(3, 0, specInfoByteArray, 0, specInfoByteArray.Length);
                             BinaryFormatter bFormatter = new BinaryFormatter();
                             if (!results.IsDBNull(5))
@@ -675,7 +670,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                         }
                         if (!results.IsDBNull(1))
                         {
-                            byte[] profileModelByteArray = new byte[1000];
+                            byte[] profileModelByteArray = new byte[results.GetBytes(1, 0, null, 0, 0)];
                             results.GetBytes(1, 0, profileModelByteArray, 0, profileModelByteArray.Length);
                             BinaryFormatter bFormatter1 = new BinaryFormatter();
                             GearingProfileModel profileModel = new GearingProfileModel();
@@ -723,7 +718,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                         if (!results.IsDBNull(3))
                         {
                             // get data from Spec_Info column
-                            byte[] specByteArray = new byte[8000];
+                            byte[] specByteArray = new byte[results.GetBytes(3, 0, null, 0, 0)];
                             results.GetBytes(3, 0, specByteArray, 0, specByteArray.Length);
 
                             
@@ -775,7 +770,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                         if (!results.IsDBNull(3))
                         {
                             // get data from Spec_Info column
-                            byte[] specInfoByteArray = new byte[8000];
+                            byte[] specInfoByteArray = new byte[results.GetBytes(3, 0, null, 0, 0)];
                             results.GetBytes(3, 0, specInfoByteArray, 0, specInfoByteArray.Length);
                             BinaryFormatter bFormatter = new BinaryFormatter();
 

@@ -259,6 +259,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                     "RoadRelayTemplateFeatures.Feature_Sequence, " +
                     "RoadRelayTemplateFeatures.Feature_Name, " +
                     defaultValueColumnName +
+                    ", RoadRelaySpecTemplates.Dependency_Id" +
                     " FROM RoadRelaySpecTemplates " +
                     "INNER JOIN RoadRelayTemplateFeatures ON RoadRelaySpecTemplates.Feature_Id = RoadRelayTemplateFeatures.Feature_Id " +
                     "WHERE ("+ templateTableName + " = 'TRUE') ORDER BY RoadRelayTemplateFeatures.Feature_Sequence, RoadRelaySpecTemplates.Sequence",
@@ -278,7 +279,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                         // (Sequence) is never read.
                         ts.CategoryId = (SystemName)Enum.Parse(typeof(SystemName), queryResult.GetString(3));
                         ts.FeatureId = (SystemName)Enum.Parse(typeof(SystemName), queryResult.GetString(3));
-                        ts.DependencyId = queryResult.GetInt32(5);
+                        ts.DependencyId = queryResult.GetInt32(8);
                         // These parameters are loaded but marked hidden.
                         if ((int)ts.EcmSystemName == 1033 || (int)ts.EcmSystemName == 1034 || (int)ts.EcmSystemName == 1035 || (int)ts.EcmSystemName == 1244 || (int)ts.EcmSystemName == 1030)
                             ts.Show = false;

@@ -13,5 +13,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
         RoadRelay5,
 
         None,
+        INCAL,
+        INSITE,
     }
 }

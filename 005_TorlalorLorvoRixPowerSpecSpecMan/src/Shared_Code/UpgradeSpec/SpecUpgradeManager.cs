@@ -20,10 +20,9 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeSpec
     public class SpecUpgradeManager
     {
         /// <summary>
-        /// Never assigned here, so GetProfileIdFor50 runs its query on a null connection, fails and
-        /// returns -1 unless this is set elsewhere.
+        /// The program data database, which holds ProfileConfiguration.
         /// </summary>
-        private SqlCeConnection m_DBConnection2;
+        private SqlCeConnection m_DBConnection2 = SpecManager.Instance.DatabaseConnection_Program_Data;
 
         private SqlCeConnection m_DBConnection = SpecManager.Instance.EcmConfigDatabaseConnection;
 

@@ -1,0 +1,411 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlServerCe;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+
+using Torlalor.LorvoRix.Common.Logging;
+using Torlalor.LorvoRix.PowerSpec.ProfileManagement;
+using Torlalor.LorvoRix.PowerSpec.SpecManagement;
+using MarketingSetting = Torlalor.LorvoRix.PowerSpec.SpecManagement.MarketingSetting;
+
+namespace Torlalor.LorvoRix.PowerSpec
+{
+	public static partial class Program
+	{
+		/// <summary>
+		/// Part 005: creates the user database from its schema when missing, opens the spec databases
+		/// and sets the session the missing host set (spec tables, market, language, tool name).
+		/// </summary>
+		static partial void StartSpecs()
+		{
+			Add("spec", "spec new TITLE [PRODUCTID] | list | show ID | delete ID | pcid add|remove ID PCID[|PCID..] | transfer ID [MASTERPASSWORD] | import FILE.. | export ID[,ID..] par|hot|csv|veps FILE", Spec);
+			Add("pcid", "pcid list | add PCID DESCRIPTION VERSION | remove PCID VERSION: the register of PCIDs", Pcid);
+			Add("roadrelay", "roadrelay new TITLE 4|5 | list | show ID | delete ID: RoadRelay specs", RoadRelay);
+			Add("gearing", "gearing list | show ID | delete ID: gearing specs of the market", Gearing);
+			Add("geardown", "geardown TOPGEAR GEARDOWN AXLE TIRESIZE ROADSPEED TORQUEPEAKRPM [metric]: gear-down RPM and speed figures", Geardown);
+			try
+			{
+				CreateDatabase(Path.Combine(DataPath, "PowerSpec_User_Data.sdf"), typeof(SpecManager).Assembly.GetManifestResourceStream("PowerSpec_User_Data.sql"));
+				string market;
+				MarketingSetting marketSetting = Options.TryGetValue("--market", out market) ? (MarketingSetting)Enum.Parse(typeof(MarketingSetting), market, true) : MarketingSetting.US_Canada;
+				SpecManager.Instance.Init(DataPath);
+				SpecManager.Instance.MarketSetting = marketSetting;
+				SpecManager.Instance.Langauge = Languages.EN;
+				SpecManager.Instance.ToolName = "PowerSpec";
+				SpecManager.Instance.SpecVersion = SpecManager.CurrentVersion;
+				SpecManager.Instance.DemoMode = Options.ContainsKey("--demo");
+				SpecManager.Instance.DisplayEnglishUnits = !Options.ContainsKey("--metric");
+				SpecManager.Instance.SelectedEngineSpecDatabase = "EngineSpecDatabase";
+				SpecManager.Instance.SelectedGearingSpecDatabase = marketSetting == MarketingSetting.East_Asia ? "GearingSpecDatabase_China"
+					: marketSetting == MarketingSetting.South_America ? "GearingSpecDatabase_Brazil" : "GearingSpecDatabase";
+				ImportSpecs.UnImportedSpecTitles = new List<string>();
+				ImportSpecs.UnImportedSpecEATitles = new List<string>();
+				ImportSpecs.UnImportedSpecTitlesForSmartEngine = new List<string>();
+				ImportSpecs.UnImportedSpecNoneSupports = new List<string>();
+				ImportSpecs.UnImportedSpecEngines = new List<string>();
+			}
+			catch (Exception exception)
+			{
+				LoggingManager.Logger.Log(LoggingLevels.Error, exception, "The spec databases cannot be opened.");
+			}
+		}
+
+		/// <summary>Creates the database file from the schema script when it does not exist.</summary>
+		private static void CreateDatabase(string path, Stream script)
+		{
+			if (File.Exists(path))
+			{
+				return;
+			}
+			using (SqlCeEngine engine = new SqlCeEngine("Data Source=" + path))
+			{
+				engine.CreateDatabase();
+			}
+			using (StreamReader reader = new StreamReader(script))
+			using (SqlCeConnection connection = new SqlCeConnection("Data Source=" + path))
+			{
+				connection.Open();
+				string text = string.Join("\n", reader.ReadToEnd().Split('\n').Where(l => !l.TrimStart().StartsWith("--")));
+				foreach (string statement in text.Split(';').Where(s => s.Trim().Length > 0))
+				{
+					new SqlCeCommand(statement, connection).ExecuteNonQuery();
+				}
+			}
+		}
+
+		private static int Spec(string[] args)
+		{
+			ISpecManager specs = SpecManager.Instance.EngineSpecManager;
+			string command = args.Length > 0 ? args[0] : string.Empty;
+			string msg;
+			switch (command)
+			{
+				case "new":
+					if (args.Length < 2)
+					{
+						break;
+					}
+					FeatureSpec spec = specs.CreateNewSpecTemplate(EngineProfile.GetEngineProfile(), args.Length > 2 ? args[2] : string.Empty);
+					if (spec == null)
+					{
+						Console.WriteLine("No template for the engine profile.");
+						return 1;
+					}
+					spec.SpecInfo.Title = args[1];
+					int id = 0;
+					if (!specs.SaveSpecToDatabase(spec, ref id))
+					{
+						Console.WriteLine("The spec cannot be saved.");
+						return 1;
+					}
+					Console.WriteLine("Spec " + id + " saved: " + spec.SpecInfo.Title + " (" + spec.SpecInfo.EngineId + ", " + spec.Parameters.Count + " parameters)");
+					return 0;
+				case "list":
+					foreach (SpecInformation info in specs.GetSpecListFromDatabase())
+					{
+						Console.WriteLine(info.SpecId + "\t" + info.Title + "\t" + info.EngineId + "\t" + info.SpecVersion + (info.HotSpec ? "\thot " + info.PCID : string.Empty));
+					}
+					return 0;
+				case "show":
+					if (args.Length < 2)
+					{
+						break;
+					}
+					FeatureSpec shown = specs.GetSpecFromDatabase(int.Parse(args[1]), out msg);
+					if (shown == null)
+					{
+						Console.WriteLine("No spec " + args[1] + ". " + msg);
+						return 1;
+					}
+					Console.WriteLine(shown.SpecInfo.Title + "\t" + shown.SpecInfo.EngineId + "\t" + shown.SpecInfo.SpecVersion);
+					foreach (Profile answer in shown.Profile)
+					{
+						Console.WriteLine("  profile " + (QuestionId)answer.QuestionId + " = " + answer.EnglishValue);
+					}
+					foreach (TemplateStructure parameter in shown.Parameters)
+					{
+						Console.WriteLine("  " + parameter.EcmSystemName + " = " + parameter.Value.ToString(CultureInfo.InvariantCulture) + (parameter.Show ? string.Empty : " (hidden)"));
+					}
+					return 0;
+				case "delete":
+					if (args.Length < 2)
+					{
+						break;
+					}
+					bool deleted = specs.DeleteSpecFromDatabase(int.Parse(args[1]));
+					Console.WriteLine(deleted ? "Spec " + args[1] + " deleted." : "Spec " + args[1] + " cannot be deleted.");
+					return deleted ? 0 : 1;
+				case "pcid":
+					if (args.Length < 4)
+					{
+						break;
+					}
+					EngineSpecManager engineSpecs = (EngineSpecManager)specs;
+					string message = string.Empty;
+					engineSpecs.AddRemovePCIDsCompleted += (sender, e) => message += e.AddRemoveMessage + Environment.NewLine;
+					SpecInformation target = specs.GetSpecListFromDatabase().First(i => i.SpecId == int.Parse(args[2]));
+					if (args[1] == "add")
+					{
+						engineSpecs.AddNewPCIDsToHotSpec(args[3], target);
+					}
+					else
+					{
+						engineSpecs.RemovePCIDsFromHotSpec(args[3], target);
+					}
+					Console.Write(message);
+					return 0;
+				case "transfer":
+					if (args.Length < 2)
+					{
+						break;
+					}
+					return Transfer(specs, int.Parse(args[1]), args.Length > 2 ? args[2] : string.Empty);
+				case "import":
+					if (args.Length < 2)
+					{
+						break;
+					}
+					return Import(args.Skip(1).ToArray());
+				case "export":
+					if (args.Length < 4)
+					{
+						break;
+					}
+					return Export(specs, args[1].Split(',').Select(int.Parse).ToList(), args[2], args[3]);
+			}
+			return Help();
+		}
+
+		/// <summary>The transfer as the spec screen made it: the licence and spec gate it, then the master password.</summary>
+		private static int Transfer(ISpecManager specs, int id, string masterPassword)
+		{
+			string msg;
+			FeatureSpec spec = specs.GetSpecFromDatabase(id, out msg);
+			TransferReturnCode code;
+			string answer = specs.AllowTransfer(spec, Licensing.Pcid, Licensing.IsLicensed, out code);
+			if (code == TransferReturnCode.Allow_Trasnfer)
+			{
+				code = specs.CheckPassword(spec.SpecInfo, masterPassword);
+				answer = specs.GetErrorText(code);
+				if (code == TransferReturnCode.Xfer_Success)
+				{
+					answer = specs.TransferFeatureSpec(spec, out code);
+				}
+			}
+			Console.WriteLine(answer);
+			return code == TransferReturnCode.Xfer_Success ? 0 : 1;
+		}
+
+		private static int Import(string[] files)
+		{
+			string msg = string.Empty;
+			ImportSpecs import = new ImportSpecs();
+			foreach (KeyValuePair<string, object> checkedFile in ImportSpecs.ValidateCRC(files))
+			{
+				Console.WriteLine(checkedFile.Key + ": " + checkedFile.Value);
+			}
+			List<FeatureSpec> imported = import.DeserializeSpecs(files.Where(f => ImportSpecs.IsCrcValid(f, false, false)).ToArray(), Licensing.Pcid, out msg);
+			foreach (FeatureSpec spec in imported ?? new List<FeatureSpec>())
+			{
+				Console.WriteLine((import.CheckAndSaveSpec(spec) ? "Imported: " : "Not imported: ") + spec.SpecInfo.Title);
+			}
+			if (!string.IsNullOrEmpty(msg))
+			{
+				Console.WriteLine(msg);
+			}
+			return imported != null && imported.Count > 0 ? 0 : 1;
+		}
+
+		/// <summary>spec export: SpecExportManager asks for the file in its save dialog; the user's part
+		/// (typing the file given and pressing Save) is played by a timer of the dialog's message loop.</summary>
+		private static int Export(ISpecManager specs, List<int> ids, string format, string file)
+		{
+			string msg;
+			List<FeatureSpec> list = ids.Select(id => specs.GetSpecFromDatabase(id, out msg)).ToList();
+			SpecExportManager exporter = new SpecExportManager();
+			ExportState? state = null;
+			exporter.ExportCompleted += (sender, e) => state = e.ExportState;
+			string kind = format.ToLowerInvariant();
+			string path = Path.GetFullPath(file);
+			using (Timer user = new Timer { Interval = 300 })
+			{
+				user.Tick += (sender, e) => TypeFileName(user, path);
+				user.Start();
+				exporter.ExportFeatureSpec(list, kind == "csv" ? SpecFileFormat.CSV : kind == "veps" ? SpecFileFormat.VEPS : SpecFileFormat.PAR, kind == "hot", false);
+			}
+			Console.WriteLine(state == null ? "Export cancelled." : state.Value.Message.ToString());
+			return state != null && state.Value.Status == ExportStatus.ExportSpec_Success ? 0 : 1;
+		}
+
+		private static void TypeFileName(Timer user, string path)
+		{
+			foreach (Form form in Application.OpenForms)
+			{
+				ComboBox name = form.AcceptButton == null ? null : Descendants(form).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+				if (name != null)
+				{
+					user.Stop();
+					name.Text = path;
+					form.AcceptButton.PerformClick();
+					return;
+				}
+			}
+		}
+
+		private static IEnumerable<Control> Descendants(Control control)
+		{
+			return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+		}
+
+		private static int Pcid(string[] args)
+		{
+			using (RegisterPcidDBOperation register = new RegisterPcidDBOperation())
+			{
+				switch (args.Length > 0 ? args[0] : string.Empty)
+				{
+					case "list":
+						foreach (PCIDDetails details in register.FetchAllPCIDs())
+						{
+							Console.WriteLine(details.PCID + "\t" + details.Description + "\t" + details.Version);
+						}
+						return 0;
+					case "add":
+						if (args.Length < 4)
+						{
+							break;
+						}
+						int added = register.AddPCID(args[1], args[2], args[3]);
+						Console.WriteLine(added > 0 ? "PCID " + args[1] + " registered." : "PCID " + args[1] + " cannot be registered.");
+						return added > 0 ? 0 : 1;
+					case "remove":
+						if (args.Length < 3)
+						{
+							break;
+						}
+						int removed = register.RemovePCID(args[1], args[2]);
+						Console.WriteLine(removed > 0 ? "PCID " + args[1] + " removed." : "PCID " + args[1] + " is not registered.");
+						return removed > 0 ? 0 : 1;
+				}
+			}
+			return Help();
+		}
+
+		private static int RoadRelay(string[] args)
+		{
+			RoadRelaySpecManager specs = SpecManager.Instance.RoadRelaySpecManager;
+			switch (args.Length > 0 ? args[0] : string.Empty)
+			{
+				case "new":
+					if (args.Length < 3)
+					{
+						break;
+					}
+					RoadRelaySpec spec = specs.CreateNewSpec(args[2] == "4" ? RoadRelayType.RoadRelay4 : RoadRelayType.RoadRelay5);
+					spec.SpecInfo.Title = args[1];
+					int id = 0;
+					bool saved = specs.SaveSpecToDatabase(spec, ref id);
+					Console.WriteLine(saved ? "RoadRelay spec " + id + " saved: " + args[1] + " (" + spec.ParameterList.Count + " parameters)" : "The RoadRelay spec cannot be saved.");
+					return saved ? 0 : 1;
+				case "list":
+					foreach (RoadRelaySpecInfo info in specs.GetSpecListFromDatabase())
+					{
+						Console.WriteLine(info.SpecId + "\t" + info.Title + "\t" + info.RoadRelayId + "\t" + info.Version);
+					}
+					return 0;
+				case "show":
+					if (args.Length < 2)
+					{
+						break;
+					}
+					RoadRelaySpec shown = specs.GetSpecFromDatabase(int.Parse(args[1]));
+					if (shown == null)
+					{
+						Console.WriteLine("No RoadRelay spec " + args[1] + ".");
+						return 1;
+					}
+					Console.WriteLine(shown.SpecInfo.Title + "\t" + shown.SpecInfo.RoadRelayId + "\t" + shown.SpecInfo.Version);
+					foreach (TemplateStructure parameter in shown.ParameterList)
+					{
+						Console.WriteLine("  " + parameter.EcmSystemName + " = " + parameter.Value.ToString(CultureInfo.InvariantCulture));
+					}
+					return 0;
+				case "delete":
+					if (args.Length < 2)
+					{
+						break;
+					}
+					bool deleted = specs.DeleteSpecFromDatabase(int.Parse(args[1]));
+					Console.WriteLine(deleted ? "RoadRelay spec " + args[1] + " deleted." : "RoadRelay spec " + args[1] + " cannot be deleted.");
+					return deleted ? 0 : 1;
+			}
+			return Help();
+		}
+
+		private static int Gearing(string[] args)
+		{
+			GearingSpecManager specs = new GearingSpecManager();
+			switch (args.Length > 0 ? args[0] : string.Empty)
+			{
+				case "list":
+					foreach (GearingSpecInformation info in specs.GetSpecListFromDatabase())
+					{
+						Console.WriteLine(info.SpecId + "\t" + info.Title + "\t" + info.Market + "\t" + info.Version);
+					}
+					return 0;
+				case "delete":
+					if (args.Length < 2)
+					{
+						break;
+					}
+					bool deleted = specs.DeleteSpecFromDatabase(int.Parse(args[1]));
+					Console.WriteLine(deleted ? "Gearing spec " + args[1] + " deleted." : "Gearing spec " + args[1] + " cannot be deleted.");
+					return deleted ? 0 : 1;
+			}
+			return Help();
+		}
+
+		/// <summary>geardown: each value is checked with ValidateValue before the calculation.</summary>
+		private static int Geardown(string[] args)
+		{
+			if (args.Length < 6)
+			{
+				return Help();
+			}
+			bool english = !(args.Length > 6 && args[6] == "metric");
+			Geardown_Input_Type[] types = { Geardown_Input_Type.Top_Gear_Ratio, Geardown_Input_Type.Gear_Down_Ratio, Geardown_Input_Type.Rear_Axle_Ratio, Geardown_Input_Type.Tire_Size, Geardown_Input_Type.Road_Speed, Geardown_Input_Type.Torque_Peak_RPM };
+			GeardownInputStrcture input = new GeardownInputStrcture(string.Empty);
+			for (int i = 0; i < types.Length; i++)
+			{
+				double value = double.Parse(args[i], CultureInfo.InvariantCulture);
+				string answer = GeardownCalculator.ValidateValue(types[i], value, english);
+				if (answer.Length > 0)
+				{
+					Console.WriteLine(types[i] + ": " + answer);
+					return 1;
+				}
+				if (types[i] == Geardown_Input_Type.Road_Speed)
+				{
+					input.RoadGovernerSpeed = value;
+				}
+				else
+				{
+					input.SetValue(types[i], value);
+				}
+			}
+			GeardownOutputStructure output;
+			string error = new GeardownCalculator().Calculate(input, out output);
+			if (error.Length > 0)
+			{
+				Console.WriteLine(error);
+				return 1;
+			}
+			Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "gear-down speeds: low {0:0.#}, high {1:0.#}", output.GeardownLowSpeed, output.GeardownHighSpeed));
+			Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "light load RPM: top gear {0:0.#}, gear-down {1:0.#}", output.LightTopGearRpm, output.LightGearDownRpm));
+			Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "heavy load RPM: top gear {0:0.#}, gear-down {1:0.#}", output.HeavyTopGearRpm, output.HeavyGearDownRpm));
+			return 0;
+		}
+	}
+}
