@@ -7,7 +7,7 @@ namespace Torlalor.LorvoRix.Common.SecurityServices
     [SuppressUnmanagedCodeSecurity]
     internal static class NativeMethods
     {
-        internal const string PATH = "PowerSpecLibrary(PC)";
+        internal const string PATH = "PowerSpecLibrary(PC).dll";
 
         [DllImport(PATH, BestFitMapping = false,
         CharSet = CharSet.Unicode, EntryPoint = "CRCString",
