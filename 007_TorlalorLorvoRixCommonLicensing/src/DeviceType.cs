@@ -10,6 +10,8 @@ namespace Torlalor.LorvoRix.Common.Licensing
 		/// </summary>
 		Powerspec,
 		CE,
-		Veps
+		Veps,
+		/// <summary>The PC tool, as LicenseManager.GetLicense names it.</summary>
+		PC = Powerspec
 	}
 }

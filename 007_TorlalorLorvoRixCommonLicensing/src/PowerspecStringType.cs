@@ -47,6 +47,19 @@ namespace Torlalor.LorvoRix.Common.Licensing
         /// LDAP entries.
         /// </summary>
         EcmConfigDatabase,
-        ProgramDatabase
+        ProgramDatabase,
+        /// <summary>
+        /// Names other parts use: the EcmConfig.sdf suffix, the PowerSpec_Program_Data.sdf suffix,
+        /// and COMMON_Q, which part 003 appends to both databases.
+        /// </summary>
+        COMMON_Q,
+        ECMDatabasePassword = EcmConfigDatabase,
+        ProductData_Database_Encode = EcmConfigDatabase,
+        MachinePasswordForHashing = EcmConfigDatabase,
+        DatabasePassword = EcmConfigDatabase,
+        ECM_EDIT_CONNECT_OPTIONS = EcmConfigDatabase,
+        ProgramDataPassword = ProgramDatabase,
+        EcmManager_License_Key = ProgramDatabase,
+        ProgramDataPath = ProgramDatabase
     }
 }
