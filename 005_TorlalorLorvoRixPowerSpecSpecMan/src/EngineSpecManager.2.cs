@@ -361,8 +361,9 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
 					else
 					{
 						engineProfile.FullProfileList[(QuestionId)item.QuestionId].EnglishValue = item.EnglishValue;
-						engineProfile.FullProfileList[(QuestionId)item.QuestionId].EnglishLabel = EngineProfile.FindLabel(item, item.EnglishValue, default(ProfileUOM));
-						item.EnglishLabel = EngineProfile.FindLabel(item, item.EnglishValue, default(ProfileUOM));
+						// The stored answer holds no selection texts; the label comes from the profile's question.
+						engineProfile.FullProfileList[(QuestionId)item.QuestionId].EnglishLabel = EngineProfile.FindLabel(engineProfile.FullProfileList[(QuestionId)item.QuestionId], item.EnglishValue, default(ProfileUOM));
+						item.EnglishLabel = engineProfile.FullProfileList[(QuestionId)item.QuestionId].EnglishLabel;
 						item.QuestionText = engineProfile.FullProfileList[(QuestionId)item.QuestionId].QuestionText;
 						tmpProfile.Add(item);
 					}
