@@ -106,6 +106,11 @@ namespace Torlalor.LorvoRix.Common.Licensing
         /// </summary>
         public string LDAPPassword = "";
 
+        /// <summary>
+        /// Base address of the licence portal, set by the host; when empty, the environment's own.
+        /// </summary>
+        public string PortalUrl = "";
+
         #region Resource file singleton
 
         static ResourceManager resourceManager = null;
@@ -1008,7 +1013,7 @@ namespace Torlalor.LorvoRix.Common.Licensing
                                 // is set; otherwise the key would apply to whichever device was
                                 // initialized last.
                                 CallCELicenseInitOnThread(pcidArray[licenseCount], ceDeviceType);
-                                CheckReturnCodes(NativeMethods.ShortResult);
+                                CheckReturnCodes(NativeMethods.ShortCEResult);
                             }
 
                             //If Valid License key is got from Web, set it into native license manager
@@ -1464,7 +1469,7 @@ namespace Torlalor.LorvoRix.Common.Licensing
                             // the key is applied.
                             CallCELicenseInitOnThread(licenseInformation.Devices[licenseCount].Pcid,
                                 ceDeviceType);
-                            CheckReturnCodes(NativeMethods.ShortResult);
+                            CheckReturnCodes(NativeMethods.ShortCEResult);
                             CheckNativeLibraryIntegrity();
                         }
                     }
@@ -2011,12 +2016,12 @@ namespace Torlalor.LorvoRix.Common.Licensing
                 throw new LicenseReadXmlException();
             }
 
-            // Despite reading Registration.xml, this validates the CRC of License.xml.
-            if (!m_SecurityService.ValidateFileCrc(m_LicenseXmlPath, "LicenseInformation"))
+            // A registered user is only handed out from a Registration.xml whose CRC is valid.
+            if (userinfo != null && !m_SecurityService.ValidateFileCrc(m_RegistrationPath, "Registration"))
             {
                 LoggingManager.Logger.Log(LoggingLevels.ERROR, "LicenseManger-LoadLicenseDatabase(): validate CRC failed");
                 LoggingManager.Logger.WriteLogToFile();
-                throw new LicenseCorruptException();
+                throw new RegistrationCorruptException();
             }
         }
 

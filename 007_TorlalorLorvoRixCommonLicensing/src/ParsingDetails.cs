@@ -417,6 +417,10 @@ namespace Torlalor.LorvoRix.Common.Licensing
         {
             get
             {
+                if (!string.IsNullOrEmpty(LicenseManager.LicenseInstance.PortalUrl))
+                {
+                    return LicenseManager.LicenseInstance.PortalUrl;
+                }
                 switch (Enivironment)
                 {
                     case "Dev":

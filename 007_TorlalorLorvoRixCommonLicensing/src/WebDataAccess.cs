@@ -10,7 +10,6 @@ namespace Torlalor.LorvoRix.Common.Licensing
     using System.IO;
     using Torlalor.LorvoRix.Common.Logging;
     using System.Security.Permissions;
-    using Torlalor.LorvoRix.Common.Encryption;
     using System.Collections.Generic;
     using System.Data.SqlServerCe;
     using System.Data;

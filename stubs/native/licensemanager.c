@@ -15,12 +15,12 @@
 
 typedef uint16_t wchar16;
 
+#define EXPORT __attribute__((visibility("default")))
+
 /* NativeLicenseErrorCode values the caller turns into exceptions. */
 #define LICENSE_NONE 0
 #define LICENSE_NON_AUTHORIZED 1
 #define LICENSE_INVALID (-2)
-
-static int s_initialized;
 
 /* Copies an ASCII text into a UTF-16 buffer of length characters, always terminated. */
 static void put_utf16(wchar16 *buffer, int length, const char *text)
@@ -56,20 +56,19 @@ static void machine_pcid(char pcid[9])
 	snprintf(pcid, 9, "PS%06X", (unsigned)(hash & 0xFFFFFFu));
 }
 
-short InitializeLicenseManager(const wchar16 *licensePath)
+EXPORT short InitializeLicenseManager(const wchar16 *licensePath)
 {
 	(void)licensePath;
-	s_initialized = 1;
 	return LICENSE_NONE;
 }
 
-short InitializeCELicenseManager(const wchar16 *licensePath, const wchar16 *pcid, int ceDeviceType)
+EXPORT short InitializeCELicenseManager(const wchar16 *licensePath, const wchar16 *pcid, int ceDeviceType)
 {
 	(void)licensePath; (void)pcid; (void)ceDeviceType;
 	return LICENSE_NON_AUTHORIZED;
 }
 
-short GetDeviceID(wchar16 *buffer, int length)
+EXPORT short GetDeviceID(wchar16 *buffer, int length)
 {
 	char pcid[9], line[10];
 	machine_pcid(pcid);
@@ -79,20 +78,20 @@ short GetDeviceID(wchar16 *buffer, int length)
 }
 
 /* No earlier PC id exists on this machine. */
-short GetOldDeviceID(wchar16 *buffer, int length)
+EXPORT short GetOldDeviceID(wchar16 *buffer, int length)
 {
 	put_utf16(buffer, length, "");
 	return LICENSE_NONE;
 }
 
 /* Not licensed: level 0 in bits 8 to 15. */
-unsigned int GetAccessLevel(void)
+EXPORT unsigned int GetAccessLevel(void)
 {
 	return 0;
 }
 
 /* No licence, so no expiry date. */
-short GetExpirationDate(char *buffer, short length)
+EXPORT short GetExpirationDate(char *buffer, short length)
 {
 	if (buffer != NULL && length > 0)
 		buffer[0] = '\0';
@@ -100,14 +99,14 @@ short GetExpirationDate(char *buffer, short length)
 }
 
 /* Every key is rejected as invalid. */
-short UserEnteredLicenseKey(const char *licenseKey)
+EXPORT short UserEnteredLicenseKey(const char *licenseKey)
 {
 	(void)licenseKey;
 	return LICENSE_INVALID;
 }
 
 /* No stored string is handed out. */
-int GetPowerSpecEncryptedString(int stringType, wchar16 *buffer)
+EXPORT int GetPowerSpecEncryptedString(int stringType, wchar16 *buffer)
 {
 	(void)stringType;
 	if (buffer != NULL)
@@ -116,7 +115,7 @@ int GetPowerSpecEncryptedString(int stringType, wchar16 *buffer)
 }
 
 /* There is no licence file: its length is 0. */
-unsigned char GetLicenseFileContents(void *data, int *length)
+EXPORT unsigned char GetLicenseFileContents(void *data, int *length)
 {
 	(void)data;
 	if (length != NULL)
@@ -124,19 +123,18 @@ unsigned char GetLicenseFileContents(void *data, int *length)
 	return 0;
 }
 
-void DisposeLicenseManager(void)
+EXPORT void DisposeLicenseManager(void)
 {
-	s_initialized = 0;
 }
 
 /* The PC id is derived from the machine, never newly created. */
-unsigned char IsNewPcidCreated(void)
+EXPORT unsigned char IsNewPcidCreated(void)
 {
 	return 0;
 }
 
 /* length random decimal digits. */
-short GenerateRandomNumber(char *buffer, int length)
+EXPORT short GenerateRandomNumber(char *buffer, int length)
 {
 	static int seeded;
 	int i;

@@ -1,0 +1,103 @@
+using System;
+using System.IO;
+
+using Xunit;
+
+namespace Torlalor.LorvoRix.PowerSpec.Tests
+{
+	/// <summary>Licensing from the start: the licence library stand-in refuses everything, and the code's own paths report it.</summary>
+	public class LicensingTests
+	{
+		private static string LicenceFile(StartFixture start, string name)
+		{
+			return Path.Combine(start.DataPath, "Licence", name);
+		}
+
+		[Fact]
+		public void EveryStartInitializesLicensingAndListsThisPcNotLicensed()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				var result = start.Run("licence");
+				Assert.Equal(0, result.Code);
+				Assert.Matches(@"^PS[0-9A-F]{6}  Default  Not licensed", result.Output);
+				Assert.Contains("PCID=\"" + result.Output.Substring(0, 8) + "\"", File.ReadAllText(LicenceFile(start, "License.xml")));
+			}
+		}
+
+		[Fact]
+		public void AKeyOfTheWrongLengthIsRefusedAndTheLicenceStays()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				string licence = start.Run("licence").Output;
+				var tooShort = start.Run("licence", "key", "2401012501");
+				Assert.Equal(1, tooShort.Code);
+				Assert.StartsWith("Error: ", tooShort.Output);
+				var tooLong = start.Run("licence", "key", "240101250101020099");
+				Assert.Equal(0, tooLong.Code);
+				Assert.Equal(licence, tooLong.Output);
+			}
+		}
+
+		[Fact]
+		public void OnlineLicenceAndRegistrationFailOnThisMachineAndLeaveTheLicenceFile()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				start.Run("licence");
+				byte[] licence = File.ReadAllBytes(LicenceFile(start, "License.xml"));
+				var online = start.Run("licence", "online");
+				var registration = start.Run("licence", "registration", "jdoe", "2030-01-01");
+				Assert.Equal(1, online.Code);
+				Assert.Contains("ConnectFailure", online.Output);
+				Assert.Equal(1, registration.Code);
+				Assert.Contains("ConnectFailure", registration.Output);
+				Assert.Equal(licence, File.ReadAllBytes(LicenceFile(start, "License.xml")));
+			}
+		}
+
+		[Fact]
+		public void RegistrationIsWrittenWithItsCrcReadBackAndAChangedFileIsCorrupt()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				var written = start.Run("register", "jdoe", "John", "Doe", "john@example.com", "ACME", "555-0100");
+				Assert.Equal(0, written.Code);
+				Assert.StartsWith("jdoe  John Doe  john@example.com  ACME  555-0100  PS", written.Output);
+				Assert.Equal(written.Output, start.Run("register").Output);
+
+				string registration = LicenceFile(start, "Registration.xml");
+				File.WriteAllText(registration, File.ReadAllText(registration).Replace("John", "Jane"));
+				TextWriter error = Console.Error;
+				StringWriter report = new StringWriter();
+				Console.SetError(report);
+				try
+				{
+					var changed = start.Run("register");
+					Assert.Equal(1, changed.Code);
+					Assert.Equal("Error: The licence or registration is invalid.", changed.Output.Trim());
+				}
+				finally
+				{
+					Console.SetError(error);
+				}
+				Assert.Equal("Licence: The licence or registration is invalid.", report.ToString().Trim());
+			}
+		}
+
+		[Fact]
+		public void LicenceAdministrationIsRefusedByOracleAndByTheWebPortal()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				var oracle = start.Run("licence", "admin", "oracle", "Name", "Doe");
+				Assert.Equal(1, oracle.Code);
+				Assert.Contains("ORA-12541", oracle.Output);
+				var web = start.Run("licence", "admin", "web", "Pcid", "PS000000");
+				Assert.Equal(1, web.Code);
+				Assert.Contains("ConnectFailure", web.Output);
+			}
+		}
+	}
+}
