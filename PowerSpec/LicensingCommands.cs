@@ -15,9 +15,6 @@ namespace Torlalor.LorvoRix.PowerSpec
 		/// </summary>
 		static partial void StartLicensing()
 		{
-			// The licence library's integrity check looks for its signature file in the working
-			// folder, which for the installed program was its own folder.
-			Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
 			string licencePath = Path.Combine(DataPath, "Licence");
 			Directory.CreateDirectory(licencePath);
 			string portal;
