@@ -31,6 +31,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 						Assert.Equal(1, insert.ExecuteNonQuery());
 					}
 					Assert.Equal(3, (int)new SqlCeCommand("SELECT COUNT(*) FROM Rating WHERE DATALENGTH(Data) = 2", connection).ExecuteScalar());
+					Assert.Equal(2, (int)new SqlCeCommand("SELECT COUNT(*) FROM Rating WHERE Ext = 'st'", connection).ExecuteScalar());
 
 					using (SqlCeResultSet rows = new SqlCeCommand("SELECT TOP 2 Id, CAST(HP AS nvarchar) + CASE WHEN Ext IS NULL THEN '' ELSE Ext END FROM Rating ORDER BY Id DESC", connection).ExecuteResultSet(ResultSetOptions.Scrollable))
 					{
