@@ -64,7 +64,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 			}
 			foreach (License license in licensing.LicenseList)
 			{
-				Console.WriteLine(license.Pcid + "  " + license.LicenseTypeForDisplay + "  " + license.StatusMessage + "  " + license.ExpirationdateForDisplay);
+				Console.WriteLine((license.Pcid + "  " + license.LicenseTypeForDisplay + "  " + license.StatusMessage + "  " + license.ExpirationdateForDisplay).TrimEnd());
 			}
 			return 0;
 		}
