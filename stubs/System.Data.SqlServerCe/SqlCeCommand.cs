@@ -25,8 +25,8 @@ namespace System.Data.SqlServerCe
 		private static readonly Regex s_Length = new Regex(@"\b(?:DATALENGTH|LEN)\s*\(", RegexOptions.IgnoreCase);
 		private static readonly Regex s_TextConcat = new Regex(@"(\bAS\s+n?(?:var)?char(?:\s*\(\s*\d+\s*\))?\s*\))\s*\+", RegexOptions.IgnoreCase);
 		private static readonly Regex s_ResetIdentity = new Regex(@"^\s*ALTER\s+TABLE\s+\[?(\w+)\]?\s+ALTER\s+COLUMN\s+\[?\w+\]?\s+IDENTITY\s*\(\s*(\d+)\s*,\s*\d+\s*\)\s*;?\s*$", RegexOptions.IgnoreCase);
-		private static readonly Regex s_TextColumn = new Regex(@"\b(n?(?:var)?char\s*\(\s*\d+\s*\)|n?(?:var)?char\b|ntext\b)(?!\s*COLLATE)", RegexOptions.IgnoreCase);
 		private static readonly Regex s_Identity = new Regex(@"\b(?:int|integer|bigint)\s+(?:NOT\s+NULL\s+)?IDENTITY\s*\(\s*\d+\s*,\s*\d+\s*\)(?:\s+NOT\s+NULL)?(?:\s+PRIMARY\s+KEY)?", RegexOptions.IgnoreCase);
+		private static readonly Regex s_TextColumn = new Regex(@"\b(n?(?:var)?char\s*\(\s*\d+\s*\)|n?(?:var)?char\b|ntext\b)(?!\s*COLLATE)", RegexOptions.IgnoreCase);
 
 		private SqlCeConnection m_Connection;
 		private SqlCeTransaction m_Transaction;
@@ -95,6 +95,11 @@ namespace System.Data.SqlServerCe
 		/// <summary>Turns the SQL Compact syntax that SQLite lacks into SQLite's; the rest stays as given.</summary>
 		public static string Translate(string sql)
 		{
+			if (Regex.IsMatch(sql, @"^\s*(CREATE|ALTER)\s+TABLE\b", RegexOptions.IgnoreCase))
+			{
+				// SQL Compact compares and sorts text without regard to case; SQLite does so for columns declared NOCASE.
+				sql = s_TextColumn.Replace(sql, "$1 COLLATE NOCASE");
+			}
 			Match reset = s_ResetIdentity.Match(sql);
 			if (reset.Success)
 			{
@@ -108,11 +113,6 @@ namespace System.Data.SqlServerCe
 			}
 			sql = s_Length.Replace(sql, "LENGTH(");
 			sql = s_TextConcat.Replace(sql, "$1 ||");
-			if (Regex.IsMatch(sql, @"^\s*(CREATE|ALTER)\s+TABLE\b", RegexOptions.IgnoreCase))
-			{
-				// SQL Compact compares and sorts text without regard to case; SQLite does so for columns declared NOCASE.
-				sql = s_TextColumn.Replace(sql, "$1 COLLATE NOCASE");
-			}
 			return s_Identity.Replace(sql, "INTEGER PRIMARY KEY AUTOINCREMENT");
 		}
 
