@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization;
 
 using Torlalor.LorvoRix.Common.Exceptions;
-using Torlalor.LorvoRix.Common.Filters;
 
 namespace Torlalor.LorvoRix.Common.Connections
 {

@@ -1031,9 +1031,7 @@ namespace Torlalor.LorvoRix.Common.Connections
         {
             get
             {
-                // Double-checked creation under a named-less Mutex. The mutex is never released,
-                // so a second thread that reaches WaitOne while the instance is still null stays
-                // blocked.
+                // Double-checked creation under a named-less Mutex.
                 if (uniqueInstance == null)
                 {
                     if (instanceMutex.WaitOne())
@@ -1042,6 +1040,7 @@ namespace Torlalor.LorvoRix.Common.Connections
                         {
                             uniqueInstance = new ConnectionManager();
                         }
+                        instanceMutex.ReleaseMutex();
                     }
                 }
 
@@ -1337,7 +1336,7 @@ namespace Torlalor.LorvoRix.Common.Connections
             try
             {
                 IntPtr pointer;
-                int currentOffset;
+                long currentOffset;
                 InstalledDeviceInformation devices;
 
                 sbyte iSize = NativeMethods.RetrieveInstalledDevices(out pointer);
@@ -1361,9 +1360,8 @@ namespace Torlalor.LorvoRix.Common.Connections
                     // of 786 bytes per entry. For example, entry 2 is read at the base address
                     // plus 1572. The stride must match the native size of
                     // InstalledDeviceInformation, or every entry after the first is read from the
-                    // wrong place. The address goes through ToInt32, so it is truncated to 32
-                    // bits.
-                    currentOffset = pointer.ToInt32();
+                    // wrong place.
+                    currentOffset = pointer.ToInt64();
                     IntPtr pNext = new System.IntPtr(currentOffset);
                     for (int count = 0; count < iSize; count++)
                     {

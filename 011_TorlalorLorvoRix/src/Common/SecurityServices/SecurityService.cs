@@ -18,7 +18,7 @@ namespace Torlalor.LorvoRix.Common.SecurityServices
         public FileNotFoundException() : this(string.Empty, null) { }
         public FileNotFoundException(Exception innerException) : this(string.Empty, innerException) { }
         public FileNotFoundException(string message) : this(message, null) { }
-        public FileNotFoundException(string message, Exception innerException) { }
+        public FileNotFoundException(string message, Exception innerException) : base(message, innerException) { }
     }
 
     /// <summary>
@@ -29,7 +29,7 @@ namespace Torlalor.LorvoRix.Common.SecurityServices
         public CrcNotFoundException() : this(string.Empty, null) { }
         public CrcNotFoundException(Exception innerException) : this(string.Empty, innerException) { }
         public CrcNotFoundException(string message) : this(message, null) { }
-        public CrcNotFoundException(string message, Exception innerException) { }
+        public CrcNotFoundException(string message, Exception innerException) : base(message, innerException) { }
     }
 
     /// <summary>
