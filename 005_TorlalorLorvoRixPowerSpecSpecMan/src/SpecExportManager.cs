@@ -748,9 +748,8 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
             string fileAppend = string.Empty;
             bool doCSV = false;
 
-            // Splits only on backslashes, so a path with forward slashes is treated as a bare file
-            // name.
-            string[] values = fileName.Split('\\');
+            // Splits on either separator; the parts are joined with backslashes.
+            string[] values = fileName.Split('\\', '/');
             filePath = values[0];
             for (int i = 1; i < values.Length - 1; i++)
             {
@@ -831,12 +830,12 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
 
 
         /// <summary>
-        /// Returns the part before the last backslash, e.g. "C:\d\f.par" gives "C:\d"; a name with
-        /// no backslash returns itself.
+        /// Returns the part before the last separator, e.g. "C:\d\f.par" gives "C:\d"; a name with
+        /// no separator returns itself.
         /// </summary>
         private string GetFilePath(string fileName)
         {
-            string[] values = fileName.Split('\\');
+            string[] values = fileName.Split('\\', '/');
             string filePath = values[0];
             for (int i = 1; i < values.Length - 1; i++)
             {
