@@ -84,7 +84,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 			// name that exists in the connected database.
 			SqlCeCommand comm = new SqlCeCommand( "SELECT COUNT(*) FROM " +
 				tableName + " WHERE Type & " + 
-				(int)SupportedTypes.AfterTreatmentSupport + " > 0" );
+				(int)ParameterTypes.AfterTreatment + " > 0" );
 			comm.CommandType = System.Data.CommandType.Text;
 			comm.Connection = connection;
 
@@ -110,7 +110,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 			comm.CommandText = "SELECT Ecm_System_Name, System_Name_ID, " +
 				"Length, Scale, Operation_Flags, Unit_Name, Precision FROM " + 
 				tableName;
-			comm.CommandText += " WHERE Type & " + (int)SupportedTypes.AfterTreatmentSupport +
+			comm.CommandText += " WHERE Type & " + (int)ParameterTypes.AfterTreatment +
 				" > 0";
 			reader = comm.ExecuteResultSet( ResultSetOptions.Scrollable );
 

@@ -3,9 +3,7 @@ using System.Data.Common;
 using System.Resources;
 
 using Torlalor.LorvoRix.Common.EcmDataManagement;
-using Torlalor.LorvoRix.Common.ExceptionManager;
 using Torlalor.LorvoRix.Common.Logging;
-using Torlalor.LorvoRix.Common.LicenseManager;
 
 namespace Torlalor.LorvoRix.Common.EcmDataManagement
 {

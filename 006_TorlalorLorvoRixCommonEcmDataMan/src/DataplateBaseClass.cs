@@ -84,7 +84,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 			// The table name is joined straight into the SQL text, so it must name an existing
 			// table.
 			SqlCeCommand comm = new SqlCeCommand( "SELECT COUNT(*) FROM " +
-				tableName + " WHERE Type & " + (int)SupportedTypes.DataplateSupport +
+				tableName + " WHERE Type & " + (int)ParameterTypes.Dataplate +
 				" > 0" );
 			comm.CommandType = System.Data.CommandType.Text;
 			comm.Connection = connection;
@@ -102,7 +102,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 
 			comm.CommandText = "SELECT Ecm_System_Name, System_Name_ID, Min, Max, Operation_Flags, Audit_Bit FROM " +
 				tableName;
-			comm.CommandText += " WHERE Type & " + (int)SupportedTypes.DataplateSupport + " > 0";
+			comm.CommandText += " WHERE Type & " + (int)ParameterTypes.Dataplate + " > 0";
 			reader = comm.ExecuteResultSet( ResultSetOptions.Scrollable );
 
 			while( reader.Read() )

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Torlalor.LorvoRix.Common.EcmDataManagement.Librarian;
+using Librarian = Torlalor.LorvoRix.Common.EcmDataManagement;
 using MultilingualFramework.ViewModels;
 using System.Resources;
 using System.Windows;

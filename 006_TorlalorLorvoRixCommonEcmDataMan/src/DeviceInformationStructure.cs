@@ -1,16 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using Torlalor.ApplicationUser.Common;
-using Torlalor.Common.DataManagement;
-using Torlalor.DataBridge;
-using Torlalor.ExpectedValue.Common;
-using Torlalor.ExpectedValue.Common.DataManagement;
-using Torlalor.LorvoRix.Common.EcmDataManagement.DataManagement;
 using Torlalor.LorvoRix.Common.EcmDataManagement.Manager;
-using Torlalor.Logging;
-using Torlalor.Logging.Common;
-using Torlalor.UnitConversion.Common;
-using Torlalor.VehicleConfiguration.Common.VehicleHardwareManagement;
 using EcmIdEnum = Torlalor.LorvoRix.Common.EcmDataManagement.EcmId;
 using ProductIdEnum = Torlalor.LorvoRix.Common.EcmDataManagement.ProductId;
 

@@ -1,8 +1,7 @@
 using System;
 using System.ComponentModel;
-using Torlalor.LorvoRix.Common.EcmDataManagement.Core1;
 using Torlalor.LorvoRix.Common.EcmDataManagement.Core2;
-using Torlalor.LorvoRix.Common.EcmDataManagement.Librarian;
+using Librarian = Torlalor.LorvoRix.Common.EcmDataManagement;
 using Torlalor.LorvoRix.Common.Logging;
 using System.Resources;
 

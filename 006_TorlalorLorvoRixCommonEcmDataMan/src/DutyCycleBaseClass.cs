@@ -81,7 +81,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 			// table.
 			SqlCeCommand comm = new SqlCeCommand( "SELECT COUNT(*) FROM " +
 				tableName + " WHERE Type & " + 
-				(int)SupportedTypes.DutyCycleSupport + " > 0" );
+				(int)ParameterTypes.DutyCycle + " > 0" );
 			comm.CommandType = System.Data.CommandType.Text;
 			comm.Connection = connection;
 
@@ -105,7 +105,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 			comm.CommandText = "SELECT Ecm_System_Name, System_Name_ID, " +
 				"Length, Scale, Operation_Flags, Unit_Name, Precision FROM " + 
 				tableName;
-			comm.CommandText += " WHERE Type & " + (int)SupportedTypes.DutyCycleSupport +
+			comm.CommandText += " WHERE Type & " + (int)ParameterTypes.DutyCycle +
 				" > 0";
 			reader = comm.ExecuteResultSet( ResultSetOptions.Scrollable );
 

@@ -1,9 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using Torlalor.LorvoRix.Common.ConnectionManager;
-using Torlalor.LorvoRix.Common.ExceptionManager;
-using Torlalor.LorvoRix.Common.LicenseManager;
-using Torlalor.LorvoRix.Common.LoggingManager;
 using Torlalor.LorvoRix.Common.UnitConversionManager;
 
 

@@ -506,7 +506,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 				if (File.Exists(comLibFileName))
 				{
 					result = "Data Source=" + comLibFileName + ";Max Database Size=4091;" +
-								  LicenseManager.RetrieveServerInfo(PowerspecStringType.ECM_EDIT_CONNECT_OPTIONS);
+								  Licensing.LicenseManager.RetrieveServerInfo(PowerspecStringType.ECM_EDIT_CONNECT_OPTIONS);
 				}
 				else
 				{

@@ -1,7 +1,6 @@
 namespace Torlalor.LorvoRix.Common.EcmDataManagement
 {
     using Torlalor.LorvoRix.Common.Connections;
-    using Torlalor.LorvoRix.Common.ExceptionManagement;
     using Torlalor.LorvoRix.Common.Licensing;
     using Torlalor.LorvoRix.Common.Logging;
     using MultilingualFramework.ViewModels;
@@ -497,8 +496,8 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 
             // The read and write wrappers are built even when m_Library is null, so ReadData and
             // WriteData are replaced before the exception below is thrown.
-            this.ReadData = new ReadEcmData(this.m_Library);
-            this.WriteData = new WriteEcmData(this.m_Library);
+            this.m_ReadEcmData = new ReadEcmData(this.m_Library);
+            this.m_WriteEcmData = new WriteEcmData(this.m_Library);
             // Only the CELECT (ECMC with C94) path and the CORE2 path keep the feature table they
             // already had. Every other module, including the unmatched ones, gets a fresh
             // CoreFeatureTable.
@@ -773,12 +772,12 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                     {
                         // Create the read ecm data which will be used to query calibration version and product id.There is no need to keep this instance.
                         // This instance is recreated.
-                        this.ReadData = new ReadEcmData(new Torlalor.LorvoRix.Common.EcmDataManagement.Core2.Librarian(0, EcmId.CORE2, ProductId.ISM_BAB));
+                        this.m_ReadEcmData = new ReadEcmData(new Torlalor.LorvoRix.Common.EcmDataManagement.Core2.Librarian(0, EcmId.CORE2, ProductId.ISM_BAB));
                         this.ReadData.ClientId = (byte)ipclClientId;
                     }
                     else
                     {
-                        this.ReadData = new ReadEcmData(new Torlalor.LorvoRix.Common.EcmDataManagement.ApexDelta.Librarian(
+                        this.m_ReadEcmData = new ReadEcmData(new Torlalor.LorvoRix.Common.EcmDataManagement.ApexDelta.Librarian(
                             0,
                             EcmId.CM570,
                             ProductId.ISX_APX));
@@ -909,7 +908,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                     // The client id is set again because SelectEcmLibrary replaced ReadData and
                     // WriteData with fresh instances.
                     this.ReadData.ClientId = (byte)ipclClientId;
-                    this.WriteData.ClientId = this.ReadData.ClientId;
+                    this.m_WriteEcmData.ClientId = this.ReadData.ClientId;
 
                     // Get the general ECM information
                     try

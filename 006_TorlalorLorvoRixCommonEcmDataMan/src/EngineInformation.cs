@@ -148,6 +148,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
         RoadRelay4 = 0x5234,
         RoadRelay5 = 0x5235,
         VirtualEcm = 0x7999,
+        TestBench_446 = 0x0446,
     }
 
     public enum EcmPermission
@@ -168,6 +169,8 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
         LORVATRO,
         All,
         XCEC,
+        Torlalor_USA,
+        FCSA = BFCEC,
     }
 
     public enum FaultType
@@ -428,6 +431,8 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
         South_Pacific,
         South_Africa,
         US_Canada,
+        Hang = East_Asia,
+        Latin_America = South_America,
     }
 
     /// <summary>
@@ -561,6 +566,26 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
         /// int base type.
         /// </summary>
         SpecialRangeDependancy = 0x40000000,
+        // Other names the code uses for the bits above: the same meaning shares one value.
+        ReadWithAlternateTis = AlternateTisAvailable,
+        Set = AlternateTisAvailable,
+        NoUI = AlternateTisAvailable,
+        FileBasedSupport = InFile,
+        NotFeature = NotInFeatureTable,
+        AttemptReadOnly = VerificationError,
+        IsDriverIDArrayPresent = Array,
+        SetValues = WriteToEcm,
+        ToolUpdate = WriteToEcm,
+        APPLY_CHILDREN2 = WriteToEcm,
+        // The flag values the special functions compare with for "calculate" and "message only".
+        APPLY_NEW_VALUE = NoVerification,
+        OP_CHECK = 0xABBA,
+        APPLY_AM_INITIAL = 0xABBA,
+        // RoadRelay rows selected by the Type column, which holds ParameterTypes bits.
+        SuddenDecel = ParameterTypes.SuddenDecel,
+        PeriodicRead = ParameterTypes.Trim,
+        IsNonUIScalingStaticArray = ParameterTypes.Trim,
+        TripRead = ParameterTypes.Trip,
     }
 
     [Flags]
@@ -689,6 +714,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
         MaxTable = 0x08,
         ToolOptions = 0x10,
         MultiplexOption = 0x20,
+        PreserveCachedDSPByte0 = 0x40,
     }
 
     public enum ReadType

@@ -83,7 +83,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 			// table.
 			SqlCeCommand comm = new SqlCeCommand( "SELECT COUNT(*) FROM " +
 				tableName + " WHERE Type & " +
-				(int)SupportedTypes.FeatureSupport + " > 0" );
+				(int)ParameterTypes.Feature + " > 0" );
 			comm.CommandType = System.Data.CommandType.Text;
 			comm.Connection = connection;
 
@@ -106,7 +106,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 			// the other record tables.
 			comm.CommandText = "SELECT Ecm_System_Name, System_Name_ID, Operation_Flags, Dependencies, Scale, Audit_Bit FROM " +
 				tableName;
-			comm.CommandText += " WHERE Type & " + (int)SupportedTypes.FeatureSupport + " > 0";
+			comm.CommandText += " WHERE Type & " + (int)ParameterTypes.Feature + " > 0";
 			reader = comm.ExecuteResultSet( ResultSetOptions.Scrollable );
 
 			while( reader.Read() )

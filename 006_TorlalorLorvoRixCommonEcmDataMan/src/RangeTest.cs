@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Torlalor.LorvoRix.Common.EcmManager;
 using Torlalor.LorvoRix.Common.UnitConversionManager;
 using System.Resources;
 using System.Reflection;
@@ -66,7 +65,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
         /// </summary>
         public RangeTest()
         {
-            this.iLibrary = EcmManager.EcmManager.Instance.LibraryInterface;
+            this.iLibrary = EcmManager.Instance.LibraryInterface;
         }
 
         #endregion
@@ -522,7 +521,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                         //English to Metric handling
                         if (DeviceManager.DisplayEnglishUnits)
                         {
-                            if (EcmManager.EcmManager.Instance.DeviceInfo.EcmId == 22616)
+                            if (EcmManager.Instance.DeviceInfo.EcmId == 22616)
                             {
                                 ValueUnitStructure res = UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(
                                 trimRecord.Units, trimRecord.Minimum);
@@ -532,7 +531,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 
                         else if (!DeviceManager.DisplayEnglishUnits)
                         {
-                            if (EcmManager.EcmManager.Instance.DeviceInfo.EcmId != 22616)
+                            if (EcmManager.Instance.DeviceInfo.EcmId != 22616)
                             {
                                 ValueUnitStructure res = UnitConversionManager.UnitConversionManager.Instance.ConvertFromEnglishToMetric(
                                 trimRecord.Units, trimRecord.Minimum);
@@ -555,7 +554,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                         //English to Metric handling
                         if (DeviceManager.DisplayEnglishUnits)
                         {
-                            if (EcmManager.EcmManager.Instance.DeviceInfo.EcmId == 22616)
+                            if (EcmManager.Instance.DeviceInfo.EcmId == 22616)
                             {
                                 ValueUnitStructure res = UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(
                                 trimRecord.Units, detTrimRecord.NewValue);
@@ -565,7 +564,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 
                         else if (!DeviceManager.DisplayEnglishUnits)
                         {
-                            if (EcmManager.EcmManager.Instance.DeviceInfo.EcmId != 22616)
+                            if (EcmManager.Instance.DeviceInfo.EcmId != 22616)
                             {
                                 ValueUnitStructure res = UnitConversionManager.UnitConversionManager.Instance.ConvertFromEnglishToMetric(
                                 trimRecord.Units, detTrimRecord.NewValue);
@@ -584,7 +583,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                     //English to Metric handling
                     if (DeviceManager.DisplayEnglishUnits)
                     {
-                        if (EcmManager.EcmManager.Instance.DeviceInfo.EcmId == 22616)
+                        if (EcmManager.Instance.DeviceInfo.EcmId == 22616)
                         {
                             ValueUnitStructure res = UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(
                             trimRecord.Units, trimRecord.Minimum);
@@ -594,7 +593,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 
                     else if (!DeviceManager.DisplayEnglishUnits)
                     {
-                        if (EcmManager.EcmManager.Instance.DeviceInfo.EcmId != 22616)
+                        if (EcmManager.Instance.DeviceInfo.EcmId != 22616)
                         {
                             ValueUnitStructure res = UnitConversionManager.UnitConversionManager.Instance.ConvertFromEnglishToMetric(
                             trimRecord.Units, trimRecord.Minimum);
@@ -636,7 +635,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                         //English to Metric handling
                         if (DeviceManager.DisplayEnglishUnits)
                         {
-                            if (EcmManager.EcmManager.Instance.DeviceInfo.EcmId == 22616)
+                            if (EcmManager.Instance.DeviceInfo.EcmId == 22616)
                             {
                                 ValueUnitStructure res = UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(
                                 trimRecord.Units, trimRecord.Maximum);
@@ -646,7 +645,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 
                         else if (!DeviceManager.DisplayEnglishUnits)
                         {
-                            if (EcmManager.EcmManager.Instance.DeviceInfo.EcmId != 22616)
+                            if (EcmManager.Instance.DeviceInfo.EcmId != 22616)
                             {
                                 ValueUnitStructure res = UnitConversionManager.UnitConversionManager.Instance.ConvertFromEnglishToMetric(
                                 trimRecord.Units, trimRecord.Maximum);
@@ -665,7 +664,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                         //English to Metric handling
                         if (DeviceManager.DisplayEnglishUnits)
                         {
-                            if (EcmManager.EcmManager.Instance.DeviceInfo.EcmId == 22616)
+                            if (EcmManager.Instance.DeviceInfo.EcmId == 22616)
                             {
                                 ValueUnitStructure res = UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(
                                 trimRecord.Units, detTrimRecord.NewValue);
@@ -675,7 +674,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 
                         else if (!DeviceManager.DisplayEnglishUnits)
                         {
-                            if (EcmManager.EcmManager.Instance.DeviceInfo.EcmId != 22616)
+                            if (EcmManager.Instance.DeviceInfo.EcmId != 22616)
                             {
                                 ValueUnitStructure res = UnitConversionManager.UnitConversionManager.Instance.ConvertFromEnglishToMetric(
                                 trimRecord.Units, detTrimRecord.NewValue);
@@ -694,7 +693,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                     //English to Metric handling
                     if (DeviceManager.DisplayEnglishUnits)
                     {
-                        if (EcmManager.EcmManager.Instance.DeviceInfo.EcmId == 22616)
+                        if (EcmManager.Instance.DeviceInfo.EcmId == 22616)
                         {
                             ValueUnitStructure res = UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(
                             trimRecord.Units, trimRecord.Maximum);
@@ -704,7 +703,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 
                     else if (!DeviceManager.DisplayEnglishUnits)
                     {
-                        if (EcmManager.EcmManager.Instance.DeviceInfo.EcmId != 22616)
+                        if (EcmManager.Instance.DeviceInfo.EcmId != 22616)
                         {
                             ValueUnitStructure res = UnitConversionManager.UnitConversionManager.Instance.ConvertFromEnglishToMetric(
                             trimRecord.Units, trimRecord.Maximum);

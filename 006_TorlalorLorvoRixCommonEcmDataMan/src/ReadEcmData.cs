@@ -6,13 +6,9 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
-using Torlalor.LorvoRix.Common.Connection;
 using Torlalor.LorvoRix.Common.Logging;
-using Torlalor.LorvoRix.Common.UnitConversion;
 using Torlalor.LorvoRix.Common.Exceptions;
-using Torlalor.LorvoRix.Common.LicenseManagement;
 using MultilingualFramework.ViewModels;
-using Torlalor.LorvoRix.Common.Features;
 
 namespace Torlalor.LorvoRix.Common.EcmDataManagement
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using Torlalor.LorvoRix.Common.ExceptionManager;
 
 namespace Torlalor.LorvoRix.Common.EcmDataManagement
 {
@@ -54,9 +53,9 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
     public class RoadRelayAuditTrail
     {
         private const int NUMBER_OF_RECORDS = 5;
-        private const ushort CURRENT_RECORD_POINTER = 0x1650;
-        private const ushort AUDIT_TRAIL_RECORD_0 = 0x1650;
-        private const ushort AUDIT_TRAIL_RECORD_1 = 0x1651;
+        private const short CURRENT_RECORD_POINTER = 0x1650;
+        private const short AUDIT_TRAIL_RECORD_0 = 0x1650;
+        private const short AUDIT_TRAIL_RECORD_1 = 0x1651;
 
         private ReadEcmData m_ReadRRData;
         private AuditTrailRecordStructure[] m_AuditTrailRecords;

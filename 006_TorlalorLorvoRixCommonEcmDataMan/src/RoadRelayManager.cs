@@ -1,5 +1,3 @@
-using Torlalor.LorvoRix.Common.AppSettings;
-using Torlalor.LorvoRix.Common.CommonClasses;
 using Torlalor.LorvoRix.Common.Connections;
 using Torlalor.LorvoRix.Common.EcmDataManagement.RoadRelay4;
 using Torlalor.LorvoRix.Common.EcmDataManagement.RoadRelay5;

@@ -9,6 +9,12 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
     /// </summary>
     public struct TrimStructure
     {
+        public enum Error
+        {
+            Warning_Could_Not_Be_Fixed = 2,
+            Error_Parameter_Value_Not_Allowed = 957,
+        }
+
         private string m_EcmSystemName;
         private SystemName m_SystemNameId;
         private short m_Length;

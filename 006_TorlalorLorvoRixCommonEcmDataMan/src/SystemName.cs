@@ -14,6 +14,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
       /// zero read back therefore means no identifier was set rather than a real setting.
       /// </summary>
       None = 0,
+      UnknownParameter = None,
       /// <summary>
       /// Enum.ToString and Enum.Parse use the member names exactly as written, underscores and
       /// spelling included. Renaming a member changes any text produced from it, and Parse would

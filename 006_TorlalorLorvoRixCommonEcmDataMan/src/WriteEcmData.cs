@@ -3,11 +3,12 @@ using System.Collections.Generic;
 using System.Data.SqlServerCe;
 using System.Text;
 using Torlalor.LorvoRix.Common.Exceptions;
-using Torlalor.LorvoRix.Common.IPCL;
 using Torlalor.LorvoRix.Common.Logging;
 using Torlalor.LorvoRix.Common.Connections;
 using MultilingualFramework.ViewModels;
-using Torlalor.LorvoRix.Common.UnitConversion;
+using RangeLimitTypes = Torlalor.LorvoRix.Common.EcmDataManagement.RangeTypes;
+using UIOperationTypes = Torlalor.LorvoRix.Common.EcmDataManagement.OperationTypes;
+using SystemOperationTypes = Torlalor.LorvoRix.Common.EcmDataManagement.OperationTypes;
 
 
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Torlalor.LorvoRix.Common.LogManagement;
 
 namespace Torlalor.LorvoRix.Common.EcmDataManagement.ApexDelta
 {

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Torlalor.LorvoRix.Common.EcmDataManagement;
-using Torlalor.LorvoRix.Common.LogManagement;
-using Torlalor.LorvoRix.Common.ResourceManagement;
-using Helper_Functions;
 
 namespace Torlalor.LorvoRix.Common.EcmDataManagement.ApexDelta
 {
@@ -62,7 +59,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.ApexDelta
             ppSelection = (ushort)(1 << (ushort)ppSelectionRec.NewValue);
             if ((ppSelection & ppAvailability) == 0)
             {
-                ppSelectionRec.ErrorCode = (uint)TrimStructure.Error.Error_Parameter_Value_Not_Allowed;
+                ppSelectionRec.ErrorCode = (int)TrimStructure.Error.Error_Parameter_Value_Not_Allowed;
                 ppSelectionRec.ErrorMessage = ppSelectionRec.ErrorMessage.Remove(0, ppSelectionRec.ErrorMessage.Length);
                 ppSelectionRec.ErrorMessage += "Rating Selection is either not available or is blocked.";
                 ppSelectionRec.NewValue = ppSelectionRec.OldValue;
@@ -86,7 +83,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.ApexDelta
             // if the upper limit passes.
             if (upperLimitBP < hsgRate.NewValue)
             {
-                hsgRate.ErrorCode = (uint)TrimStructure.Error.Warning_Could_Not_Be_Fixed;
+                hsgRate.ErrorCode = (int)TrimStructure.Error.Warning_Could_Not_Be_Fixed;
                 hsgRate.ErrorMessage = hsgRate.ErrorMessage.Remove(0, hsgRate.ErrorMessage.Length);
                 hsgRate.ErrorMessage += hsgRate.EcmSystemName;
                 hsgRate.ErrorMessage += " must be less than or equal to ";
@@ -96,7 +93,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.ApexDelta
             }
             else if (hsgRate.NewValue < lowerLimitBP)
             {
-                hsgRate.ErrorCode = (uint)TrimStructure.Error.Warning_Could_Not_Be_Fixed;
+                hsgRate.ErrorCode = (int)TrimStructure.Error.Warning_Could_Not_Be_Fixed;
                 hsgRate.ErrorMessage = hsgRate.ErrorMessage.Remove(0, hsgRate.ErrorMessage.Length);
                 hsgRate.ErrorMessage += hsgRate.EcmSystemName;
                 hsgRate.ErrorMessage += " must be greater than or equal to ";

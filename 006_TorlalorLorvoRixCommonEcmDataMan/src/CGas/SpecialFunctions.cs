@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Torlalor.LorvoRix.Common.LogManagement;
-using Helper_Functions;
 
 namespace Torlalor.LorvoRix.Common.EcmDataManagement.CGas
 {
@@ -60,7 +58,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.CGas
                 // the global maximum.
                 if (param_speed_liimt.NewValue > glob_max_speed_limit.NewValue)
                 {
-                    param_speed_liimt.ErrorCode = (uint)TrimStructure.Error.Warning_Could_Not_Be_Fixed;
+                    param_speed_liimt.ErrorCode = (int)TrimStructure.Error.Warning_Could_Not_Be_Fixed;
                     // Clears any earlier message so the record carries only this one.
                     param_speed_liimt.ErrorMessage = param_speed_liimt.ErrorMessage.Remove(0, param_speed_liimt.ErrorMessage.Length);
                     param_speed_liimt.ErrorMessage += "Accelerator Max Vehicle Speed (10000) must be less than or equal to Global Max Vehicle Speed (13590)";
@@ -96,7 +94,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.CGas
                 // Equal values pass here too, although the message text says "less than".
                 if (param_speed_liimt.NewValue > glob_max_speed_limit.NewValue)
                 {
-                    param_speed_liimt.ErrorCode = (uint)TrimStructure.Error.Warning_Could_Not_Be_Fixed;
+                    param_speed_liimt.ErrorCode = (int)TrimStructure.Error.Warning_Could_Not_Be_Fixed;
                     param_speed_liimt.ErrorMessage = param_speed_liimt.ErrorMessage.Remove(0, param_speed_liimt.ErrorMessage.Length);
                     param_speed_liimt.ErrorMessage += "Cruise Control Max Vehicle Speed (10090) must be less than Global Max Vehicle Speed (13590)";
                     param_speed_liimt.NewValue = glob_max_speed_limit.NewValue;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Torlalor.LorvoRix.Common.LogManagement;
 
 namespace Torlalor.LorvoRix.Common.EcmDataManagement.CelectPlus
 {

@@ -1,7 +1,5 @@
 using System.Linq;
-using Helper_Functions;
    
-using Torlalor.LorvoRix.Common.ResourceManagement;
 
 namespace Torlalor.LorvoRix.Common.EcmDataManagement.CelectPlus
 {

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Torlalor.LorvoRix.Common.Enums;
 using Torlalor.LorvoRix.Common.Logging;
-using Torlalor.LorvoRix.Common.EcmDataManagement.PasswordDetails;
 
 namespace Torlalor.LorvoRix.Common.EcmDataManagement.Core2
 {

@@ -1,10 +1,6 @@
 using System.Data.SqlServerCe;
 using System.Linq;
-using Torlalor.ECMObjects;
-using Torlalor.Logging;
 using System.Windows.Forms;
-using Torlalor.LorvoRix.Common.EcmDataManagement.DataConfiguration;
-using Torlalor.LorvoRix.Common.EcmDataManagement.SettingsConfiguration;
 
 namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 {

@@ -1,4 +1,3 @@
-using Torlalor.ECMObjects;
 
 
 namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2

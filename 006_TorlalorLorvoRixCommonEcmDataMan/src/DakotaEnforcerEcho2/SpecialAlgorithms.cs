@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Torlalor.ECMObjects;
 
 
 namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2

@@ -2,7 +2,6 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 {
 	using System;
 	using System.Collections.Generic;
-	using Torlalor.LorvoRix.Common.LibraryManager.Interface;
 
 	/// <summary>
 	/// Class for accessing special functions
@@ -209,7 +208,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 				// clamped down to the global maximum, and the method reports false.
 				if (trimMaxRoadSpeedTrim.NewValue > trimGlobalMaximumRoadSpeed.NewValue)
 				{
-					trimMaxRoadSpeedTrim.ErrorCode = (long) ErrorCodes.NumericOutOfRange;
+					trimMaxRoadSpeedTrim.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 					// Remove(0, Length) empties the existing message so that only this rule's text
 					// remains after the append. The same pattern is used in every handler.
 					trimMaxRoadSpeedTrim.ErrorMessage = trimMaxRoadSpeedTrim.ErrorMessage.Remove(0, trimMaxRoadSpeedTrim.ErrorMessage.Length);
@@ -242,7 +241,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 				// and the method returns false.
 				if (trimCruiseMaxRoadSpeedTrim.NewValue > trimGlobalMaximumRoadSpeed.NewValue)
 				{
-					trimCruiseMaxRoadSpeedTrim.ErrorCode = (long) ErrorCodes.NumericOutOfRange;
+					trimCruiseMaxRoadSpeedTrim.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 					trimCruiseMaxRoadSpeedTrim.ErrorMessage = trimCruiseMaxRoadSpeedTrim.ErrorMessage.Remove(0, trimCruiseMaxRoadSpeedTrim.ErrorMessage.Length);
 					trimCruiseMaxRoadSpeedTrim.ErrorMessage += "Cruise Control Max Vehicle Speed (10090) must be less than Global Max Vehicle Speed (13590)";
 					trimCruiseMaxRoadSpeedTrim.NewValue = trimGlobalMaximumRoadSpeed.NewValue;
@@ -273,7 +272,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 				if (!(trimTopGearRatio.NewValue < trimGearDownGearRatio.NewValue))
 				{
 					trimTopGearRatio.NewValue = trimTopGearRatio.OldValue;
-					trimTopGearRatio.ErrorCode = (long) ErrorCodes.NumericOutOfRange;
+					trimTopGearRatio.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 					trimTopGearRatio.ErrorMessage = trimTopGearRatio.ErrorMessage.Remove(0, trimTopGearRatio.ErrorMessage.Length);
 					trimTopGearRatio.ErrorMessage += "Transmission Top Gear Ratio (10300) must be less than One Gear Down Ratio (11340).";
 					Library.TrimData.SetTrimRecord(trimTopGearRatio);
@@ -302,7 +301,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 				if (!(trimTopGearRatio.NewValue < trimGearDownGearRatio.NewValue))
 				{
 					trimGearDownGearRatio.NewValue = trimGearDownGearRatio.OldValue;
-					trimGearDownGearRatio.ErrorCode = (long) ErrorCodes.NumericOutOfRange;
+					trimGearDownGearRatio.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 					trimGearDownGearRatio.ErrorMessage = trimGearDownGearRatio.ErrorMessage.Remove(0, trimGearDownGearRatio.ErrorMessage.Length);
 					trimGearDownGearRatio.ErrorMessage += "Transmission Gear Down Gear Ratio (11340) must be greater than Transmission Top Gear Ratio (10300).";
 					Library.TrimData.SetTrimRecord(trimGearDownGearRatio);
@@ -330,7 +329,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 				// false.
 				if (trimMinEngBrakeCcSpeedDelta.NewValue >= trimMaxBrakeCcSpeedDelta.NewValue)
 				{
-					trimMaxBrakeCcSpeedDelta.ErrorCode = (long) ErrorCodes.NumericOutOfRange;
+					trimMaxBrakeCcSpeedDelta.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 					trimMaxBrakeCcSpeedDelta.ErrorMessage = trimMaxBrakeCcSpeedDelta.ErrorMessage.Remove(0, trimMaxBrakeCcSpeedDelta.ErrorMessage.Length);
 					trimMaxBrakeCcSpeedDelta.ErrorMessage += "Cruise Control Speed Delta for Max Brake (12410) must be greater than Cruise Control Speed Delta for Min Engine Brake (12420)";
 					trimMaxBrakeCcSpeedDelta.NewValue = trimMinEngBrakeCcSpeedDelta.NewValue + 1.0;
@@ -363,7 +362,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 				// or more is set to 25.
 				if (!(trimPtoMaxRoadSpeed.NewValue < trimCruiseMinRoadSpeed.NewValue - trimCruiseRsgGain.OldValue))
 				{
-					trimPtoMaxRoadSpeed.ErrorCode = (long) ErrorCodes.NumericOutOfRange;
+					trimPtoMaxRoadSpeed.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 					trimPtoMaxRoadSpeed.ErrorMessage = trimPtoMaxRoadSpeed.ErrorMessage.Remove(0, trimPtoMaxRoadSpeed.ErrorMessage.Length);
 					trimPtoMaxRoadSpeed.ErrorMessage += "PTO Maximum Vehicle Speed (11570) must be less than Cruise Min Road Speed (11573) - PTO Cruise MPH Buffer";
 					trimPtoMaxRoadSpeed.NewValue = trimCruiseMinRoadSpeed.NewValue - trimCruiseRsgGain.OldValue;
@@ -375,7 +374,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 				// produced.
 				if ((vss.NewValue == 4) && (trimPtoMaxRoadSpeed.NewValue > 2))
 				{
-					trimPtoMaxRoadSpeed.ErrorCode = (long) ErrorCodes.NumericOutOfRange;
+					trimPtoMaxRoadSpeed.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 					trimPtoMaxRoadSpeed.ErrorMessage = trimPtoMaxRoadSpeed.ErrorMessage.Remove(0, trimPtoMaxRoadSpeed.ErrorMessage.Length);
 					trimPtoMaxRoadSpeed.ErrorMessage += "PTO Maximum Vehicle Speed (11570) must be less than 2 MPH when Transmission Type (11410) is set to Automated Without Clutch(4)";
 					trimPtoMaxRoadSpeed.NewValue = 2.0;
@@ -406,7 +405,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 				if ((trimSwitchPresent.NewValue == 0) && (trimAxleRatioHigh.NewValue != trimAxleRatioLow.NewValue))
 				{
 					trimAxleRatioHigh.NewValue = trimAxleRatioLow.NewValue;
-					trimAxleRatioHigh.ErrorCode = (long) ErrorCodes.EcmTrimDisabled;
+					trimAxleRatioHigh.ErrorCode = (int)ErrorCodes.EcmTrimDisabled;
 					trimAxleRatioHigh.ErrorMessage = trimAxleRatioHigh.ErrorMessage.Remove(0, trimAxleRatioHigh.ErrorMessage.Length);
 					trimAxleRatioHigh.ErrorMessage += "If Rear Axle (22051) is not two speed then Rear Axle Ratio High (12800) = Rear Axle Ratio Low (10050).";
 					Library.TrimData.SetTrimRecord(trimAxleRatioHigh);
@@ -443,7 +442,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 				// even after the correction.
 				if (trimGearDownHeavyLoadSpeed.NewValue < LowerLimit)
 				{
-					trimGearDownHeavyLoadSpeed.ErrorCode = (long) ErrorCodes.NumericOutOfRange;
+					trimGearDownHeavyLoadSpeed.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 					trimGearDownHeavyLoadSpeed.ErrorMessage = trimGearDownHeavyLoadSpeed.ErrorMessage.Remove(0, trimGearDownHeavyLoadSpeed.ErrorMessage.Length);
 					trimGearDownHeavyLoadSpeed.ErrorMessage += "Gear-Down Protection Heavy Load Vehicle Speed (11440) must be >= both 11430 and 11440's lower limit.";
 					trimGearDownHeavyLoadSpeed.NewValue = LowerLimit;
@@ -480,7 +479,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 				// is lowered to the limit.
 				if (!(trimGearDownLightLoadSpeed.NewValue <= UpperLimit))
 				{
-					trimGearDownLightLoadSpeed.ErrorCode = (long) ErrorCodes.NumericOutOfRange;
+					trimGearDownLightLoadSpeed.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 					trimGearDownLightLoadSpeed.ErrorMessage = trimGearDownLightLoadSpeed.ErrorMessage.Remove(0, trimGearDownLightLoadSpeed.ErrorMessage.Length);
 					trimGearDownLightLoadSpeed.ErrorMessage += "Gear-Down Protection Light Load Vehicle Speed (11440) must be less than the max of (GD_Gear_Down_High_Load_Speed & Max_Road_Speed_InLower_Gear_Upp_Lim)";
 					trimGearDownLightLoadSpeed.NewValue = UpperLimit;
@@ -511,7 +510,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 				if ((ptpLugbackStatus.NewValue == true) && (ptpUpperGearTorqueLimit.NewValue < ptpIntermediateGearTorqueLimit.NewValue))
 				{
 					ptpIntermediateGearTorqueLimit.NewValue = ptpUpperGearTorqueLimit.NewValue;
-					ptpIntermediateGearTorqueLimit.ErrorCode = (long) ErrorCodes.NumericOutOfRange;
+					ptpIntermediateGearTorqueLimit.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 					ptpIntermediateGearTorqueLimit.ErrorMessage = ptpIntermediateGearTorqueLimit.ErrorMessage.Remove(0, ptpIntermediateGearTorqueLimit.ErrorMessage.Length);
 					ptpIntermediateGearTorqueLimit.ErrorMessage += "PTP Max Torque Allowed by Intermediate Gear Range(12860) must be less than or equal to PTP Max Torque Allowed by Top Gear Range(12310) when PTP Lugback(21791) is enabled";
 					Library.TrimData.SetTrimRecord(ptpIntermediateGearTorqueLimit);
@@ -553,7 +552,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 					// true.
 					if ((trimBestSpeedReward.NewValue + cruiseMaximumRoadSpeed.NewValue) > globalMaximumRoadSpeed.NewValue)
 					{
-						trimBestSpeedReward.ErrorCode = (long) ErrorCodes.NumericOutOfRange;
+						trimBestSpeedReward.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 						trimBestSpeedReward.ErrorMessage = trimBestSpeedReward.ErrorMessage.Remove(0, trimBestSpeedReward.ErrorMessage.Length);
 						trimBestSpeedReward.ErrorMessage += "Best Speed Reward (12120) + Cruise Control Maximum Vehicle Speed (10090) must be less than Global Maximum Road Speed (13590).";
 						trimBestSpeedReward.NewValue = trimBestSpeedReward.OldValue;
@@ -564,7 +563,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 					// value. The message then holds only the accelerator rule.
 					if ((trimBestSpeedReward.NewValue + acceleratorMaximumRoadSpeed.NewValue) > globalMaximumRoadSpeed.NewValue)
 					{
-						trimBestSpeedReward.ErrorCode = (long) ErrorCodes.NumericOutOfRange;
+						trimBestSpeedReward.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 						trimBestSpeedReward.ErrorMessage = trimBestSpeedReward.ErrorMessage.Remove(0, trimBestSpeedReward.ErrorMessage.Length);
 						trimBestSpeedReward.ErrorMessage += "Best Speed Reward (12120) + Accelerator Maximum Road Speed (10000) must be less than Global Maximum Road Speed (13590).";
 						trimBestSpeedReward.NewValue = trimBestSpeedReward.OldValue;
@@ -573,7 +572,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 
 					if ((trimGoodSpeedReward.NewValue + cruiseMaximumRoadSpeed.NewValue) > globalMaximumRoadSpeed.NewValue)
 					{
-						trimGoodSpeedReward.ErrorCode = (long) ErrorCodes.NumericOutOfRange;
+						trimGoodSpeedReward.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 						trimGoodSpeedReward.ErrorMessage = trimGoodSpeedReward.ErrorMessage.Remove(0, trimGoodSpeedReward.ErrorMessage.Length);
 						trimGoodSpeedReward.ErrorMessage += "Good Speed Reward (12130) + Cruise Control Maximum Vehicle Speed (10090) must be less than Global Maximum Road Speed (13590).";
 						trimGoodSpeedReward.NewValue = trimGoodSpeedReward.OldValue;
@@ -582,7 +581,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 
 					if ((trimGoodSpeedReward.NewValue + acceleratorMaximumRoadSpeed.NewValue) > globalMaximumRoadSpeed.NewValue)
 					{
-						trimGoodSpeedReward.ErrorCode = (long) ErrorCodes.NumericOutOfRange;
+						trimGoodSpeedReward.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 						trimGoodSpeedReward.ErrorMessage = trimGoodSpeedReward.ErrorMessage.Remove(0, trimGoodSpeedReward.ErrorMessage.Length);
 						trimGoodSpeedReward.ErrorMessage += "Good Speed Reward (12130) + Accelerator Maximum Road Speed (10000) must be less than Global Maximum Road Speed (13590).";
 						trimGoodSpeedReward.NewValue = trimGoodSpeedReward.OldValue;
@@ -591,7 +590,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 
 					if ((trimExpectedSpeedReward.NewValue + cruiseMaximumRoadSpeed.NewValue) > globalMaximumRoadSpeed.NewValue)
 					{
-						trimExpectedSpeedReward.ErrorCode = (long) ErrorCodes.NumericOutOfRange;
+						trimExpectedSpeedReward.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 						trimExpectedSpeedReward.ErrorMessage = trimExpectedSpeedReward.ErrorMessage.Remove(0, trimExpectedSpeedReward.ErrorMessage.Length);
 						trimExpectedSpeedReward.ErrorMessage += "Expected Speed Reward (12140) + Cruise Control Maximum Vehicle Speed (10090) must be less than Global Maximum Road Speed (13590).";
 						trimExpectedSpeedReward.NewValue = trimExpectedSpeedReward.OldValue;
@@ -600,7 +599,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 
 					if ((trimExpectedSpeedReward.NewValue + acceleratorMaximumRoadSpeed.NewValue) > globalMaximumRoadSpeed.NewValue)
 					{
-						trimExpectedSpeedReward.ErrorCode = (long) ErrorCodes.NumericOutOfRange;
+						trimExpectedSpeedReward.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 						trimExpectedSpeedReward.ErrorMessage = trimExpectedSpeedReward.ErrorMessage.Remove(0, trimExpectedSpeedReward.ErrorMessage.Length);
 						trimExpectedSpeedReward.ErrorMessage += "Expected Speed Reward (12140) + Accelerator Maximum Road Speed (10000) must be less than Global Maximum Road Speed (13590).";
 						trimExpectedSpeedReward.NewValue = trimExpectedSpeedReward.OldValue;
@@ -609,7 +608,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 
 					if ((trimPenaltySpeedReward.NewValue + cruiseMaximumRoadSpeed.NewValue) > globalMaximumRoadSpeed.NewValue)
 					{
-						trimPenaltySpeedReward.ErrorCode = (long) ErrorCodes.NumericOutOfRange;
+						trimPenaltySpeedReward.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 						trimPenaltySpeedReward.ErrorMessage = trimPenaltySpeedReward.ErrorMessage.Remove(0, trimPenaltySpeedReward.ErrorMessage.Length);
 						trimPenaltySpeedReward.ErrorMessage += "Penalty Speed Reward (12150) + Cruise Control Maximum Vehicle Speed (10090) must be less than Global Maximum Road Speed (13590).";
 						trimPenaltySpeedReward.NewValue = trimPenaltySpeedReward.OldValue;
@@ -618,7 +617,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 
 					if ((trimPenaltySpeedReward.NewValue + acceleratorMaximumRoadSpeed.NewValue) > globalMaximumRoadSpeed.NewValue)
 					{
-						trimPenaltySpeedReward.ErrorCode = (long) ErrorCodes.NumericOutOfRange;
+						trimPenaltySpeedReward.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 						trimPenaltySpeedReward.ErrorMessage = trimPenaltySpeedReward.ErrorMessage.Remove(0, trimPenaltySpeedReward.ErrorMessage.Length);
 						trimPenaltySpeedReward.ErrorMessage += "Penalty Speed Reward (12150) + Accelerator Maximum Road Speed (10000) must be less than Global Maximum Road Speed (13590).";
 						trimPenaltySpeedReward.NewValue = trimPenaltySpeedReward.OldValue;
@@ -687,7 +686,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 				if (trimMinRefSpeed.NewValue > trimMaxRefSpeed.NewValue)
 				{
 					trimMinRefSpeed.NewValue = trimMaxRefSpeed.NewValue;
-					trimMinRefSpeed.ErrorCode = (long) ErrorCodes.NumericOutOfRange;
+					trimMinRefSpeed.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 					trimMinRefSpeed.ErrorMessage = trimMinRefSpeed.ErrorMessage.Remove(0, trimMinRefSpeed.ErrorMessage.Length);
 					trimMinRefSpeed.ErrorMessage += "Shift Manager Min Reference Speed (14490) must be less than or equal to Shift Manager Max Reference Speed (14500).";
 					Library.TrimData.SetTrimRecord(trimMinRefSpeed);
@@ -718,7 +717,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 				if (trimPTO_Max_Reference_Speed.NewValue > trimHSGBreakpointSpeedMax.OldValue)
 				{
 					trimPTO_Max_Reference_Speed.NewValue = trimHSGBreakpointSpeedMax.OldValue;
-					trimPTO_Max_Reference_Speed.ErrorCode = (long) ErrorCodes.NumericOutOfRange;
+					trimPTO_Max_Reference_Speed.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 					trimPTO_Max_Reference_Speed.ErrorMessage = trimPTO_Max_Reference_Speed.ErrorMessage.Remove(0, trimPTO_Max_Reference_Speed.ErrorMessage.Length);
 					trimPTO_Max_Reference_Speed.ErrorMessage += "PTO Maximum Reference Speed (10130) must be less than or equal to Tool HSG Breakpoint Speed Maximum.";
 					Library.TrimData.SetTrimRecord(trimPTO_Max_Reference_Speed);
@@ -750,7 +749,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 				// written as 4 either way.
 				if (OCM_Mode.NewValue != 4)
 				{
-					OCM_Mode.ErrorCode = (long) ErrorCodes.NumericOutOfRange;
+					OCM_Mode.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 					OCM_Mode.ErrorMessage = OCM_Mode.ErrorMessage.Remove(0, OCM_Mode.ErrorMessage.Length);
 					OCM_Mode.ErrorMessage += "If Centinal(22071) is Enabled, Maintanence Monitor Mode must be set to CORS(4).";
 				}
@@ -803,10 +802,10 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 				// is written as a feature record and the other as a trim record.
 				tsclutchswitchenable.NewValue = tsclutchswitchenable.OldValue;
 				override_Manual.NewValue = override_Manual.OldValue;
-				tsclutchswitchenable.ErrorCode = (long) ErrorCodes.EcmTrimDisabled;
+				tsclutchswitchenable.ErrorCode = (int)ErrorCodes.EcmTrimDisabled;
 				tsclutchswitchenable.ErrorMessage = tsclutchswitchenable.ErrorMessage.Remove(0, tsclutchswitchenable.ErrorMessage.Length);
 				tsclutchswitchenable.ErrorMessage += "Clutch Switch(10790) and Engine Protection Override(22911) can not both be active.";
-				override_Manual.ErrorCode = (long) ErrorCodes.EcmTrimDisabled;
+				override_Manual.ErrorCode = (int)ErrorCodes.EcmTrimDisabled;
 				override_Manual.ErrorMessage = override_Manual.ErrorMessage.Remove(0, override_Manual.ErrorMessage.Length);
 				override_Manual.ErrorMessage += "Clutch Switch(10790) and Engine Protection Override(22911) can not both be active.";
 				Library.FeatureData.SetFeatureRecord(override_Manual);
@@ -838,7 +837,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 					if (trimTimeBeforeIdleShutMin.NewValue != trimTimeBeforeIdleShutMin.OldValue)
 					{
 						errorMessage = string.Format(ResourceFileManager.FormatProvider, "{0} ({1}) must be greater than or equal to {2} ({3}).", new object[]{trimTimeBeforeIdleShutMin.EcmSystemName, trimTimeBeforeIdleShutMin.EcmSystemName, trimTempMin.EcmSystemName, trimTempMin.EcmSystemName});
-						trimTimeBeforeIdleShutMin.ErrorCode = (long) ErrorCodes.NumericOutOfRange;
+						trimTimeBeforeIdleShutMin.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 						trimTimeBeforeIdleShutMin.ErrorMessage = trimTimeBeforeIdleShutMin.ErrorMessage.Remove(0, trimTimeBeforeIdleShutMin.ErrorMessage.Length);
 						trimTimeBeforeIdleShutMin.ErrorMessage = trimTimeBeforeIdleShutMin.ErrorMessage + errorMessage;
 						// The low time threshold is given the temperature's value. Both trims
@@ -849,7 +848,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 					else
 					{
 						errorMessage = string.Format(ResourceFileManager.FormatProvider, "{0} ({1}) must be less than or equal to {2} ({3}).", new object[]{trimTempMin.EcmSystemName, trimTempMin.EcmSystemName, trimTimeBeforeIdleShutMin.EcmSystemName, trimTimeBeforeIdleShutMin.EcmSystemName});
-						trimTempMin.ErrorCode = (long) ErrorCodes.NumericOutOfRange;
+						trimTempMin.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 						trimTempMin.ErrorMessage = trimTempMin.ErrorMessage.Remove(0, trimTempMin.ErrorMessage.Length);
 						trimTempMin.ErrorMessage = trimTempMin.ErrorMessage + errorMessage;
 						trimTempMin.NewValue = trimTimeBeforeIdleShutMin.NewValue;
@@ -865,7 +864,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 					// A temperature below its own minimum is clamped to that minimum. {2:f0}
 					// prints the limit with no decimals, so 10.4 prints as 10.
 					errorMessage = string.Format(ResourceFileManager.FormatProvider, "{0} ({1}) must be greater than or equal to {2:f0}.", trimTempMin.EcmSystemName, trimTempMin.EcmSystemName, trimTempMin.Minimum);
-					trimTempMin.ErrorCode = (long) ErrorCodes.NumericOutOfRange;
+					trimTempMin.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 					trimTempMin.ErrorMessage = trimTempMin.ErrorMessage.Remove(0, trimTempMin.ErrorMessage.Length);
 					trimTempMin.ErrorMessage = trimTempMin.ErrorMessage + errorMessage;
 					trimTempMin.NewValue = trimTempMin.Minimum;
@@ -879,7 +878,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 					if (trimTimeBeforeIdleShutMin.NewValue != trimTimeBeforeIdleShutMin.OldValue)
 					{
 						errorMessage = string.Format(ResourceFileManager.FormatProvider, "{0} ({1}) must be less than or equal to {2} ({3}).", new object[]{trimTimeBeforeIdleShutMin.EcmSystemName, trimTimeBeforeIdleShutMin.EcmSystemName, trimTimeBeforeIdleShutMax.EcmSystemName, trimTimeBeforeIdleShutMax.EcmSystemName});
-						trimTimeBeforeIdleShutMin.ErrorCode = (long) ErrorCodes.NumericOutOfRange;
+						trimTimeBeforeIdleShutMin.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 						trimTimeBeforeIdleShutMin.ErrorMessage = trimTimeBeforeIdleShutMin.ErrorMessage.Remove(0, trimTimeBeforeIdleShutMin.ErrorMessage.Length);
 						trimTimeBeforeIdleShutMin.ErrorMessage = trimTimeBeforeIdleShutMin.ErrorMessage + errorMessage;
 						trimTimeBeforeIdleShutMin.NewValue = trimTimeBeforeIdleShutMax.NewValue;
@@ -888,7 +887,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 					else
 					{
 						errorMessage = string.Format(ResourceFileManager.FormatProvider, "{0} ({1}) must be greater than or equal to {2} ({3}).", new object[]{trimTimeBeforeIdleShutMax.EcmSystemName, trimTimeBeforeIdleShutMax.EcmSystemName, trimTimeBeforeIdleShutMin.EcmSystemName, trimTimeBeforeIdleShutMin.EcmSystemName});
-						trimTimeBeforeIdleShutMax.ErrorCode = (long) ErrorCodes.NumericOutOfRange;
+						trimTimeBeforeIdleShutMax.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 						trimTimeBeforeIdleShutMax.ErrorMessage = trimTimeBeforeIdleShutMax.ErrorMessage.Remove(0, trimTimeBeforeIdleShutMax.ErrorMessage.Length);
 						trimTimeBeforeIdleShutMax.ErrorMessage = trimTimeBeforeIdleShutMax.ErrorMessage + errorMessage;
 						trimTimeBeforeIdleShutMax.NewValue = trimTimeBeforeIdleShutMin.NewValue;
@@ -902,7 +901,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 				else if (trimTimeBeforeIdleShutMax.NewValue > trimTimeBeforeIdleShutMax.Maximum)
 				{
 					errorMessage = string.Format(ResourceFileManager.FormatProvider, "{0} ({1}) must be less than or equal to {2:f0}.", trimTimeBeforeIdleShutMax.EcmSystemName, trimTimeBeforeIdleShutMax.EcmSystemName, trimTimeBeforeIdleShutMax.Maximum);
-					trimTimeBeforeIdleShutMax.ErrorCode = (long) ErrorCodes.NumericOutOfRange;
+					trimTimeBeforeIdleShutMax.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 					trimTimeBeforeIdleShutMax.ErrorMessage = trimTimeBeforeIdleShutMax.ErrorMessage.Remove(0, trimTimeBeforeIdleShutMax.ErrorMessage.Length);
 					trimTimeBeforeIdleShutMax.ErrorMessage = trimTimeBeforeIdleShutMax.ErrorMessage + errorMessage;
 					trimTimeBeforeIdleShutMax.NewValue = trimTimeBeforeIdleShutMax.Maximum;
@@ -926,7 +925,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 			else if (muhTrim.NewValue != muhTrim.OldValue)
 			{
 				muhTrim.NewValue = muhTrim.OldValue;
-				muhTrim.ErrorCode = (long) ErrorCodes.NumericOutOfRange;
+				muhTrim.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 				muhTrim.ErrorMessage = muhTrim.ErrorMessage.Remove(0, muhTrim.ErrorMessage.Length);
 				muhTrim.ErrorMessage += "Invalid tool option for Variable Speed Fan Type (12495)";
 				result = false;
@@ -957,7 +956,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 			else if (trimModSpeedType.NewValue == 1.0) //Check if trim value = 1 (not Euro IV compliant if = 1)
 			{
 				//Display error message
-				trimModSpeedType.ErrorCode = (long)ErrorCodes.NumericOutOfRange;
+				trimModSpeedType.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 				trimModSpeedType.ErrorMessage = trimModSpeedType.ErrorMessage.Remove(0, trimModSpeedType.ErrorMessage.Length);
 				trimModSpeedType.ErrorMessage += "Maximum Engine Speed Droop Option (15480) must be Droop Added to Engine Speed (0)" +
 					" or Droop NOT Added to Engine Speed (2)";
@@ -1009,7 +1008,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
 				if (EcmManager.Instance.DeviceInfo.EcmId == 17730 || EcmManager.Instance.DeviceInfo.EcmId == 17740 || EcmManager.Instance.DeviceInfo.EcmId == 17741)
 				{
 					//Display error message
-					vsstrim.ErrorCode = (long)ErrorCodes.NumericOutOfRange;
+					vsstrim.ErrorCode = (int)ErrorCodes.NumericOutOfRange;
 					vsstrim.ErrorMessage = vsstrim.ErrorMessage.Remove(0, vsstrim.ErrorMessage.Length);
 					vsstrim.ErrorMessage += "Vehicle Speed Sensor Type (10080) cannot be None (0) in ODB II certified calibrations";
 

@@ -1,5 +1,4 @@
 using System;
-using Torlalor.LorvoRix.Common.EcmDataManagement.BaseClasses;
 
 namespace Torlalor.LorvoRix.Common.EcmDataManagement.Echo {
    /// <summary>

@@ -1,4 +1,3 @@
-using Torlalor.LorvoRix.Common.EcmDataManagement.BaseClasses;
 
 namespace Torlalor.LorvoRix.Common.EcmDataManagement.Echo
 {

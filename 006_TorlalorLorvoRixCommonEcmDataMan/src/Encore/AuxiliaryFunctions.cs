@@ -1,6 +1,4 @@
 using Torlalor.LorvoRix.Common.EcmDataManagement;
-using Torlalor.LorvoRix.Common.EcmDataManagement.BaseClasses;
-using Torlalor.LorvoRix.Common.EcmDataManagement.SystemConstants;
 
 namespace Torlalor.LorvoRix.Common.EcmDataManagement.Encore {
    /// <summary>

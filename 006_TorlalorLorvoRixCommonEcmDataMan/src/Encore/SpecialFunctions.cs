@@ -1,6 +1,4 @@
 using System;
-using Torlalor.LorvoRix.Common.EcmDataManagement.BaseClasses;
-using Torlalor.LorvoRix.Common.EcmDataManagement.SystemConstants;
 using MultilingualFramework;
 
 namespace Torlalor.LorvoRix.Common.EcmDataManagement.Encore {

@@ -1,7 +1,4 @@
-using Torlalor.LorvoRix.Common.MultilingualFramework.MultilingualFramework;
-using Torlalor.LorvoRix.Common.LicenseManagement;
 using System.Data.SqlServerCe;
-using Torlalor.LorvoRix.Common.EcmDataManagement.Database;
 
 
 namespace Torlalor.LorvoRix.Common.EcmDataManagement.RoadRelay4

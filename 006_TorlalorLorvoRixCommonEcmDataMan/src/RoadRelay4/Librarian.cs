@@ -1,5 +1,3 @@
-using Torlalor.LorvoRix.Common.UnitConversionManagement.UnitConversionTable;
-using Torlalor.LorvoRix.Common.LoggingManagement.DataTrace;
 using System.Data.SqlClient;
 
 namespace Torlalor.LorvoRix.Common.EcmDataManagement.RoadRelay4

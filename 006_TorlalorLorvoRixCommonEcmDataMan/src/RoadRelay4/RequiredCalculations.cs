@@ -1,7 +1,3 @@
-using Torlalor.LorvoRix.Common.LoggingManagement.DataTrace;
-using Torlalor.LorvoRix.Common.EcmDataManagement.Database;
-using Torlalor.LorvoRix.Common.ExceptionManagement;
-using PCLWrapper;
 
 namespace Torlalor.LorvoRix.Common.EcmDataManagement.RoadRelay4
 {

@@ -1,8 +1,4 @@
 using System;
-using Torlalor.LorvoRix.Common.LoggingManagement.DataTrace;
-using Torlalor.LorvoRix.Common.EcmDataManagement.Database;
-using Torlalor.LorvoRix.Common.ExceptionManagement;
-using PCLWrapper;
 namespace Torlalor.LorvoRix.Common.EcmDataManagement.RoadRelay4
 {
     /// <summary>

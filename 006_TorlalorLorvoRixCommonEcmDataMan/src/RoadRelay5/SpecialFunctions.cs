@@ -1,5 +1,4 @@
 using System;
-using Torlalor.LorvoRix.Common.EcmDataManagement.Common;
 
 namespace Torlalor.LorvoRix.Common.EcmDataManagement.RoadRelay5
 {
