@@ -399,7 +399,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 
 		internal int ReadSyncArrayData(string strParamName, ref int  elementCount, ref byte[] value)
 			{
-			int retVal = NativeMethods.ReadSyncArrayData(ClientId, strParamName, value, ref elementCount, 3000);
+			int retVal = NativeMethods.ReadSyncArrayData(ClientId, strParamName, value, ref elementCount, value.Length);
 			if (retVal == -1)
 				{
 				EcmManager.IpclErrorInformation error = new EcmManager.IpclErrorInformation();

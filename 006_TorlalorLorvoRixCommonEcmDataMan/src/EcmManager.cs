@@ -1177,7 +1177,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                 Array.Reverse(b, 0, b.Length);
                 ECUID = System.Text.Encoding.ASCII.GetString(b);
             }
-            XDocument xdoc = XDocument.Load(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetAssembly(typeof(Torlalor.LorvoRix.Common.EcmDataManagement.EcmManager)).CodeBase) + "\\ProductInformation.xml");
+            XDocument xdoc = XDocument.Load(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetAssembly(typeof(Torlalor.LorvoRix.Common.EcmDataManagement.EcmManager)).Location) + "\\ProductInformation.xml");
 
             try
             {
@@ -1207,7 +1207,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 
                 // When several groups share a module type, the last one in the file wins.
                 return
-                    XDocument.Load(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetAssembly(typeof(Torlalor.LorvoRix.Common.EcmDataManagement.EcmManager)).CodeBase) + "\\FaultsInfoGroup.xml").Descendants("FaultsInfoGroup").Where(
+                    XDocument.Load(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetAssembly(typeof(Torlalor.LorvoRix.Common.EcmDataManagement.EcmManager)).Location) + "\\FaultsInfoGroup.xml").Descendants("FaultsInfoGroup").Where(
                         r => r.Element("ModuleType").Value == tableData).Last().Element("GroupID").
                         Value;
 
@@ -1234,7 +1234,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
             {
                 byte[] dataBuffer = new byte[50];
 
-                int size = NativeMethods.ReadSyncData(this.ReadData.ClientId, "_Enabled_Password_Types", dataBuffer, dataBuffer.Length);
+                int size = NativeMethods.ReadSyncData(this.ReadData.ClientId, "_Enabled_Password_Types", dataBuffer, dataBuffer.Length, 3000);
                 VerifyLibraryIntegrity();
                 // -1 is the native read failure; the error details are fetched before the
                 // exception is built.
@@ -1437,7 +1437,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
             byte[] dataBuffer = new byte[2048];
             int index = 0;
 
-            int size = NativeMethods.ReadSyncData(this.ReadData.ClientId, "_Supported_TIS_IDs", dataBuffer, dataBuffer.Length);
+            int size = NativeMethods.ReadSyncData(this.ReadData.ClientId, "_Supported_TIS_IDs", dataBuffer, dataBuffer.Length, 3000);
 
             if (size == -1)
             {
@@ -1745,7 +1745,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
             #region Protected interfaces
 
             [DllImport("IPCL(PC).dll", EntryPoint = "ReadSyncData", CharSet = System.Runtime.InteropServices.CharSet.Ansi, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
-            public static extern int ReadSyncData(byte clientId, string strParamName, byte[] value, int bufferSize);
+            public static extern int ReadSyncData(byte clientId, string strParamName, byte[] value, int bufferSize, int timeoutMsec);
 
             [DllImport("IPCL(PC).dll", EntryPoint = "ReadSyncArrayData", CharSet = System.Runtime.InteropServices.CharSet.Ansi, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
             public static extern int ReadSyncArrayData(byte clientId, string strParamName, byte[] value, ref int elementCount, int bufferSize);

@@ -357,7 +357,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                         deviceInformation.EngineSerialNumber = RawDataConverter.ToString(buffer, 10);
 
                         //Select the related Library
-                        SelectRoadRelayLibrary((EcmId)deviceInformation.EcmId, ProductId.None, DeviceInfo.CalibrationVersionRaw);
+                        SelectRoadRelayLibrary((EcmId)deviceInformation.EcmId, ProductId.None, deviceInformation.CalibrationVersionRaw);
 
 						// Must run after SelectRoadRelayLibrary, because the audit trail reads
 						// through ReadData and that now points at the library just selected.
@@ -942,7 +942,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
             public static extern void GetLastErrorInformation(ref IpclErrorInformation error);
 
             [DllImport(PATH, EntryPoint = "ReadSyncData", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
-            public static extern int ReadSyncData(byte clientId, string strParamName, byte[] value, int bufferSize);
+            public static extern int ReadSyncData(byte clientId, string strParamName, byte[] value, int bufferSize, int timeoutMsec);
 
             [DllImport(PATH, EntryPoint = "ReadRoadRelay1939Data", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl)]
             public static extern byte ReadRoadRelay1939Data(byte clientId, short ntn, short offset, short length, byte[] dataBuffer);

@@ -756,9 +756,10 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
             UnpackAuditTrailRecord(atRecord, ref m_Record);
 
             //compare the ECM run time 
-            EcmManager.Instance.ReadData.ReadDataSync("ECM_Run_Time", ref data);
+            byte[] value = new byte[8];
+            EcmManager.Instance.ReadData.ReadDataSync("ECM_Run_Time", ref value);
             // The run time arrives as an 8-byte double and is truncated to a whole number.
-            m_ECMRunTime = (uint)BitConverter.ToDouble(data, 0);
+            m_ECMRunTime = (uint)BitConverter.ToDouble(value, 0);
 
 
             //if runtime is later than oldest at record
@@ -767,8 +768,8 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                 (!CompareArrays(m_Record.ProgramSerialNumber, m_ProgramVersion)))
             {
                 //get the newest record
-                EcmManager.Instance.ReadData.ReadDataSync("Audit_Trail_Pointer", ref data);
-                m_RecordPtr = RawDataConverter.ToUInt8(data);
+                EcmManager.Instance.ReadData.ReadDataSync("Audit_Trail_Pointer", ref value);
+                m_RecordPtr = RawDataConverter.ToUInt8(value);
                 if (m_RecordPtr >= NUMBER_OF_AT_RECORDS)
                     throw new BadAuditTrailFormatException();
 

@@ -330,7 +330,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
             if (iLibrary.ModuleId == EcmId.CORE2)
                 CompleteEcmWriteClip();
             else if (iLibrary.ModuleId == EcmId.RoadRelay4 || iLibrary.ModuleId == EcmId.RoadRelay5)
-                CompleteEcmWriteClip();
+                CompleteEcmWriteRR();
             else
                 CompleteEcmWriteCpp();
         }
