@@ -1,31 +1,32 @@
 /*
- * Stand-in for the engine-module side of IPCL(PC).dll (a device): the exports the engine-module
- * data part (006) calls to read and write the module behind the adapter. The module is an engine
- * image file, EcmImage.txt in the data folder (POWERSPEC_DATA, else the current folder), one item
- * a line:
+ * Stand-in for IPCL(PC).dll, the engine module behind the adapter (a device): the exports the
+ * engine-module data part (006) calls to read and write the module; built into IPCL(PC).dll with
+ * ipcl.c. The module is an engine image file, EcmImage.txt in the data folder (see ipcl.h), one
+ * item a line:
  *   module HEX                 the module id bytes GetModuleId hands out, e.g. "module 5858" (CORE2)
  *   NAME HEX [SIZE]            a parameter by name and its bytes; SIZE is the element size of an
  *                              array (ReadSyncArrayData counts elements by it; default 1)
  *   ntn:N HEX                  a RoadRelay record by NTN (decimal or 0x..), read and written at an offset
- *   on WHAT NAME...            an operation (ExecuteOperation) or a written parameter that sets the
- *                              named parameters or records to zero bytes, e.g. "on eraseEcmFaults ..."
+ *   on WHAT NAME[=HEX]...      an operation (ExecuteOperation) or a written parameter or record that
+ *                              sets the named parameters or records to HEX, or to zero bytes
+ *                              without it, e.g. "on resetTripInfo _Trip_Distance"
  * Lines starting with '#' are comments. Writes go back into the file. setPassword and
  * validatePassword keep a password of type T (first argument byte) as parameter _Password_T.
  */
 #include <pthread.h>
-#include <stdarg.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 #include <unistd.h>
 
+#include "ipcl.h"
+
 #define MAX_ENTRIES 4096
 #define MAX_RULES 256
 #define MAX_REQUESTS 64
 #define MAX_VALUE 20 /* bytes per value a multiple read hands back: the callers' buffer allows 20 */
 
-typedef struct { int16_t ErrorType; int16_t ErrorCode; char ErrorDescription[2560]; } IpclErrorInformation;
 typedef void (*ResponseCallback)(int handle, int code);
 
 typedef struct { char key[128]; uint8_t *value; int length; int elementSize; } Entry;
@@ -38,24 +39,7 @@ static char *s_Rules[MAX_RULES];
 static int s_RuleCount;
 static Request s_Requests[MAX_REQUESTS];
 static int s_NextHandle = 1;
-static IpclErrorInformation s_LastError;
 static ResponseCallback s_Listener;
-
-static void SetError(int16_t code, const char *format, ...)
-{
-	va_list args;
-	va_start(args, format);
-	s_LastError.ErrorType = 1;
-	s_LastError.ErrorCode = code;
-	vsnprintf(s_LastError.ErrorDescription, sizeof(s_LastError.ErrorDescription), format, args);
-	va_end(args);
-}
-
-static void ImagePath(char *path, size_t size)
-{
-	const char *folder = getenv("POWERSPEC_DATA");
-	snprintf(path, size, "%s/EcmImage.txt", folder != NULL ? folder : ".");
-}
 
 static void Clear(void)
 {
@@ -76,12 +60,12 @@ static int HexValue(char c)
 static int Load(void)
 {
 	char path[1024], line[16384];
-	ImagePath(path, sizeof(path));
+	ipcl_data_file("EcmImage.txt", path, sizeof(path));
 	Clear();
 	FILE *file = fopen(path, "r");
 	if (file == NULL)
 	{
-		SetError(2, "No engine module answers: %s is missing", path);
+		ipcl_set_error(2, 2, "No engine module answers: %s is missing", path);
 		return -1;
 	}
 	while (fgets(line, sizeof(line), file) != NULL)
@@ -113,7 +97,7 @@ static int Load(void)
 static void Save(void)
 {
 	char path[1024];
-	ImagePath(path, sizeof(path));
+	ipcl_data_file("EcmImage.txt", path, sizeof(path));
 	FILE *file = fopen(path, "w");
 	if (file == NULL) return;
 	for (int i = 0; i < s_EntryCount; i++)
@@ -163,7 +147,7 @@ static void Put(const char *key, int offset, const uint8_t *data, int length)
 	memcpy(entry->value + offset, data, (size_t)length);
 }
 
-/* Applies the "on WHAT" lines: each parameter or record they name is set to zero bytes. */
+/* Applies the "on WHAT" lines: each parameter or record they name is set to its bytes, or zeroed. */
 static void Apply(const char *what)
 {
 	for (int i = 0; i < s_RuleCount; i++)
@@ -175,8 +159,21 @@ static void Apply(const char *what)
 		if (word == NULL || strcmp(word, what) != 0) continue;
 		while ((word = strtok_r(NULL, " \t", &save)) != NULL)
 		{
+			char *hex = strchr(word, '=');
+			if (hex != NULL) *hex++ = '\0';
 			int index = Find(word);
-			if (index >= 0) memset(s_Entries[index].value, 0, (size_t)s_Entries[index].length);
+			if (index < 0) continue;
+			if (hex == NULL)
+			{
+				memset(s_Entries[index].value, 0, (size_t)s_Entries[index].length);
+				continue;
+			}
+			s_Entries[index].length = 0;
+			for (int i = 0; hex[2 * i] != '\0' && hex[2 * i + 1] != '\0'; i++)
+			{
+				uint8_t byte = (uint8_t)(HexValue(hex[2 * i]) * 16 + HexValue(hex[2 * i + 1]));
+				Put(word, i, &byte, 1);
+			}
 		}
 	}
 }
@@ -189,19 +186,12 @@ static void *Notify(void *argument)
 	return NULL;
 }
 
-void SetInstructionListener(ResponseCallback callback)
+IPCL_EXPORT void SetInstructionListener(ResponseCallback callback)
 {
 	s_Listener = callback;
 }
 
-void GetLastErrorInformation(IpclErrorInformation *error)
-{
-	pthread_mutex_lock(&s_Lock);
-	*error = s_LastError;
-	pthread_mutex_unlock(&s_Lock);
-}
-
-uint8_t GetModuleId(uint8_t *moduleIdBuffer, const char *devicePrefix, int32_t deviceId)
+IPCL_EXPORT uint8_t GetModuleId(uint8_t *moduleIdBuffer, const char *devicePrefix, int32_t deviceId)
 {
 	uint8_t result = 0xFF;
 	pthread_mutex_lock(&s_Lock);
@@ -214,7 +204,7 @@ uint8_t GetModuleId(uint8_t *moduleIdBuffer, const char *devicePrefix, int32_t d
 	}
 	else if (s_EntryCount > 0 || s_RuleCount > 0)
 	{
-		SetError(3, "The engine module gives no module id");
+		ipcl_set_error(2, 3, "The engine module gives no module id");
 	}
 	pthread_mutex_unlock(&s_Lock);
 	return result;
@@ -230,7 +220,7 @@ static int ReadNamed(const char *name, uint8_t *value, int bufferSize, int *elem
 		int index = Find(name);
 		if (index < 0)
 		{
-			SetError(4, "Parameter not found: '%s'", name);
+			ipcl_set_error(2, 4, "Parameter not found: '%s'", name);
 		}
 		else
 		{
@@ -244,19 +234,19 @@ static int ReadNamed(const char *name, uint8_t *value, int bufferSize, int *elem
 	return result;
 }
 
-int32_t ReadSyncData(uint8_t clientId, const char *name, uint8_t *value, int32_t bufferSize, int32_t timeoutMsec)
+IPCL_EXPORT int32_t ReadSyncData(uint8_t clientId, const char *name, uint8_t *value, int32_t bufferSize, int32_t timeoutMsec)
 {
 	return ReadNamed(name, value, bufferSize, NULL);
 }
 
-int32_t ReadSyncArrayData(uint8_t clientId, const char *name, uint8_t *value, int32_t *elementCount, int32_t bufferSize)
+IPCL_EXPORT int32_t ReadSyncArrayData(uint8_t clientId, const char *name, uint8_t *value, int32_t *elementCount, int32_t bufferSize)
 {
 	return ReadNamed(name, value, bufferSize, elementCount);
 }
 
 /* Starts an asynchronous read of several parameters: each gets an id, and the listener is told
  * the request handle once the values are there (GetDataEx). -1 names the first unknown one. */
-int32_t ReadMultipleData(uint8_t clientId, const char **names, int32_t count, int32_t *ids, int32_t timeoutMsec)
+IPCL_EXPORT int32_t ReadMultipleData(uint8_t clientId, const char **names, int32_t count, int32_t *ids, int32_t timeoutMsec)
 {
 	int32_t handle = -1;
 	pthread_mutex_lock(&s_Lock);
@@ -269,7 +259,7 @@ int32_t ReadMultipleData(uint8_t clientId, const char **names, int32_t count, in
 			int index = Find(names[i]);
 			if (index < 0)
 			{
-				SetError(4, "Parameter not found: '%s'", names[i]);
+				ipcl_set_error(2, 4, "Parameter not found: '%s'", names[i]);
 				request.count = -1;
 				break;
 			}
@@ -287,14 +277,14 @@ int32_t ReadMultipleData(uint8_t clientId, const char **names, int32_t count, in
 	return handle;
 }
 
-int8_t GetDataEx(int32_t requestId, uint8_t clientId, int16_t *parameterCount, int32_t *ids, int16_t *lengths, uint8_t *data)
+IPCL_EXPORT int8_t GetDataEx(int32_t requestId, uint8_t clientId, int16_t *parameterCount, int32_t *ids, int16_t *lengths, uint8_t *data)
 {
 	int8_t result = -1;
 	pthread_mutex_lock(&s_Lock);
 	Request *request = &s_Requests[requestId % MAX_REQUESTS];
 	if (request->handle != requestId || Load() != 0)
 	{
-		SetError(5, "No answer for request %d", requestId);
+		ipcl_set_error(2, 5, "No answer for request %d", requestId);
 	}
 	else
 	{
@@ -316,7 +306,7 @@ int8_t GetDataEx(int32_t requestId, uint8_t clientId, int16_t *parameterCount, i
 	return result;
 }
 
-int8_t GetData(uint32_t requestId, uint8_t *data, uint16_t *length)
+IPCL_EXPORT int8_t GetData(uint32_t requestId, uint8_t *data, uint16_t *length)
 {
 	int8_t result = -1;
 	pthread_mutex_lock(&s_Lock);
@@ -333,7 +323,7 @@ int8_t GetData(uint32_t requestId, uint8_t *data, uint16_t *length)
 	return result;
 }
 
-int8_t WriteMultipleData(uint8_t clientId, const char **names, int32_t count, const uint8_t *values, const int16_t *lengths)
+IPCL_EXPORT int8_t WriteMultipleData(uint8_t clientId, const char **names, int32_t count, const uint8_t *values, const int16_t *lengths)
 {
 	int8_t result = -1;
 	pthread_mutex_lock(&s_Lock);
@@ -341,7 +331,7 @@ int8_t WriteMultipleData(uint8_t clientId, const char **names, int32_t count, co
 	{
 		result = 0;
 		for (int i = 0; i < count && result == 0; i++)
-			if (Find(names[i]) < 0) { SetError(4, "Parameter not found: '%s'", names[i]); result = -1; }
+			if (Find(names[i]) < 0) { ipcl_set_error(2, 4, "Parameter not found: '%s'", names[i]); result = -1; }
 		for (int i = 0, position = 0; i < count && result == 0; position += lengths[i++])
 		{
 			int index = Find(names[i]);
@@ -357,12 +347,12 @@ int8_t WriteMultipleData(uint8_t clientId, const char **names, int32_t count, co
 	return result;
 }
 
-int8_t WriteData(uint8_t clientId, const char *name, const uint8_t *value, int16_t length)
+IPCL_EXPORT int8_t WriteData(uint8_t clientId, const char *name, const uint8_t *value, int16_t length)
 {
 	return WriteMultipleData(clientId, &name, 1, value, &length);
 }
 
-int8_t ExecuteOperation(uint8_t clientId, const char *operation, const uint8_t *arguments, int32_t length)
+IPCL_EXPORT int8_t ExecuteOperation(uint8_t clientId, const char *operation, const uint8_t *arguments, int32_t length)
 {
 	int8_t result = -1;
 	pthread_mutex_lock(&s_Lock);
@@ -400,7 +390,7 @@ static int8_t ReadRecord(int16_t ntn, int16_t offset, int16_t length, uint8_t *b
 		int index = Find(NtnKey(ntn));
 		if (index < 0)
 		{
-			SetError(6, "RoadRelay record %d not found", (int)(uint16_t)ntn);
+			ipcl_set_error(2, 6, "RoadRelay record %d not found", (int)(uint16_t)ntn);
 		}
 		else
 		{
@@ -429,22 +419,22 @@ static int32_t WriteRecord(int16_t ntn, int offset, int16_t length, const uint8_
 	return loaded;
 }
 
-int8_t ReadRoadRelay1939Data(uint8_t clientId, int16_t ntn, int16_t offset, int16_t length, uint8_t *buffer)
+IPCL_EXPORT int8_t ReadRoadRelay1939Data(uint8_t clientId, int16_t ntn, int16_t offset, int16_t length, uint8_t *buffer)
 {
 	return ReadRecord(ntn, offset, length, buffer);
 }
 
-int8_t ReadRoadRelay1587Data(uint8_t clientId, int16_t ntn, int16_t offset, int16_t length, uint8_t *buffer)
+IPCL_EXPORT int8_t ReadRoadRelay1587Data(uint8_t clientId, int16_t ntn, int16_t offset, int16_t length, uint8_t *buffer)
 {
 	return ReadRecord(ntn, offset, length, buffer);
 }
 
-int32_t WriteRoadRelay1939Data(uint8_t clientId, int16_t ntn, int16_t offset, int16_t length, const uint8_t *data)
+IPCL_EXPORT int32_t WriteRoadRelay1939Data(uint8_t clientId, int16_t ntn, int16_t offset, int16_t length, const uint8_t *data)
 {
 	return WriteRecord(ntn, offset, length, data);
 }
 
-int32_t WriteRoadRelay1587Data(uint8_t clientId, int16_t ntn, uint16_t offset, int16_t length, const uint8_t *data)
+IPCL_EXPORT int32_t WriteRoadRelay1587Data(uint8_t clientId, int16_t ntn, uint16_t offset, int16_t length, const uint8_t *data)
 {
 	return WriteRecord(ntn, offset, length, data);
 }
