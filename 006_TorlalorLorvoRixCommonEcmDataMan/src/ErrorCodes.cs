@@ -4,10 +4,10 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
     // use 2 for a value out of range or corrected, 957 for one that cannot be adjusted and 960
     // (0x03C0) for a rule conflict; these names stand for the same numbers.
 
-    public static class ErrorCodes
+    public enum ErrorCodes
     {
-        public const int NumericOutOfRange = 2;
-        public const int EcmTrimDisabled = 960;
+        NumericOutOfRange = 2,
+        EcmTrimDisabled = 960,
     }
 
     public static class LibraryErrorCodes
