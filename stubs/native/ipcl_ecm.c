@@ -12,6 +12,9 @@
  *                              without it, e.g. "on resetTripInfo _Trip_Distance"
  * Lines starting with '#' are comments. Writes go back into the file. setPassword and
  * validatePassword keep a password of type T (first argument byte) as parameter _Password_T.
+ * The module answers on a session opened on a listed adapter whose datalink is up: an ECM
+ * session (ClipOpenConnection, CppOpenConnection; "j1708..." metadata needs J1708, the others
+ * J1939) or a RoadRelay session (ActivateRoadRelay1939Protocol, ActivateRoadRelay1587Protocol).
  */
 #include <pthread.h>
 #include <stdint.h>
@@ -437,4 +440,87 @@ IPCL_EXPORT int32_t WriteRoadRelay1939Data(uint8_t clientId, int16_t ntn, int16_
 IPCL_EXPORT int32_t WriteRoadRelay1587Data(uint8_t clientId, int16_t ntn, uint16_t offset, int16_t length, const uint8_t *data)
 {
 	return WriteRecord(ntn, offset, length, data);
+}
+
+#define PROTOCOL_ECM 100
+#define PROTOCOL_ROADRELAY_1939 101
+#define PROTOCOL_ROADRELAY_1587 102
+
+/* Opens a session on the adapter when the datalink it needs is up; the client id, or -1. */
+static int8_t OpenSession(int16_t device, const char *prefix, int j1708, int16_t protocol)
+{
+	IpclAdapter adapter;
+	if (!ipcl_find_adapter((uint16_t)device, prefix, &adapter))
+		return -1;
+	if (!(j1708 ? adapter.J1708Up : adapter.J1939Up))
+	{
+		ipcl_set_error(1, 7, "The %s datalink of %s is down", j1708 ? "J1708" : "J1939", prefix);
+		return -1;
+	}
+	return (int8_t)ipcl_open_client(&adapter, protocol);
+}
+
+static int8_t CloseSession(int8_t client)
+{
+	if (client < 0 || client >= IPCL_MAX_CLIENTS || !ipcl_clients[(int)client].Open)
+	{
+		ipcl_set_error(1, 129, "Client %d is not open", client);
+		return -1;
+	}
+	ipcl_clients[(int)client].Open = 0;
+	return 0;
+}
+
+/* The protocol of the RoadRelay session open, or 0. */
+static int16_t RoadRelaySession(void)
+{
+	for (int i = 0; i < IPCL_MAX_CLIENTS; i++)
+		if (ipcl_clients[i].Open && ipcl_clients[i].Protocol >= PROTOCOL_ROADRELAY_1939)
+			return ipcl_clients[i].Protocol;
+	return 0;
+}
+
+IPCL_EXPORT int8_t ClipOpenConnection(uint8_t loader, int16_t deviceId, uint8_t encryptionLevel, const char *prefix, const char *configurationUrl, const char *applicationPath, const uint8_t *toolContext, int32_t toolContextLength)
+{
+	return OpenSession(deviceId, prefix, 0, PROTOCOL_ECM);
+}
+
+IPCL_EXPORT int8_t CppOpenConnection(uint8_t loader, int16_t deviceId, uint8_t encryptionLevel, const char *prefix, const char *metadata, const uint8_t *toolContext)
+{
+	return OpenSession(deviceId, prefix, strncmp(metadata, "j1708", 5) == 0, PROTOCOL_ECM);
+}
+
+IPCL_EXPORT int8_t CloseConnection(int8_t client)
+{
+	return CloseSession(client);
+}
+
+IPCL_EXPORT int8_t ActivateRoadRelay1939Protocol(uint8_t device, const char *prefix)
+{
+	return OpenSession(device, prefix, 0, PROTOCOL_ROADRELAY_1939);
+}
+
+IPCL_EXPORT int8_t ActivateRoadRelay1587Protocol(uint8_t device, const char *prefix)
+{
+	return OpenSession(device, prefix, 1, PROTOCOL_ROADRELAY_1587);
+}
+
+IPCL_EXPORT int8_t DeActivateRoadRelay1939Protocol(int8_t client)
+{
+	return CloseSession(client);
+}
+
+IPCL_EXPORT int8_t DeActivateRoadRelayJ1578Protocol(int8_t client)
+{
+	return CloseSession(client);
+}
+
+IPCL_EXPORT int32_t IsRoadrelayConnected(void)
+{
+	return RoadRelaySession() != 0;
+}
+
+IPCL_EXPORT int32_t IsRoadrelayJ1578Connected(void)
+{
+	return RoadRelaySession() == PROTOCOL_ROADRELAY_1587;
 }

@@ -1,0 +1,238 @@
+using System;
+using System.Data.SqlServerCe;
+using System.IO;
+using System.Linq;
+
+using Torlalor.LorvoRix.Common.EcmDataManagement;
+using Xunit;
+
+namespace Torlalor.LorvoRix.PowerSpec.Tests
+{
+	/// <summary>
+	/// The engine-module jobs from the start, on an engine image (the IPCL stand-in's EcmImage.txt)
+	/// and parameter rows that each test puts in.
+	/// </summary>
+	public class EcmTests
+	{
+		private const string Adapter = "1|NXULNK32|Nexiq USB-Link|USB-Link USB|NXULNK32";
+
+		private static string Hex(byte[] bytes)
+		{
+			return BitConverter.ToString(bytes).Replace("-", string.Empty);
+		}
+
+		private static string Double(double value)
+		{
+			return Hex(BitConverter.GetBytes(value));
+		}
+
+		/// <summary>Starts once (creating EcmConfig.sdf), then writes the adapter, the image and the rows.</summary>
+		private static StartFixture Module(string image, params string[] rows)
+		{
+			StartFixture start = new StartFixture();
+			File.WriteAllText(Path.Combine(start.DataPath, "Adapters.txt"), Adapter + "\n");
+			start.Run("help");
+			File.WriteAllText(Path.Combine(start.DataPath, "EcmImage.txt"), image);
+			using (SqlCeConnection connection = new SqlCeConnection("Data Source=" + Path.Combine(start.DataPath, "EcmConfig.sdf")))
+			{
+				connection.Open();
+				foreach (string row in rows)
+				{
+					new SqlCeCommand("INSERT INTO " + row, connection).ExecuteNonQuery();
+				}
+			}
+			return start;
+		}
+
+		private const string Trim = " (Ecm_System_Name, System_Name_ID, Length, Scale, Range_Type, Min, Max, Type, Operation_Flags, Unit_Name, Precision, Dependencies) VALUES ";
+
+		/// <summary>A CORE2 module (product BBX) on the Clip path: a road-speed trim (metric, 40 to 128.7 km/h, not above 110 with cruise off), a feature, faults, a trip value.</summary>
+		private static StartFixture Core2()
+		{
+			string image = "module 5858\n_Product_ID 424258\n_Calibration_Version 0010000500000000\n_Interface_Level 00000500\n"
+				+ "_Product_Structure_Options 0000\n_ECM_Part_Number 60304C0000000000\n"
+				+ "_Enabled_Password_Types 0100000004000000\n_Supported_TIS_IDs\n_Password_1 414243444546\n"
+				+ "_Max_Road_Speed " + Double(104.6) + "\n_Cruise_Control_Enable 01000000\n_Engine_Speed " + Double(0) + "\n_Trip_Distance " + Double(1.609344) + "\n"
+				+ "_ECM_Faults 6F0000000300000001000000DE0000000100000000000000\n_DC_Mon_RPM_Axis " + Double(800) + Double(1200) + " 8\n"
+				+ "on eraseEcmFaults _ECM_Faults=6F0000000300000001000000\non resetTripInfo _Trip_Distance\n";
+			const string table = "Core2ParameterConfig";
+			return Module(image,
+				table + Trim + "('_Max_Road_Speed', 560, 8, 1, 12, 40, 128.7, 64, 168, 31, 1, '> 110 31 = 0 Old')",
+				table + Trim + "('_PTP_Axle_Torque_Limit', 249, 8, 1, 0, 0, 0, 64, 8, 0, 0, '')",
+				table + Trim + "('_Engine_Speed', 383, 8, 1, 0, 0, 0, 16, 8, 5, 0, '')",
+				table + Trim + "('_Trip_Distance', 527, 8, 1, 0, 0, 0, 128, 8, 4, 1, '')",
+				table + Trim + "('_Cruise_Control_Enable', 31, 4, 1, 0, 0, 0, 2, 40, 0, 0, '')",
+				table + Trim + "('_DC_Mon_RPM_Axis', 1352, 8, 1, 0, 0, 0, 256, 10, 5, 0, '')",
+				table + Trim + "('_GHG_Idle_Shutdown_Password', " + (int)SystemName.GHG_Idle_Shutdown_Password + ", 6, 1, 0, 0, 6, 4, 8, 0, 0, '')",
+				table + Trim + "('_GHG_Vehicle_Speed_Limiter_Password', " + (int)SystemName.GHG_Vehicle_Speed_Limiter_Password + ", 6, 1, 0, 0, 6, 4, 8, 0, 0, '')");
+		}
+
+		/// <summary>A virtual ECM (0x7999) on the Cpp path, no passwords set, with an audit trail last written by QuickSpec.</summary>
+		private static StartFixture VirtualEcm()
+		{
+			byte[] audit = new byte[88];
+			new byte[] { 0, 0, 0, 1, 0x51, 0x53, 1, 0, 0, 0, 0, 0, 0, 100 }.CopyTo(audit, 0);
+			string image = "module 7999\nECM_Identifier 7999\nSSPH " + Double(2051100) + "\nECMSTATUS 600D\nFOOTPRNT 600D\nECM_Code " + Hex(new byte[] { 0x56, 0x45 }) + "\n"
+				+ "Password_Master 303030303030\nPassword_OEM 303030303030\nPassword_Adjustment 303030303030\nPassword_Reset 303030303030\n"
+				+ "Max_Road_Speed " + Double(104.6) + "\nEngine_Speed " + Double(0) + "\n"
+				+ "Audit_Trail_Length 005C\nAudit_Trail_Pointer 01\nAudit_Trail_Record_Length 16\nAudit_Trail_88 " + Hex(audit) + "\nECM_Run_Time " + Double(36000) + "\n";
+			const string table = "VirtualEcmParameterConfig";
+			return Module(image,
+				table + Trim + "('Password_Master', 12, 6, 1, 0, 0, 6, 4, 8, 0, 0, '')",
+				table + Trim + "('Password_OEM', 14, 6, 1, 0, 0, 6, 4, 8, 0, 0, '')",
+				table + Trim + "('Password_Adjustment', 10, 6, 1, 0, 0, 6, 4, 8, 0, 0, '')",
+				table + Trim + "('Password_Reset', 16, 6, 1, 0, 0, 6, 4, 8, 0, 0, '')",
+				table + Trim + "('Max_Road_Speed', 560, 8, 1, 12, 40, 128.7, 64, 168, 31, 1, '')",
+				table + Trim + "('Engine_Speed', 383, 8, 1, 0, 0, 0, 16, 8, 5, 0, '')");
+		}
+
+		private static string Image(StartFixture start)
+		{
+			return File.ReadAllText(Path.Combine(start.DataPath, "EcmImage.txt"));
+		}
+
+		[Fact]
+		public void IdentifyShowsTheModuleOnTheClipAndTheCppPath()
+		{
+			using (StartFixture start = Core2())
+			{
+				string output = start.Run("ecm", "identify").Output;
+				Assert.Contains("Module: CORE2", output);
+				Assert.Contains("Product: BBX", output);
+				Assert.Contains("Phase: 83890176", output);
+				Assert.Contains("Engine family: ", output);
+			}
+			using (StartFixture start = VirtualEcm())
+			{
+				string output = start.Run("ecm", "identify").Output;
+				Assert.Contains("Module: VirtualEcm", output);
+				Assert.Contains("Phase: 2051100", output);
+			}
+		}
+
+		[Fact]
+		public void IdentifyRefusesAnUnsupportedModuleAProductOutsideTheMarketAndADownDatalink()
+		{
+			using (StartFixture start = Module("module 1234\nECM_Identifier 1234\nSSPH 0000000000000000\n"))
+			{
+				Assert.Equal("Error: PowerSpec does not support the connected engine module.", start.Run("ecm", "identify").Output.Trim());
+				File.WriteAllText(Path.Combine(start.DataPath, "Adapters.txt"), Adapter + "|none\n");
+				Assert.Equal("Error: The datalink to the engine module is down.", start.Run("ecm", "identify").Output.Trim());
+			}
+			using (StartFixture start = Core2())
+			{
+				Assert.Contains("The connected product 'ISB_BBX' is not supported in current market - 'South_America'.", start.Run("--market", "South_America", "ecm", "identify").Output);
+			}
+		}
+
+		[Fact]
+		public void ReadShowsValuesInTheRowsUnitsAndTheFaults()
+		{
+			using (StartFixture start = Core2())
+			{
+				string output = start.Run("ecm", "read", "trims", "features", "trips", "faults", "dutycycle").Output;
+				Assert.Contains("_Max_Road_Speed = 65 mph", output);
+				Assert.Contains("_Cruise_Control_Enable = enabled", output);
+				Assert.Contains("_Trip_Distance = 1 mi", output);
+				Assert.Contains("active fault 111 count 3", output);
+				Assert.Contains("inactive fault 222 count 1", output);
+				Assert.Contains("_DC_Mon_RPM_Axis = 800 rpm 1200 rpm", output);
+				Assert.Contains("_Max_Road_Speed = 104.6 km/h", start.Run("--metric", "ecm", "read", "trims").Output);
+			}
+		}
+
+		[Fact]
+		public void WriteChecksRangeAndDependencyBeforeWritingTheImage()
+		{
+			using (StartFixture start = Core2())
+			{
+				var high = start.Run("ecm", "write", "Max_Road_Speed=95");
+				Assert.Contains("must be less than or equal to 80", high.Output);
+				Assert.Contains("Nothing written.", high.Output);
+				Assert.Contains("_Max_Road_Speed " + Double(104.6), Image(start));
+
+				Assert.Contains("Nothing written.", start.Run("ecm", "write", "Cruise_Control_Enable=0", "Max_Road_Speed=70").Output);
+				Assert.Contains("_Cruise_Control_Enable 01000000", Image(start));
+
+				Assert.Contains("Written.", start.Run("--metric", "ecm", "write", "Max_Road_Speed=100").Output);
+				Assert.Contains("_Max_Road_Speed " + Double(100), Image(start));
+			}
+		}
+
+		[Fact]
+		public void ResetsPasswordsAndFaultGroupAct()
+		{
+			using (StartFixture start = Core2())
+			{
+				Assert.Contains("Reset faults done.", start.Run("ecm", "reset", "faults").Output);
+				Assert.DoesNotContain("inactive fault", start.Run("ecm", "read", "faults").Output);
+				start.Run("ecm", "reset", "trip");
+				Assert.Contains("_Trip_Distance " + Double(0), Image(start));
+				Assert.Contains("master password accepted", start.Run("ecm", "password", "master", "ABCDEF").Output);
+				Assert.Contains("master password refused", start.Run("ecm", "password", "master", "ABCDEG").Output);
+				Assert.Contains("Fault group: 135", start.Run("ecm", "faultgroup").Output);
+			}
+		}
+
+		[Fact]
+		public void AuditTrailNamesTheLastToolAndAWriteAddsPowerSpecsRecord()
+		{
+			using (StartFixture start = VirtualEcm())
+			{
+				Assert.Contains("Last tool: QuickSpec", start.Run("ecm", "audit").Output);
+				Assert.Contains("Written.", start.Run("ecm", "write", "Max_Road_Speed=68").Output);
+				Assert.Contains("Audit_Trail_Pointer 02", Image(start));
+				Assert.Contains("Last tool: PowerSpec", start.Run("ecm", "audit").Output);
+			}
+		}
+
+		[Fact]
+		public void RoadRelayShowsItsIdentityClockBannerAndLastTool()
+		{
+			string records = string.Concat(Enumerable.Range(0, 5).Select(x => "ntn:" + (0x1651 + x) + " " + (x == 0 ? "505350454331" : "000000000000") + "000000070000000A\n"));
+			string image = "ntn:0 5235\nntn:4222 07020400\nntn:4530 00000001\nntn:5636 554E49543432\nntn:46 525235\nntn:1 00000064\nntn:5632 5858\n"
+				+ "ntn:20488 526F616452656C6179\nntn:6 3739\nntn:5712 0001\n" + records + "ntn:8192 190C0D0A1E00\n";
+			string[] clock = { "RTC_Year", "RTC_Month", "RTC_Day", "RTC_Hour", "RTC_Minute", "RTC_Second" };
+			using (StartFixture start = Module(image, clock.Select((name, i) => "RoadRelay5ParameterConfig (Ecm_System_Name, System_Name_ID, Length, Scale, Type, Operation_Flags, NTN, Offset_Data) VALUES ('"
+				+ name + "', " + (int)Enum.Parse(typeof(SystemName), name) + ", 1, 1, 64, 40, 8192, " + i + ")").ToArray()))
+			{
+				string output = start.Run("roadrelay", "settime").Output;
+				Assert.Contains("Clock not set: PowerSpec is not licensed.", output);
+				Assert.Contains("RoadRelay: RoadRelay5 calibration 117572608 unit UNIT42", output);
+				Assert.Contains("Clock: 2025-12-13 10:30:00", output);
+				Assert.Contains("Banner: RoadRelay", output);
+				Assert.Contains("Last tool: PowerSpec", output);
+			}
+		}
+
+		[Fact]
+		public void DemoModeGivesTheDemoModuleAndTheRowsWithNoAdapter()
+		{
+			using (StartFixture start = Module(string.Empty, "Core2ParameterConfig" + Trim + "('_Max_Road_Speed', 560, 8, 1, 12, 40, 128.7, 64, 168, 31, 1, '')"))
+			{
+				File.Delete(Path.Combine(start.DataPath, "Adapters.txt"));
+				string output = start.Run("--demo", "ecm", "identify").Output;
+				Assert.Contains("Module: CORE2", output);
+				Assert.Contains("Product: ISX_BDG", output);
+				Assert.Contains("_Max_Road_Speed = 0 mph", start.Run("--demo", "ecm", "read", "trims").Output);
+			}
+		}
+
+		[Fact]
+		public void LibraryFollowsModuleProductAndProgrammingFormat()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				start.Run("help");
+				EcmManager ecm = EcmManager.Instance;
+				ecm.SelectEcmLibrary(EcmId.CM570, ProductId.ISM_DEL, 0);
+				Assert.IsType<Common.EcmDataManagement.ApexDelta.Librarian>(ecm.LibraryInterface);
+				ecm.SelectEcmLibrary(EcmId.CM550, ProductId.ISB_ENC, 0x00040000);
+				Assert.IsType<Common.EcmDataManagement.Encore.Librarian>(ecm.LibraryInterface);
+				ecm.SelectEcmLibrary(EcmId.CM556, ProductId.ISB_NGG, 0);
+				Assert.IsType<Common.EcmDataManagement.CGas.Librarian>(ecm.LibraryInterface);
+				Assert.Throws<UnsupportedEcmException>(() => ecm.SelectEcmLibrary(EcmId.CM550, ProductId.ISB_ENC, 0x00030000));
+			}
+		}
+	}
+}
