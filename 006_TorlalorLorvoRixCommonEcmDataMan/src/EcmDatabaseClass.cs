@@ -399,7 +399,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 
 		internal int ReadSyncArrayData(string strParamName, ref int  elementCount, ref byte[] value)
 			{
-			int retVal = NativeMethods.ReadSyncArrayData(ClientId, strParamName, value, ref elementCount, 3000);
+			int retVal = NativeMethods.ReadSyncArrayData(ClientId, strParamName, value, ref elementCount, value.Length);
 			if (retVal == -1)
 				{
 				EcmManager.IpclErrorInformation error = new EcmManager.IpclErrorInformation();
@@ -506,7 +506,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 				if (File.Exists(comLibFileName))
 				{
 					result = "Data Source=" + comLibFileName + ";Max Database Size=4091;" +
-								  LicenseManager.RetrieveServerInfo(PowerspecStringType.ECM_EDIT_CONNECT_OPTIONS);
+								  Licensing.LicenseManager.RetrieveServerInfo(PowerspecStringType.ECM_EDIT_CONNECT_OPTIONS);
 				}
 				else
 				{

@@ -1,7 +1,6 @@
 namespace Torlalor.LorvoRix.Common.EcmDataManagement
 {
     using Torlalor.LorvoRix.Common.Connections;
-    using Torlalor.LorvoRix.Common.ExceptionManagement;
     using Torlalor.LorvoRix.Common.Licensing;
     using Torlalor.LorvoRix.Common.Logging;
     using MultilingualFramework.ViewModels;
@@ -497,8 +496,8 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 
             // The read and write wrappers are built even when m_Library is null, so ReadData and
             // WriteData are replaced before the exception below is thrown.
-            this.ReadData = new ReadEcmData(this.m_Library);
-            this.WriteData = new WriteEcmData(this.m_Library);
+            this.m_ReadEcmData = new ReadEcmData(this.m_Library);
+            this.m_WriteEcmData = new WriteEcmData(this.m_Library);
             // Only the CELECT (ECMC with C94) path and the CORE2 path keep the feature table they
             // already had. Every other module, including the unmatched ones, gets a fresh
             // CoreFeatureTable.
@@ -773,12 +772,12 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                     {
                         // Create the read ecm data which will be used to query calibration version and product id.There is no need to keep this instance.
                         // This instance is recreated.
-                        this.ReadData = new ReadEcmData(new Torlalor.LorvoRix.Common.EcmDataManagement.Core2.Librarian(0, EcmId.CORE2, ProductId.ISM_BAB));
+                        this.m_ReadEcmData = new ReadEcmData(new Torlalor.LorvoRix.Common.EcmDataManagement.Core2.Librarian(0, EcmId.CORE2, ProductId.ISM_BAB));
                         this.ReadData.ClientId = (byte)ipclClientId;
                     }
                     else
                     {
-                        this.ReadData = new ReadEcmData(new Torlalor.LorvoRix.Common.EcmDataManagement.ApexDelta.Librarian(
+                        this.m_ReadEcmData = new ReadEcmData(new Torlalor.LorvoRix.Common.EcmDataManagement.ApexDelta.Librarian(
                             0,
                             EcmId.CM570,
                             ProductId.ISX_APX));
@@ -909,7 +908,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                     // The client id is set again because SelectEcmLibrary replaced ReadData and
                     // WriteData with fresh instances.
                     this.ReadData.ClientId = (byte)ipclClientId;
-                    this.WriteData.ClientId = this.ReadData.ClientId;
+                    this.m_WriteEcmData.ClientId = this.ReadData.ClientId;
 
                     // Get the general ECM information
                     try
@@ -1178,7 +1177,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                 Array.Reverse(b, 0, b.Length);
                 ECUID = System.Text.Encoding.ASCII.GetString(b);
             }
-            XDocument xdoc = XDocument.Load(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetAssembly(typeof(Torlalor.LorvoRix.Common.EcmDataManagement.EcmManager)).CodeBase) + "\\ProductInformation.xml");
+            XDocument xdoc = XDocument.Load(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetAssembly(typeof(Torlalor.LorvoRix.Common.EcmDataManagement.EcmManager)).Location) + "\\ProductInformation.xml");
 
             try
             {
@@ -1208,7 +1207,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 
                 // When several groups share a module type, the last one in the file wins.
                 return
-                    XDocument.Load(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetAssembly(typeof(Torlalor.LorvoRix.Common.EcmDataManagement.EcmManager)).CodeBase) + "\\FaultsInfoGroup.xml").Descendants("FaultsInfoGroup").Where(
+                    XDocument.Load(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetAssembly(typeof(Torlalor.LorvoRix.Common.EcmDataManagement.EcmManager)).Location) + "\\FaultsInfoGroup.xml").Descendants("FaultsInfoGroup").Where(
                         r => r.Element("ModuleType").Value == tableData).Last().Element("GroupID").
                         Value;
 
@@ -1235,7 +1234,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
             {
                 byte[] dataBuffer = new byte[50];
 
-                int size = NativeMethods.ReadSyncData(this.ReadData.ClientId, "_Enabled_Password_Types", dataBuffer, dataBuffer.Length);
+                int size = NativeMethods.ReadSyncData(this.ReadData.ClientId, "_Enabled_Password_Types", dataBuffer, dataBuffer.Length, 3000);
                 VerifyLibraryIntegrity();
                 // -1 is the native read failure; the error details are fetched before the
                 // exception is built.
@@ -1438,7 +1437,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
             byte[] dataBuffer = new byte[2048];
             int index = 0;
 
-            int size = NativeMethods.ReadSyncData(this.ReadData.ClientId, "_Supported_TIS_IDs", dataBuffer, dataBuffer.Length);
+            int size = NativeMethods.ReadSyncData(this.ReadData.ClientId, "_Supported_TIS_IDs", dataBuffer, dataBuffer.Length, 3000);
 
             if (size == -1)
             {
@@ -1746,7 +1745,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
             #region Protected interfaces
 
             [DllImport("IPCL(PC).dll", EntryPoint = "ReadSyncData", CharSet = System.Runtime.InteropServices.CharSet.Ansi, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
-            public static extern int ReadSyncData(byte clientId, string strParamName, byte[] value, int bufferSize);
+            public static extern int ReadSyncData(byte clientId, string strParamName, byte[] value, int bufferSize, int timeoutMsec);
 
             [DllImport("IPCL(PC).dll", EntryPoint = "ReadSyncArrayData", CharSet = System.Runtime.InteropServices.CharSet.Ansi, CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
             public static extern int ReadSyncArrayData(byte clientId, string strParamName, byte[] value, ref int elementCount, int bufferSize);
