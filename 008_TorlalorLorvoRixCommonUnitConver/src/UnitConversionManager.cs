@@ -471,6 +471,16 @@ namespace Torlalor.LorvoRix.Common.UnitConversionManager
         Weight = 33,
         HorsePower = 34,
         FuelEconomyGas = 35,
-        TorquePerSecond = 36
+        TorquePerSecond = 36,
+        LBS = Weight,
+        SPEED = VehicleSpeed,
+        SpeedMeterPerHour = VehicleSpeed,
+        SpeedMilePerHour = VehicleSpeed,
+        TireSizeMillimeter = TireRevolution,
+        TorqueMetric = Torque,
+        VelocityMetric = VehicleSpeed,
+        WeightKilogram = Weight,
+        WeightMetric = Weight,
+        unit_none = None
     }
 }

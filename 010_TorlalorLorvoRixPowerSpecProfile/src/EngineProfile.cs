@@ -9,7 +9,6 @@ using Torlalor.LorvoRix.Common.UnitConversionManager;
 using Torlalor.LorvoRix.Common.Logging;
 using MultilingualFramework.ViewModels;
 using System.Text.RegularExpressions;
-using Torlalor.LorvoRix.PowerSpec.ProfileManagement.GearingOptimizer;
 
 namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
 {

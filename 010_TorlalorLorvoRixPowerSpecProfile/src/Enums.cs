@@ -78,6 +78,15 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
         X15_Efficiency_EX,
         isd_e3,
         X12_Efficiency_EX,
+        Unknown,
+        EngineUnknown = Unknown,
+        Torlalor15L,
+        Torlalor13L,
+        Torlalor1832,
+        Torlalor1850,
+        Torlalor1850CV,
+        Boosted15L,
+        Boosted15L_EPG,
     }
 
     /// <summary>
@@ -140,7 +149,8 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
         Balance,
         Performance,
         MaxFuelEconomy,
-        MaxPerformance
+        MaxPerformance,
+        EPA2010
     }
 
     /// <summary>
@@ -210,7 +220,12 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
         Driveline_Configuration,
         Equip_GPS,
         IsForEV,
-        EX_Usage
+        EX_Usage,
+        GradeLevel,
+        TorlalorControl,
+        AppWeight,
+        PitchRatio,
+        EmissionLevel
     }
 
     /// <summary>
@@ -284,7 +299,57 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
         X12_2020,
         X15_Productivity_Efficiency_Hardware,
         X15_Productivity_Performance_Hardware,
-        X15_2020_Eff_Automatic
+        X15_2020_Eff_Automatic,
+        ISX15_EPA_13,
+        ISX15_EPA_13_EPG,
+        ISX15_EPA_13_Integrator,
+        ISX15_EPA_13_TCAMT,
+        ISX15_EPA_13_TCEPG,
+        ISX15_EPA_04_07,
+        ISX15_EPA_04_07_TCAMT,
+        ISX15_Euro_04_05,
+        ISX15_Euro_04_05_TCAMT,
+        ISX12_EPA_13,
+        ISX12_EPA_13_Integrator,
+        ISX12_EPA_13_TCAMT,
+        ISX12_G_Gov,
+        ISX12_G_Gov_TCAMT,
+        ISX12N_TCAMT,
+        ISB_10_13,
+        ISB_10_13_TCAMT,
+        ISB_Euro_05_06,
+        ISB_Euro_05_06_TCAMT,
+        ISB_G,
+        ISB_G_TCAMT,
+        ISL_10_13,
+        ISL_10_13_TCAMT,
+        ISL_G_Gov,
+        ISL_G_Gov_TCAMT,
+        ISM_EPA_04_07,
+        ISM_EPA_04_07_TCAMT,
+        ISM_EuroIV_V,
+        ISM_EuroIV_V_TCAMT,
+        ISV5_TCAMT,
+        L9_2017,
+        L9_TCAMT_2017,
+        L9N_TCAMT,
+        B67_2017,
+        B67_TCAMT_2017,
+        B67N_TCAMT,
+        X12_2017_Integrator,
+        X12_2017_TCAMT,
+        X15_2017_Efficiency,
+        X15_2017_Efficiency_Endurant,
+        X15_2017_Efficiency_TCAMT,
+        X15_2017_Performance,
+        X15_2017_Performance_TCAMT,
+        X15_2017_SmartAdvantage,
+        X15_2020_Efficiency,
+        X15_2020_Efficiency_ManualGearbox,
+        X15_2020_Performance,
+        X15_2020_Prod_Hardware_Eff,
+        X15_2020_Prod_Hardware_Perf,
+        Other
     }
 
 
@@ -300,7 +365,23 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
         None,
         RH,
         HVH_LNH,
-        HVH_RH
+        HVH_RH,
+        LineHaul,
+        LineHaulTruckLoad,
+        Vocational,
+        ConstructionRigid,
+        LNH_H,
+        LVH,
+        LVH_H,
+        LVH_L9_VOC_9sp_HL,
+        LVH_L9_VOC_9sp_LL,
+        CLASS8_LINEHAUL,
+        CLASS8_REGIONALHAUL,
+        HighwayClass7,
+        HighwayClass8,
+        RegionalClass7,
+        RegionalClass8,
+        HeavyOnOffHighway
     }
 
     /// <summary>

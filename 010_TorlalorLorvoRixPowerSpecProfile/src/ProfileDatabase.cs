@@ -7,7 +7,7 @@ using System.Resources;
 using System.Text;
 using Torlalor.LorvoRix.Common.EcmDataManagement;
 using Torlalor.LorvoRix.Common.Logging;
-using Torlalor.LorvoRix.Common.Logging.LoggingManager;
+using static Torlalor.LorvoRix.Common.Logging.LoggingManager;
 using Torlalor.LorvoRix.Common.UnitConversionManager;
 using MultilingualFramework.ViewModels;
 
@@ -1122,7 +1122,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
                             objProfile = new Profile(questionId, hmiLabel, defSelection, defval, value, 0, displayValue, int.Parse(min), int.Parse(max), unitVale, sequence, dataType, _strMHDProfileDataType, _isMHDProfileQuestion, (SystemName)resultSet.GetInt32(11));
                             // Only the engine type question goes into the ordered profile list.
                             // Every question is kept in FullProfileList.
-                            if (questionId == (int)QuestionId.EngineType)
+                            if (questionId == (int)QuestionId.Engine)
                                 profile.Profile.Add(objProfile);
                             // A repeated Question_Id throws here. The method then returns null
                             // without updating the profile.
@@ -1984,7 +1984,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
             }
             foreach (Profile p in profile)
             {
-                if (p.QuestionId == (int)QuestionId.EngineType)
+                if (p.QuestionId == (int)QuestionId.Engine)
                 {
                     if (p.EnglishLabel == ProfileManager.ResourceManager.GetString(EngineType.Isx12.ToString()))
                     {
@@ -2029,17 +2029,17 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
                     m_ApplicationSelection = p.EnglishLabel;
                 }
 
-                if (p.QuestionId == (int)QuestionId.VehicleSpeed)
+                if (p.QuestionId == (int)QuestionId.CruiseSpeed)
                 {
                     m_SpeedSelection = p.EnglishValue;
                 }
 
-                if (p.QuestionId == (int)QuestionId.VehicleGauge)
+                if (p.QuestionId == (int)QuestionId.Gauge)
                 {
                     m_GaugeSelection = p.EnglishValue;
                 }
 
-                if (p.QuestionId == (int)QuestionId.OprationOnRoughRoad)
+                if (p.QuestionId == (int)QuestionId.OffRoadTime)
                 {
                     m_OffRoadSelection = p.EnglishValue;
                 }

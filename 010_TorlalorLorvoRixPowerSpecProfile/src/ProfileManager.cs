@@ -42,6 +42,17 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
         ConstructionVehicle = 0x200000,
         ExpressLogistics = 0x400000,
         ShuttleBus = 0x800000,
+        US_BusChassis = 0x1000000,
+        US_Cement = 0x2000000,
+        US_ConstructionRigid = 0x3000000,
+        US_Dump = 0x4000000,
+        US_Motorhome = 0x5000000,
+        US_OilField = 0x6000000,
+        US_RearEngineBusChassis = 0x7000000,
+        US_Refrigerated = 0x8000000,
+        US_SanitationTruck = 0x9000000,
+        US_ShuttleBus = 0xA000000,
+        US_TransitBus = 0xB000000,
     }
 
     public class ProfileManager
@@ -89,14 +100,19 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
             BFCEC,
             LORVATRO,
             All,
-            XCEC
+            XCEC,
+            DalreTor,
+            ChinaTorlalorJV,
+            LanmenexISLBJV
         }
 
         public enum PowerTrainSetting
         {
             None,
             Integrated,
-            Conventional
+            Conventional,
+            Smart,
+            SmartAdvantage
         }
 
         #endregion

@@ -104,7 +104,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
           this.mDragCoefficient = 0.75f;
           if (this.mCabStyle == null)
             break;
-          this.mArea = this.mCabStyle.Type == CabStyle.CabSytleType.Standard ? 7.2f : 8.7f;
+          this.mArea = this.mCabStyle.Type == CabStyle.Style.FlatRoof ? 7.2f : 8.7f;
           break;
         case ChinaApplication.LORVATROApplicationType.LORVATRO_TractorStockade:
           this.mStartability = 16f;
@@ -138,7 +138,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
           this.mDragCoefficient = 0.7f;
           if (this.mCabStyle == null)
             break;
-          this.mArea = this.CabStyle.Type == CabStyle.CabSytleType.Standard ? 7.2f : 9.15f;
+          this.mArea = this.CabStyle.Type == CabStyle.Style.FlatRoof ? 7.2f : 9.15f;
           break;
         case ChinaApplication.LORVATROApplicationType.LORVATRO_TractorSpecialVehicleBulkTank:
           this.mStartability = 20f;
@@ -164,7 +164,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
           this.mDragCoefficient = 0.75f;
           if (this.mCabStyle == null)
             break;
-          this.mArea = this.mCabStyle.Type == CabStyle.CabSytleType.Standard ? 7.2f : 8.7f;
+          this.mArea = this.mCabStyle.Type == CabStyle.Style.FlatRoof ? 7.2f : 8.7f;
           break;
         case ChinaApplication.LORVATROApplicationType.LORVATRO_StraightTruckStockade:
           this.mStartability = 20f;
@@ -271,7 +271,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
           this.mDragCoefficient = 0.9f;
           if (this.mCabStyle == null)
             break;
-          this.mArea = this.mCabStyle.Type == CabStyle.CabSytleType.Standard ? 7.2f : 8.7f;
+          this.mArea = this.mCabStyle.Type == CabStyle.Style.FlatRoof ? 7.2f : 8.7f;
           break;
         case ChinaApplication.LORVATROApplicationType.LORVATRO_FireTruck:
           this.mStartability = 20f;

@@ -1,4 +1,3 @@
-using Torlalor.LorvoRix.PowerSpec.VehicleGearing.GearingManagerUI.ViewModels;
 using MultilingualFramework.ViewModels;
 using System;
 using System.Collections.Generic;
@@ -844,7 +843,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                 GradeAtPerformanceRequired_2 = m_CheckList.mGradeRoadTerrain.Required1.ToString() + "%, " + m_CheckList.mGradeRoadTerrain.Required2.ToString() + " " + speedUnit;
                 GradeAtPerformanceResult_2 = m_CheckList.mGradeRoadTerrain.Result;
             }
-            if ((m_Viewlist.GeraingProfilevm.GearingProfile.ApplicationModel.RoadSurface.Type == BrazilRoadSurface.SurfaceType.Paved) || (m_Viewlist.GeraingProfilevm.GearingProfile.ApplicationModel.RoadSurface.Type == BrazilRoadSurface.SurfaceType.NationalRoad))
+            if ((m_Viewlist.GeraingProfilevm.GearingProfile.ApplicationModel.RoadSurface.Type == BrazilRoadSurface.SurfaceType.Highway) || (m_Viewlist.GeraingProfilevm.GearingProfile.ApplicationModel.RoadSurface.Type == BrazilRoadSurface.SurfaceType.NationalRoad))
             {
                 GradeAtPerformanceCalculated_1 = m_CheckList.mGradeCruise.Calculated;
                 GradeAtPerformanceRequired_1 = "";

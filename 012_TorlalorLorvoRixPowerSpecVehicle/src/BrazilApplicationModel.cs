@@ -124,7 +124,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                 // With no surface chosen, the result falls through to true.
                 if (RoadSurface != null)
                 {
-                    if (RoadSurface.Type == BrazilRoadSurface.SurfaceType.Pavement ||
+                    if (RoadSurface.Type == BrazilRoadSurface.SurfaceType.Highway ||
                         RoadSurface.Type == BrazilRoadSurface.SurfaceType.NationalRoad)
                     {
                         return true;

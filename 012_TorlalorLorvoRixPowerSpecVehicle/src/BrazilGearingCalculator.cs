@@ -1,5 +1,3 @@
-using Torlalor.BusinessLogic;
-using Torlalor.Resources;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -334,7 +332,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             // 0}, so every rpm range check fails.
             if (Engine.Contains("ISB6.7"))
             {
-                if (guage == BrazilUserGauge.UserGaugeType.Economy)
+                if (guage == BrazilUserGauge.UserGaugeType.FuelEconomy)
                 {
                     arr[0] = 1600;
                     arr[1] = 1800;
@@ -352,7 +350,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             }
             if (Engine.Contains("ISL8.9"))
             {
-                if (guage == BrazilUserGauge.UserGaugeType.Economy)
+                if (guage == BrazilUserGauge.UserGaugeType.FuelEconomy)
                 {
                     arr[0] = 1400;
                     arr[1] = 1600;
@@ -370,7 +368,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             }
             if (Engine.Contains("ISC8.3"))
             {
-                if (guage == BrazilUserGauge.UserGaugeType.Economy)
+                if (guage == BrazilUserGauge.UserGaugeType.FuelEconomy)
                 {
                     arr[0] = 1100;
                     arr[1] = 1500;

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Xml.Serialization;
 using System.Globalization;
-using Torlalor.LorvoRix.PowerSpec.LFA.Common;
 using System.Data;
 using Torlalor.LorvoRix.Common.UnitConversionManager;
 using MultilingualFramework.ViewModels;

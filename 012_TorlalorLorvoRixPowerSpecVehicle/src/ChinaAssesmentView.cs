@@ -401,7 +401,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                 GradeAtPerformanceRequired_2 = m_CheckList.mGradeRoadTerrain.Required1.ToString() + "%, " + m_CheckList.mGradeRoadTerrain.Required2.ToString() + " " + speedunit;
                 GradeAtPerformanceResult_2 = m_CheckList.mGradeRoadTerrain.Result;
             }
-            if ((m_Viewlist.GeraingProfilevm.GearingProfile.ApplicationModel.RoadSurface.Type == RoadSurface.SurfaceType.HighWay)
+            if ((m_Viewlist.GeraingProfilevm.GearingProfile.ApplicationModel.RoadSurface.Type == RoadSurface.SurfaceType.Highway)
                 || (m_Viewlist.GeraingProfilevm.GearingProfile.ApplicationModel.RoadSurface.Type == RoadSurface.SurfaceType.NationalRoad))
             {
                 GradeAtPerformanceCalculated_1 = m_CheckList.mGradeCruise.Calculated;

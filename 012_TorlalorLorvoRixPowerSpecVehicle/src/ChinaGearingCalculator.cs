@@ -682,7 +682,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 			string emission = GetEngineEmissionByEngineName(Engine);
 			if (Engine.Contains("ISB3.9") || Engine.Contains("ISB5.9") || Engine.Contains("ISD4.5"))
 			{
-				if ((int)guage == (int)UserGauge.UserGaugeType.Fuel)
+				if ((int)guage == (int)UserGauge.UserGaugeType.FuelEconomy)
 				{
 					RPMRange[0] = 1200;
 					RPMRange[1] = 1600;
@@ -700,7 +700,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 			}
 			if (Engine.Contains("ISD6.7"))
 			{
-				if ((int)guage == (int)UserGauge.UserGaugeType.Fuel)
+				if ((int)guage == (int)UserGauge.UserGaugeType.FuelEconomy)
 				{
 					RPMRange[0] = 1100;
 					RPMRange[1] = 1600;
@@ -718,7 +718,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 			}
 			if (Engine.Contains("ISC8.3"))
 			{
-				if ((int)guage == (int)UserGauge.UserGaugeType.Fuel)
+				if ((int)guage == (int)UserGauge.UserGaugeType.FuelEconomy)
 				{
 					RPMRange[0] = 1100;
 					RPMRange[1] = 1500;
@@ -736,7 +736,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 			}
 			if (Engine.Contains("ISF2.8"))
 			{
-				if ((int)guage == (int)UserGauge.UserGaugeType.Fuel)
+				if ((int)guage == (int)UserGauge.UserGaugeType.FuelEconomy)
 				{
 					RPMRange[0] = 1400;
 					RPMRange[1] = 2100;
@@ -760,7 +760,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 			}
 			if (Engine.Contains("ISF3.8"))
 			{
-				if ((int)guage == (int)UserGauge.UserGaugeType.Fuel)
+				if ((int)guage == (int)UserGauge.UserGaugeType.FuelEconomy)
 				{
 					RPMRange[0] = 1200;
 					RPMRange[1] = 1800;
@@ -778,7 +778,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 			}
 			if (Engine.Contains("ISL8.9"))
 			{
-				if ((int)guage == (int)UserGauge.UserGaugeType.Fuel)
+				if ((int)guage == (int)UserGauge.UserGaugeType.FuelEconomy)
 				{
 					RPMRange[0] = 1100;
 					RPMRange[1] = 1400;
@@ -796,7 +796,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 			}
 			if (Engine.Contains("ISL9.5"))
 			{
-				if ((int)guage == (int)UserGauge.UserGaugeType.Fuel)
+				if ((int)guage == (int)UserGauge.UserGaugeType.FuelEconomy)
 				{
 					RPMRange[0] = 1100;
 					RPMRange[1] = 1400;
@@ -814,7 +814,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 			}
 			if (Engine.Contains("ISZ13"))
 			{
-				if ((int)guage == (int)UserGauge.UserGaugeType.Fuel)
+				if ((int)guage == (int)UserGauge.UserGaugeType.FuelEconomy)
 				{
 					RPMRange[0] = 1000;
 					RPMRange[1] = 1300;
@@ -832,7 +832,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 			}
 			if (Engine.Contains("ISG11"))
 			{
-				if ((int)guage == (int)UserGauge.UserGaugeType.Fuel)
+				if ((int)guage == (int)UserGauge.UserGaugeType.FuelEconomy)
 				{
 					RPMRange[0] = 1000;
 					RPMRange[1] = 1300;
@@ -850,7 +850,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 			}
 			if (Engine.Contains("ISG12"))
 			{
-				if ((int)guage == (int)UserGauge.UserGaugeType.Fuel)
+				if ((int)guage == (int)UserGauge.UserGaugeType.FuelEconomy)
 				{
 					RPMRange[0] = 1000;
 					RPMRange[1] = 1300;

@@ -1,6 +1,5 @@
-using Torlalor.LorvoRix.PowerSpec.Diagnose;
 using Torlalor.LorvoRix.PowerSpec.ProfileManagement;
-using GearingManager;
+using static Torlalor.LorvoRix.PowerSpec.VehicleGearing.GearingManager;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -8,7 +8,6 @@ using System.Data;
 using System.Data.SqlServerCe;
 using System.Data.Common;
 
-using Torlalor.LorvoRix.PowerSpec.PropertyManager;
 using Torlalor.LorvoRix.Common.UnitConversionManager;
 using Torlalor.LorvoRix.Common.Logging;
 using Torlalor.LorvoRix.PowerSpec.VehicleGearing.Properties;

@@ -1,4 +1,3 @@
-using Torlalor.LorvoRix.Common.ConnectivityManager;
 
 namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 {

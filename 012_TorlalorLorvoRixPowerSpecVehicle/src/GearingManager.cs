@@ -4,11 +4,7 @@ using System.Threading;
 using System.Reflection;
 using System.Resources;
 
-using Torlalor.LorvoRix.Common.UnitConverter;
 using Torlalor.LorvoRix.Common.Logging;
-using Torlalor.LorvoRix.Common.MultilingualFramework;
-using Torlalor.LorvoRix.Common.ConnectivityManager;
-using Torlalor.LorvoRix.Common.DataManagement;
 
 
 namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing

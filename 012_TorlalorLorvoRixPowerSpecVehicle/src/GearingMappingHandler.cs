@@ -6,9 +6,6 @@ using System.Collections.Generic;
 
 
 using Torlalor.LorvoRix.Common.Logging;
-using Torlalor.LorvoRix.Common.UnitConverter;
-using Torlalor.LorvoRix.Common.ConnectivityManager;
-using Torlalor.LorvoRix.Common.DataManagement;
 
 
 namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing

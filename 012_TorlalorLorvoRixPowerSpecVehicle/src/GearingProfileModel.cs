@@ -271,7 +271,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             {
                 if (mMaxWeight != null)
                 {
-                    return Convert.ToInt32(Torlalor.LorvoRix.Common.UnitConversionManager.ValueConversion.KgToPound(mMaxWeight.Value));
+                    return Convert.ToInt32(ValueConversion.KgToPound(mMaxWeight.Value));
                 }
                 return 0;
             }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlServerCe;
 using Torlalor.LorvoRix.Common.Logging;
-using Torlalor.LorvoRix.PowerSpec.UnitConversion;
 using Torlalor.LorvoRix.PowerSpec.ProfileManagement;
 using MultilingualFramework.ViewModels;
 using System.Globalization;
@@ -732,7 +731,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                         // best-performance gauge. Clearing the colour list empties the colours of
                         // the HVH/VOC line above, which holds the same list instance.
                         if (gearingProfile.Engine.Type == USEngines.USEnginesType.X15_Efficiency && gearingProfile.DriveLine.Type == USDriveLines.USDriveLinesType.Manual &&
-                            gearingProfile.UserGauge.Type == USGauge.USGaugeType.BestPerformance)
+                            gearingProfile.UserGauge.Type == USUserGauge.USUserGaugeType.Performance)
                         {
                             recommendationListTemp.Clear();
                             recommendationColorList.Clear();
@@ -801,7 +800,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                         {
                             m_CurrentProfile.GearingEngineClass = ProfileManagement.GearingEngineClass.ISX15_EPA_13_Integrator.ToString();
                         }
-                        else if (gearingProfile.ApplicationModel.USApplicationCategory == USApplicationCategory.LNH && gearingProfile.SelectedWeight < 80000 && gearingProfile.UserGauge.Type == USGauge.USGaugeType.BestPerformance && gearingProfile.USHorsePower.HP.Extension == HP.HPExtension.SA && gearingProfile.GearingClass == ProfileManagement.GearingCategory.LNH)
+                        else if (gearingProfile.ApplicationModel.USApplicationCategory == USApplicationCategory.LNH && gearingProfile.SelectedWeight < 80000 && gearingProfile.UserGauge.Type == USUserGauge.USUserGaugeType.Performance && gearingProfile.USHorsePower.HP.Extension == HP.HPExtension.SA && gearingProfile.GearingClass == ProfileManagement.GearingCategory.LNH)
                         {
                             m_CurrentProfile.GearingEngineClass = ProfileManagement.GearingEngineClass.ISX15_EPA_13_Integrator.ToString();
                         }
@@ -983,7 +982,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                     {
                         m_CurrentProfile.GearingEngineClass = ProfileManagement.GearingEngineClass.ISX12_EPA_13_Integrator.ToString();
                     }
-                    else if (gearingProfile.ApplicationModel.USApplicationCategory == USApplicationCategory.LNH && gearingProfile.SelectedWeight < 80000 && gearingProfile.UserGauge.Type == USGauge.USGaugeType.BestPerformance && gearingProfile.USHorsePower.HP.Extension == HP.HPExtension.SA && gearingProfile.GearingClass == ProfileManagement.GearingCategory.LNH)
+                    else if (gearingProfile.ApplicationModel.USApplicationCategory == USApplicationCategory.LNH && gearingProfile.SelectedWeight < 80000 && gearingProfile.UserGauge.Type == USUserGauge.USUserGaugeType.Performance && gearingProfile.USHorsePower.HP.Extension == HP.HPExtension.SA && gearingProfile.GearingClass == ProfileManagement.GearingCategory.LNH)
                     {
                         m_CurrentProfile.GearingEngineClass = ProfileManagement.GearingEngineClass.ISX12_EPA_13_Integrator.ToString();
                     }

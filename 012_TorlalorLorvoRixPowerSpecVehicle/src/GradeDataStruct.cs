@@ -78,11 +78,11 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 
         #region Constructors
 
-        public RoadTerrainData(double[] gradeForRoadList, double gradeForRoad, int speed,
+        public RoadTerrainData(double[] gradeForRoadList, double gradeForRoad, double speed,
                                 double gradeTolerance, double gradeForHighway, double gradeForCity)
         {
             GradeForRoadTerrain = gradeForRoad;
-            VelocityForRoadTerrain = speed;
+            VelocityForRoadTerrain = (int)speed;
             GradeForRoadTerrainList = gradeForRoadList;
             GradeToleranceForRoadTerrain = gradeTolerance;
             GradeForHighway = gradeForHighway;
@@ -149,7 +149,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
         /// <summary>
         /// Parameter order puts the required values before calculated, unlike the field order.
         /// </summary>
-        public CheckResultData(bool result, double required1, double required2, double calculated, CheckPoint checkPnt, int gearNumber)
+        public CheckResultData(bool result, double required1, double required2, double calculated, CheckPoint checkPnt, int gearNumber = 0)
         {
             Result = result;
             Required1 = required1;

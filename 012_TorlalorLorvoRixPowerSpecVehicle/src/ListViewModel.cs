@@ -9,8 +9,6 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 	using MultilingualFramework.Models;
 	using MultilingualFramework.ViewModels;
 	using ProfileManagement;
-	using ProfileManagement.Models;
-	using ProfileManagement.ViewModels;
 
 	using PowerSpec;
 

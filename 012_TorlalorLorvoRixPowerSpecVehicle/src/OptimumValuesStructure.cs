@@ -1,5 +1,4 @@
 using System;
-using Torlalor.LorvoRix.Common.ConnectivityManager;
 
 namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 {

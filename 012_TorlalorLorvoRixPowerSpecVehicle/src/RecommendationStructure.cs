@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Torlalor.LorvoRix.Common.ConnectivityManager;
 
 namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 {

@@ -1,4 +1,3 @@
-using Torlalor.LorvoRix.PowerSpec.VehicleGearing.Domain;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -24,7 +24,9 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             EPA2017,
             EPA2018,
             EPA2020,
-            EPA2021
+            EPA2021,
+            US_10,
+            Epa10 = US_10
         }
 
         public USEmissionType Type { get; set; }

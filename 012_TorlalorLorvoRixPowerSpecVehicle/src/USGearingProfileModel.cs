@@ -863,7 +863,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             // (for example MaxWeight 79 gives 79000). The HP must be set and not the SA extension,
             // and the gearing class must be LNH. SelectedWeight throws when MaxWeight has no
             // value.
-            if (Engine != null && Engine.Type == USEngines.USEnginesType.ISX15 && GovernedRPM <= 1800 && Emission != null && Emission.Type == USEmission.USEmissionType.US_10 && DriveLine != null
+            if (Engine != null && Engine.Type == USEngines.USEnginesType.Isx15 && GovernedRPM <= 1800 && Emission != null && Emission.Type == USEmission.USEmissionType.US_10 && DriveLine != null
                 && DriveLine.Type == USDriveLines.USDriveLinesType.AutomatedSingleClutch && UserGauge != null && UserGauge.Type == USUserGauge.USUserGaugeType.DataLinkWiper && SelectedWeight < 80000
                 && USHorsePower.HP != null && USHorsePower.HP.Extension != Torlalor.LorvoRix.PowerSpec.VehicleGearing.HP.HPExtension.SA && GearingClass == GearingCategory.LNH)
             {
@@ -1247,7 +1247,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 
             // Here the minimum is set before the unit check, so it is the converted metric value
             // even when English units are displayed.
-            if (mEngine.Type == USEngines.USEnginesType.ISX15 || mEngine.Type == USEngines.USEnginesType.SmartAdvantage_ISX15)
+            if (mEngine.Type == USEngines.USEnginesType.Isx15 || mEngine.Type == USEngines.USEnginesType.SmartAdvantage_ISX15)
             {
                 mMaximumWeight = 300;
                 mMinimumWeight = Convert.ToInt32(minSU.Value);

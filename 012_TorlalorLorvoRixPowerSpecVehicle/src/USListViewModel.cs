@@ -1,8 +1,5 @@
 using Torlalor.LorvoRix.Common.Logging;
 using Torlalor.LorvoRix.PowerSpec.ProfileManagement;
-using Torlalor.LorvoRix.PowerSpec.SettingsManagement;
-using Torlalor.LorvoRix.PowerSpec.SettingsManagement.PSCalculator;
-using Torlalor.LorvoRix.PowerSpec.VehicleGearing.Euro;
 using MultilingualFramework.ViewModels;
 using System;
 using System.Collections.Generic;
@@ -674,7 +671,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
         {
             this.mCabStyleList.Clear();
 
-            foreach (CabStyle cabType in Enum.GetValues(typeof(CabStyle)))
+            foreach (USCabStyle.CabStyle cabType in Enum.GetValues(typeof(USCabStyle.CabStyle)))
             {
                 USCabStyle obj = new USCabStyle(cabType);
 

@@ -14,7 +14,8 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             FuelEconomy, 
             Balanced, 
             Performance,
-            FuelEconomyOnly
+            FuelEconomyOnly,
+            DataLinkWiper
         }
 
         public USUserGaugeType Type { get; set; }
