@@ -370,8 +370,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
             DisplayEnglishUnits = displayEnglishUnit;
             m_ProfileDatabase = new ProfileDatabase(appDataPath, password);
 
-            // The dictionaries below are filled with Add, so running Init twice on one instance
-            // throws on duplicate keys.
+            // The dictionaries below are filled by index, so Init can run again on one instance.
             Init();
         }
 
@@ -397,7 +396,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
             //Iterate Engines
             foreach (EngineType engine in Enum.GetValues(typeof(EngineType)))
             {
-                m_EngineDictionary.Add(sequence, engine.ToString());
+                m_EngineDictionary[sequence] = engine.ToString();
                 sequence++;
             }
 
@@ -406,7 +405,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
             //Iterate Application Types
             foreach (ApplicationType application in Enum.GetValues(typeof(ApplicationType)))
             {
-                m_ApplicationDictionary.Add(sequence, application.ToString());
+                m_ApplicationDictionary[sequence] = application.ToString();
                 sequence++;
             }
 
@@ -417,21 +416,21 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
             sequence = 0;
             foreach (WeightType weight in Enum.GetValues(typeof(WeightType)))
             {
-                m_WeightDictionary.Add(sequence, weight.ToString());
+                m_WeightDictionary[sequence] = weight.ToString();
                 sequence++;
             }
 
             sequence = 0;
             foreach (GovernedSpeed speed in Enum.GetValues(typeof(GovernedSpeed)))
             {
-                m_GovernorSpeedDictionary.Add(sequence, speed.ToString());
+                m_GovernorSpeedDictionary[sequence] = speed.ToString();
                 sequence++;
             }
 
             sequence = 0;
             foreach (Torque torque in Enum.GetValues(typeof(Torque)))
             {
-                m_TorqueDictionary.Add(sequence, torque.ToString());
+                m_TorqueDictionary[sequence] = torque.ToString();
                 sequence++;
             }
 

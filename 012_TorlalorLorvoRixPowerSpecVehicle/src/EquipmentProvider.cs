@@ -62,7 +62,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             {
                 while (rs.Read())
                 {
-                    if (GearingRecommendationProvider.CurrentProfile.CurrentEngine.ToString() == "ISX15" || GearingRecommendationProvider.CurrentProfile.CurrentEngine.ToString() == "ISX12")
+                    if (GearingRecommendationProvider.CurrentProfile.CurrentEngine == "ISX15" || GearingRecommendationProvider.CurrentProfile.CurrentEngine == "ISX12")
                     {
                         if (equipmentType == EquipmentType.Axle && ProfileManager.CurrentPowerTrain == PowerTrainSetting.SmartAdvantage)
                         {
@@ -236,7 +236,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                 {
                     while (rs.Read())
                     {
-                        if (GearingRecommendationProvider.CurrentProfile.CurrentEngine.ToString() == "ISX15" || GearingRecommendationProvider.CurrentProfile.CurrentEngine.ToString() == "ISX12")
+                        if (GearingRecommendationProvider.CurrentProfile.CurrentEngine == "ISX15" || GearingRecommendationProvider.CurrentProfile.CurrentEngine == "ISX12")
                         {
                             // This branch also needs the type to be Axle, so within the
                             // transmission block it never runs and every row takes the plain path.
@@ -320,7 +320,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                 {
                     while (rs.Read())
                     {
-                        if (GearingRecommendationProvider.CurrentProfile.CurrentEngine.ToString() == "ISX15" || GearingRecommendationProvider.CurrentProfile.CurrentEngine.ToString() == "ISX12")
+                        if (GearingRecommendationProvider.CurrentProfile.CurrentEngine == "ISX15" || GearingRecommendationProvider.CurrentProfile.CurrentEngine == "ISX12")
                         {
                             if (ProfileManager.CurrentPowerTrain == PowerTrainSetting.SmartAdvantage && equipmentType == EquipmentType.Axle)
                             {
@@ -627,7 +627,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                         string ratioRange = splitRatios[0] + "-" + splitRatios[splitRatios.Length - 1];
                         dataRow[3] = ratioRange.Trim();
 
-                        if (GearingRecommendationProvider.CurrentProfile.CurrentEngine.ToString() == "ISX15" || GearingRecommendationProvider.CurrentProfile.CurrentEngine.ToString() == "ISX12")
+                        if (GearingRecommendationProvider.CurrentProfile.CurrentEngine == "ISX15" || GearingRecommendationProvider.CurrentProfile.CurrentEngine == "ISX12")
                         {
                             if (ProfileManager.CurrentPowerTrain == PowerTrainSetting.SmartAdvantage)
                             {

@@ -267,11 +267,11 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             #region Variations
 
             // When the recommendation database flag is -1, only the first recommendation text is
-            // shown, in yellow, and nothing else is calculated. FgfFormd1View must then hold at
-            // least one entry, or indexing it throws.
+            // shown, in yellow, and nothing else is calculated; with no text, the no-recommendation
+            // message is shown.
             if (GearingManager.DbiDformdatabase == -1)
             {
-                MinimumRequirementAssessment = FgfFormd1View[0].masterText + System.Environment.NewLine;
+                MinimumRequirementAssessment = (FgfFormd1View.Count > 0 ? FgfFormd1View[0].masterText : MultilingualFramework.ViewModels.CommonViewModel.GetLocalizedContent("Gearing_NoRecommendationMsg")) + System.Environment.NewLine;
                 MinimumRequirementAssessmentColor = "Yellow";
                 return;
             }
@@ -284,6 +284,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             m_AssessmentList = rulecheck.GetAssessment(m_Viewlist, calculatedResult, out errorMessage);
             MinimumStartability = rulecheck.MinimumStartability;
             Startability = calculatedResult.Startability;
+            RPM_At_55 = calculatedResult.FiftyFiveRpm;
             RPM_At_65 = calculatedResult.SixtyFiveRpm;
             RPM_At_Intended = calculatedResult.IntendedRpm;
             RPMCalculated = calculatedResult.IntendedRpm;
