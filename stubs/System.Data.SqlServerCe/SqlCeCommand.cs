@@ -24,6 +24,7 @@ namespace System.Data.SqlServerCe
 		private static readonly Regex s_Top = new Regex(@"^(\s*SELECT\s+(?:DISTINCT\s+)?)TOP\s*\(?\s*(\d+)\s*\)?\s", RegexOptions.IgnoreCase);
 		private static readonly Regex s_Length = new Regex(@"\b(?:DATALENGTH|LEN)\s*\(", RegexOptions.IgnoreCase);
 		private static readonly Regex s_TextConcat = new Regex(@"(\bAS\s+n?(?:var)?char(?:\s*\(\s*\d+\s*\))?\s*\))\s*\+", RegexOptions.IgnoreCase);
+		private static readonly Regex s_LiteralConcat = new Regex(@"('\s*)\+|\+(\s*')");
 		private static readonly Regex s_ResetIdentity = new Regex(@"^\s*ALTER\s+TABLE\s+\[?(\w+)\]?\s+ALTER\s+COLUMN\s+\[?\w+\]?\s+IDENTITY\s*\(\s*(\d+)\s*,\s*\d+\s*\)\s*;?\s*$", RegexOptions.IgnoreCase);
 		private static readonly Regex s_Identity = new Regex(@"\b(?:int|integer|bigint)\s+(?:NOT\s+NULL\s+)?IDENTITY\s*\(\s*\d+\s*,\s*\d+\s*\)(?:\s+NOT\s+NULL)?(?:\s+PRIMARY\s+KEY)?", RegexOptions.IgnoreCase);
 
@@ -107,6 +108,7 @@ namespace System.Data.SqlServerCe
 			}
 			sql = s_Length.Replace(sql, "LENGTH(");
 			sql = s_TextConcat.Replace(sql, "$1 ||");
+			sql = s_LiteralConcat.Replace(sql, "$1||$2");
 			return s_Identity.Replace(sql, "INTEGER PRIMARY KEY AUTOINCREMENT");
 		}
 

@@ -19,7 +19,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing.Properties {
         [global::System.Configuration.DefaultSettingValueAttribute("Data Source={0}PowerSpec_Program_Data.sdf; Max Database Size=4091;")]
         public string Program_Data_DatabaseConnectionString {
             get {
-                return ((string)(this["Program_Data_DatabaseConnectionString"])) + Torlalor.LorvoRix.Common.Licensing.LicenseManager.RetrieveServerInfo(Torlalor.LorvoRix.Common.Licensing.PowerspecStringType.ProgramDatabase);
+                return ((string)(this["Program_Data_DatabaseConnectionString"])) + Torlalor.LorvoRix.Common.Licensing.LicenseManager.RetrieveServerInfo(Torlalor.LorvoRix.Common.Licensing.PowerspecStringType.ProgramDataPath);
             }
         }
     }
