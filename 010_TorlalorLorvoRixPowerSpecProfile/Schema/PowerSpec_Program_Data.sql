@@ -67,7 +67,7 @@ CREATE TABLE EngineEmissionMapping_Gearing (EngineMarketId int NOT NULL, Emissio
 -- China and Brazil ratings and torque curves
 CREATE TABLE China_Engine_Fuel_Rating (Model_Name nvarchar(100) NOT NULL, Engine_Emission nvarchar(100) NOT NULL, Rated_HorsePower int NOT NULL, Peak_Torque int NOT NULL, Fuel_Rating_ID nvarchar(100) NOT NULL);
 CREATE TABLE China_Engine_RPM_Torque (Fuel_Rating_ID nvarchar(100) NOT NULL, RPM_TTorque_Mapping nvarchar(4000) NOT NULL);
-CREATE TABLE Brazil_Engine_Fuel_Rating (Model_Name nvarchar(100) NOT NULL, Rated_HorsePower int NOT NULL, Peak_Torque int NOT NULL, Fuel_Rating_ID nvarchar(100) NOT NULL);
+CREATE TABLE Brazil_Engine_Fuel_Rating (Model_Name nvarchar(100) NOT NULL, Rated_HorsePower int NOT NULL, Peak_Torque int NOT NULL, Fuel_Rating_ID nvarchar(100) NOT NULL, Engine_Emission nvarchar(100));
 CREATE TABLE Brazil_Engine_RPM_Torque (Fuel_Rating_ID nvarchar(100) NOT NULL, RPM_TTorque_Mapping nvarchar(4000) NOT NULL);
 
 -- equipment catalogues

@@ -927,7 +927,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
         {
             GearingCategory gearingClass = GearingCategory.LNH;
 
-            if (profileDiction.ContainsKey(QuestionId.Application))
+            if (!profileDiction.ContainsKey(QuestionId.Application))
             {
                 return gearingClass;
             }

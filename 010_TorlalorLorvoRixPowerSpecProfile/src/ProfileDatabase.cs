@@ -324,7 +324,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
                             torque = resultSet.GetInt32(0);
                             lstTorque.Add(torque.ToString());
                         }
-                        if (resultSet != null || !resultSet.IsClosed)
+                        if (resultSet != null && !resultSet.IsClosed)
                         {
                             resultSet.Close();
                         }
@@ -692,7 +692,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
                 {
                     drivelines.Add(resultSet.GetString(1));
                 }
-                if (resultSet != null || !resultSet.IsClosed)
+                if (resultSet != null && !resultSet.IsClosed)
                 {
                     resultSet.Close();
                 }
@@ -809,7 +809,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
                 {
                     operationalObjective.Add(resultSet.GetString(1));
                 }
-                if (resultSet != null || !resultSet.IsClosed)
+                if (resultSet != null && !resultSet.IsClosed)
                 {
                     resultSet.Close();
                 }

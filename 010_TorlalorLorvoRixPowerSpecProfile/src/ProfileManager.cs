@@ -217,7 +217,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
         private static GearingProfile m_GearingProfile = null;
         public GearingProfile GearingProfile
         {
-            get { return m_GearingProfile; }
+            get { return GearingProfile.GetGearingProfile(); }
         }
 
         //Profile database setting

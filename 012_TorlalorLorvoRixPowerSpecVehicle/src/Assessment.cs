@@ -746,6 +746,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             // Calculate hands back the check list through an out parameter. That result replaces
             // the instance created just above, and every read below must come after this call.
             m_Calculator.Calculate(out reportData, out m_CheckList);
+            m_Viewlist.SetResultData(reportData);
 
             RPMCalculated = m_CheckList.mRPM.Calculated;
 

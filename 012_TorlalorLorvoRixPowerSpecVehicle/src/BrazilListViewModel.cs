@@ -351,7 +351,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                     engineList.Add(new BrazilListItem(engineName, engineName));
                 }
                 DataTable dt
-                        = SqlEngine.GetDataTable("SELECT DISTINCT Model_Name ,Engine_Emission FROM China_Engine_Fuel_Rating WHERE Engine_Emission like '%" + EscapeSqlLiteral(engineName) + "%'");
+                        = SqlEngine.GetDataTable("SELECT DISTINCT Model_Name ,Engine_Emission FROM Brazil_Engine_Fuel_Rating WHERE Engine_Emission like '%" + EscapeSqlLiteral(engineName) + "%'");
                       
                 if (dt != null)
                 {

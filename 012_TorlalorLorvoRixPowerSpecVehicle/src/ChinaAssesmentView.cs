@@ -290,6 +290,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 
             Dictionary<double, List<CalculationData>> mSpeedGearData;
             m_Calculator.Calculate(out mSpeedGearData, out m_CheckList);
+            m_Viewlist.SetResultData(mSpeedGearData);
 
             #region RPM At Cruise Results Calculations
             RPMCalculated = m_CheckList.mRPM.Calculated;
