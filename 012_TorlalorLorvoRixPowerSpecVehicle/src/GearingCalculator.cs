@@ -1766,10 +1766,10 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                 // The search starts from the cruise speed stored in the top-gear data, not from
                 // the constructor's m_CurrentSpeed.
                 m_CurrentSpeed = m_PerformanceDataAtTop.Speed;
-                FindTopGearMaxGrade(out cruiseSpeedValueToInclude, out cruiseSpeedGradeOutput, out cruiseSpeedValueToExclude);
+                FindTopGearMaxGrade(out cruiseSpeedValueToInclude, out cruiseSpeedGradeOutput, out m_GradeAtCruiseSpeed);
                 m_PerformanceDataAtTop.Grade1 = m_GradeAtCruiseSpeed;
                 // The shift-point search begins just above the cruise-speed grade.
-                FindShiftPointGrade(m_GradeAtCruiseSpeed, cruiseSpeedGradeOutput, out cruiseSpeedValueToExclude);
+                FindShiftPointGrade(m_GradeAtCruiseSpeed, cruiseSpeedGradeOutput, out m_GradeAtTopGear);
                 m_PerformanceDataAtTop.Grade2 = GradeAtTopGear;
                 double geardownGrade;
                 // The geardown search begins just above the top-gear shift-point grade.
