@@ -1,0 +1,125 @@
+using System.Linq;
+
+using Xunit;
+
+namespace Torlalor.LorvoRix.PowerSpec.Tests
+{
+	public class GearingTests
+	{
+		private static readonly string[] Rows =
+		{
+			"INSERT INTO Axle_Manufacturers VALUES('Meritor')",
+			"INSERT INTO Axle_Model VALUES('Meritor','RT-40-145','40','Tandem','3.36,3.55,3.73,')",
+			"INSERT INTO Tire_Manufacturers VALUES('Michelin')",
+			"INSERT INTO Tire_Sizes VALUES('Michelin','XDA','502','22.5','STD','11R22.5',1)",
+			"INSERT INTO Trans_Manufacturers VALUES('Eaton')",
+			"INSERT INTO Trans_Ratios VALUES('Eaton','FRO-16210C','Manual','R','10','1.00','14.8','0.74',0.002,4,0.0002,0.00001,'1,1,1')",
+			"INSERT INTO Engine_Fuel_Rating VALUES('X15-2017',450,NULL,1650,1800,'FR1',1000,'1000')",
+			"INSERT INTO Engine_RPM_Torque VALUES('FR1','1000,1650|1200,1650|1400,1600|1600,1500|1800,1300|')",
+			"INSERT INTO X15_Efficiency_Series_Gearing VALUES(1,'X15_2017_Efficiency','<,90000,','ANY','ANY','ANY','ANY','ANY','ANY','ANY','LNH','','INT','1000','1700','1100','1600','1050,1250','1150,1350','1250,1450','1350,1550','')",
+			"INSERT INTO China_Engine_Fuel_Rating VALUES('ISL8.9','ISL8.9_NS5',375,1106,'CFR1')",
+			"INSERT INTO China_Engine_RPM_Torque VALUES('CFR1','1000,1100|1200,1100|1400,1050|1600,1000|1800,900|2100,700')",
+			"INSERT INTO Brazil_Engine_Fuel_Rating VALUES('ISL8.9',375,1111,'BFR1',NULL)",
+			"INSERT INTO Brazil_Engine_RPM_Torque VALUES('BFR1','1000,1100|1200,1100|1400,1050|1600,1000|1800,900|2100,700')",
+			"INSERT INTO Master_Markets VALUES(1,'US_Canada')",
+			"INSERT INTO Master_EngineTypes VALUES(1,'X15_Efficiency')",
+			"INSERT INTO Master_ApplicationTypes VALUES(1,'US_LineHaulTruckload')",
+			"INSERT INTO Master_EmissionTypes VALUES(1,'EPA2017')",
+			"INSERT INTO EngineMarketMapping_Gearing VALUES(1,1,1,1)",
+			"INSERT INTO EngineApplicationMapping_Gearing VALUES(1,1)",
+			"INSERT INTO EngineEmissionMapping_Gearing VALUES(1,1)",
+		};
+
+		private static string[] Us(string weight)
+		{
+			return new[] { "--market", "US_Canada", "gearing", "us", "application=US_LineHaulTruckload", "engine=X15_Efficiency", "emission=EPA2017", "driveline=Manual",
+				"cab=ModernFront", "sleeper=MidRoof", "trailer=EnclosedVan", "hp=450", "torque=1650", "weight=" + weight, "speed=65", "gauge=FuelEconomy",
+				"roads=80,10,10,0", "transmission=Eaton,FRO-16210C", "axle=2.64", "tire=502" };
+		}
+
+		private static readonly string[] Chassis = { "cab=FlatRoof", "topography=Plain", "surface=Highway", "engine=ISL8.9", "hp=375", "torque=1500", "speed=80", "gauge=Balanced", "ratios=0.78,1.0,1.2,1.5,1.9,2.4,3.0,4.0,5.5,7.5,10,12.5", "axle=3.7", "tire=0.5" };
+
+		[Fact]
+		public void UsGearingGivesRpmsGradesRecommendationAndPerformance()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				ProfileTests.Seed(start, Rows);
+				var run = start.Run(Us("80"));
+				Assert.Equal(0, run.Code);
+				// rpm = mph x top gear x axle x revolutions per mile / 60; startability from the start torque and first gear.
+				Assert.Contains("RPM at 55 mph: 1215", run.Output);
+				Assert.Contains("RPM at 65 mph: 1436", run.Output);
+				Assert.Contains("Startability: 23 %", run.Output);
+				Assert.Contains("Grade at cruise speed: 1.33 %", run.Output);
+				Assert.Contains("Recommendation: MaxFuelEconomy: engine speed 1050 - 1250 rpm", run.Output);
+				Assert.Contains("Top gear: Top gear: 1.48 % grade at 65 mph.", run.Output);
+			}
+		}
+
+		[Fact]
+		public void UsProfileThatMatchesNoRuleGivesTheNoRecommendationMessage()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				ProfileTests.Seed(start, Rows);
+				Assert.Contains("No gearing recommendation is available for this profile.", start.Run(Us("95")).Output);
+				var run = start.Run(Us("80").Select(a => a == "engine=X15_Efficiency" ? "engine=X15" : a).ToArray());
+				Assert.Contains("No gearing recommendation is available for this profile.", run.Output);
+			}
+		}
+
+		[Fact]
+		public void ChinaGearingGivesChecksAndThePerSpeedTable()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				ProfileTests.Seed(start, Rows);
+				var run = start.Run(new[] { "--market", "East_Asia", "gearing", "china", "application=LORVATRO_TractorFlatbed", "emission=NS5", "weight=49", "maxspeed=100" }.Concat(Chassis).ToArray());
+				Assert.Equal(0, run.Code);
+				Assert.Contains("RPM at cruise: 1234 (1400 - 1800 rpm): False", run.Output);
+				Assert.Contains("Grade in first gear: 25.63 % (20%): True", run.Output);
+				Assert.Contains("60 | 0.5 | 1178 | 1492 | 1 | 1.27 | Pass | Pass", run.Output);
+			}
+		}
+
+		[Fact]
+		public void BrazilGearingGivesChecksAndThePerSpeedTable()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				ProfileTests.Seed(start, Rows);
+				var run = start.Run(new[] { "--market", "South_America", "gearing", "brazil", "application=BrazilApp_GeneralCargo", "weight=45", "nominalspeed=90" }.Concat(Chassis).ToArray());
+				Assert.Equal(0, run.Code);
+				Assert.Contains("Startability: 31 % (25%): True", run.Output);
+				Assert.Contains("Grade for the road: 4.46 % (3%): True", run.Output);
+			}
+		}
+
+		[Fact]
+		public void EquipmentListsManufacturersAndRatiosOrSizes()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				ProfileTests.Seed(start, Rows);
+				Assert.Contains("Meritor | RT-40-145 | 40/Tandem | 3.36-3.73 | 3.36,3.55,3.73", start.Run("equipment", "axle").Output);
+				Assert.Contains("Michelin | XDA | 502 | 22.5 STD | 11R22.5 | 1", start.Run("equipment", "tire").Output);
+				Assert.Contains("Eaton | FRO-16210C | 1.00 | 14.8 | 10 | 0.74", start.Run("equipment", "transmission", "Eaton").Output);
+			}
+		}
+
+		[Fact]
+		public void MarketListsFollowTheChosenMarket()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				ProfileTests.Seed(start, Rows);
+				var run = start.Run("--market", "US_Canada", "lists", "X15_Efficiency");
+				Assert.Contains("Applications: US_LineHaulTruckload", run.Output);
+				Assert.Contains("Engines: X15_Efficiency", run.Output);
+				Assert.Contains("Emissions: EPA2017", run.Output);
+				Assert.Contains("Applications: \n", start.Run("--market", "Mexico", "lists").Output.Replace("\r", string.Empty));
+			}
+		}
+	}
+}

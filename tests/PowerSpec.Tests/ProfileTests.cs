@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlServerCe;
+using System.IO;
+using System.Linq;
+
+using Torlalor.LorvoRix.PowerSpec.ProfileManagement;
+using Xunit;
+
+namespace Torlalor.LorvoRix.PowerSpec.Tests
+{
+	public class ProfileTests
+	{
+		/// <summary>Starts once (which creates the program database from its schema) and puts the rows in.</summary>
+		internal static void Seed(StartFixture start, IEnumerable<string> statements)
+		{
+			start.Run("help");
+			using (SqlCeConnection connection = new SqlCeConnection("Data Source=" + Path.Combine(start.DataPath, "PowerSpec_Program_Data.sdf")))
+			{
+				connection.Open();
+				foreach (string statement in statements)
+				{
+					new SqlCeCommand(statement, connection).ExecuteNonQuery();
+				}
+			}
+		}
+
+		/// <summary>Every question in the engine profile (sequence = id); road classes and GVW take typed values.</summary>
+		private static IEnumerable<string> EngineProfileRows()
+		{
+			int[] values = { (int)QuestionId.GVW, (int)QuestionId.RoadClass_A, (int)QuestionId.RoadClass_B, (int)QuestionId.RoadClass_C, (int)QuestionId.RoadClass_D };
+			foreach (int id in Enum.GetValues(typeof(QuestionId)).Cast<int>().Where(i => i > 0))
+			{
+				yield return string.Format("INSERT INTO ProfileConfiguration VALUES({0},{1},NULL,0,0,100,NULL,'',{0},0,'',0)", id, values.Contains(id) ? (int)DataType.Value : (int)DataType.Selection);
+			}
+			yield return "INSERT INTO Engine_Emission_Mapping (EngineType, US_Canada_Seq, US_Canada) VALUES('X15', 1, 'EPA2021')";
+			yield return "INSERT INTO Engine_Emission_Mapping (EngineType, US_Canada_Seq, US_Canada) VALUES('X12', 2, 'EPA2021,EPA2017')";
+			int engine = (int)EngineType.X15, emission = (int)EmissionType.EPA2021;
+			yield return string.Format("INSERT INTO EngineEmissionToModelNameMapping_Feature VALUES({0},{1},'X15-2021')", engine, emission);
+			yield return "INSERT INTO Engine_Fuel_Rating VALUES('X15-2021',450,NULL,1650,1800,'FR20001',1000,'1000')";
+			yield return "INSERT INTO Engine_Fuel_Rating VALUES('X15-2021',500,NULL,1850,1800,'FR20002',1000,'1000')";
+			yield return "INSERT INTO MasterOperationalObjective_Feature VALUES(1,'FuelEconomy','Fuel Economy')";
+			yield return string.Format("INSERT INTO EngineEmissionToOperationalObjectiveMapping_Feature VALUES({0},{1},1,NULL)", engine, emission);
+		}
+
+		private static readonly string[] Answers = { "Engine=X15", "Application=LineHaulTruckload", "Emission=EPA2021", "RoadClass_A=80", "RoadClass_B=10", "RoadClass_C=10", "RoadClass_D=0" };
+
+		[Fact]
+		public void ProfileShowsTheVisibleQuestionsClassAndLists()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				Seed(start, EngineProfileRows());
+				Assert.Contains("Engine =  [X15 | X12]", start.Run("--market", "US_Canada", "profile").Output);
+
+				var run = start.Run(new[] { "--market", "US_Canada", "profile" }.Concat(Answers).Concat(new[] { "GVW=80" }).ToArray());
+				Assert.Equal(0, run.Code);
+				Assert.Contains("Emission = EPA2021 [EPA2021]", run.Output);
+				Assert.Contains("GVW = 80", run.Output);
+				Assert.Contains("Gearing class: LNH", run.Output);
+				Assert.Contains("HP/torque: 450, 500", run.Output);
+				Assert.Contains("Operational objective: FuelEconomy", run.Output);
+			}
+		}
+
+		[Fact]
+		public void TypedValuesOutsideTheRangeOrRoadsShortOf100GiveValidateInputsError()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				Seed(start, EngineProfileRows());
+				var run = start.Run(new[] { "--market", "US_Canada", "profile" }.Concat(Answers).Concat(new[] { "GVW=300" }).ToArray());
+				Assert.Equal(1, run.Code);
+				Assert.Equal("GVW: Error_OverMax (40 to 200)", run.Output.Trim());
+				run = start.Run("--market", "US_Canada", "profile", "Engine=X15", "Application=LineHaulTruckload", "Emission=EPA2021", "RoadClass_A=80", "RoadClass_B=10", "RoadClass_C=5", "RoadClass_D=0");
+				Assert.Equal("RoadClass_A: Error_Road_Data_Not100 (0 to 100)", run.Output.Trim());
+			}
+		}
+
+		[Fact]
+		public void DependencyRulesCompareAnswersAndFoldLogic()
+		{
+			List<Profile> answers = new List<Profile> { new Profile { QuestionId = (int)QuestionId.GVW, EnglishValue = 30000 } };
+			Assert.True(ProfileManager.VerifyCondition("8>=20000", answers));
+			Assert.False(ProfileManager.VerifyCondition("8<20000", answers));
+			Assert.False(ProfileManager.VerifyCondition("16==0", answers));
+			Assert.True(ProfileManager.VerifyCondition("16!=0", answers));
+			Assert.True(ProfileManager.Evaluate("1&&0||1"));
+			Assert.False(ProfileManager.Evaluate("1&&0"));
+			Assert.False(ProfileManager.EvaluatewithBrackets("((1||0))&&0"));
+			Assert.True(ProfileManager.EvaluatewithBrackets("((0&&1))||1"));
+		}
+
+		[Fact]
+		public void GearingClassRulesApplyOnceAnApplicationIsAnswered()
+		{
+			Dictionary<QuestionId, Profile> answers = new Dictionary<QuestionId, Profile>
+			{
+				{ QuestionId.Engine, new Profile { QuestionId = (int)QuestionId.Engine } },
+				{ QuestionId.GVW, new Profile { QuestionId = (int)QuestionId.GVW, EnglishValue = 90000 } },
+			};
+			Assert.Equal(GearingCategory.LNH, GearingProfile.GetGearingClass(answers));
+			answers[QuestionId.Application] = new Profile { QuestionId = (int)QuestionId.Application, EnglishLabel = "Dump" };
+			Assert.Equal(GearingCategory.HVH, GearingProfile.GetGearingClass(answers));
+		}
+	}
+}
