@@ -375,10 +375,10 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                     trimRecord.ErrorMessage += CommonViewModel.GetLocalizedContent("Ecm_MsgMustBe");
                     break;
                 case ">":
-                    trimRecord.ErrorMessage += CommonViewModel.GetLocalizedContent("Ecm_MsgMustBeGreater");
+                    trimRecord.ErrorMessage += CommonViewModel.GetLocalizedContent("Ecm_MsgMustBeLess");
                     break;
                 case "<":
-                    trimRecord.ErrorMessage += CommonViewModel.GetLocalizedContent("Ecm_MsgMustBeLess");
+                    trimRecord.ErrorMessage += CommonViewModel.GetLocalizedContent("Ecm_MsgMustBeGreater");
                     break;
                 case "@":
                     trimRecord.ErrorMessage += CommonViewModel.GetLocalizedContent("Ecm_MsgCannotBeProgrammed");
