@@ -183,7 +183,7 @@ static void Apply(const char *what)
 
 static void *Notify(void *argument)
 {
-	usleep(50000);
+	usleep(200000); /* the module answers a moment after the request, once the caller waits for it */
 	ResponseCallback listener = s_Listener;
 	if (listener != NULL) listener((int)(intptr_t)argument, 1);
 	return NULL;
