@@ -55,14 +55,6 @@ namespace Torlalor.LorvoRix.PowerSpec
 		{
 			Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
 			Environment.SetEnvironmentVariable("POWERSPEC_DATA", DataPath);
-			if (s_Connections != null)
-			{
-				// A run before this one in the same process: ended as the host's exit ended it, so
-				// that this run starts the adapter layer afresh.
-				s_Connections.Dispose();
-				typeof(ConnectionManager).GetField("uniqueInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-				s_Connections = null;
-			}
 
 			Add("devices", "devices: lists the installed and the available adapters (the adapter stand-in reads Adapters.txt in the data folder)", Devices);
 			Add("datalink", "datalink DEVICE [J1939|J1708|\"Auto Detect\"]: selects the adapter (name or description) and protocol and reports the datalink up or down", Datalink);
@@ -72,6 +64,20 @@ namespace Torlalor.LorvoRix.PowerSpec
 			Add("keycrc", "keycrc TEXT: the licence-key check digits of TEXT", a => SecurityResult(new SecurityService().CrcLicenseKey(a[0], out StringBuilder digits), digits));
 			Add("encrypt", "encrypt TEXT: encrypts a string", a => SecurityResult(new SecurityService().EncryptString(a[0], out StringBuilder text), text));
 			Add("decrypt", "decrypt TEXT: decrypts a string", a => SecurityResult(new SecurityService().DecryptString(a[0], out StringBuilder text), text));
+		}
+
+		/// <summary>
+		/// Ends the adapter layer at the end of a run, as the host's exit did, so that a later run in
+		/// the same process starts it afresh.
+		/// </summary>
+		static partial void StopConnections()
+		{
+			if (s_Connections != null)
+			{
+				s_Connections.Dispose();
+				typeof(ConnectionManager).GetField("uniqueInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+				s_Connections = null;
+			}
 		}
 
 		private static int Devices(string[] args)

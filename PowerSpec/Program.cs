@@ -89,6 +89,10 @@ namespace Torlalor.LorvoRix.PowerSpec
 				Console.WriteLine("Error: " + exception.Message);
 				return 1;
 			}
+			finally
+			{
+				StopConnections();
+			}
 		}
 
 		static partial void StartConnections();
@@ -98,6 +102,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 		static partial void StartSpecs();
 		static partial void StartReports();
 		static partial void StartSync();
+		static partial void StopConnections();
 
 		private static void Add(string name, string usage, Func<string[], int> run)
 		{
