@@ -42,6 +42,17 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
         ConstructionVehicle = 0x200000,
         ExpressLogistics = 0x400000,
         ShuttleBus = 0x800000,
+        US_BusChassis = 0x1000000,
+        US_Cement = 0x2000000,
+        US_ConstructionRigid = 0x3000000,
+        US_Dump = 0x4000000,
+        US_Motorhome = 0x5000000,
+        US_OilField = 0x6000000,
+        US_RearEngineBusChassis = 0x7000000,
+        US_Refrigerated = 0x8000000,
+        US_SanitationTruck = 0x9000000,
+        US_ShuttleBus = 0xA000000,
+        US_TransitBus = 0xB000000,
     }
 
     public class ProfileManager
@@ -89,14 +100,19 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
             BFCEC,
             LORVATRO,
             All,
-            XCEC
+            XCEC,
+            DalreTor,
+            ChinaTorlalorJV,
+            LanmenexISLBJV
         }
 
         public enum PowerTrainSetting
         {
             None,
             Integrated,
-            Conventional
+            Conventional,
+            Smart,
+            SmartAdvantage
         }
 
         #endregion
@@ -201,7 +217,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
         private static GearingProfile m_GearingProfile = null;
         public GearingProfile GearingProfile
         {
-            get { return m_GearingProfile; }
+            get { return GearingProfile.GetGearingProfile(); }
         }
 
         //Profile database setting
@@ -354,8 +370,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
             DisplayEnglishUnits = displayEnglishUnit;
             m_ProfileDatabase = new ProfileDatabase(appDataPath, password);
 
-            // The dictionaries below are filled with Add, so running Init twice on one instance
-            // throws on duplicate keys.
+            // The dictionaries below are filled by index, so Init can run again on one instance.
             Init();
         }
 
@@ -381,7 +396,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
             //Iterate Engines
             foreach (EngineType engine in Enum.GetValues(typeof(EngineType)))
             {
-                m_EngineDictionary.Add(sequence, engine.ToString());
+                m_EngineDictionary[sequence] = engine.ToString();
                 sequence++;
             }
 
@@ -390,7 +405,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
             //Iterate Application Types
             foreach (ApplicationType application in Enum.GetValues(typeof(ApplicationType)))
             {
-                m_ApplicationDictionary.Add(sequence, application.ToString());
+                m_ApplicationDictionary[sequence] = application.ToString();
                 sequence++;
             }
 
@@ -401,21 +416,21 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
             sequence = 0;
             foreach (WeightType weight in Enum.GetValues(typeof(WeightType)))
             {
-                m_WeightDictionary.Add(sequence, weight.ToString());
+                m_WeightDictionary[sequence] = weight.ToString();
                 sequence++;
             }
 
             sequence = 0;
             foreach (GovernedSpeed speed in Enum.GetValues(typeof(GovernedSpeed)))
             {
-                m_GovernorSpeedDictionary.Add(sequence, speed.ToString());
+                m_GovernorSpeedDictionary[sequence] = speed.ToString();
                 sequence++;
             }
 
             sequence = 0;
             foreach (Torque torque in Enum.GetValues(typeof(Torque)))
             {
-                m_TorqueDictionary.Add(sequence, torque.ToString());
+                m_TorqueDictionary[sequence] = torque.ToString();
                 sequence++;
             }
 

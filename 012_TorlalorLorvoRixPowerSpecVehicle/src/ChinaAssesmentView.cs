@@ -290,6 +290,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 
             Dictionary<double, List<CalculationData>> mSpeedGearData;
             m_Calculator.Calculate(out mSpeedGearData, out m_CheckList);
+            m_Viewlist.SetResultData(mSpeedGearData);
 
             #region RPM At Cruise Results Calculations
             RPMCalculated = m_CheckList.mRPM.Calculated;
@@ -401,7 +402,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                 GradeAtPerformanceRequired_2 = m_CheckList.mGradeRoadTerrain.Required1.ToString() + "%, " + m_CheckList.mGradeRoadTerrain.Required2.ToString() + " " + speedunit;
                 GradeAtPerformanceResult_2 = m_CheckList.mGradeRoadTerrain.Result;
             }
-            if ((m_Viewlist.GeraingProfilevm.GearingProfile.ApplicationModel.RoadSurface.Type == RoadSurface.SurfaceType.HighWay)
+            if ((m_Viewlist.GeraingProfilevm.GearingProfile.ApplicationModel.RoadSurface.Type == RoadSurface.SurfaceType.Highway)
                 || (m_Viewlist.GeraingProfilevm.GearingProfile.ApplicationModel.RoadSurface.Type == RoadSurface.SurfaceType.NationalRoad))
             {
                 GradeAtPerformanceCalculated_1 = m_CheckList.mGradeCruise.Calculated;
