@@ -251,3 +251,17 @@ CREATE TABLE EngineDOOptions (
     Engine_Emission NVARCHAR(100) NOT NULL,
     DO_Options NVARCHAR(100) NOT NULL
 );
+
+-- 005: system names by id (4.2 ids of upgraded specs) and the 4.3 ids of 5.x system names (CE hot specs)
+CREATE TABLE SystemNameMap (
+    System_Name NVARCHAR(100) NOT NULL,
+    System_Name_ID INT NOT NULL,
+    Token_Number INT DEFAULT 0 NOT NULL,
+    SystemNameId_42 INT NULL,
+    English_String NVARCHAR(255) NULL
+);
+
+CREATE TABLE [4_3SpecSystemNameMap] (
+    SystemName_ID_4_3 INT NOT NULL,
+    SystemName_ID_5 INT NOT NULL
+);

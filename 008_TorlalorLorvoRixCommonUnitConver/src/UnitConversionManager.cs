@@ -481,6 +481,8 @@ namespace Torlalor.LorvoRix.Common.UnitConversionManager
         VelocityMetric = VehicleSpeed,
         WeightKilogram = Weight,
         WeightMetric = Weight,
-        unit_none = None
+        unit_none = None,
+        // Names part 005 uses.
+        seconds = 37
     }
 }

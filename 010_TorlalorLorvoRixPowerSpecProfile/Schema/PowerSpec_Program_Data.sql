@@ -76,3 +76,20 @@ CREATE TABLE Tire_Manufacturers (Manufacturers nvarchar(100) NOT NULL);
 CREATE TABLE Trans_Manufacturers (Manufacturers nvarchar(100) NOT NULL);
 CREATE TABLE Axle_Model (Manufacturers nvarchar(100) NOT NULL, Model nvarchar(100) NOT NULL, Weight nvarchar(20), DriveAxle nvarchar(20), Ratios nvarchar(1000));
 CREATE TABLE Tire_Sizes (Manufacturers nvarchar(100) NOT NULL, Model nvarchar(100) NOT NULL, RPM nvarchar(20), WheelSize nvarchar(20), Type nvarchar(20), TireSize nvarchar(20), TyreID int);
+
+-- 005: engine spec templates (the template of an engine class, its parameters, features and categories)
+CREATE TABLE SpecTemplateMapping (Engine_Class nvarchar(100) NOT NULL, Template_Name nvarchar(100) NOT NULL);
+CREATE TABLE ProductIdEngineClassMap (ProductID nvarchar(10) NOT NULL, Engine_Class nvarchar(100) NOT NULL);
+CREATE TABLE EngineSpecTemplates (Ecm_System_Name nvarchar(100) NOT NULL, System_Name_Id int NOT NULL, UI_Type nvarchar(50) NOT NULL, Feature_Id nvarchar(100) NOT NULL, Sequence int NOT NULL, Supported_Template int NOT NULL, Dependency_Id int NOT NULL, Min_Dependency int NOT NULL, Max_Dependency int NOT NULL, Min float, Max float);
+CREATE TABLE EngineTemplateFeatures (Feature_Id nvarchar(100) NOT NULL, Feature_Sequence int NOT NULL, Category_Id int NOT NULL, Category_Name nvarchar(100) NOT NULL);
+CREATE TABLE EngineTemplateCategories (Category_Id int NOT NULL, Category_Sequence int NOT NULL);
+-- 005: RoadRelay spec templates ('TRUE' where the parameter is in the RoadRelay 4 or 5 template)
+CREATE TABLE RoadRelaySpecTemplates (Ecm_system_Name nvarchar(100) NOT NULL, System_Name_Id int NOT NULL, UI_Type nvarchar(50) NOT NULL, Feature_Id nvarchar(100) NOT NULL, Sequence int NOT NULL, RoadRelay_4 nvarchar(5), RoadRelay_5 nvarchar(5), Default_Value_4 nvarchar(100), Default_Value_5 nvarchar(100), Dependency_Id int NOT NULL);
+CREATE TABLE RoadRelayTemplateFeatures (Feature_Id nvarchar(100) NOT NULL, Feature_Sequence int NOT NULL, Feature_Name nvarchar(100) NOT NULL);
+-- 005: ratings of 5.5 gearing specs (gearing spec upgrade)
+CREATE TABLE Engine_Fuel_Rating_5_5 (Model_Name nvarchar(100) NOT NULL, Rated_HorsePower int NOT NULL, Peak_Torque int NOT NULL);
+-- 005: default values of a template's parameters, one table per engine family; the query builders of
+-- EngineSpecManager pick the columns by the profile's answers (B67 natural gas shown here)
+CREATE TABLE B67N_Default_Values (SystemName nvarchar(100) NOT NULL, [Template] bit NOT NULL, GCE_Default_Values float, RV float, Emergency float, PS_Fuel float, PS_Balance float);
+-- 005: which ADEPT features a spec keeps, by emission, GPS and transmission
+CREATE TABLE Adept_Master_Matrix_Mapping_Feature (SystemName nvarchar(100) NOT NULL, Emission int NOT NULL, GPS int NOT NULL, Manual int NOT NULL, Automatic int NOT NULL, AMT int NOT NULL, Endurant int NOT NULL);

@@ -53,6 +53,21 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
         US_SanitationTruck = 0x9000000,
         US_ShuttleBus = 0xA000000,
         US_TransitBus = 0xB000000,
+        // Names part 005 uses.
+        RV = 184549377,
+        EMERGENCY = 184549378,
+        Emergency = 184549379,
+        RECVEHICLE = 184549380,
+        AsTestedBarrel = 184549381,
+        BuildingMaterialsLikeConcreteOrAsphaltMixer = 184549382,
+        Bulk = 184549383,
+        DumpTruck = 184549384,
+        OversizeOrOverweight = 184549385,
+        HeavyHaulerAgriculturalOilField = 184549386,
+        LessTruckload = 184549387,
+        Regional = 184549388,
+        Recreational = 184549389,
+        StepVanUtility = 184549390
     }
 
     public class ProfileManager
@@ -92,7 +107,11 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
             South_America,
             South_Pacific,
             South_Africa,
-            US_Canada 
+            US_Canada,
+            // Names part 005 uses.
+            CHINA,
+            BRAZIL,
+            DOMESTIC
         }
 
         public enum EngineManufacturerSetting

@@ -44,7 +44,29 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
         EPA2021,
         EPA2016,
         EPA2018,
-        EPA2002
+        EPA2002,
+        // Names part 005 uses.
+        EPA_2020,
+        EPA_2021,
+        PTOOption2010,
+        Option2010,
+        EPA_2013,
+        EPA_2017,
+        EPA_2016,
+        EPA200CSI,
+        NATURAL_GAS_EPA17_CERT,
+        CHINAIV,
+        Tier3,
+        EURO2010,
+        StageV,
+        PCC20132016,
+        PCC2013,
+        PCC2017,
+        EPA17_GHG17,
+        STANDARD,
+        US10,
+        US07,
+        Certified
     }
 
     /// <summary>

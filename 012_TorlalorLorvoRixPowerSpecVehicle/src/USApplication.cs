@@ -33,7 +33,15 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             US_SchoolBus,
             US_ShuttleBus,
             US_StepVan,
-            US_TransitBus            
+            US_TransitBus,
+            // Names part 005 uses.
+            Mixer,
+            NonRoadApplicationsLikeGeneratorOrMarine,
+            DumpTruck,
+            Logger,
+            Bulk,
+            LineHaulTruckload,
+            BuildingMaterialsLikeConcreteOrAsphaltMixer
         }
 
         public USApplicationType Type { get; set; }

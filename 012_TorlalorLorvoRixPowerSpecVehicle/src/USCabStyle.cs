@@ -12,7 +12,11 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
         {
             Classic,
             ModernFront,
-            VeryAeroDynamicFront
+            VeryAeroDynamicFront,
+            // Names part 005 uses.
+            Flatnose,
+            CabOver,
+            Normal
         }
 
         public CabStyle Type { get; set; }

@@ -15,7 +15,11 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             AutomatedDualClutch,
             PowerShiftTorqueConvertorAutomatic,
             Integrated,
-            Endurant
+            Endurant,
+            // Names part 005 uses.
+            VariableRatio,
+            Fourwheel_DriveAwdChainCaseLockedMechanicallyOrElectronically,
+            Normal
         }
 
         #region Properties

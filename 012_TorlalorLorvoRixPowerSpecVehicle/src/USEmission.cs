@@ -26,7 +26,9 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             EPA2020,
             EPA2021,
             US_10,
-            Epa10 = US_10
+            Epa10 = US_10,
+            // Names part 005 uses.
+            Normal = 11
         }
 
         public USEmissionType Type { get; set; }

@@ -43,7 +43,37 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             X15_Productivity,
             X15_Efficiency_EX,
             X15_Productivity_Efficiency_Hardware,
-            X15_Productivity_Performance_Hardware
+            X15_Productivity_Performance_Hardware,
+            // Names part 005 uses.
+            ISX15_EPA2013,
+            ISX15_Efficiency,
+            ISX15_Performance,
+            ISX15,
+            ISX15_SmartAdvantage,
+            ISX12,
+            ISX12_SmartAdvantage,
+            ISB1013,
+            ISL1013,
+            ISBG,
+            ISLG,
+            ISX12G,
+            ISM,
+            ISV,
+            ISX15_Productivity,
+            ISX15_Efficiency_EX,
+            B6_7,
+            B6_7N,
+            X15_Integrated,
+            X15_Performance,
+            X10_Efficiency_Integrated,
+            X10_Efficiency_Unchained,
+            ISC_Electronic,
+            ISC_Mechanical,
+            X12_Magnum,
+            ISL_Electronic_CM2250,
+            X15_Series_Efficiency,
+            X10_Performance_Integrated,
+            X10_Performance_Unchained
         }
 
         #region Properties

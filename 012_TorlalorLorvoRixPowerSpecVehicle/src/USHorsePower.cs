@@ -425,7 +425,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                 return null;
             }
         }
-        public enum HPExtension { None, SA, EX, V }
+        public enum HPExtension { None, SA, EX, V, HPLessThanEqual525, X12_Block, RecommendedRatingWithNewLabel, Original }
         public class HPEqualityComparer : IEqualityComparer<HP>
         {
             /// <summary>

@@ -12,7 +12,11 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
         {
             DayCab,
             MidRoof,
-            RaisedRoof
+            RaisedRoof,
+            // Names part 005 uses.
+            NoneOrUnder36,
+            MoreThan38Inches,
+            Over44
         }
 
         #region Properties

@@ -14,7 +14,12 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             EnclosedVan,
             CarHauler,
             Tanker,
-            FlatBed
+            FlatBed,
+            // Names part 005 uses.
+            DryVan,
+            ReeferVan,
+            DryVanReeferVan,
+            NoTrailer
         }
 
         public TrailerStyle Type { get; set; }

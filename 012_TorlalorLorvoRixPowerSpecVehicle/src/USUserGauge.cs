@@ -15,7 +15,11 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             Balanced, 
             Performance,
             FuelEconomyOnly,
-            DataLinkWiper
+            DataLinkWiper,
+            // Names part 005 uses.
+            DashMountedMechanicalSpeedometer,
+            ElectronicSpeedometerORDigitalDisplay,
+            SequenceRpmMarkingsShiftIndicatorLight
         }
 
         public USUserGaugeType Type { get; set; }
