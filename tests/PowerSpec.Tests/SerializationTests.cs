@@ -37,7 +37,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		public void RegisteredTypesRoundTripInTheLayoutOfTheirVersion()
 		{
 			TypeSurrogateSelector.Instance.Register(new ItemSurrogate());
-			TypeSurrogateSelector.Instance.Register(new HolderSurrogate(), 42);
+			TypeSurrogateSelector.Instance.Register(new HolderSurrogate(), 7);
 			TypeSurrogateSelector.Instance.Register(new GenericCollectionSerializationSurrogate<Holder>(typeof(List<Holder>)));
 			DateTime when = new DateTime(2020, 5, 6, 7, 8, 9, DateTimeKind.Utc);
 			List<Holder> list = new List<Holder> { new Holder { Value = 1.5, Inner = new Item { Name = "ä b", Small = -3, When = when, Flag = true } }, new Holder { Value = 2, Inner = new Item() } };
