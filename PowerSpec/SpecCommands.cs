@@ -13,6 +13,9 @@ using Torlalor.LorvoRix.PowerSpec.SpecManagement;
 using Torlalor.LorvoRix.PowerSpec.VehicleGearing;
 using MarketingSetting = Torlalor.LorvoRix.PowerSpec.SpecManagement.MarketingSetting;
 
+// The product version the spec files carry (Application.ProductVersion): the version of the specs part.
+[assembly: System.Reflection.AssemblyInformationalVersion("9.1.0.24")]
+
 namespace Torlalor.LorvoRix.PowerSpec
 {
 	public static partial class Program
@@ -25,8 +28,8 @@ namespace Torlalor.LorvoRix.PowerSpec
 		{
 			Add("spec", "spec new TITLE [PRODUCTID] [QUESTION=ANSWER..] | list | show ID | delete ID | pcid add|remove ID PCID[|PCID..] | transfer ID [MASTERPASSWORD] | import FILE.. | export ID[,ID..] par|hot|csv|veps FILE", Spec);
 			Add("pcid", "pcid list | add PCID DESCRIPTION VERSION | remove PCID VERSION: the register of PCIDs", Pcid);
-			Add("rrspec", "rrspec new TITLE 4|5 | list | show ID | delete ID: RoadRelay specs", RoadRelaySpecs);
-			Add("gearingspec", "gearingspec save TITLE ENGINE HP TORQUE WEIGHT CRUISESPEED | list | show ID | delete ID: US gearing specs (an assessment of the engine and rating given)", GearingSpecs);
+			Add("rrspec", "rrspec new TITLE 4|5 | list | show ID | delete ID | export ID FILE | import FILE: RoadRelay specs", RoadRelaySpecs);
+			Add("gearingspec", "gearingspec save TITLE ENGINE HP TORQUE WEIGHT CRUISESPEED | list | show ID | delete ID | export ID FILE | import FILE: US gearing specs (an assessment of the engine and rating given)", GearingSpecs);
 			Add("geardown", "geardown TOPGEAR GEARDOWN AXLE TIRESIZE ROADSPEED TORQUEPEAKRPM [metric]: gear-down RPM and speed figures", Geardown);
 			try
 			{
@@ -250,6 +253,17 @@ namespace Torlalor.LorvoRix.PowerSpec
 			return state != null && state.Value.Status == ExportStatus.ExportSpec_Success ? 0 : 1;
 		}
 
+		/// <summary>Runs an export that names its file itself and prints its answer.</summary>
+		private static int ExportSpecFile(Action<SpecExportManager> export)
+		{
+			SpecExportManager exporter = new SpecExportManager();
+			ExportState? state = null;
+			exporter.ExportCompleted += (sender, e) => state = e.ExportState;
+			export(exporter);
+			Console.WriteLine(state == null ? "Nothing exported." : state.Value.Message.ToString());
+			return state != null && state.Value.Status == ExportStatus.ExportSpec_Success ? 0 : 1;
+		}
+
 		private static void TypeFileName(Timer user, string path)
 		{
 			foreach (Form form in Application.OpenForms)
@@ -320,6 +334,40 @@ namespace Torlalor.LorvoRix.PowerSpec
 					bool saved = specs.SaveSpecToDatabase(spec, ref id);
 					Console.WriteLine(saved ? "RoadRelay spec " + id + " saved: " + args[1] + " (" + spec.ParameterList.Count + " parameters)" : "The RoadRelay spec cannot be saved.");
 					return saved ? 0 : 1;
+				case "export":
+					if (args.Length < 3)
+					{
+						break;
+					}
+					return ExportSpecFile(exporter => exporter.ExportRoadRelaySpecs(new List<RoadRelaySpec> { specs.GetSpecFromDatabase(int.Parse(args[1])) }, Path.GetFullPath(args[2]), false));
+				case "import":
+					if (args.Length < 2)
+					{
+						break;
+					}
+					ImportRoadRelaySpec relayImport = new ImportRoadRelaySpec();
+					string relayMessage;
+					List<RoadRelaySpec> relaySpecs;
+					SpecManagerReturnCode relayCode = relayImport.Validate(args[1], out relayMessage);
+					if (relayCode == SpecManagerReturnCode.Success)
+					{
+						relayCode = relayImport.GenerateSpecList(new[] { args[1] }, out relaySpecs, out relayMessage);
+					}
+					else
+					{
+						relaySpecs = new List<RoadRelaySpec>();
+					}
+					if (relayCode != SpecManagerReturnCode.Success)
+					{
+						Console.WriteLine(args[1] + ": " + relayCode + " " + relayMessage);
+						return 1;
+					}
+					foreach (RoadRelaySpec imported in relaySpecs)
+					{
+						imported.SpecInfo.SpecId = -1;
+						Console.WriteLine(imported.SpecInfo.Title + ": " + relayImport.SaveSpecToDatabase(imported));
+					}
+					return 0;
 				case "list":
 					foreach (RoadRelaySpecInfo info in specs.GetSpecListFromDatabase())
 					{
@@ -404,6 +452,33 @@ namespace Torlalor.LorvoRix.PowerSpec
 						return 1;
 					}
 					Console.WriteLine(shown.SpecInfo.Title + "\t" + shown.GearingProfileModelData.Engine.Type + "\t" + shown.GearingProfileModelData.HP + " hp\t" + shown.GearingProfileModelData.Torque + " lb-ft\t" + shown.SpecInfo.Version);
+					return 0;
+				case "export":
+					if (args.Length < 3)
+					{
+						break;
+					}
+					return ExportSpecFile(exporter => exporter.ExportUSGearingSpecs(new List<USGearingSpec> { specs.GetUSSpecFromDatabase(int.Parse(args[1])) }, Path.GetFullPath(args[2]), false));
+				case "import":
+					if (args.Length < 2)
+					{
+						break;
+					}
+					ImportGearingSpec gearingImport = new ImportGearingSpec();
+					string gearingMessage;
+					SpecManagerReturnCode gearingCode = gearingImport.Validate(args[1], out gearingMessage);
+					List<USGearingSpec> gearingSpecs;
+					Dictionary<SpecManagerReturnCode, List<string>> gearingErrors;
+					if (gearingCode != SpecManagerReturnCode.Success || !gearingImport.GenerateSpecList(new[] { args[1] }, out gearingSpecs, out gearingErrors))
+					{
+						Console.WriteLine(args[1] + ": " + gearingCode + " " + gearingMessage);
+						return 1;
+					}
+					foreach (USGearingSpec imported in gearingSpecs)
+					{
+						imported.SpecInfo.SpecId = -1;
+						Console.WriteLine(imported.SpecInfo.Title + ": " + gearingImport.SaveUSSpecToDatabase(imported));
+					}
 					return 0;
 				case "list":
 					foreach (GearingSpecInformation info in specs.GetSpecListFromDatabase())

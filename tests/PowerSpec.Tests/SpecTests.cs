@@ -54,6 +54,21 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				"INSERT INTO Core2ParameterConfig (Ecm_System_Name, System_Name_ID, Min, Max, Type, Unit_Name) VALUES ('Prog_Shift_Max_Vehicle_Speed', 639, 30, 80, 64, 0)");
 		}
 
+		/// <summary>Runs the start as a program of its own under Xvfb (the exports' save dialog needs a display).</summary>
+		private static string UnderXvfb(StartFixture start, string arguments)
+		{
+			using (Process run = Process.Start(new ProcessStartInfo("xvfb-run", "-a mono \"" + typeof(Program).Assembly.Location + "\" --data \"" + start.DataPath + "\" " + arguments)
+			{
+				UseShellExecute = false,
+				RedirectStandardOutput = true,
+			}))
+			{
+				string output = run.StandardOutput.ReadToEnd().Trim();
+				run.WaitForExit();
+				return output;
+			}
+		}
+
 		[Fact]
 		public void NewSpecComesFromTheTemplateAndIsListedShownAndDeleted()
 		{
@@ -145,13 +160,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				PutInTemplate(start);
 				start.Run(new[] { "spec", "new", "Fleet" }.Concat(Answers).ToArray());
 				string file = Path.Combine(start.DataPath, "fleet.par");
-				Process export = Process.Start(new ProcessStartInfo("xvfb-run", "-a mono \"" + typeof(Program).Assembly.Location + "\" --data \"" + start.DataPath + "\" spec export 1 par \"" + file + "\"")
-				{
-					UseShellExecute = false,
-					RedirectStandardOutput = true,
-				});
-				Assert.Equal("Specs exported to " + file, export.StandardOutput.ReadToEnd().Trim());
-				export.WaitForExit();
+				Assert.Equal("Specs exported to " + file, UnderXvfb(start, "spec export 1 par \"" + file + "\""));
 				Assert.Contains("CRC=", File.ReadAllText(file));
 
 				Assert.Equal("Imported: Fleet_copy1", start.Run("spec", "import", file).Output.Trim());
@@ -190,15 +199,18 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 
 		/// <summary>The US gearing model goes through the regional surrogates and back.</summary>
 		[Fact]
-		public void GearingSpecIsSavedLoadedAndDeleted()
+		public void GearingSpecIsSavedLoadedExportedImportedAndDeleted()
 		{
 			using (StartFixture start = new StartFixture())
 			{
 				Assert.Equal("Gearing spec saved: Haul", start.Run("gearingspec", "save", "Haul", "ISX15", "450", "1650", "80000", "65").Output.Trim());
 				Assert.Equal("1\tHaul\tUS_Canada\t9.1.0.24", start.Run("gearingspec", "list").Output.Trim());
 				Assert.Equal("Haul\tISX15\t450 hp\t1650 lb-ft\t9.1.0.24", start.Run("gearingspec", "show", "1").Output.Trim());
+				string file = Path.Combine(start.DataPath, "haul.par");
+				Assert.Equal("Specs exported to " + file, UnderXvfb(start, "gearingspec export 1 \"" + file + "\""));
+				Assert.Equal("Haul: Success", start.Run("gearingspec", "import", file).Output.Trim());
 				Assert.Equal("Gearing spec 1 deleted.", start.Run("gearingspec", "delete", "1").Output.Trim());
-				Assert.Equal(string.Empty, start.Run("gearingspec", "list").Output);
+				Assert.Equal("2\tHaul\tUS_Canada\t9.1.0.24", start.Run("gearingspec", "list").Output.Trim());
 			}
 		}
 
