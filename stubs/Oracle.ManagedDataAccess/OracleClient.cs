@@ -3,7 +3,6 @@
 // connection always fails with OracleException; commands on a connection that is not open fail
 // as ODP.NET's do. Only the members part 007 calls are here.
 using System;
-using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 
@@ -11,22 +10,16 @@ namespace Oracle.ManagedDataAccess.Client
 {
 	public sealed class OracleException : DbException
 	{
-		internal OracleException(int number, string message) : base(message)
+		internal OracleException(string message) : base(message)
 		{
-			Number = number;
 		}
-
-		public int Number { get; private set; }
 	}
 
 	public sealed class OracleConnection : IDisposable
 	{
 		public OracleConnection(string connectionString)
 		{
-			ConnectionString = connectionString;
 		}
-
-		public string ConnectionString { get; private set; }
 
 		/// <summary>Never open: the licence server refuses every connection.</summary>
 		public ConnectionState State
@@ -36,7 +29,7 @@ namespace Oracle.ManagedDataAccess.Client
 
 		public void Open()
 		{
-			throw new OracleException(12541, "ORA-12541: TNS:no listener (the licence server cannot be reached)");
+			throw new OracleException("ORA-12541: TNS:no listener (the licence server cannot be reached)");
 		}
 
 		public OracleTransaction BeginTransaction()
@@ -72,23 +65,16 @@ namespace Oracle.ManagedDataAccess.Client
 
 	public sealed class OracleParameter
 	{
+		/// <summary>No statement ever reaches the server, so the value is not kept.</summary>
 		public OracleParameter(string parameterName, object value)
 		{
-			ParameterName = parameterName;
-			Value = value;
 		}
-
-		public string ParameterName { get; set; }
-		public object Value { get; set; }
 	}
 
 	public sealed class OracleParameterCollection
 	{
-		private readonly List<OracleParameter> m_List = new List<OracleParameter>();
-
 		public OracleParameter Add(OracleParameter parameter)
 		{
-			m_List.Add(parameter);
 			return parameter;
 		}
 	}

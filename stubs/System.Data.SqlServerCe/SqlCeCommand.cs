@@ -14,9 +14,7 @@ namespace System.Data.SqlServerCe
 	{
 		None = 0,
 		Updatable = 1,
-		Scrollable = 2,
-		Sensitive = 4,
-		Insensitive = 8
+		Scrollable = 2
 	}
 
 	public sealed class SqlCeCommand : DbCommand
@@ -29,7 +27,6 @@ namespace System.Data.SqlServerCe
 		private static readonly Regex s_TextColumn = new Regex(@"\b(n?(?:var)?char\s*\(\s*\d+\s*\)|n?(?:var)?char\b|ntext\b)(?!\s*COLLATE)", RegexOptions.IgnoreCase);
 
 		private SqlCeConnection m_Connection;
-		private SqlCeTransaction m_Transaction;
 		private readonly SqlCeParameterCollection m_Parameters = new SqlCeParameterCollection();
 
 		public SqlCeCommand()
@@ -45,11 +42,6 @@ namespace System.Data.SqlServerCe
 		public SqlCeCommand(string commandText, SqlCeConnection connection) : this(commandText)
 		{
 			m_Connection = connection;
-		}
-
-		public SqlCeCommand(string commandText, SqlCeConnection connection, SqlCeTransaction transaction) : this(commandText, connection)
-		{
-			m_Transaction = transaction;
 		}
 
 		public override string CommandText { get; set; }
@@ -80,17 +72,7 @@ namespace System.Data.SqlServerCe
 			get { return m_Parameters; }
 		}
 
-		public new SqlCeTransaction Transaction
-		{
-			get { return m_Transaction; }
-			set { m_Transaction = value; }
-		}
-
-		protected override DbTransaction DbTransaction
-		{
-			get { return m_Transaction; }
-			set { m_Transaction = (SqlCeTransaction)value; }
-		}
+		protected override DbTransaction DbTransaction { get; set; }
 
 		/// <summary>Turns the SQL Compact syntax that SQLite lacks into SQLite's; the rest stays as given.</summary>
 		public static string Translate(string sql)
@@ -127,10 +109,6 @@ namespace System.Data.SqlServerCe
 				throw new SqlCeException("SQL Server Compact does not support calls to stored procedures.");
 			}
 			SqliteCommand inner = new SqliteCommand(Translate(CommandText ?? string.Empty), m_Connection.Inner);
-			if (m_Transaction != null)
-			{
-				inner.Transaction = m_Transaction.Inner;
-			}
 			foreach (SqlCeParameter parameter in m_Parameters)
 			{
 				string name = parameter.ParameterName;
@@ -164,17 +142,12 @@ namespace System.Data.SqlServerCe
 
 		public new SqlCeDataReader ExecuteReader()
 		{
-			return ExecuteReader(CommandBehavior.Default);
-		}
-
-		public new SqlCeDataReader ExecuteReader(CommandBehavior behavior)
-		{
-			return (SqlCeDataReader)ExecuteDbDataReader(behavior);
+			return (SqlCeDataReader)ExecuteDbDataReader(CommandBehavior.Default);
 		}
 
 		public SqlCeResultSet ExecuteResultSet(ResultSetOptions options)
 		{
-			return new SqlCeResultSet(Run(CommandBehavior.Default), options);
+			return new SqlCeResultSet(Run(CommandBehavior.Default));
 		}
 
 		private SqliteDataReader Run(CommandBehavior behavior)
@@ -212,8 +185,6 @@ namespace System.Data.SqlServerCe
 
 	public sealed class SqlCeParameter : DbParameter
 	{
-		private SqlDbType m_SqlDbType = SqlDbType.NVarChar;
-
 		public SqlCeParameter()
 		{
 			ParameterName = string.Empty;
@@ -226,21 +197,11 @@ namespace System.Data.SqlServerCe
 			Value = value;
 		}
 
-		public SqlCeParameter(string name, SqlDbType type) : this()
+		/// <summary>SQLite keeps any value in any column, so the declared type and size are not needed.</summary>
+		public SqlCeParameter(string name, SqlDbType type, int size = 0) : this()
 		{
 			ParameterName = name;
-			m_SqlDbType = type;
-		}
-
-		public SqlCeParameter(string name, SqlDbType type, int size) : this(name, type)
-		{
 			Size = size;
-		}
-
-		public SqlDbType SqlDbType
-		{
-			get { return m_SqlDbType; }
-			set { m_SqlDbType = value; }
 		}
 
 		public override DbType DbType { get; set; }
@@ -262,18 +223,6 @@ namespace System.Data.SqlServerCe
 	public sealed class SqlCeParameterCollection : DbParameterCollection
 	{
 		private readonly List<SqlCeParameter> m_List = new List<SqlCeParameter>();
-
-		public new SqlCeParameter this[int index]
-		{
-			get { return m_List[index]; }
-			set { m_List[index] = value; }
-		}
-
-		public new SqlCeParameter this[string name]
-		{
-			get { return m_List[IndexOf(name)]; }
-			set { m_List[IndexOf(name)] = value; }
-		}
 
 		public SqlCeParameter Add(SqlCeParameter parameter)
 		{
@@ -347,7 +296,7 @@ namespace System.Data.SqlServerCe
 
 		protected override DbParameter GetParameter(string parameterName)
 		{
-			return this[parameterName];
+			return m_List[IndexOf(parameterName)];
 		}
 
 		public override int IndexOf(object value)

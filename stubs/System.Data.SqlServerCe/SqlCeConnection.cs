@@ -1,5 +1,5 @@
-// Stand-in for SQL Server Compact (System.Data.SqlServerCe, Windows only): connection, engine and
-// transaction over an SQLite file through Mono.Data.Sqlite. The .sdf file names stay; only the
+// Stand-in for SQL Server Compact (System.Data.SqlServerCe, Windows only): connection and engine
+// over an SQLite file through Mono.Data.Sqlite. The .sdf file names stay; only the
 // "Data Source" of a connection string is used (size limits and passwords are SQL Compact's own).
 using System.Data.Common;
 using System.IO;
@@ -11,10 +11,6 @@ namespace System.Data.SqlServerCe
 	{
 		private string m_ConnectionString = string.Empty;
 		private SqliteConnection m_Inner;
-
-		public SqlCeConnection()
-		{
-		}
 
 		public SqlCeConnection(string connectionString)
 		{
@@ -99,28 +95,18 @@ namespace System.Data.SqlServerCe
 			}
 		}
 
-		public new SqlCeTransaction BeginTransaction()
-		{
-			return (SqlCeTransaction)BeginDbTransaction(IsolationLevel.Unspecified);
-		}
-
 		protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel)
 		{
 			if (m_Inner == null)
 			{
 				throw new InvalidOperationException("The connection is not open.");
 			}
-			return new SqlCeTransaction(this, m_Inner.BeginTransaction());
-		}
-
-		public new SqlCeCommand CreateCommand()
-		{
-			return new SqlCeCommand(null, this);
+			return m_Inner.BeginTransaction();
 		}
 
 		protected override DbCommand CreateDbCommand()
 		{
-			return CreateCommand();
+			return new SqlCeCommand(null, this);
 		}
 
 		public override void ChangeDatabase(string databaseName)
@@ -138,51 +124,19 @@ namespace System.Data.SqlServerCe
 		}
 	}
 
-	public sealed class SqlCeTransaction : DbTransaction
-	{
-		private readonly SqlCeConnection m_Connection;
-		internal readonly SqliteTransaction Inner;
-
-		internal SqlCeTransaction(SqlCeConnection connection, SqliteTransaction inner)
-		{
-			m_Connection = connection;
-			Inner = inner;
-		}
-
-		protected override DbConnection DbConnection
-		{
-			get { return m_Connection; }
-		}
-
-		public override IsolationLevel IsolationLevel
-		{
-			get { return Inner.IsolationLevel; }
-		}
-
-		public override void Commit()
-		{
-			Inner.Commit();
-		}
-
-		public override void Rollback()
-		{
-			Inner.Rollback();
-		}
-	}
-
 	/// <summary>Creates a new, empty database file, as SQL Compact's engine does.</summary>
 	public sealed class SqlCeEngine : IDisposable
 	{
+		private readonly string m_ConnectionString;
+
 		public SqlCeEngine(string connectionString)
 		{
-			LocalConnectionString = connectionString;
+			m_ConnectionString = connectionString;
 		}
-
-		public string LocalConnectionString { get; set; }
 
 		public void CreateDatabase()
 		{
-			string path = SqlCeConnection.FilePath(LocalConnectionString);
+			string path = SqlCeConnection.FilePath(m_ConnectionString);
 			if (File.Exists(path))
 			{
 				throw new SqlCeException("The database file already exists. [ Data Source = " + path + " ]");

@@ -106,33 +106,16 @@ namespace System.Data.SqlServerCe
 	/// <summary>A result set read forward, as the callers read it.</summary>
 	public sealed class SqlCeResultSet : SqlCeDataReader
 	{
-		internal SqlCeResultSet(SqliteDataReader inner, ResultSetOptions options) : base(inner)
+		internal SqlCeResultSet(SqliteDataReader inner) : base(inner)
 		{
-			Options = options;
 		}
-
-		public ResultSetOptions Options { get; private set; }
 	}
 
 	public sealed class SqlCeDataAdapter : DbDataAdapter
 	{
-		public SqlCeDataAdapter()
-		{
-		}
-
 		public SqlCeDataAdapter(SqlCeCommand selectCommand)
 		{
 			SelectCommand = selectCommand;
-		}
-
-		public SqlCeDataAdapter(string selectCommandText, SqlCeConnection connection) : this(new SqlCeCommand(selectCommandText, connection))
-		{
-		}
-
-		public new SqlCeCommand SelectCommand
-		{
-			get { return (SqlCeCommand)base.SelectCommand; }
-			set { base.SelectCommand = value; }
 		}
 	}
 }
