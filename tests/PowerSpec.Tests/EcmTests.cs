@@ -63,8 +63,8 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				table + Trim + "('_Trip_Distance', 527, 8, 1, 0, 0, 0, 128, 8, 4, 1, '')",
 				table + Trim + "('_Cruise_Control_Enable', 31, 4, 1, 0, 0, 0, 2, 40, 0, 0, '')",
 				table + Trim + "('_DC_Mon_RPM_Axis', 1352, 8, 1, 0, 0, 0, 256, 10, 5, 0, '')",
-				table + Trim + "('_GHG_Idle_Shutdown_Password', " + (int)SystemName.GHG_Idle_Shutdown_Password + ", 6, 1, 0, 0, 6, 4, 8, 0, 0, '')",
-				table + Trim + "('_GHG_Vehicle_Speed_Limiter_Password', " + (int)SystemName.GHG_Vehicle_Speed_Limiter_Password + ", 6, 1, 0, 0, 6, 4, 8, 0, 0, '')");
+				table + Trim + "('_GHG_Idle_Shutdown_Password', 1378, 6, 1, 0, 0, 6, 4, 8, 0, 0, '')",
+				table + Trim + "('_GHG_Vehicle_Speed_Limiter_Password', 1379, 6, 1, 0, 0, 6, 4, 8, 0, 0, '')");
 		}
 
 		/// <summary>A virtual ECM (0x7999) on the Cpp path, no passwords set, with an audit trail last written by QuickSpec.</summary>
@@ -192,9 +192,9 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 			string records = string.Concat(Enumerable.Range(0, 5).Select(x => "ntn:" + (0x1651 + x) + " " + (x == 0 ? "505350454331" : "000000000000") + "000000070000000A\n"));
 			string image = "ntn:0 5235\nntn:4222 07020400\nntn:4530 00000001\nntn:5636 554E49543432\nntn:46 525235\nntn:1 00000064\nntn:5632 5858\n"
 				+ "ntn:20488 526F616452656C6179\nntn:6 3739\nntn:5712 0001\n" + records + "ntn:8192 190C0D0A1E00\n";
-			string[] clock = { "RTC_Year", "RTC_Month", "RTC_Day", "RTC_Hour", "RTC_Minute", "RTC_Second" };
-			using (StartFixture start = Module(image, clock.Select((name, i) => "RoadRelay5ParameterConfig (Ecm_System_Name, System_Name_ID, Length, Scale, Type, Operation_Flags, NTN, Offset_Data) VALUES ('"
-				+ name + "', " + (int)Enum.Parse(typeof(SystemName), name) + ", 1, 1, 64, 40, 8192, " + i + ")").ToArray()))
+			using (StartFixture start = Module(image, "RoadRelay5ParameterConfig (Ecm_System_Name, System_Name_ID, Length, Scale, Type, Operation_Flags, NTN, Offset_Data) VALUES "
+				+ "('RTC_Year', 522, 1, 1, 64, 40, 8192, 0), ('RTC_Month', 517, 1, 1, 64, 40, 8192, 1), ('RTC_Day', 927, 1, 1, 64, 40, 8192, 2), "
+				+ "('RTC_Hour', 515, 1, 1, 64, 40, 8192, 3), ('RTC_Minute', 516, 1, 1, 64, 40, 8192, 4), ('RTC_Second', 520, 1, 1, 64, 40, 8192, 5)"))
 			{
 				string output = start.Run("roadrelay", "settime").Output;
 				Assert.Contains("Clock not set: PowerSpec is not licensed.", output);

@@ -26,7 +26,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		}
 
 		[Fact]
-		public void AKeyOfTheWrongLengthIsRefusedAndTheLicenceStays()
+		public void AKeyIsRefusedAndOneOfTheWrongLengthOrCheckDigitsNeverReachesTheLibrary()
 		{
 			using (StartFixture start = new StartFixture())
 			{
@@ -37,6 +37,9 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				var tooLong = start.Run("licence", "key", "240101250101020099");
 				Assert.Equal(0, tooLong.Code);
 				Assert.Equal(licence, tooLong.Output);
+				// A key with this PC's check digits reaches the licence library, which refuses it.
+				string digits = start.Run("keycrc", licence.Substring(2, 6) + "24010125010102").Output.Trim();
+				Assert.StartsWith(licence.Substring(0, 8) + "  Default  Not licensed, licence invalid", start.Run("licence", "key", "24010125010102" + digits).Output);
 			}
 		}
 
