@@ -581,10 +581,10 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                     featureRecord.ErrorMessage += CommonViewModel.GetLocalizedContent("Ecm_MsgIsNot");
                     break;
                 case ">":
-                    featureRecord.ErrorMessage += CommonViewModel.GetLocalizedContent("Ecm_MsgIsLessThan");
+                    featureRecord.ErrorMessage += CommonViewModel.GetLocalizedContent("Ecm_MsgIsGreaterThan");
                     break;
                 case "<":
-                    featureRecord.ErrorMessage += CommonViewModel.GetLocalizedContent("Ecm_MsgIsGreaterThan");
+                    featureRecord.ErrorMessage += CommonViewModel.GetLocalizedContent("Ecm_MsgIsLessThan");
                     break;
                 case "@":
                     featureRecord.ErrorMessage += CommonViewModel.GetLocalizedContent("Ecm_MsgIsSupplied");
