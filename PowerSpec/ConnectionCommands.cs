@@ -83,7 +83,9 @@ namespace Torlalor.LorvoRix.PowerSpec
 		private static int Devices(string[] args)
 		{
 			ReadOnlyCollection<InstalledDeviceInformation> installed = Connections.InstalledDevices;
-			if (s_DriverDetectionFailed || installed == null)
+			// The code raises OnDriverDetectionFailed on the loading thread when no driver is installed,
+			// which may be before the start has subscribed; the same condition is tested here.
+			if (s_DriverDetectionFailed || installed == null || installed.Count == 0)
 			{
 				Console.WriteLine("Adapter driver detection failed: no adapter drivers are installed");
 				return 1;
