@@ -6,6 +6,8 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 
+using Torlalor.LorvoRix.Common.Connections;
+using Torlalor.LorvoRix.Common.EcmDataManagement;
 using Torlalor.LorvoRix.Common.Licensing;
 using Torlalor.LorvoRix.Common.Logging;
 using Torlalor.LorvoRix.PowerSpec.ProfileManagement;
@@ -171,7 +173,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 					{
 						break;
 					}
-					return Transfer(specs, int.Parse(args[1]), args.Length > 2 ? args[2] : string.Empty);
+					return Ended(EcmManager.Instance.Dispose, () => Transfer(specs, int.Parse(args[1]), args.Length > 2 ? args[2] : string.Empty));
 				case "import":
 					if (args.Length < 2)
 					{
@@ -193,6 +195,13 @@ namespace Torlalor.LorvoRix.PowerSpec
 		{
 			string msg;
 			FeatureSpec spec = specs.GetSpecFromDatabase(id, out msg);
+			// The spec screen transfers to the module it is connected to (connected as the ecm commands connect).
+			EcmManager ecm = EcmManager.Instance;
+			if (!ecm.IdentifyModule(ecm.DemoMode ? default(InstalledDeviceInformation) : ChosenDevice(), new ToolContextStructure(0, "000000", 0, 0, 0, new byte[6])))
+			{
+				Console.WriteLine("No engine module identified (see the log).");
+				return 1;
+			}
 			TransferReturnCode code;
 			string answer = specs.AllowTransfer(spec, LicensedPcid(), IsLicensedForSpecs(), out code);
 			if (code == TransferReturnCode.Allow_Trasnfer)

@@ -3,6 +3,8 @@ using System.Data.SqlServerCe;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using Torlalor.LorvoRix.Common.Licensing;
+using Torlalor.LorvoRix.Common.SecurityServices;
 using Torlalor.LorvoRix.PowerSpec.ProfileManagement;
 using Torlalor.LorvoRix.PowerSpec.SpecManagement;
 using Xunit;
@@ -139,15 +141,26 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		}
 
 		[Fact]
-		public void WithoutALicenceOnlyAHotSpecMayBeTransferred()
+		public void WithoutALicenceOnlyAHotSpecForThisPcPassesTheTransferChecks()
 		{
 			using (StartFixture start = new StartFixture())
 			{
 				PutInTemplate(start);
 				start.Run(new[] { "spec", "new", "Plain" }.Concat(Answers).ToArray());
-				var refused = start.Run("spec", "transfer", "1");
+				// --demo: the code's demo module (an ISX) is the connected engine.
+				var refused = start.Run("--demo", "spec", "transfer", "1");
 				Assert.Equal(1, refused.Code);
 				Assert.Equal("This spec may not be transferred without a licence.", refused.Output.Trim());
+
+				// A hot spec for this PC passes the licence check and is refused by the engine check.
+				string file = Path.Combine(start.DataPath, "plain.par");
+				UnderXvfb(start, "spec export 1 par \"" + file + "\"");
+				string hot = Path.Combine(start.DataPath, "hot.par");
+				File.WriteAllText(hot, File.ReadAllText(file).Replace("HotSpec=\"false\"", "HotSpec=\"true\"").Replace("PCID=\"\"", "PCID=\"" + LicenseManager.LicenseInstance.LicenseList[0].Pcid + "\"")
+					.Replace("StartDate=\"0001-01-01T00:00:00\"", "StartDate=\"2020-01-01T00:00:00\"").Replace("Expiration=\"0001-01-01T00:00:00\"", "Expiration=\"2099-01-01T00:00:00\""));
+				new SecurityService().CrcFile(hot, "FeatureSpecDB");
+				Assert.Equal("Imported: Plain_copy1", start.Run("spec", "import", hot).Output.Trim());
+				Assert.Equal("The spec does not match the connected engine.", start.Run("--demo", "spec", "transfer", "2").Output.Trim());
 			}
 		}
 
