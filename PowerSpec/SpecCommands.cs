@@ -208,7 +208,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 			{
 				code = specs.CheckPassword(spec.SpecInfo, masterPassword);
 				answer = specs.GetErrorText(code);
-				if (code == TransferReturnCode.Xfer_Success)
+				if (code == TransferReturnCode.Allow_Trasnfer)
 				{
 					answer = specs.TransferFeatureSpec(spec, out code);
 				}
