@@ -10,7 +10,6 @@ using C1.C1Report.Util;
 
 using EcmDataManagement = Torlalor.LorvoRix.Common.EcmDataManagement;
 using System.Text.RegularExpressions;
-using SerializationService;
 using MultilingualFramework;
 using MultilingualFramework.ViewModels;
 using Torlalor.LorvoRix.Common.Logging;
@@ -41,6 +40,9 @@ namespace Torlalor.LorvoRix.ReportManager
         protected const int DETAIL_MARGIN = 43;
         protected const int DEFAULT_WIDTH = 1000;
         protected const int FOOTER_LINE_WIDTH = 20;
+        protected const int DECIMAL_POINT_0 = 0;
+        protected const int DECIMAL_POINT_1 = 1;
+        protected const int DECIMAL_POINT_2 = 2;
 
         protected FontHolder Font9 = new FontHolder(new System.Drawing.Font("Arial Unicode MS", 9, System.Drawing.FontStyle.Regular));
         protected FontHolder Font10 = new FontHolder(new System.Drawing.Font("Arial Unicode MS", 10, System.Drawing.FontStyle.Regular));

@@ -2,13 +2,9 @@ using System;
 using System.Collections.ObjectModel;
 using Torlalor.LorvoRix.Common.EcmDataManagement;
 using Torlalor.LorvoRix.Common.UnitConversionManager;
-using Torlalor.LorvoRix.Common.ResourceManagement;
 using Torlalor.LorvoRix.PowerSpec.SpecManagement;
 using Torlalor.LorvoRix.PowerSpec.ProfileManagement;
-using Torlalor.LorvoRix.Common.ConnectionManager;
 using System.Collections.Generic;
-using Torlalor.LorvoRix.Common.LicenseManagement;
-using Torlalor.LorvoRix.PowerSpec.SerializationService;
 namespace Torlalor.LorvoRix.ReportManager
 {
     /// <summary>

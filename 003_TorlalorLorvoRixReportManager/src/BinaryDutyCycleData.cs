@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using Torlalor.LorvoRix.Common.EcmDataManagement;
-using Torlalor.LorvoRix.Common.ConnectionManager;
 using System.Collections.Generic;
 
 
@@ -77,7 +76,7 @@ namespace Torlalor.LorvoRix.ReportManager
             {
                 col = new List< DutyCycle>();
     
-                if (ReportManager.Instance.Query.GetDutyCycleDataByVehicleId((long)(ReportManager.Instance.DemoVehicle.VehicleId), ref col) == DatabaseErrors.None)
+                if (ReportManager.Instance.Query.GetDutyCycleDataByVehicleId((int)(ReportManager.Instance.DemoVehicle.VehicleId), ref col) == ReportQueryStatus.Success)
                 {
                     // Uses the first stored report, which must exist, and shares its collection
                     // rather than copying it.

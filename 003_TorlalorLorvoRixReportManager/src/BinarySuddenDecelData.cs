@@ -1,6 +1,5 @@
 using System;
 using Torlalor.LorvoRix.Common.EcmDataManagement;
-using Torlalor.LorvoRix.Common.ConnectionManager;
 
 namespace Torlalor.LorvoRix.ReportManager
 {
@@ -145,7 +144,7 @@ namespace Torlalor.LorvoRix.ReportManager
             if (ReportManager.Instance.DemoMode==true)
             {
                 System.Collections.Generic.List<SuddenDecel> col = null;
-                if (ReportManager.Instance.Query.GetSuddenDecelDataByVehicle((long)(ReportManager.Instance.DemoVehicle.VehicleId), ref col) == DatabaseErrors.None)
+                if (ReportManager.Instance.Query.GetSuddenDecelDataByVehicle((int)(ReportManager.Instance.DemoVehicle.VehicleId), ref col) == ReportQueryStatus.Success)
                 {
                     // At least one stored report must exist, since an empty list makes col[0]
                     // throw.

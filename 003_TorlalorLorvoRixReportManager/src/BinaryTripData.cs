@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using Torlalor.LorvoRix.Common.EcmDataManagement;
-using Torlalor.LorvoRix.Common.ConnectionManager;
 using System;
 
 namespace Torlalor.LorvoRix.ReportManager
@@ -78,7 +77,7 @@ namespace Torlalor.LorvoRix.ReportManager
             if (ReportManager.Instance.DemoMode==true)
             {
                 System.Collections.Generic.List<Trip> col = null;
-                if (ReportManager.Instance.Query.GetTripDataByVehicleId((long)(ReportManager.Instance.DemoVehicle.VehicleId), ref col) == DatabaseErrors.None)
+                if (ReportManager.Instance.Query.GetTripDataByVehicleId((int)(ReportManager.Instance.DemoVehicle.VehicleId), ref col) == ReportQueryStatus.Success)
                 {
                     // This takes the stored report's collection itself, not a copy, so later
                     // changes to either one show in both.

@@ -6,7 +6,6 @@ namespace Torlalor.LorvoRix.ReportManager
     using Torlalor.LorvoRix.Common.Logging;
     using MultilingualFramework.ViewModels;
     using System.Windows;
-    using Torlalor.LorvoRix.Common.ConnectionManager;
 
     /// <summary>
     /// Holds trip templates from the report database and saves, adds or deletes them one template

@@ -2,12 +2,10 @@
 
 using C1.WPF.C1Report;
 using C1.WPF.C1Chart;
-using Torlalor.LorvoRix.Common.EcmDataManagement.Faults;
 using Torlalor.LorvoRix.Common.EcmDataManagement;
 
 using UnitType = Torlalor.LorvoRix.Common.EcmDataManagement.UnitsOfMeasure;
 using Torlalor.LorvoRix.ReportManager.Import;
-using Microsoft.Office.Interop.Excel;
 
 
 #endregion
@@ -84,7 +82,8 @@ namespace Torlalor.LorvoRix.ReportManager
         EndurantWeightError,
         NotSupporteEngine,
         ObsoleteTransmission,
-        NoRecommendationFound
+        NoRecommendationFound,
+        SpecVersionMismatch
     }
 
     /// <summary>

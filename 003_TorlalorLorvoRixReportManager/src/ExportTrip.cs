@@ -1,6 +1,5 @@
 using Torlalor.LorvoRix.Common.EcmDataManagement;
 using Torlalor.LorvoRix.Common.Logging;
-using Torlalor.LorvoRix.Common.MultilingualFramework;
 using Torlalor.LorvoRix.Common.UnitConversionManager;
 using MultilingualFramework.ViewModels;
 using System;

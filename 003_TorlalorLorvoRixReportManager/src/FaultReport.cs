@@ -193,7 +193,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 List<Fault> faultList = null;
 
                 // Success is assumed to mean a non-empty list. Only the first record is used.
-                if ((ReportManager.Instance.Query.GetFaultDataByVehicle(ReportManager.Instance.DemoVehicle.VehicleId,ref faultList) == MethodReturnCodes.Success))
+                if ((ReportManager.Instance.Query.GetFaultDataByVehicle(ReportManager.Instance.DemoVehicle.VehicleId,ref faultList) == ReportQueryStatus.Success))
                 {
                     // The collections are shared with the stored record, not copied.
                     this.ActiveFaults = faultList[0].BinaryFaultData.ActiveFaults;
@@ -398,7 +398,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                 // Same demo fallback as the fault report: the first stored record wins, and on
                 // failure the live read runs.
-                if ((ReportManager.Instance.Query.GetFeatureDataDataVehicleId(ReportManager.Instance.DemoVehicle.VehicleId, ref featurelist) == MethodReturnCodes.Success))
+                if ((ReportManager.Instance.Query.GetFeatureDataDataVehicleId(ReportManager.Instance.DemoVehicle.VehicleId, ref featurelist) == ReportQueryStatus.Success))
                 {
                     this.TrimCollection = featurelist[0].BinaryFeatureData.TrimCollection;
                     this.FeatureCollection = featurelist[0].BinaryFeatureData.FeatureCollection;

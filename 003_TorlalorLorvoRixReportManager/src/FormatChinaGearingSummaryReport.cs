@@ -1,6 +1,5 @@
 using C1.C1Report;
 using C1.WPF.C1Chart;
-using Torlalor.LorvoRix.BusinessObjects;
 using Torlalor.LorvoRix.Common;
 using Torlalor.LorvoRix.Common.Logging;
 using Torlalor.LorvoRix.PowerSpec.VehicleGearing;

@@ -1,6 +1,5 @@
 using C1.C1Report;
 using Torlalor.LorvoRix.Common.EcmDataManagement;
-using Torlalor.LorvoRix.Common.EcmManagement;
 using System;
 using System.Data;
 using System.Drawing;

@@ -17,10 +17,8 @@ namespace Torlalor.LorvoRix.ReportManager
     using System;
     using System.Windows;
     using Torlalor.LorvoRix.Common.Logging;
-    using Torlalor.LorvoRix.PowerSpec.Model;
     using Torlalor.LorvoRix.PowerSpec.ProfileManagement;
     using Torlalor.LorvoRix.PowerSpec.VehicleGearing;
-    using Torlalor.LorvoRix.ReportManager.Controls;
     using Torlalor.LorvoRix.ReportManager.Properties;
     using MultilingualFramework.ViewModels;
     #endregion Namespace Reference

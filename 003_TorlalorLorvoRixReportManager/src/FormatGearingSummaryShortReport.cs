@@ -149,7 +149,7 @@ namespace Torlalor.LorvoRix.ReportManager
             // Left justification is set on every path that reaches this point, whatever the
             // template defines.
             ReportDocument.Sections.Header.Fields["FieldNote"].Text = note;
-            ReportDocument.Sections.Header.Fields["FieldNote"].Align = FieldAlignEnum.LeftJustified;
+            ReportDocument.Sections.Header.Fields["FieldNote"].Align = FieldAlignEnum.LeftTop;
 
             this.ReportDocument.Sections.PageFooter.Fields["lblPSVersion"].Text = MultilingualFramework.ViewModels.CommonViewModel.GetLocalizedContent("Common_MainTitlePowerSpecv") + ReportManager.Instance.VersionNumber;
 

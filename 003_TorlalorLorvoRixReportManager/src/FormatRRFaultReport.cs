@@ -9,12 +9,10 @@ using System.Text;
 using C1.C1Report;
 using C1.WPF.C1Chart;
 using C1.WPF.C1Chart3D;
-using Torlalor.LorvoRix.CodeProfiler;
 using Torlalor.LorvoRix.Common;
 using Torlalor.LorvoRix.Common.EcmDataManagement;
 using Torlalor.LorvoRix.Common.Logging;
 using Torlalor.LorvoRix.Common.UnitConversionManager;
-using Torlalor.LorvoRix.LicenseManager;
 using Torlalor.LorvoRix.PowerSpec.SpecManagement;
 
 namespace Torlalor.LorvoRix.ReportManager
@@ -206,7 +204,7 @@ namespace Torlalor.LorvoRix.ReportManager
                     f.BorderColor = System.Windows.Media.Colors.DarkRed;
                     f.BackColor = System.Windows.Media.Colors.DarkRed;
                     f.MarginLeft = 50;
-                    f.Align = FieldAlignEnum.LeftCenter;
+                    f.Align = FieldAlignEnum.LeftMiddle;
                     f.WordWrap = true;
 
                     rect.Y = 0;
@@ -223,7 +221,7 @@ namespace Torlalor.LorvoRix.ReportManager
                     // Only text columns may grow in height. The int Count column keeps the fixed
                     // detail height.
                     fld.CanGrow = ((dc.DataType == typeof(string)));
-                    fld.Align = FieldAlignEnum.LeftCenter;
+                    fld.Align = FieldAlignEnum.LeftMiddle;
                     fld.MarginBottom = 43;
 
                     // set eval on Print for case where count == 0 and therefore the line should be white where the text appears

@@ -6,11 +6,9 @@ using System.Linq;
 using System.Resources;
 using System.Text;
 using C1.C1Report;
-using Torlalor.LorvoRix.CodeProfiler;
 using Torlalor.LorvoRix.Common;
 using Torlalor.LorvoRix.Common.EcmDataManagement;
 using Torlalor.LorvoRix.Common.UnitConversionManager;
-using Torlalor.LorvoRix.LicenseManager;
 using Torlalor.LorvoRix.PowerSpec.SpecManagement;
 
 namespace Torlalor.LorvoRix.ReportManager
@@ -134,7 +132,7 @@ namespace Torlalor.LorvoRix.ReportManager
             // The three fractions sum to 1.00 for Description, Value and Unit. Feature is shown
             // only in the group header.
             colWidths = new int[] { (int)(.6 * ReportDocument.Layout.Width), (int)(.25 * ReportDocument.Layout.Width), (int)(.15 * ReportDocument.Layout.Width) };
-            colAlign = new FieldAlignEnum[] { FieldAlignEnum.LeftCenter, FieldAlignEnum.LeftCenter, FieldAlignEnum.LeftCenter };
+            colAlign = new FieldAlignEnum[] { FieldAlignEnum.LeftMiddle, FieldAlignEnum.LeftMiddle, FieldAlignEnum.LeftMiddle };
 
             Rectangle rect = new Rectangle(0, 0, DEFAULT_WIDTH, FONT_HEIGHT_10PT);
             string fieldName;
@@ -185,7 +183,7 @@ namespace Torlalor.LorvoRix.ReportManager
             // The vertical layout is: title 0 to 490, rule at 490, date row at 620, then a blank
             // field at 1190 for spacing.
             Field fieldTitle = sectionPrintHeader.Fields.Add("FldTitle", "RoadRelay Feature Settings", 0, 0, printableWidth, 490);
-            fieldTitle.Align = FieldAlignEnum.CenterCenter;
+            fieldTitle.Align = FieldAlignEnum.CenterMiddle;
             fieldTitle.ForeColor = System.Windows.Media.Colors.Black;
             sectionPrintHeader.CanGrow = true;
 
@@ -201,7 +199,7 @@ namespace Torlalor.LorvoRix.ReportManager
             dateValue = dateValue + "                              RoadRelay Type:  " + m_FeatureInfo.Spec.SpecInfo.RoadRelayId.ToString();
 
             Field fieldTable = sectionPrintHeader.Fields.Add("FldTable", dateValue, 0, 490 + 130, printableWidth, 300);
-            fieldTable.Align = FieldAlignEnum.LeftCenter;
+            fieldTable.Align = FieldAlignEnum.LeftMiddle;
             fieldTable.ForeColor = System.Windows.Media.Colors.Black;
             sectionPrintHeader.CanGrow = true;
 

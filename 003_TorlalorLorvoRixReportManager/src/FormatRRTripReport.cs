@@ -4,10 +4,8 @@ using System.Data;
 using System.Resources;
 using System.Windows.Media;
 using C1.C1Report;
-using Torlalor.LorvoRix.Common.ConnectionManager;
 using Torlalor.LorvoRix.Common.EcmDataManagement;
 using Torlalor.LorvoRix.Common.Logging;
-using Torlalor.LorvoRix.Common.Reporting;
 using Torlalor.LorvoRix.Common.UnitConversionManager;
 using UnitConversionManager = Torlalor.LorvoRix.Common.UnitConversionManager;
 

@@ -1,6 +1,5 @@
 using C1.C1Report;
 using Torlalor.LorvoRix.Common.Licensing;
-using LoggingManager;
 using MultilingualFramework.ViewModels;
 using System;
 using System.Collections.Generic;

@@ -379,20 +379,20 @@ namespace Torlalor.LorvoRix.ReportManager
             if (result == true)
             {
                 bool renderXMLFile = false;
-                FileFormatEnum format = FileFormatEnum.Pdf;
+                FileFormatEnum format = FileFormatEnum.PDF;
 
                 // The filter index is 1-based and follows the order of the dialog filter: PDF,
                 // Excel, Text, XML. Any other index falls back to PDF.
                 switch (filterIndex)
                 {
                     case 1:
-                        format = FileFormatEnum.Pdf;
+                        format = FileFormatEnum.PDF;
                         break;
                     case 2:
-                        format = FileFormatEnum.XlsExcel;
+                        format = FileFormatEnum.Excel;
                         break;
                     case 3:
-                        format = FileFormatEnum.Txt;
+                        format = FileFormatEnum.Text;
                         break;
                     case 4:
                         // XML export bypasses C1Report and writes the trip values directly, so the
@@ -400,7 +400,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         renderXMLFile = true;
                         break;
                     default:
-                        format = FileFormatEnum.Pdf;
+                        format = FileFormatEnum.PDF;
                         break;
                 }
 

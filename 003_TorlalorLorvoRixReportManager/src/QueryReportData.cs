@@ -5,7 +5,6 @@ using System.Data;
 using System.Globalization;
 using Torlalor.LorvoRix.Common.Logging;
 using Torlalor.LorvoRix.Common.Serialization;
-using Torlalor.LorvoRix.Common.Time;
 using Torlalor.LorvoRix.Common.EcmDataManagement;
 using System.Collections.ObjectModel;
 using System.Windows;

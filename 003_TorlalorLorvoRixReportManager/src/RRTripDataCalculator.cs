@@ -6,18 +6,9 @@ namespace Torlalor.LorvoRix.ReportManager
     using System.Windows;
     using System.Data.SqlServerCe;
     using System.Collections.Generic;
-    using Torlalor.LorvoRix.Common.ConnectionManager;
-    using Torlalor.LorvoRix.Common.ExceptionManager;
     using Torlalor.LorvoRix.Common.EcmDataManagement;
-    using Torlalor.LorvoRix.Common.LanguageManager;
-    using Torlalor.LorvoRix.Common.SpecManager;
-    using Torlalor.LorvoRix.Common.GearingManager;
     using Torlalor.LorvoRix.Common.Logging;
-    using Torlalor.LorvoRix.Common.NotificationManager;
-    using Torlalor.LorvoRix.Common.ProfileManager;
-    using Torlalor.LorvoRix.Common.SerializationService;
     using Torlalor.LorvoRix.Common.UnitConversionManager;
-    using Torlalor.LorvoRix.Common.LicenseManager;
     using System.Data;
     using System.Resources;
     using Torlalor.LorvoRix.Common;

@@ -7,13 +7,9 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Xml.Linq;
-using Torlalor.LorvoRix.ExceptionHandler;
 using Torlalor.LorvoRix.Common.EcmDataManagement;
 using Torlalor.LorvoRix.Common.Logging;
-using Torlalor.LorvoRix.Multilingual;
-using Torlalor.LorvoRix.Common.SerializationService;
 using System.Globalization;
-using LM;
 
 namespace Torlalor.LorvoRix.ReportManager
 {

@@ -7,7 +7,6 @@ namespace Torlalor.LorvoRix.ReportManager
     using Torlalor.LorvoRix.Common.EcmDataManagement;
     using Torlalor.LorvoRix.Common.UnitConversionManager;
     using Torlalor.LorvoRix.PowerSpec.SpecManagement;
-    using Common.EcmDataManagement.Tables;
     using System.Collections.Generic;
     #endregion
 

@@ -1,10 +1,6 @@
 using System.Windows;
 using ShowCorners = C1.WPF.C1Report.ShowCorners;
-using Torlalor.LorvoRix.Common.ConnectionManager;
-using Torlalor.LorvoRix.Common.ExceptionManager;
 using C1.WPF.C1Report;
-using Torlalor.LorvoRix.Common.ResourceManagement;
-using Torlalor.LorvoRix.Common.LoggingManagement;
 
 namespace Torlalor.LorvoRix.ReportManager
 {

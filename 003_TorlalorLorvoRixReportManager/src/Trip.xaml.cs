@@ -6,12 +6,7 @@ using System.Windows.Controls.Primitives;
 using C1.WPF.C1Chart;
 using C1.WPF.C1Report;
 
-using Torlalor.LorvoRix.Common.DataExtractionManagement;
 using Torlalor.LorvoRix.Common.EcmDataManagement;
-using Torlalor.LorvoRix.Common.EcmDataManagement.Faults;
-using Torlalor.LorvoRix.Common.ExceptionManagement;
-using Torlalor.LorvoRix.PowerSpec.HeavyDutyManagement;
-using Torlalor.LorvoRix.PowerSpec.MultilingualFramework;
 using Torlalor.LorvoRix.ReportManager;
 #endregion
 

@@ -4,12 +4,7 @@ using C1.WPF.C1Chart;
 using C1.WPF.C1Chart3D;
 using C1.WPF.C1Report;
 
-using Torlalor.LorvoRix.Common.DataExtractionManagement;
 using Torlalor.LorvoRix.Common.EcmDataManagement;
-using Torlalor.LorvoRix.Common.EcmDataManagement.Faults;
-using Torlalor.LorvoRix.Common.ExceptionManagement;
-using Torlalor.LorvoRix.PowerSpec.HeavyDutyManagement;
-using Torlalor.LorvoRix.PowerSpec.MultilingualFramework;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using Torlalor.LorvoRix.ReportManager;

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 
 using Torlalor.LorvoRix.Common.Logging;
-using Torlalor.LorvoRix.PowerSpec.VehicleMgmt;
 using Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeSpec;
 using Torlalor.LorvoRix.PowerSpec.SpecManagement;
 
@@ -92,12 +91,12 @@ namespace Torlalor.LorvoRix.ReportManager.Import
 
                     // Feature is tested first, so a type that has both the Feature and Trim flags
                     // is stored only as a feature.
-                    if ((systemMap.ParameterType & ParameterType.Feature) > 0)
+                    if ((systemMap.ParameterType & Torlalor.LorvoRix.Common.EcmDataManagement.ParameterTypes.Feature) > 0)
                     {
                         changedFeatureparameter = CreateFeatureParameters(element, systemMap);
                         m_BinaryChangeData.FeatureCollection.Add(changedFeatureparameter);
                     }
-                    else if ((systemMap.ParameterType & ParameterType.Trim) > 0)
+                    else if ((systemMap.ParameterType & Torlalor.LorvoRix.Common.EcmDataManagement.ParameterTypes.Trim) > 0)
                     {
                         trimparameters = CreateTrimParametrs(element, systemMap);
                         m_BinaryChangeData.TrimCollection.Add(trimparameters); 

@@ -4,7 +4,6 @@ using System.Data.SqlServerCe;
 using System.Text;
 using System.Xml.Linq;
 using Torlalor.LorvoRix.Common;
-using Torlalor.LorvoRix.Common.Database;
 using Torlalor.LorvoRix.Common.EcmDataManagement;
 using Torlalor.LorvoRix.Common.Logging;
 using Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeSpec;

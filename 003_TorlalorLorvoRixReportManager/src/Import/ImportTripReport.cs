@@ -5,7 +5,6 @@ using Torlalor.LorvoRix.Common.EcmDataManagement;
 using Torlalor.LorvoRix.Common.Logging;
 using Torlalor.LorvoRix.PowerSpec.SpecManagement;
 using Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeSpec;
-using Torlalor.LorvoRix.PowerSpec.VehicleMgmt;
 using SystemName = Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeSpec.SystemName;
 
 namespace Torlalor.LorvoRix.ReportManager.Import
