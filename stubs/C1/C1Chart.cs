@@ -1,7 +1,8 @@
 // Stand-in for the ComponentOne WPF charts (C1.WPF.C1Chart, C1.WPF.C1Chart3D) and the WPF report
 // viewer namespace (C1.WPF.C1Report), which cannot be had here. The chart controls derive from WPF
 // types so that the report code that draws them compiles; WPF does not run under Mono, so these are
-// built, not run. The data series keep the values the report code gives them.
+// built, not run. The data series are plain classes that keep the values the report code gives them,
+// so that the reports can build their chart data where WPF does not run.
 using System.Collections;
 using System.Windows;
 using System.Windows.Media;
@@ -16,7 +17,7 @@ namespace C1.WPF.C1Chart
 	}
 
 	/// <summary>One series of chart values.</summary>
-	public class DataSeries : FrameworkElement
+	public class DataSeries
 	{
 		public string Label { get; set; }
 		public ChartType? ChartType { get; set; }
@@ -34,7 +35,7 @@ namespace C1.WPF.C1Chart3D
 	}
 
 	/// <summary>A grid of Z values over X and Y.</summary>
-	public class GridDataSeries : FrameworkElement
+	public class GridDataSeries
 	{
 		public double[,] ZData { get; set; }
 	}
