@@ -115,7 +115,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         // For time parameters both the displayed value and the unit label are
                         // replaced by the converter's time string output, overriding the earlier
                         // label.
-                        translatedTripValue = UnitConversionManager.Instance.ConvertDataToTime(trip.Value, ConvertTimeType.ToString,out name);                        
+                        translatedTripValue = UnitConversionManager.Instance.ConvertDataToTime(trip.Value, ConvertTimeType.ConvertHoursToTime,out name);                        
                     }
 
                     // To handle the OdoMeter and trip Distance
