@@ -201,13 +201,13 @@ namespace Torlalor.LorvoRix.ReportManager
             // value is discarded.
             if (!isEnglish)
             {
-                convertedUnitInfoTemp = UnitConversionManager.UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.TemperatureC, 0.0).UnitLabel;
-                convertedUnitInfoDelP = UnitConversionManager.UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.PressureKpa, 0.0).UnitLabel;
+                convertedUnitInfoTemp = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.TemperatureC, 0.0).UnitLabel;
+                convertedUnitInfoDelP = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.PressureKpa, 0.0).UnitLabel;
             }
             else
             {
-                convertedUnitInfoTemp = UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.TemperatureC, 0.0).UnitLabel;
-                convertedUnitInfoDelP = UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.PressureKpa, 0.0).UnitLabel;
+                convertedUnitInfoTemp = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.TemperatureC, 0.0).UnitLabel;
+                convertedUnitInfoDelP = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.PressureKpa, 0.0).UnitLabel;
             }
             foreach (AfterTreatmentStructure afterTreatment in aftertreatmentValues)
             {
@@ -523,7 +523,7 @@ namespace Torlalor.LorvoRix.ReportManager
                     new object[9] {MultilingualFramework.ViewModels.CommonViewModel.GetLocalizedContent("Report_AfterTreatLblAftertreamentMaintenance"),
                     afterTreatment.Tag[i].FormattedEcmRuntime,
                     "-","","","",
-                    ReportManager.Instance.ResourceFile.GetString((AFTMaintenanceResetStatus)Enum.Parse(typeof(AFTMaintenanceResetStatus), afterTreatment.Tag[i].SootFillMonitorStatus.ToString()).ToString()),
+                    ReportManager.Instance.ResourceFile.GetString(((AFTMaintenanceResetStatus)Enum.Parse(typeof(AFTMaintenanceResetStatus), afterTreatment.Tag[i].SootFillMonitorStatus.ToString())).ToString()),
                     "", ""});
                     }
                 }
@@ -535,7 +535,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
             // Each feature below adds one Enable/Disable row in the filter parameters category.
             // Rows appear in the order of these queries, not feature list order.
-            List<FeatureStructure> featureList = m_AfterTreatmentInfo.BinaryAfterTreatmentData.FeatureCollection;
+            IList<FeatureStructure> featureList = m_AfterTreatmentInfo.BinaryAfterTreatmentData.FeatureCollection;
             IEnumerable<FeatureStructure> afterTreatFtrs = featureList.Where(afterTreatment =>
                 afterTreatment.SystemNameId == SystemName.AfterTreatment_ActiveRegenerationDisable_InPTO);
             foreach (FeatureStructure ftr in afterTreatFtrs)
@@ -586,7 +586,7 @@ namespace Torlalor.LorvoRix.ReportManager
                     ftr.NewValue ? MultilingualFramework.ViewModels.CommonViewModel.GetLocalizedContent("Common_LblEnable") : MultilingualFramework.ViewModels.CommonViewModel.GetLocalizedContent("Common_LblDisable"),"","","","","",""});
             }
 
-            List<TrimStructure> trimRegenList = m_AfterTreatmentInfo.BinaryAfterTreatmentData.TrimCollection;
+            IList<TrimStructure> trimRegenList = m_AfterTreatmentInfo.BinaryAfterTreatmentData.TrimCollection;
             IEnumerable<TrimStructure> afterTreatTrims = trimRegenList.Where(afterTreatment =>
                 afterTreatment.SystemNameId == SystemName.AfterTreatment_AutomaticRegenerationMinimumSpeedThreshold);
             // convValue and forUnits are shared by every trim loop below and overwritten on each
@@ -597,7 +597,7 @@ namespace Torlalor.LorvoRix.ReportManager
             {
                 if (isEnglish)
                 {
-                    vu = UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeedKph, tr.NewValue);
+                    vu = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeedKph, tr.NewValue);
                     convValue = vu.Value;
                 }
                 else
@@ -606,11 +606,11 @@ namespace Torlalor.LorvoRix.ReportManager
                 }
                 if (!isEnglish)
                 {
-                    forUnits = UnitConversionManager.UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeedKph, 0.0).UnitLabel;
+                    forUnits = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeedKph, 0.0).UnitLabel;
                 }
                 else
                 {
-                    forUnits = UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeedKph, 0.0).UnitLabel;
+                    forUnits = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeedKph, 0.0).UnitLabel;
                 }
                 pivotedIndicatorsDataTable.Rows.Add(
                     new object[9] {MultilingualFramework.ViewModels.CommonViewModel.GetLocalizedContent("Report_AfterTreatLblDieselParticulateFilterParameters"),
@@ -665,7 +665,7 @@ namespace Torlalor.LorvoRix.ReportManager
             {
                 if (isEnglish)
                 {
-                    vu = UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeedKph, tr.NewValue);
+                    vu = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeedKph, tr.NewValue);
                     convValue = vu.Value;
                 }
                 else
@@ -674,11 +674,11 @@ namespace Torlalor.LorvoRix.ReportManager
                 }
                 if (!isEnglish)
                 {
-                    forUnits = UnitConversionManager.UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeedKph, 0.0).UnitLabel;
+                    forUnits = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeedKph, 0.0).UnitLabel;
                 }
                 else
                 {
-                    forUnits = UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeedKph, 0.0).UnitLabel;
+                    forUnits = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeedKph, 0.0).UnitLabel;
                 }
                 pivotedIndicatorsDataTable.Rows.Add(
                     new object[9] {MultilingualFramework.ViewModels.CommonViewModel.GetLocalizedContent("Report_AfterTreatLblDieselParticulateFilterParameters"),
@@ -693,7 +693,7 @@ namespace Torlalor.LorvoRix.ReportManager
             {
                 if (isEnglish)
                 {
-                    vu = UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.TemperatureC, tr.NewValue);
+                    vu = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.TemperatureC, tr.NewValue);
                     convValue = vu.Value;
                 }
                 else
@@ -702,11 +702,11 @@ namespace Torlalor.LorvoRix.ReportManager
                 }
                 if (!isEnglish)
                 {
-                    forUnits = UnitConversionManager.UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.TemperatureC, 0.0).UnitLabel;
+                    forUnits = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.TemperatureC, 0.0).UnitLabel;
                 }
                 else
                 {
-                    forUnits = UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.TemperatureC, 0.0).UnitLabel;
+                    forUnits = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.TemperatureC, 0.0).UnitLabel;
                 }
                 pivotedIndicatorsDataTable.Rows.Add(
                     new object[9] {MultilingualFramework.ViewModels.CommonViewModel.GetLocalizedContent("Report_AfterTreatLblDieselParticulateFilterParameters"),

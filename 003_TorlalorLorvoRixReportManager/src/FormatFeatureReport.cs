@@ -639,7 +639,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 if (DeviceInfo.EngineModel.Contains("ISX 2013"))
                 {
                     string engine = "";
-                    EngineProfile.GetEngineNameFromDisplacement(DeviceInfo.EngineDisplacement, ref engine);
+                    EngineProfile.GetEngineNameFromDisplacement(DeviceInfo.EngineDisplacement, out engine);
                     engineModel = engine;
                 }
                 m_EngineProfile.EngineType = EngineProfile.GetEngineType(engineModel);

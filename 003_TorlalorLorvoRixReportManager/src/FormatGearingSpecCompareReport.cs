@@ -419,7 +419,7 @@ namespace Torlalor.LorvoRix.ReportManager
                     // add header text
                     System.Drawing.Rectangle hdrRect = new System.Drawing.Rectangle(0, 0, DEFAULT_WIDTH, FONT_HEIGHT_12PT);
                     hdrRect.Y = BaseReportTemplate.GROUP_HEADER_HALF_HEIGHT;
-                    ReportDocument.Font = BaseReportTemplate.Font14;
+                    ReportDocument.Font = Font14;
                     fieldTestTime = sectionChart.Fields.Add("Hdr", CommonViewModel.GetLocalizedContent("UIGear_China_Summary_Gearing_Graph"), hdrRect);
                     fieldTestTime.Width = widthHeader[headerIndex];
                     fieldTestTime.Calculated = true;
@@ -468,7 +468,7 @@ namespace Torlalor.LorvoRix.ReportManager
                     // add header text
                     System.Drawing.Rectangle hdrRect = new System.Drawing.Rectangle(0, 0, DEFAULT_WIDTH, FONT_HEIGHT_12PT);
                     hdrRect.Y = BaseReportTemplate.GROUP_HEADER_HALF_HEIGHT;
-                    ReportDocument.Font = BaseReportTemplate.Font14;
+                    ReportDocument.Font = Font14;
                     fieldTestTime = sectionChart.Fields.Add("Hdr", CommonViewModel.GetLocalizedContent("UIGear_China_Summary_Gearing_Graph"), hdrRect);
                     fieldTestTime.Width = widthHeader[headerIndex];
                     fieldTestTime.Calculated = true;
@@ -710,7 +710,7 @@ namespace Torlalor.LorvoRix.ReportManager
                             if (f != null)
                             {
                                 f.Font.Bold = true;
-                                f.Font = BaseReportTemplate.Font12;
+                                f.Font = Font12;
                                 f.Visible = true;
 
                                 // Titles longer than 75 characters get roughly double height (560
@@ -762,7 +762,7 @@ namespace Torlalor.LorvoRix.ReportManager
                             if (f != null)
                             {
                                 f.Font.Bold = true;
-                                f.Font = BaseReportTemplate.Font12;
+                                f.Font = Font12;
                                 f.Visible = true;
 
                                 if (f.Text.Length > 75)

@@ -1868,7 +1868,7 @@ namespace Torlalor.LorvoRix.ReportManager
             summaryData.Columns.Add("Value4", typeof(string));
 
             //// Distance and trip time
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles, 0).UnitLabel;
             param = string.Format("@{0}", (int)SystemName.TDistance);
             m_tripDictionary.TryGetValue(SystemName.TotalTime, out structure);
             // TryGetValue leaves structure at its default when the key is missing, so an absent
@@ -1877,10 +1877,10 @@ namespace Torlalor.LorvoRix.ReportManager
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblDistance"), ReversePolishNotationCalculator(param, DECIMAL_POINT_2) + " " + units, "", CommonViewModel.GetLocalizedContent("Report_TripLblTime"), value });
 
             //// Fuel and idle time
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH, 0).UnitLabel;
             if (m_gasEngine)
             {
-                units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.LBhr).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.LBhr).UnitLabel;
+                units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.LBhr, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.LBhr, 0).UnitLabel;
                 postfix = string.Format("@{0}", (int)SystemName.TTotalFuelUsed);
             }
             else
@@ -1893,10 +1893,10 @@ namespace Torlalor.LorvoRix.ReportManager
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblFuel"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + units, "", CommonViewModel.GetLocalizedContent("Report_TripLblIdleTime"), value });
 
             //// Fuel economy and percent idle
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MPG).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MPG).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MPG, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MPG, 0).UnitLabel;
             if (m_gasEngine)
             {
-                units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mileskwh).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mileskwh).UnitLabel;
+                units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mileskwh, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mileskwh, 0).UnitLabel;
                 param = string.Format("@{0}", (int)SystemName.TTripFuelEconomy);
             }
             else
@@ -1904,15 +1904,15 @@ namespace Torlalor.LorvoRix.ReportManager
                 param = string.Format("@{0}", (int)SystemName.TripFuelEconomy);
             }
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Percent).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Percent, 0).UnitLabel;
             postfix = string.Format("100 @{0} @{1} / *", (int)SystemName.IdleTime, (int)SystemName.TotalTime);
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblFuel_Economy"), ReversePolishNotationCalculator(param, DECIMAL_POINT_2) + " " + units, "", CommonViewModel.GetLocalizedContent("Report_TripLblPercentIdelTime"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_1) + " " + sectionHeader });
 
             //// Driving fuel economy
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MPG).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MPG).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MPG, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MPG, 0).UnitLabel;
             if (m_gasEngine)
             {
-                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mileskwh).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mileskwh).UnitLabel;
+                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mileskwh, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mileskwh, 0).UnitLabel;
                 param = string.Format("@{0}", (int)SystemName.TDrivingFuelEconomy);
             }
             else
@@ -1920,16 +1920,16 @@ namespace Torlalor.LorvoRix.ReportManager
                 param = string.Format("@{0}", (int)SystemName.DrivingFuelEconomy);
             }
 
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MilesPerHour).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MilesPerHour).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MilesPerHour, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MilesPerHour, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.AverageVehicleSpeed);
 
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblDriving_Fuel_Economy"), ReversePolishNotationCalculator(param, DECIMAL_POINT_2) + " " + sectionHeader, "", CommonViewModel.GetLocalizedContent("Report_TripLblAverageVehicleSpeed"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + units });
 
             //// Fuel consumption
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.kW).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.kW).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.kW, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.kW, 0).UnitLabel;
             if (m_gasEngine)
             {
-                units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.LBhr).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.LBhr).UnitLabel;
+                units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.LBhr, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.LBhr, 0).UnitLabel;
                 // Fuel consumption is drive distance divided by total fuel; a zero fuel total
                 // prints 0.00 through the divide-by-zero rule.
                 param = string.Format("@{0} @{1} /", (int)SystemName.DriveDistance, (int)SystemName.TTotalFuelUsed);
@@ -1939,16 +1939,16 @@ namespace Torlalor.LorvoRix.ReportManager
                 param = string.Format("@{0} @{1} /", (int)SystemName.DriveDistance, (int)SystemName.TotalFuelUsed);
             }
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Percent).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Percent, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.AverageEngineLoad);
 
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblFuel_Consumption"), ReversePolishNotationCalculator(param, DECIMAL_POINT_2) + " " + units, "", CommonViewModel.GetLocalizedContent("Report_TripLblAverageEngineLoad"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_1) + " " + sectionHeader });
 
             //// Idle Fuel
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH, 0).UnitLabel;
             if (m_gasEngine)
             {
-                units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.LBhr).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.LBhr).UnitLabel;
+                units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.LBhr, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.LBhr, 0).UnitLabel;
                 postfix = string.Format("@{0}", (int)SystemName.TIdleFuelUsed);
             }
             else
@@ -1956,12 +1956,12 @@ namespace Torlalor.LorvoRix.ReportManager
                 postfix = string.Format("@{0}", (int)SystemName.IdleFuelUsed);
             }
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Percent).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Percent, 0).UnitLabel;
             param = string.Format("@{0}", (int)SystemName.TILoadFactorDrive);
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblIdle_Fuel"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + units, "", CommonViewModel.GetLocalizedContent("Report_TripLblTI_Base_Trip_Drive_Average_Load_Factor"), ReversePolishNotationCalculator(param, DECIMAL_POINT_1) + " " + sectionHeader });
 
             //// Engine Speed
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.RPM).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.RPM).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.RPM, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.RPM, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.AverageEngineSpeed);
 
             // This last summary row fills only the right-hand pair; the left pair holds empty
@@ -2081,7 +2081,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 postfix = string.Format("@{0}", (int)SystemName.TotalIncompleteRegens);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblAftertreatment"), CommonViewModel.GetLocalizedContent("SystemName_" + (SystemName.TotalIncompleteRegens)), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0), "" });
 
-                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH).UnitLabel;
+                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH, 0).UnitLabel;
                 postfix = string.Format("@{0}", (int)SystemName.TotalUsedForDosing);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblAftertreatment"), CommonViewModel.GetLocalizedContent("SystemName_" + (SystemName.TotalUsedForDosing)), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + sectionHeader, "" });
 
@@ -2095,17 +2095,17 @@ namespace Torlalor.LorvoRix.ReportManager
                 string value1 = ((PeakSootFillMonitorStatus)Convert.ToInt16(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0))).ToString();
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblAftertreatment"), CommonViewModel.GetLocalizedContent("SystemName_" + (SystemName.TotalPeakSootFillMonitorSta)), "", "", value1, "" });
 
-                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.InchesHg).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.InchesHg).UnitLabel;
+                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.InchesHg, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.InchesHg, 0).UnitLabel;
                 postfix = string.Format("@{0}", (int)SystemName.TotalPeakSootFilterDeltaPr);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblAftertreatment"), CommonViewModel.GetLocalizedContent("SystemName_" + (SystemName.TotalPeakSootFilterDeltaPr)), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + sectionHeader, "" });
             }
 
             //// Max's Section.
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.RPM).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.RPM).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.RPM, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.RPM, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.MaxEngineSpeed);
             detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblMaximums"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_Base_Trip_Max_Engine_Speed"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader, "" });
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MilesPerHour).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MilesPerHour).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MilesPerHour, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MilesPerHour, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.MaxVehicleSpeed);
             detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblMaximums"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_Vehicle_Trip_Max_Vehicle_Speed"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader, "" });
 
@@ -2117,34 +2117,34 @@ namespace Torlalor.LorvoRix.ReportManager
                 m_tripDictionary.TryGetValue(SystemName.MaxEngineSpeedAtVehSpeed, out structure);
                 if (structure.EcmSystemName != null)
                 {
-                    sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.RPM).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.RPM).UnitLabel;
+                    sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.RPM, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.RPM, 0).UnitLabel;
                     // Computes (a * GearRatio * GovernorSpeedSetting * MaxVehicleSpeed) / 60. For
                     // example, 2 * 3 * 4 * 5 / 60 = 2.
                     postfix = string.Format("@{0} @{1} @{2} @{3} * * * 60 /", (int)SystemName.MaxEngineSpeedAtVehSpeed, (int)SystemName.GearRatio, (int)SystemName.GovernorSpeedSetting, (int)SystemName.MaxVehicleSpeed);
                     detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblMaximums"), CommonViewModel.GetLocalizedContent("Report_TripLblMaxEngineSpeedAtVehSpeed"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader, "" });
 
-                    sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MilesPerHour).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MilesPerHour).UnitLabel;
+                    sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MilesPerHour, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MilesPerHour, 0).UnitLabel;
                     postfix = string.Format("@{0} 60 * @{1} @{2} @{3} * * /", (int)SystemName.MaxEngineSpeed, (int)SystemName.GearRatio, (int)SystemName.GovernorSpeedSetting, (int)SystemName.MaxEngineSpeedAtVehSpeed);
                     detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblMaximums"), CommonViewModel.GetLocalizedContent("Report_TripLblMaxVehSpeedAtEngineSpeed"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader, "" });
                 }
                 else
                 {
-                    sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.RPM).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.RPM).UnitLabel;
+                    sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.RPM, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.RPM, 0).UnitLabel;
                     postfix = string.Format("@{0} @{1} @{2} @{3} * * * 60 /", (int)SystemName.MaxXmsnOutputShaftSpd, (int)SystemName.GearRatio, (int)SystemName.GovernorSpeedSetting, (int)SystemName.MaxVehicleSpeed);
                     detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblMaximums"), CommonViewModel.GetLocalizedContent("Report_TripLblMaxEngineSpeedAtVehSpeed"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader, "" });
 
-                    sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MilesPerHour).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MilesPerHour).UnitLabel;
+                    sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MilesPerHour, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MilesPerHour, 0).UnitLabel;
                     postfix = string.Format("@{0} 60 * @{1} @{2} @{3} * * /", (int)SystemName.MaxEngineSpeed, (int)SystemName.GearRatio, (int)SystemName.GovernorSpeedSetting, (int)SystemName.MaxXmsnOutputShaftSpd);
                     detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblMaximums"), CommonViewModel.GetLocalizedContent("Report_TripLblMaxVehSpeedAtEngineSpeed"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader, "" });
                 }
             }
 
             //// Totals section
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.TotalEngineDistance);
             detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_Vehicle_Total_Engine_Distance"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + sectionHeader, "" });
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.TEngineOffsetDistance);
             detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_Vehicle_Total_Engine_Distance_Offset"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + sectionHeader, "" });
 
@@ -2152,15 +2152,15 @@ namespace Torlalor.LorvoRix.ReportManager
             index = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2)), ConvertTimeType.ToHours, out sectionHeader);
             detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTotal_Engine_Hours"), "", "", index + " " + sectionHeader, "" });
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.TripOdometer);
             detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_Vehicle_Total_ECM_Distance"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + sectionHeader, "" });
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.TotalEngineFuelUsed);
             detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_Base_Total_Fuel_Used"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + sectionHeader, "" });
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.TotalIdleFuelUsed);
             detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_Base_Total_Idle_Fuel_Used"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + sectionHeader, "" });
 
@@ -2168,7 +2168,7 @@ namespace Torlalor.LorvoRix.ReportManager
             index = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2)), ConvertTimeType.ToHours, out sectionHeader);
             detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_Base_Total_Idle_Time"), "", "", index + " " + sectionHeader, "" });
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.TotalPTOFuelUsed);
             detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_PTO_Total_Fuel_Used"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + sectionHeader, "" });
 
@@ -2178,19 +2178,19 @@ namespace Torlalor.LorvoRix.ReportManager
 
             if (m_showAFTParams)
             {
-                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Counts).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Counts).UnitLabel;
+                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Counts, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Counts, 0).UnitLabel;
                 postfix = string.Format("@{0}", (int)SystemName.TTotalCompleteRegens);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_AFT_Total_Complete_Regens"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader, "" });
 
-                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Counts).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Counts).UnitLabel;
+                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Counts, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Counts, 0).UnitLabel;
                 postfix = string.Format("@{0}", (int)SystemName.TTotalDesiredRegens);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_AFT_Total_Desired_Regens"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader, "" });
 
-                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH).UnitLabel;
+                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH, 0).UnitLabel;
                 postfix = string.Format("@{0}", (int)SystemName.TOTALFUELUSEDFORDOSING);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTotalFuelUsedForDosing"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + sectionHeader, "" });
 
-                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Counts).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Counts).UnitLabel;
+                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Counts, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Counts, 0).UnitLabel;
                 postfix = string.Format("@{0}", (int)SystemName.TTotalIncompleteRegens);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_AFT_Total_Incomplete_Regens"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader, "" });
 
@@ -2199,7 +2199,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 string value1 = ((PeakSootFillMonitorStatus)Convert.ToInt16(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0))).ToString();
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTotalPeakSootFillMonitorStatus"), "", "", value1, "" });
 
-                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.InchesHg).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.InchesHg).UnitLabel;
+                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.InchesHg, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.InchesHg, 0).UnitLabel;
                 postfix = string.Format("@{0}", (int)SystemName.TTOTALPEAKSOOTFILTERDELTAPRESSURE);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTotalPeakSootFilterDeltaPressure"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + sectionHeader, "" });
             }
@@ -2210,11 +2210,11 @@ namespace Torlalor.LorvoRix.ReportManager
                 index = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2)), ConvertTimeType.ToHours, out sectionHeader);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_ICM_Total_Coast_Time"), "", "", index + " " + sectionHeader, "" });
 
-                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles).UnitLabel;
+                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles, 0).UnitLabel;
                 postfix = string.Format("@{0}", (int)SystemName.TADEPTCOASTDISTANCE);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_ICM_Total_Coast_Distance"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader, "" });
 
-                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Counts).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Counts).UnitLabel;
+                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Counts, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Counts, 0).UnitLabel;
                 postfix = string.Format("@{0}", (int)SystemName.TADEPTCOASTCOUNT);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_ICM_Total_Coast_Count"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + sectionHeader, "" });
             }
@@ -2225,11 +2225,11 @@ namespace Torlalor.LorvoRix.ReportManager
                 index = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2)), ConvertTimeType.ToHours, out sectionHeader);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTotal_Predictive_Cruise_Control_Time"), "", "", index + " " + sectionHeader, "" });
 
-                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles).UnitLabel;
+                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles, 0).UnitLabel;
                 postfix = string.Format("@{0}", (int)SystemName.TPredictiveCCDistance);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTotal_Predictive_Cruise_Control_Distance"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader, "" });
 
-                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH).UnitLabel;
+                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH, 0).UnitLabel;
                 postfix = string.Format("@{0}", (int)SystemName.TPredictiveCCFuelUsed);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTotal_Predictive_Cruise_Control_Fuel_Used"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + sectionHeader, "" });
             }
@@ -2684,7 +2684,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
             verticalSpacing += 900;
 
-            string units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles).UnitLabel;
+            string units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles, 0).UnitLabel;
             string param = string.Format("@{0}", (int)SystemName.TotalEngineDistance);
 
             // Long localized labels get an extra 460 units above the row and a taller label field
@@ -2724,7 +2724,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 verticalSpacing += FONT_HEIGHT_12PT;
             }
 
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH, 0).UnitLabel;
             param = string.Format("@{0}", (int)SystemName.TotalEngineFuelUsed);
             field = section.Fields.Add("OnePageReport", CommonViewModel.GetLocalizedContent("Report_TripLblTI_Base_Total_Fuel_Used"), 0, verticalSpacing, tripStatisticsValueWidth, FONT_HEIGHT_12PT);
             field.Align = FieldAlignEnum.LeftBottom;
@@ -2737,7 +2737,7 @@ namespace Torlalor.LorvoRix.ReportManager
             field = section.Fields.Add("OnePageReport", ReversePolishNotationCalculator(param, DECIMAL_POINT_2) + "  " + units, tripStatisticsTitleWidth, verticalSpacing, tripStatisticsValueWidth, FONT_HEIGHT_12PT);
             field.Align = FieldAlignEnum.LeftBottom;
 
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH, 0).UnitLabel;
             param = string.Format("@{0}", (int)SystemName.TotalIdleFuelUsed);
             field = section.Fields.Add("OnePageReport", CommonViewModel.GetLocalizedContent("Report_TripLblTI_Base_Total_Idle_Fuel_Used"), (tripValueWidth * 2), verticalSpacing, tripStatisticsTitleWidth, FONT_HEIGHT_12PT);
             field.Align = FieldAlignEnum.LeftBottom;
@@ -2803,19 +2803,19 @@ namespace Torlalor.LorvoRix.ReportManager
             summaryData.Columns.Add("Value4", typeof(string));
 
             //// Distance            
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles, 0).UnitLabel;
             param = string.Format("@{0}", (int)SystemName.TDistance);
 
             //// Average engine speed
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.RPM).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.RPM).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.RPM, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.RPM, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.AverageEngineSpeed);
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblDistance"), ReversePolishNotationCalculator(param, DECIMAL_POINT_2) + " " + units, "", CommonViewModel.GetLocalizedContent("Report_TripLblAverageEngineSpeed"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader });
 
             //// Fuel            
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH, 0).UnitLabel;
             if (m_gasEngine)
             {
-                units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.LBhr).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.LBhr).UnitLabel;
+                units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.LBhr, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.LBhr, 0).UnitLabel;
                 param = string.Format("@{0}", (int)SystemName.TTotalFuelUsed);
             }
             else
@@ -2823,15 +2823,15 @@ namespace Torlalor.LorvoRix.ReportManager
                 param = string.Format("@{0}", (int)SystemName.TotalFuelUsed);
             }
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MilesPerHour).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MilesPerHour).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MilesPerHour, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MilesPerHour, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.AverageVehicleSpeed);
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblFuel"), ReversePolishNotationCalculator(param, DECIMAL_POINT_2) + " " + units, "", CommonViewModel.GetLocalizedContent("Report_TripLblAverageVehicleSpeed"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader });
 
             //// Fuel economy            
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MPG).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MPG).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MPG, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MPG, 0).UnitLabel;
             if (m_gasEngine)
             {
-                units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mileskwh).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mileskwh).UnitLabel;
+                units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mileskwh, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mileskwh, 0).UnitLabel;
                 param = string.Format("@{0}", (int)SystemName.TTripFuelEconomy);
             }
             else
@@ -2839,15 +2839,15 @@ namespace Torlalor.LorvoRix.ReportManager
                 param = string.Format("@{0}", (int)SystemName.TripFuelEconomy);
             }
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Percent).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Percent, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.AverageEngineLoad);
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblFuel_Economy"), ReversePolishNotationCalculator(param, DECIMAL_POINT_2) + " " + units, "", CommonViewModel.GetLocalizedContent("Report_TripLblAverageEngineLoad"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_1) + " " + sectionHeader });
 
             //// Driving fuel economy            
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MPG).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MPG).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MPG, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MPG, 0).UnitLabel;
             if (m_gasEngine)
             {
-                units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mileskwh).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mileskwh).UnitLabel;
+                units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mileskwh, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mileskwh, 0).UnitLabel;
                 param = string.Format("@{0}", (int)SystemName.TDrivingFuelEconomy);
             }
             else
@@ -2855,7 +2855,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 param = string.Format("@{0}", (int)SystemName.DrivingFuelEconomy);
             }
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MilesPerHour).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MilesPerHour).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MilesPerHour, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MilesPerHour, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.MaxVehicleSpeed);
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblDriving_Fuel_Economy"), ReversePolishNotationCalculator(param, DECIMAL_POINT_2) + " " + units, "", CommonViewModel.GetLocalizedContent("Report_TripLblTI_Vehicle_Trip_Max_Vehicle_Speed"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader });
 
@@ -2863,7 +2863,7 @@ namespace Torlalor.LorvoRix.ReportManager
             m_tripDictionary.TryGetValue(SystemName.TotalTime, out structure);
             value = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.RPM).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.RPM).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.RPM, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.RPM, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.MaxEngineSpeed);
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblTime"), value, "", CommonViewModel.GetLocalizedContent("Report_TripLblMaximumEngineSpeed"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader });
 
@@ -2910,7 +2910,7 @@ namespace Torlalor.LorvoRix.ReportManager
             param = string.Format("@{0} @{1} 1000 / /", (int)SystemName.BrakeApplications, (int)SystemName.TDistance);
 
             string brakeRate = ReversePolishNotationCalculator(param, DECIMAL_POINT_0);
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH, 0).UnitLabel;
             aftParam = string.Format("@{0}", (int)SystemName.TOTALFUELUSEDFORDOSING);
 
             if (m_showAFTParams)
@@ -2926,7 +2926,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
             //// Number of sudden decels and diesel exhaust fluid used
             param = string.Format("@{0}", (int)SystemName.NumberOfSuddenDecels);
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH, 0).UnitLabel;
             aftParam = string.Format("@{0}", (int)SystemName.TotalDosingFuelSum);
 
             if (m_showAFTParams)
@@ -2940,7 +2940,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
             //// Number of coasts out of gear and total complete regens
             param = string.Format("@{0}", (int)SystemName.NumberOfCoasts);
-            countUnits = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Counts).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Counts).UnitLabel;
+            countUnits = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Counts, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Counts, 0).UnitLabel;
             aftParam = string.Format("@{0}", (int)SystemName.TTotalCompleteRegens);
 
             if (m_showAFTParams)
@@ -2971,7 +2971,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
             //// Idle shutdowns and peak soot filter delta pressure
             param = string.Format("@{0}", (int)SystemName.TIdleShutdownsTrip);
-            countUnits = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.InchesHg).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.InchesHg).UnitLabel;
+            countUnits = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.InchesHg, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.InchesHg, 0).UnitLabel;
             aftParam = string.Format("@{0}", (int)SystemName.TTOTALPEAKSOOTFILTERDELTAPRESSURE);
 
             if (m_showAFTParams)

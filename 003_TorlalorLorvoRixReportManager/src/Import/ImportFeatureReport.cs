@@ -201,7 +201,7 @@ namespace Torlalor.LorvoRix.ReportManager.Import
                     // Minutes are stored as seconds, e.g. 5 minutes becomes 300.
                     value = value * 60.0;
                 }
-                Torlalor.LorvoRix.Common.UnitConversionManager.Unit id = unit;
+                Torlalor.LorvoRix.Common.UnitConversionManager.Unit id = (Torlalor.LorvoRix.Common.UnitConversionManager.Unit)unit;
                 // Only this one module reports in English units, so only its values are converted
                 // to metric.
                 if (m_BinaryFeatureData.DeviceInformation.EcmId == GearingManager.GearingManager.Instance.EcmIdWCM2007)

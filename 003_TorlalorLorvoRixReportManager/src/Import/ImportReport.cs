@@ -158,7 +158,7 @@ namespace Torlalor.LorvoRix.ReportManager.Import
             // Fields not present in the report are filled with fixed defaults so the structure is
             // complete for storage.
             m_DeviceInfoStruct.AcuEcmInstance = 10;
-            m_DeviceInfoStruct.ApplicationId = (ApplicationId)Convert.ToInt32(DeviceInformation.Attribute("ApplicationID").Value);
+            m_DeviceInfoStruct.ApplicationId = (Torlalor.LorvoRix.Common.EcmDataManagement.ApplicationId)Convert.ToInt32(DeviceInformation.Attribute("ApplicationID").Value);
             m_DeviceInfoStruct.BootLoaderVersion = Convert.ToInt32(DeviceInformation.Attribute("BootPhase").Value);
             m_DeviceInfoStruct.ByteOrder = 0;
             m_DeviceInfoStruct.CalibrationVersionRaw = Convert.ToInt32(DeviceInformation.Attribute("SoftwarePhase").Value);

@@ -134,7 +134,7 @@ namespace Torlalor.LorvoRix.ReportManager.Import
             {
                 tripParameter.Value = tripParameter.Value * 3600;
             }
-            tripParameter.Units = unitvalue;
+            tripParameter.Units = (Torlalor.LorvoRix.Common.UnitConversionManager.Unit)unitvalue;
 
             return tripParameter;
         }
