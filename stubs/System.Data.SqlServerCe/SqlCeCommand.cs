@@ -25,6 +25,7 @@ namespace System.Data.SqlServerCe
 		private static readonly Regex s_Length = new Regex(@"\b(?:DATALENGTH|LEN)\s*\(", RegexOptions.IgnoreCase);
 		private static readonly Regex s_TextConcat = new Regex(@"(\bAS\s+n?(?:var)?char(?:\s*\(\s*\d+\s*\))?\s*\))\s*\+", RegexOptions.IgnoreCase);
 		private static readonly Regex s_ResetIdentity = new Regex(@"^\s*ALTER\s+TABLE\s+\[?(\w+)\]?\s+ALTER\s+COLUMN\s+\[?\w+\]?\s+IDENTITY\s*\(\s*(\d+)\s*,\s*\d+\s*\)\s*;?\s*$", RegexOptions.IgnoreCase);
+		private static readonly Regex s_Timestamp = new Regex(@"\{\s*ts\s+('[^']*')\s*\}", RegexOptions.IgnoreCase);
 		private static readonly Regex s_Identity = new Regex(@"\b(?:int|integer|bigint)\s+(?:NOT\s+NULL\s+)?IDENTITY\s*\(\s*\d+\s*,\s*\d+\s*\)(?:\s+NOT\s+NULL)?(?:\s+PRIMARY\s+KEY)?", RegexOptions.IgnoreCase);
 
 		private SqlCeConnection m_Connection;
@@ -107,6 +108,7 @@ namespace System.Data.SqlServerCe
 			}
 			sql = s_Length.Replace(sql, "LENGTH(");
 			sql = s_TextConcat.Replace(sql, "$1 ||");
+			sql = s_Timestamp.Replace(sql, "$1");
 			return s_Identity.Replace(sql, "INTEGER PRIMARY KEY AUTOINCREMENT");
 		}
 
