@@ -4,7 +4,6 @@ using C1.WPF.C1Report;
 using C1.WPF.C1Chart;
 using Torlalor.LorvoRix.Common.EcmDataManagement;
 
-using UnitType = Torlalor.LorvoRix.Common.EcmDataManagement.UnitsOfMeasure;
 using Torlalor.LorvoRix.ReportManager.Import;
 
 

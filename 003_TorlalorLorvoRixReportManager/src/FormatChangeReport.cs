@@ -249,13 +249,13 @@ namespace Torlalor.LorvoRix.ReportManager
                     Dictionary<string, TemplateStructure> cololMap = new Dictionary<string, TemplateStructure>();
                     Dictionary<SystemName, AdeptMatrix> matrixData = null;
                     EngineProfile profile = new EngineProfile();
-                    EngineProfile.CreateProfile(ProfileType.EngineProfile);
+                    EngineProfile.CreateProfile(ProfileType.Engine);
                     profile = EngineProfile.GetEngineProfile();
                     // Profile Engine name is set to Unknown in MY2017. This results in incorrect template extraction for the report
                     // Therefore properly setting the engine here before extraction.
                     profile  = EngineProfile.GetEngineProfile();
                     profile.IsFromDirectEngineEdit = true;
-                    profile.UpdateProfile((int)QuestionId.EngineType, CommonViewModel.GetLocalizedContent("Profile_" + profile.EngineName));
+                    profile.UpdateProfile((int)QuestionId.Engine, CommonViewModel.GetLocalizedContent("Profile_" + profile.EngineName));
                     DeviceInformationStructure deviceInfo = m_FeatureInfo.BinaryChangeData.DeviceInformation;
                     List<EngineType> engineTypelist = FeatureMappingHandler.GetEngineList(ProfileManager.Instance.MarketSetting, ProfileManager.Instance.EngineManufacturer);
                     bool isEngineExists = engineTypelist.Any(x => x == profile.EngineType);
@@ -263,7 +263,7 @@ namespace Torlalor.LorvoRix.ReportManager
                     float deviceInformationDisplacement = deviceInfo.EngineDisplacement;
                     string deviceInfoEngineName = EngineProfile.GetEngineNameFromDeviceInfo(deviceInformationEngineName, deviceInformationDisplacement);
                     // Updating the profile with device info values.
-                    profile.UpdateProfile((int)QuestionId.EngineType, CommonViewModel.GetLocalizedContent("Profile_" + deviceInfoEngineName));
+                    profile.UpdateProfile((int)QuestionId.Engine, CommonViewModel.GetLocalizedContent("Profile_" + deviceInfoEngineName));
                     profile.Emission = EngineProfile.GetEmissionFromDeviceInfo(deviceInfo, EcmManager.Instance.DeviceInfo.ProductId);
                     profile.UpdateProfile((int)QuestionId.Emission, CommonViewModel.GetLocalizedContent("Profile_" + profile.Emission));
                     deviceInfoEngineName = CommonViewModel.GetLocalizedContent("Profile_" + deviceInfoEngineName);

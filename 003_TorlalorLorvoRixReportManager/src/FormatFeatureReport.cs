@@ -644,22 +644,22 @@ namespace Torlalor.LorvoRix.ReportManager
                 }
                 m_EngineProfile.EngineType = EngineProfile.GetEngineType(engineModel);
                 m_EngineProfile.EngineName = EngineProfile.GetEngineNameFromDeviceInfo(DeviceInfo.EngineModel, engineDisplacement);
-                m_EngineProfile.UpdateProfile((int)Selection.EngineName, CommonViewModel.GetLocalizedContent("Profile_" + m_EngineProfile.EngineName));
+                m_EngineProfile.UpdateProfile((int)QuestionId.Engine, CommonViewModel.GetLocalizedContent("Profile_" + m_EngineProfile.EngineName));
 
                 m_EngineProfile.Emission = EngineProfile.GetEmissionFromDeviceInfo(DeviceInfo, DeviceInfo.ProductId);
-                m_EngineProfile.UpdateProfile((int)Selection.Emission, CommonViewModel.GetLocalizedContent("Profile_" + m_EngineProfile.Emission));
+                m_EngineProfile.UpdateProfile((int)QuestionId.Emission, CommonViewModel.GetLocalizedContent("Profile_" + m_EngineProfile.Emission));
                 // ADEPT and predictive cruise control are only checked for these three emission
                 // levels.
                 if (m_EngineProfile.Emission == "EPA2013" || m_EngineProfile.Emission == "EPA2017" || m_EngineProfile.Emission == "EPA2020")
                 {
                     if (IsAdeptCal())
-                        m_EngineProfile.UpdateProfile((int)Selection.ADEPTDeactivated, CommonViewModel.GetLocalizedContent("Profile_" + Selection.ADEPTActivated.ToString()));
+                        m_EngineProfile.UpdateProfile((int)QuestionId.Adept_Usage, CommonViewModel.GetLocalizedContent("Profile_" + Selection.ADEPTActivated.ToString()));
                     if (IsPredictiveCruiseControlCal())
-                        m_EngineProfile.UpdateProfile((int)Selection.PredictiveCruiseControlDeactivated, CommonViewModel.GetLocalizedContent("Profile_" + Selection.PredictiveCruiseControlActivated.ToString()));
+                        m_EngineProfile.UpdateProfile((int)QuestionId.Predictive_Cruise_Control, CommonViewModel.GetLocalizedContent("Profile_" + Selection.PredictiveCruiseControlActivated.ToString()));
                 }
                 if (!SpecManager.Instance.DisplayEnglishUnits)
                 {
-                    m_EngineProfile.ChangeDataToCurrentUOM(ProfileUOM.Imperial);
+                    m_EngineProfile.ChangeDataToCurrentUOM(ProfileUOM.English);
                 }
             }
             catch

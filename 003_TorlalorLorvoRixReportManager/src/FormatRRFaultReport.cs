@@ -80,7 +80,7 @@ namespace Torlalor.LorvoRix.ReportManager
             string fmi = fault.FaultModeIdentifier.ToString() == string.Empty ? " " :
                 RoadRelayFaultDescriptions.GetFMIInfo(fault.FaultModeIdentifier.ToString(), m_AppPath);
 
-            if (fault.Type == FaultType.JBus)
+            if (fault.Type == FaultType.RoadRelay1587)
             {
                 fpid = fault.FaultId.ToString() == string.Empty ? " " :
                     RoadRelayFaultDescriptions.GetSPNInfo(fault.FaultId.ToString(), m_AppPath);
@@ -88,7 +88,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
             // For CAN faults the sign of FaultId picks the table. Zero or positive is looked up as
             // a PID, negative as a SID, and the SID lookup also needs the MID.
-            if (fault.Type == FaultType.CAN)
+            if (fault.Type == FaultType.RoadRelay1939)
             {
                 if (fault.FaultId >= 0)
                 {
@@ -114,7 +114,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             ////JBUS SPN Condition
-            if (fault.Type == FaultType.JBus)
+            if (fault.Type == FaultType.RoadRelay1587)
             {
                 faultDevice += fpid;
             }
@@ -419,13 +419,13 @@ namespace Torlalor.LorvoRix.ReportManager
                 fmiDescription = (fault.FaultModeIdentifier.ToString() == string.Empty) ? " " :
                     RoadRelayFaultDescriptions.GetFMIInfo(fault.FaultModeIdentifier.ToString(), _appPath);
 
-                if (fault.Type == FaultType.JBus)
+                if (fault.Type == FaultType.RoadRelay1587)
                 {
                     spnDescription = (fault.FaultId.ToString() == string.Empty) ? " " :
                         RoadRelayFaultDescriptions.GetSPNInfo(fault.FaultId.ToString(), _appPath);
                 }
 
-                if (fault.Type == FaultType.CAN)
+                if (fault.Type == FaultType.RoadRelay1939)
                 {
                     if (fault.FaultId >= 0)
                     {
@@ -454,12 +454,12 @@ namespace Torlalor.LorvoRix.ReportManager
                 }
 
                 ////JBUS SPN Condition
-                if (fault.Type == FaultType.JBus)
+                if (fault.Type == FaultType.RoadRelay1587)
                 {
                     m_Description += spnDescription + Environment.NewLine;
                     lbldescription1 = "SPN " + fault.FaultId.ToString();
                 }
-                else if (fault.Type == FaultType.CAN)
+                else if (fault.Type == FaultType.RoadRelay1939)
                 {
                     if (fault.FaultId >= 0)
                     {

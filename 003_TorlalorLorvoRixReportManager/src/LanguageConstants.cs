@@ -16,11 +16,11 @@ namespace Torlalor.LorvoRix.ReportManager
 
     /// <summary>
     /// Engine module ids the reports single out. (Missing own code; the id of this module is not known
-    /// from the project, so it has one that no module in the project's id lists has.)
+    /// from the project, so it is -1, which no module id equals.)
     /// </summary>
     public enum ModuleType
     {
-        MainECM_Ford_19L = 0x4644,
+        MainECM_Ford_19L = -1,
     }
 
     /// <summary>

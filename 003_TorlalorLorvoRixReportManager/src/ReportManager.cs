@@ -631,7 +631,7 @@ namespace Torlalor.LorvoRix.ReportManager
                     // read.
                     switch (EcmManager.Instance.MarketSetting)
                     {
-                        case MarketingSetting.Americas:
+                        case MarketingSetting.US_Canada:
                             if (EcmManager.Instance.EngineManufacturerSetting == EngineManufacturerSetting.IAndN)
                             {
                                 objVehicle.CalibrationVersion = "6.16.0.5";
@@ -655,8 +655,8 @@ namespace Torlalor.LorvoRix.ReportManager
                             break;
 
                         case MarketingSetting.EUROPE:
-                        case MarketingSetting.BRAZIL:
-                        case MarketingSetting.MEXICO:
+                        case MarketingSetting.South_America:
+                        case MarketingSetting.Mexico:
                         case MarketingSetting.ARGENTINA:
                             objVehicle.VehicleId = 6;
                             objVehicle.VehicleName = "CM2250";
