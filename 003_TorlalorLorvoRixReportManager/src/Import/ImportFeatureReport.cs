@@ -204,7 +204,7 @@ namespace Torlalor.LorvoRix.ReportManager.Import
                 Torlalor.LorvoRix.Common.UnitConversionManager.Unit id = (Torlalor.LorvoRix.Common.UnitConversionManager.Unit)unit;
                 // Only this one module reports in English units, so only its values are converted
                 // to metric.
-                if (m_BinaryFeatureData.DeviceInformation.EcmId == GearingManager.GearingManager.Instance.EcmIdWCM2007)
+                if (m_BinaryFeatureData.DeviceInformation.EcmId == Torlalor.LorvoRix.PowerSpec.VehicleGearing.GearingManager.Instance.EcmIdWCM2007)
                 {
                     value = Torlalor.LorvoRix.Common.UnitConversionManager.UnitConversionManager.Instance.
                                                 ConvertFromEnglishToMetric(id, value).Value;
