@@ -2725,7 +2725,7 @@ namespace Torlalor.LorvoRix.ReportManager
                             foreach (Vehicle tmpData in vehicleTempList)
                             { 
                                 tmpVehicleInfo = tmpData; 
-                                if(ids.Contains(tmpData.VehicleId.ToString()))
+                                if(Array.IndexOf(ids.Split(','), tmpData.VehicleId.ToString()) >= 0)
                                     tmpVehicleInfo.IsChecked = true;
                                 vehicleListData.Add(tmpVehicleInfo);
                             }
@@ -2774,7 +2774,7 @@ namespace Torlalor.LorvoRix.ReportManager
                             foreach (SystemName tmpData in allParameters)
                             {
                                 tmpParameter = tmpData;
-                                if (ids.Contains(((int)tmpParameter).ToString()))
+                                if (Array.IndexOf(ids.Split(','), ((int)tmpParameter).ToString()) >= 0)
                                 {
                                     tripTemplateParameter = new TripTemplateParameter(tmpData, CommonViewModel.GetLocalizedContent("SystemName_" + tmpData.ToString()));
                                     tripTemplateParameter.IsSelected = true;
