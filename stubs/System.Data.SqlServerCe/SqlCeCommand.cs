@@ -27,6 +27,7 @@ namespace System.Data.SqlServerCe
 		private static readonly Regex s_ResetIdentity = new Regex(@"^\s*ALTER\s+TABLE\s+\[?(\w+)\]?\s+ALTER\s+COLUMN\s+\[?\w+\]?\s+IDENTITY\s*\(\s*(\d+)\s*,\s*\d+\s*\)\s*;?\s*$", RegexOptions.IgnoreCase);
 		private static readonly Regex s_Timestamp = new Regex(@"\{\s*ts\s+('[^']*')\s*\}", RegexOptions.IgnoreCase);
 		private static readonly Regex s_Identity = new Regex(@"\b(?:int|integer|bigint)\s+(?:NOT\s+NULL\s+)?IDENTITY\s*\(\s*\d+\s*,\s*\d+\s*\)(?:\s+NOT\s+NULL)?(?:\s+PRIMARY\s+KEY)?", RegexOptions.IgnoreCase);
+		private static readonly Regex s_TextColumn = new Regex(@"\b(n?(?:var)?char\s*\(\s*\d+\s*\)|n?(?:var)?char\b|ntext\b)(?!\s*COLLATE)", RegexOptions.IgnoreCase);
 
 		private SqlCeConnection m_Connection;
 		private SqlCeTransaction m_Transaction;
@@ -95,6 +96,11 @@ namespace System.Data.SqlServerCe
 		/// <summary>Turns the SQL Compact syntax that SQLite lacks into SQLite's; the rest stays as given.</summary>
 		public static string Translate(string sql)
 		{
+			if (Regex.IsMatch(sql, @"^\s*(CREATE|ALTER)\s+TABLE\b", RegexOptions.IgnoreCase))
+			{
+				// SQL Compact compares and sorts text without regard to case; SQLite does so for columns declared NOCASE.
+				sql = s_TextColumn.Replace(sql, "$1 COLLATE NOCASE");
+			}
 			Match reset = s_ResetIdentity.Match(sql);
 			if (reset.Success)
 			{
