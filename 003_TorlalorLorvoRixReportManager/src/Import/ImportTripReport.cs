@@ -55,7 +55,7 @@ namespace Torlalor.LorvoRix.ReportManager.Import
                 LoggingManager.Logger.Log(
                     LoggingLevels.MINIMAL_LOGGING,
                     ex,
-                    "ImportFeatureReportData failed. Exp=" + ex.Message + ex.StackTrace);
+                    "ImportTripReportData failed. Exp=" + ex.Message + ex.StackTrace);
                 // Rethrows after logging, so the caller still sees the failure and no partial trip
                 // data is returned.
                 throw;
