@@ -954,7 +954,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                 // The unit is set to Hours so that the sub-header gets the "(hh:mm:ss)" label.
                 ts.ParameterUnit = Unit.Hours;
-                string formatted = UnitConversionManager.Instance.ConvertDataToTime(value, ConvertTimeType.format0, out unitLabel);
+                string formatted = UnitConversionManager.Instance.ConvertDataToTime(value, ConvertTimeType.ConvertHoursToTime, out unitLabel);
                 ts.Value = formatted;
             }
             return ts;
@@ -1013,7 +1013,7 @@ namespace Torlalor.LorvoRix.ReportManager
                     param = tripParameters[tripIndex].DisplayName;
 
                     // None and RPM get no unit suffix. Every other unit gets " (label)".
-                    if (tripParameters[tripIndex].ParameterUnit != Unit.None && tripParameters[tripIndex].ParameterUnit != Unit.RPM)
+                    if (tripParameters[tripIndex].ParameterUnit != Unit.None && tripParameters[tripIndex].ParameterUnit != Unit.EngineSpeed)
                     {
                         param = param + "{0}";
                         if (tripParameters[tripIndex].ParameterUnit == Unit.Hours)

@@ -201,13 +201,13 @@ namespace Torlalor.LorvoRix.ReportManager
             // value is discarded.
             if (!isEnglish)
             {
-                convertedUnitInfoTemp = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.TemperatureC, 0.0).UnitLabel;
-                convertedUnitInfoDelP = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.PressureKpa, 0.0).UnitLabel;
+                convertedUnitInfoTemp = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Temperature, 0.0).UnitLabel;
+                convertedUnitInfoDelP = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Pressure, 0.0).UnitLabel;
             }
             else
             {
-                convertedUnitInfoTemp = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.TemperatureC, 0.0).UnitLabel;
-                convertedUnitInfoDelP = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.PressureKpa, 0.0).UnitLabel;
+                convertedUnitInfoTemp = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Temperature, 0.0).UnitLabel;
+                convertedUnitInfoDelP = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Pressure, 0.0).UnitLabel;
             }
             foreach (AfterTreatmentStructure afterTreatment in aftertreatmentValues)
             {
@@ -254,7 +254,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         // and rounded to 2 decimals either way.
                         if (isEnglish)
                         {
-                            vu = Torlalor.LorvoRix.Common.UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.TemperatureC, afterTreatment.Tag[i].DOCInletTemperature);
+                            vu = Torlalor.LorvoRix.Common.UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Temperature, afterTreatment.Tag[i].DOCInletTemperature);
                             daftValue1[i] = Math.Round(vu.Value, 2);
                         }
                         else
@@ -264,7 +264,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                         if (isEnglish)
                         {
-                            vu = Torlalor.LorvoRix.Common.UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.TemperatureC, afterTreatment.Tag[i].DOCOutletTemperature);
+                            vu = Torlalor.LorvoRix.Common.UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Temperature, afterTreatment.Tag[i].DOCOutletTemperature);
                             daftValue2[i] = Math.Round(vu.Value, 2);
                         }
                         else
@@ -274,7 +274,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                         if (isEnglish)
                         {
-                            vu = Torlalor.LorvoRix.Common.UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.TemperatureC, afterTreatment.Tag[i].DPFOutletTemperature);
+                            vu = Torlalor.LorvoRix.Common.UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Temperature, afterTreatment.Tag[i].DPFOutletTemperature);
                             daftValue3[i] = Math.Round(vu.Value, 2);
                         }
                         else
@@ -284,7 +284,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                         if (isEnglish)
                         {
-                            vu = Torlalor.LorvoRix.Common.UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.PressureKpa, afterTreatment.Tag[i].DPFDeltaPressure);
+                            vu = Torlalor.LorvoRix.Common.UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Pressure, afterTreatment.Tag[i].DPFDeltaPressure);
                             daftValue4[i] = Math.Round(vu.Value, 2);
                         }
                         else
@@ -368,7 +368,7 @@ namespace Torlalor.LorvoRix.ReportManager
                     {
                         if (isEnglish)
                         {
-                            vu = Torlalor.LorvoRix.Common.UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.TemperatureC, afterTreatment.Tag[i].DOCInletTemperature);
+                            vu = Torlalor.LorvoRix.Common.UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Temperature, afterTreatment.Tag[i].DOCInletTemperature);
                             daftValue1[i] = Math.Round(vu.Value, 2);
                         }
                         else
@@ -378,7 +378,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                         if (isEnglish)
                         {
-                            vu = Torlalor.LorvoRix.Common.UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.TemperatureC, afterTreatment.Tag[i].DOCOutletTemperature);
+                            vu = Torlalor.LorvoRix.Common.UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Temperature, afterTreatment.Tag[i].DOCOutletTemperature);
                             daftValue2[i] = Math.Round(vu.Value, 2);
                         }
                         else
@@ -388,7 +388,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                         if (isEnglish)
                         {
-                            vu = Torlalor.LorvoRix.Common.UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.TemperatureC, afterTreatment.Tag[i].DPFOutletTemperature);
+                            vu = Torlalor.LorvoRix.Common.UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Temperature, afterTreatment.Tag[i].DPFOutletTemperature);
                             daftValue3[i] = Math.Round(vu.Value, 2);
                         }
                         else
@@ -398,7 +398,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                         if (isEnglish)
                         {
-                            vu = Torlalor.LorvoRix.Common.UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.PressureKpa, afterTreatment.Tag[i].DPFDeltaPressure);
+                            vu = Torlalor.LorvoRix.Common.UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Pressure, afterTreatment.Tag[i].DPFDeltaPressure);
                             daftValue4[i] = Math.Round(vu.Value, 2);
                         }
                         else
@@ -447,7 +447,7 @@ namespace Torlalor.LorvoRix.ReportManager
                     {
                         if (isEnglish)
                         {
-                            vu = Torlalor.LorvoRix.Common.UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.TemperatureC, afterTreatment.Tag[i].DOCInletTemperature);
+                            vu = Torlalor.LorvoRix.Common.UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Temperature, afterTreatment.Tag[i].DOCInletTemperature);
                             daftValue1[i] = Math.Round(vu.Value, 2);
                         }
                         else
@@ -457,7 +457,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                         if (isEnglish)
                         {
-                            vu = Torlalor.LorvoRix.Common.UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.TemperatureC, afterTreatment.Tag[i].DOCOutletTemperature);
+                            vu = Torlalor.LorvoRix.Common.UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Temperature, afterTreatment.Tag[i].DOCOutletTemperature);
                             daftValue2[i] = Math.Round(vu.Value, 2);
                         }
                         else
@@ -467,7 +467,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                         if (isEnglish)
                         {
-                            vu = Torlalor.LorvoRix.Common.UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.TemperatureC, afterTreatment.Tag[i].DPFOutletTemperature);
+                            vu = Torlalor.LorvoRix.Common.UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Temperature, afterTreatment.Tag[i].DPFOutletTemperature);
                             daftValue3[i] = Math.Round(vu.Value, 2);
                         }
                         else
@@ -477,7 +477,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                         if (isEnglish)
                         {
-                            vu = Torlalor.LorvoRix.Common.UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.PressureKpa, afterTreatment.Tag[i].DPFDeltaPressure);
+                            vu = Torlalor.LorvoRix.Common.UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Pressure, afterTreatment.Tag[i].DPFDeltaPressure);
                             daftValue4[i] = Math.Round(vu.Value, 2);
                         }
                         else
@@ -597,7 +597,7 @@ namespace Torlalor.LorvoRix.ReportManager
             {
                 if (isEnglish)
                 {
-                    vu = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeedKph, tr.NewValue);
+                    vu = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, tr.NewValue);
                     convValue = vu.Value;
                 }
                 else
@@ -606,11 +606,11 @@ namespace Torlalor.LorvoRix.ReportManager
                 }
                 if (!isEnglish)
                 {
-                    forUnits = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeedKph, 0.0).UnitLabel;
+                    forUnits = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeed, 0.0).UnitLabel;
                 }
                 else
                 {
-                    forUnits = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeedKph, 0.0).UnitLabel;
+                    forUnits = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0.0).UnitLabel;
                 }
                 pivotedIndicatorsDataTable.Rows.Add(
                     new object[9] {MultilingualFramework.ViewModels.CommonViewModel.GetLocalizedContent("Report_AfterTreatLblDieselParticulateFilterParameters"),
@@ -665,7 +665,7 @@ namespace Torlalor.LorvoRix.ReportManager
             {
                 if (isEnglish)
                 {
-                    vu = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeedKph, tr.NewValue);
+                    vu = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, tr.NewValue);
                     convValue = vu.Value;
                 }
                 else
@@ -674,11 +674,11 @@ namespace Torlalor.LorvoRix.ReportManager
                 }
                 if (!isEnglish)
                 {
-                    forUnits = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeedKph, 0.0).UnitLabel;
+                    forUnits = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeed, 0.0).UnitLabel;
                 }
                 else
                 {
-                    forUnits = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeedKph, 0.0).UnitLabel;
+                    forUnits = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0.0).UnitLabel;
                 }
                 pivotedIndicatorsDataTable.Rows.Add(
                     new object[9] {MultilingualFramework.ViewModels.CommonViewModel.GetLocalizedContent("Report_AfterTreatLblDieselParticulateFilterParameters"),
@@ -693,7 +693,7 @@ namespace Torlalor.LorvoRix.ReportManager
             {
                 if (isEnglish)
                 {
-                    vu = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.TemperatureC, tr.NewValue);
+                    vu = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Temperature, tr.NewValue);
                     convValue = vu.Value;
                 }
                 else
@@ -702,11 +702,11 @@ namespace Torlalor.LorvoRix.ReportManager
                 }
                 if (!isEnglish)
                 {
-                    forUnits = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.TemperatureC, 0.0).UnitLabel;
+                    forUnits = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Temperature, 0.0).UnitLabel;
                 }
                 else
                 {
-                    forUnits = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.TemperatureC, 0.0).UnitLabel;
+                    forUnits = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Temperature, 0.0).UnitLabel;
                 }
                 pivotedIndicatorsDataTable.Rows.Add(
                     new object[9] {MultilingualFramework.ViewModels.CommonViewModel.GetLocalizedContent("Report_AfterTreatLblDieselParticulateFilterParameters"),

@@ -594,9 +594,9 @@ namespace Torlalor.LorvoRix.ReportManager
                                     // produced with an hours string and its own unit label.
                                     if (paramList[loop].EcmSystemName.ToString() == "Idle_Shutdown_Period")
                                     {
-                                        oldStr = UnitConversionManager.Instance.ConvertDataToTime(trim.OldTrim, ConvertTimeType.Hours, out unitLabel);
-                                        prevStr = UnitConversionManager.Instance.ConvertDataToTime(trim.TargetTrim, ConvertTimeType.Hours, out unitLabel);
-                                        newStr = UnitConversionManager.Instance.ConvertDataToTime(trim.NewTrim, ConvertTimeType.Hours, out unitLabel);
+                                        oldStr = UnitConversionManager.Instance.ConvertDataToTime(trim.OldTrim, ConvertTimeType.ConvertHoursToTime, out unitLabel);
+                                        prevStr = UnitConversionManager.Instance.ConvertDataToTime(trim.TargetTrim, ConvertTimeType.ConvertHoursToTime, out unitLabel);
+                                        newStr = UnitConversionManager.Instance.ConvertDataToTime(trim.NewTrim, ConvertTimeType.ConvertHoursToTime, out unitLabel);
                                     }
                                     #endregion Time Conversion
                                 }

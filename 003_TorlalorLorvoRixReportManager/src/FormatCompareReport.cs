@@ -627,7 +627,7 @@ namespace Torlalor.LorvoRix.ReportManager
                     case SystemName.SYSTEM_TRIP_DISTANCE:
                         // The conversion is run on 0.0 only to read the unit label for the current
                         // unit system.
-                        unit = isEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.DISTANCE, 0.0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.DISTANCE, 0.0).UnitLabel;
+                        unit = isEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Distance, 0.0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Distance, 0.0).UnitLabel;
                         break;
                     case SystemName.SYSTEM_ATOMISATION_PRESSURE:
                         unit = isEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.DIFFERENTIAL_PRESSURE, 0.0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.DIFFERENTIAL_PRESSURE, 0.0).UnitLabel;
@@ -648,7 +648,7 @@ namespace Torlalor.LorvoRix.ReportManager
                     case SystemName.SYSTEM_ACTUAL_ENGINE_PERCENT_TORQUE:
                     case SystemName.SYSTEM_ACCELERATOR_PEDAL_POSITION:
                     case SystemName.SYSTEM_ENGINE_PERCENT_LOAD:
-                        unit = isEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.PERCENT, 0.0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.PERCENT, 0.0).UnitLabel;
+                        unit = isEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent, 0.0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Percent, 0.0).UnitLabel;
                         break;
                     case SystemName.SYSTEM_AMBIENT_TEMPERATURE:
                     case SystemName.SENSORS_SENSOR_INLET_AIR_TEMP:
@@ -674,7 +674,7 @@ namespace Torlalor.LorvoRix.ReportManager
                     case SystemName.SENSORS_DPF2_OUT_GAS_TEMP:
                     case SystemName.SENSORS_DPF3_IN_GAS_TEMP:
                     case SystemName.SENSORS_DPF3_OUT_GAS_TEMP:
-                        unit = isEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.TEMPERATURE, 0.0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.TEMPERATURE, 0.0).UnitLabel;
+                        unit = isEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Temperature, 0.0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Temperature, 0.0).UnitLabel;
                         // For gas engines this group shows a gas-pressure label in place of a
                         // temperature label.
                         if (isGas)
@@ -686,13 +686,13 @@ namespace Torlalor.LorvoRix.ReportManager
                     case SystemName.SYSTEM_SWITCH_BATTERY_POTENTIAL:
                     case SystemName.SENSORS_ACTUATOR_SUPPLY_VOLTAGE:
                     case SystemName.SENSORS_INJECTOR_SUPPLY_VOLTAGE:
-                        unit = isEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VOLTAGE, 0.0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VOLTAGE, 0.0).UnitLabel;
+                        unit = isEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Vdc, 0.0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Vdc, 0.0).UnitLabel;
                         break;
                     case SystemName.SYSTEM_ENGINE_RUN_TIME:
                     case SystemName.SYSTEM_PASSIVE_REGENERATION_DURATION_FOR_OXIDATION_CATALYST:
                     case SystemName.SYSTEM_BOOST_DERATE_DURATION:
                     case SystemName.SYSTEM_EGR_DERATE_DURATION:
-                        unit = isEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.DURATION, 0.0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.DURATION, 0.0).UnitLabel;
+                        unit = isEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Hours, 0.0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Hours, 0.0).UnitLabel;
                         break;
                     case SystemName.SENSORS_LVS_CATALYTIC_CONVERTER_PRESS:
                     case SystemName.SYSTEM_ATM_PRESSURE:
@@ -708,7 +708,7 @@ namespace Torlalor.LorvoRix.ReportManager
                     case SystemName.SYSTEM_EXHAUST_MANIFOLD_PRESS_3:
                     case SystemName.SYSTEM_EXHAUST_MANIFOLD_PRESS_4:
                     case SystemName.SYSTEM_EXHAUST_MANIFOLD_PRESS_5:
-                        unit = isEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.PRESSURE, 0.0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.PRESSURE, 0.0).UnitLabel;
+                        unit = isEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Pressure, 0.0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Pressure, 0.0).UnitLabel;
                         break;
                     case SystemName.SYSTEM_GAS_FUEL_VALVE_POSITION:
                     case SystemName.SYSTEM_VGT_POSITION:

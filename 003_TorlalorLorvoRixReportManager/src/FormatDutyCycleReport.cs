@@ -535,8 +535,8 @@ namespace Torlalor.LorvoRix.ReportManager
             if ((DC_Inf_Bin_Elapsed_TimeValue != 0))
             {//check to see if data is available
 
-                table.Rows.Add(longTermMap, CommonViewModel.GetLocalizedContent("Report_DutyCycleLblLongTermMapStartTime"), "", "", "", "", "", "", UnitConversionManager.Instance.ConvertDataToTime(DC_Inf_Bin_Hist_Bin_HrTimeValue, ConvertTimeType.HoursOnly, out exportedDateTime), exportedDateTime);
-                table.Rows.Add(longTermMap, CommonViewModel.GetLocalizedContent("Report_DutyCycleLblLongTermMapTotalTime"), "", "", "", "", "", "", UnitConversionManager.Instance.ConvertDataToTime(DC_Inf_Bin_Elapsed_TimeValue, ConvertTimeType.HoursOnly, out exportedDateTime), exportedDateTime);
+                table.Rows.Add(longTermMap, CommonViewModel.GetLocalizedContent("Report_DutyCycleLblLongTermMapStartTime"), "", "", "", "", "", "", UnitConversionManager.Instance.ConvertDataToTime(DC_Inf_Bin_Hist_Bin_HrTimeValue, ConvertTimeType.ConvertHoursToTime, out exportedDateTime), exportedDateTime);
+                table.Rows.Add(longTermMap, CommonViewModel.GetLocalizedContent("Report_DutyCycleLblLongTermMapTotalTime"), "", "", "", "", "", "", UnitConversionManager.Instance.ConvertDataToTime(DC_Inf_Bin_Elapsed_TimeValue, ConvertTimeType.ConvertHoursToTime, out exportedDateTime), exportedDateTime);
                 table.Rows.Add(longTermMap, "", "", "", "", "", "", "", "");
                 table.Rows.Add(longTermMap, "", m_DCMonRPMAxis[0], m_DCMonRPMAxis[1], m_DCMonRPMAxis[2], m_DCMonRPMAxis[3], m_DCMonRPMAxis[4], m_DCMonRPMAxis[5], m_DCMonRPMAxis[6], "INF");
 
@@ -587,12 +587,12 @@ namespace Torlalor.LorvoRix.ReportManager
 
             if (DC_Inf_NRegn_Elapsed_TimeValue != 0)
             {
-                table.Rows.Add(ShortTermMap1, CommonViewModel.GetLocalizedContent("Report_DutyCycleLblMap1StartTime"), "", "", "", "", "", "", UnitConversionManager.Instance.ConvertDataToTime(DC_Inf_NRegn_Hist_Bin_HrTimeValue, ConvertTimeType.HoursOnly, out exportedDateTime), exportedDateTime);
-                table.Rows.Add(ShortTermMap1, CommonViewModel.GetLocalizedContent("Report_DutyCycleLblMap1TotalTime"), "", "", "", "", "", "", UnitConversionManager.Instance.ConvertDataToTime(DC_Inf_NRegn_Elapsed_TimeValue, ConvertTimeType.HoursOnly, out exportedDateTime), exportedDateTime);
+                table.Rows.Add(ShortTermMap1, CommonViewModel.GetLocalizedContent("Report_DutyCycleLblMap1StartTime"), "", "", "", "", "", "", UnitConversionManager.Instance.ConvertDataToTime(DC_Inf_NRegn_Hist_Bin_HrTimeValue, ConvertTimeType.ConvertHoursToTime, out exportedDateTime), exportedDateTime);
+                table.Rows.Add(ShortTermMap1, CommonViewModel.GetLocalizedContent("Report_DutyCycleLblMap1TotalTime"), "", "", "", "", "", "", UnitConversionManager.Instance.ConvertDataToTime(DC_Inf_NRegn_Elapsed_TimeValue, ConvertTimeType.ConvertHoursToTime, out exportedDateTime), exportedDateTime);
                 // Hours remaining takes engine hours converted to seconds (hours * 3600) and
                 // subtracts the map's elapsed time. For example, 1000 h = 3,600,000 s, minus
                 // 720,000 s, gives 2,880,000 s.
-                table.Rows.Add(ShortTermMap1, CommonViewModel.GetLocalizedContent("Report_DutyCycleLblMap1HrsRemainTime"), "", "", "", "", "", "", UnitConversionManager.Instance.ConvertDataToTime((DCEngineHoursElapssedValue * 3600) - DC_Inf_NRegn_Elapsed_TimeValue, ConvertTimeType.HoursOnly, out exportedDateTime), exportedDateTime);
+                table.Rows.Add(ShortTermMap1, CommonViewModel.GetLocalizedContent("Report_DutyCycleLblMap1HrsRemainTime"), "", "", "", "", "", "", UnitConversionManager.Instance.ConvertDataToTime((DCEngineHoursElapssedValue * 3600) - DC_Inf_NRegn_Elapsed_TimeValue, ConvertTimeType.ConvertHoursToTime, out exportedDateTime), exportedDateTime);
                 table.Rows.Add(ShortTermMap1, "", "", "", "", "", "", "", "");
                 table.Rows.Add(ShortTermMap1, "", m_DCMonRPMAxis[0], m_DCMonRPMAxis[1], m_DCMonRPMAxis[2], m_DCMonRPMAxis[3], m_DCMonRPMAxis[4], m_DCMonRPMAxis[5], m_DCMonRPMAxis[6], "INF");
 
@@ -627,9 +627,9 @@ namespace Torlalor.LorvoRix.ReportManager
 
             if (DC_Inf_NRegn_Re_Part_Elapsed_TimeValue != 0)
             {
-                table.Rows.Add(ShortTermMap2, CommonViewModel.GetLocalizedContent("Report_DutyCycleLblMap2StartTime"), "", "", "", "", "", "", UnitConversionManager.Instance.ConvertDataToTime(DC_Inf_NRegn_Re_Part_Hist_Bin_HrTimeValue, ConvertTimeType.HoursOnly, out exportedDateTime), exportedDateTime);
-                table.Rows.Add(ShortTermMap2, CommonViewModel.GetLocalizedContent("Report_DutyCycleLblMap2TotalTime"), "", "", "", "", "", "", UnitConversionManager.Instance.ConvertDataToTime(DC_Inf_NRegn_Re_Part_Elapsed_TimeValue, ConvertTimeType.HoursOnly, out exportedDateTime), exportedDateTime);
-                table.Rows.Add(ShortTermMap2, CommonViewModel.GetLocalizedContent("Report_DutyCycleLblMap2HrsRemainTime"), "", "", "", "", "", "", UnitConversionManager.Instance.ConvertDataToTime((DCEngineHoursElapssedValue * 3600) - DC_Inf_NRegn_Re_Part_Elapsed_TimeValue, ConvertTimeType.HoursOnly, out exportedDateTime), exportedDateTime);
+                table.Rows.Add(ShortTermMap2, CommonViewModel.GetLocalizedContent("Report_DutyCycleLblMap2StartTime"), "", "", "", "", "", "", UnitConversionManager.Instance.ConvertDataToTime(DC_Inf_NRegn_Re_Part_Hist_Bin_HrTimeValue, ConvertTimeType.ConvertHoursToTime, out exportedDateTime), exportedDateTime);
+                table.Rows.Add(ShortTermMap2, CommonViewModel.GetLocalizedContent("Report_DutyCycleLblMap2TotalTime"), "", "", "", "", "", "", UnitConversionManager.Instance.ConvertDataToTime(DC_Inf_NRegn_Re_Part_Elapsed_TimeValue, ConvertTimeType.ConvertHoursToTime, out exportedDateTime), exportedDateTime);
+                table.Rows.Add(ShortTermMap2, CommonViewModel.GetLocalizedContent("Report_DutyCycleLblMap2HrsRemainTime"), "", "", "", "", "", "", UnitConversionManager.Instance.ConvertDataToTime((DCEngineHoursElapssedValue * 3600) - DC_Inf_NRegn_Re_Part_Elapsed_TimeValue, ConvertTimeType.ConvertHoursToTime, out exportedDateTime), exportedDateTime);
                 table.Rows.Add(ShortTermMap2, "", "", "", "", "", "", "", "");
                 table.Rows.Add(ShortTermMap2, "", m_DCMonRPMAxis[0], m_DCMonRPMAxis[1], m_DCMonRPMAxis[2], m_DCMonRPMAxis[3], m_DCMonRPMAxis[4], m_DCMonRPMAxis[5], m_DCMonRPMAxis[6], "INF");
 
@@ -1309,8 +1309,8 @@ namespace Torlalor.LorvoRix.ReportManager
                 // The time conversion returns the hours text and also produces a second part
                 // through exportedDateTime. The two parts are joined into a single attribute value
                 // here, while the table keeps them in separate columns.
-                dutyCycleParameterElements.Add(dutyCycleParameterElement = new XElement("DutyCycleInfo", new XAttribute("Map", "LongTermMap"), new XAttribute("LongTermMapStartTime", UnitConversionManager.Instance.ConvertDataToTime(DC_Inf_Bin_Hist_Bin_HrTimeValue, ConvertTimeType.HoursOnly, out exportedDateTime) + exportedDateTime)));
-                dutyCycleParameterElements.Add(dutyCycleParameterElement = new XElement("DutyCycleInfo", new XAttribute("Map", "LongTermMap"), new XAttribute("LongTermMapTotalTime", UnitConversionManager.Instance.ConvertDataToTime(DC_Inf_Bin_Elapsed_TimeValue, ConvertTimeType.HoursOnly, out exportedDateTime) + exportedDateTime)));
+                dutyCycleParameterElements.Add(dutyCycleParameterElement = new XElement("DutyCycleInfo", new XAttribute("Map", "LongTermMap"), new XAttribute("LongTermMapStartTime", UnitConversionManager.Instance.ConvertDataToTime(DC_Inf_Bin_Hist_Bin_HrTimeValue, ConvertTimeType.ConvertHoursToTime, out exportedDateTime) + exportedDateTime)));
+                dutyCycleParameterElements.Add(dutyCycleParameterElement = new XElement("DutyCycleInfo", new XAttribute("Map", "LongTermMap"), new XAttribute("LongTermMapTotalTime", UnitConversionManager.Instance.ConvertDataToTime(DC_Inf_Bin_Elapsed_TimeValue, ConvertTimeType.ConvertHoursToTime, out exportedDateTime) + exportedDateTime)));
                 dutyCycleParameterElements.Add(dutyCycleParameterElement = new XElement("DutyCycleInfo", new XAttribute("Map", "LongTermMap"), new XAttribute("Data", m_DCMonRPMAxis[0] + "," + m_DCMonRPMAxis[1] + "," + m_DCMonRPMAxis[2] + "," + m_DCMonRPMAxis[3] + "," + m_DCMonRPMAxis[4] + "," + m_DCMonRPMAxis[5] + "," + m_DCMonRPMAxis[6] + ",INF")));
 
                 for (int i = 0; i < 48; i += 8)
@@ -1357,9 +1357,9 @@ namespace Torlalor.LorvoRix.ReportManager
 
             if (DC_Inf_NRegn_Elapsed_TimeValue != 0)
             {
-                dutyCycleParameterElements.Add(dutyCycleParameterElement = new XElement("DutyCycleInfo", new XAttribute("Map", "ShortTermMap1"), new XAttribute("Map1StartTime", UnitConversionManager.Instance.ConvertDataToTime(DC_Inf_NRegn_Hist_Bin_HrTimeValue, ConvertTimeType.HoursOnly, out exportedDateTime) + exportedDateTime)));
-                dutyCycleParameterElements.Add(dutyCycleParameterElement = new XElement("DutyCycleInfo", new XAttribute("Map", "ShortTermMap1"), new XAttribute("Map1TotalTime", UnitConversionManager.Instance.ConvertDataToTime(DC_Inf_NRegn_Elapsed_TimeValue, ConvertTimeType.HoursOnly, out exportedDateTime) + exportedDateTime)));
-                dutyCycleParameterElements.Add(dutyCycleParameterElement = new XElement("DutyCycleInfo", new XAttribute("Map", "ShortTermMap1"), new XAttribute("Map1HoursRemainingTime", UnitConversionManager.Instance.ConvertDataToTime((DCEngineHoursElapssedValue * 3600) - DC_Inf_NRegn_Elapsed_TimeValue, ConvertTimeType.HoursOnly, out exportedDateTime) + exportedDateTime)));
+                dutyCycleParameterElements.Add(dutyCycleParameterElement = new XElement("DutyCycleInfo", new XAttribute("Map", "ShortTermMap1"), new XAttribute("Map1StartTime", UnitConversionManager.Instance.ConvertDataToTime(DC_Inf_NRegn_Hist_Bin_HrTimeValue, ConvertTimeType.ConvertHoursToTime, out exportedDateTime) + exportedDateTime)));
+                dutyCycleParameterElements.Add(dutyCycleParameterElement = new XElement("DutyCycleInfo", new XAttribute("Map", "ShortTermMap1"), new XAttribute("Map1TotalTime", UnitConversionManager.Instance.ConvertDataToTime(DC_Inf_NRegn_Elapsed_TimeValue, ConvertTimeType.ConvertHoursToTime, out exportedDateTime) + exportedDateTime)));
+                dutyCycleParameterElements.Add(dutyCycleParameterElement = new XElement("DutyCycleInfo", new XAttribute("Map", "ShortTermMap1"), new XAttribute("Map1HoursRemainingTime", UnitConversionManager.Instance.ConvertDataToTime((DCEngineHoursElapssedValue * 3600) - DC_Inf_NRegn_Elapsed_TimeValue, ConvertTimeType.ConvertHoursToTime, out exportedDateTime) + exportedDateTime)));
                 dutyCycleParameterElements.Add(dutyCycleParameterElement = new XElement("DutyCycleInfo", new XAttribute("Map", "ShortTermMap1")));
                 dutyCycleParameterElements.Add(dutyCycleParameterElement = new XElement("DutyCycleInfo", new XAttribute("Map", "ShortTermMap1"), new XAttribute("Data", m_DCMonRPMAxis[0] + "," + m_DCMonRPMAxis[1] + "," + m_DCMonRPMAxis[2] + "," + m_DCMonRPMAxis[3] + "," + m_DCMonRPMAxis[4] + "," + m_DCMonRPMAxis[5] + "," + m_DCMonRPMAxis[6] + ",INF")));
 
@@ -1395,9 +1395,9 @@ namespace Torlalor.LorvoRix.ReportManager
 
             if (DC_Inf_NRegn_Re_Part_Elapsed_TimeValue != 0)
             {
-                dutyCycleParameterElements.Add(dutyCycleParameterElement = new XElement("DutyCycleInfo", new XAttribute("Map", "ShortTermMap2"), new XAttribute("Data", UnitConversionManager.Instance.ConvertDataToTime(DC_Inf_NRegn_Re_Part_Hist_Bin_HrTimeValue, ConvertTimeType.HoursOnly, out exportedDateTime) + exportedDateTime)));
-                dutyCycleParameterElements.Add(dutyCycleParameterElement = new XElement("DutyCycleInfo", new XAttribute("Map", "ShortTermMap2"), new XAttribute("Data", UnitConversionManager.Instance.ConvertDataToTime(DC_Inf_NRegn_Re_Part_Elapsed_TimeValue, ConvertTimeType.HoursOnly, out exportedDateTime) + exportedDateTime)));
-                dutyCycleParameterElements.Add(dutyCycleParameterElement = new XElement("DutyCycleInfo", new XAttribute("Map", "ShortTermMap2"), new XAttribute("Data", UnitConversionManager.Instance.ConvertDataToTime((DCEngineHoursElapssedValue * 3600) - DC_Inf_NRegn_Re_Part_Elapsed_TimeValue, ConvertTimeType.HoursOnly, out exportedDateTime) + exportedDateTime)));
+                dutyCycleParameterElements.Add(dutyCycleParameterElement = new XElement("DutyCycleInfo", new XAttribute("Map", "ShortTermMap2"), new XAttribute("Data", UnitConversionManager.Instance.ConvertDataToTime(DC_Inf_NRegn_Re_Part_Hist_Bin_HrTimeValue, ConvertTimeType.ConvertHoursToTime, out exportedDateTime) + exportedDateTime)));
+                dutyCycleParameterElements.Add(dutyCycleParameterElement = new XElement("DutyCycleInfo", new XAttribute("Map", "ShortTermMap2"), new XAttribute("Data", UnitConversionManager.Instance.ConvertDataToTime(DC_Inf_NRegn_Re_Part_Elapsed_TimeValue, ConvertTimeType.ConvertHoursToTime, out exportedDateTime) + exportedDateTime)));
+                dutyCycleParameterElements.Add(dutyCycleParameterElement = new XElement("DutyCycleInfo", new XAttribute("Map", "ShortTermMap2"), new XAttribute("Data", UnitConversionManager.Instance.ConvertDataToTime((DCEngineHoursElapssedValue * 3600) - DC_Inf_NRegn_Re_Part_Elapsed_TimeValue, ConvertTimeType.ConvertHoursToTime, out exportedDateTime) + exportedDateTime)));
                 dutyCycleParameterElements.Add(dutyCycleParameterElement = new XElement("DutyCycleInfo", new XAttribute("Map", "ShortTermMap2")));
                 dutyCycleParameterElements.Add(dutyCycleParameterElement = new XElement("DutyCycleInfo", new XAttribute("Map", "ShortTermMap2"), new XAttribute("Data", m_DCMonRPMAxis[0] + "," + m_DCMonRPMAxis[1] + "," + m_DCMonRPMAxis[2] + "," + m_DCMonRPMAxis[3] + "," + m_DCMonRPMAxis[4] + "," + m_DCMonRPMAxis[5] + "," + m_DCMonRPMAxis[6] + ",INF")));
 

@@ -487,7 +487,7 @@ namespace Torlalor.LorvoRix.ReportManager
                                 // label.
                                 if (dr.EcmSystemName.ToString() == "Idle_Shutdown_Period" ||dr.EcmSystemName == SystemName.Diag_Idle_Shutdown_Period)
                                 {
-                                    fromValue = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(fromValue), ConvertTimeType.MinutesSeconds, out metricUnits);
+                                    fromValue = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(fromValue), ConvertTimeType.ConverMinutesToTime, out metricUnits);
                                 }
 
                                 // downType n hides ids from 235 + n to 239. For example, 1 hides
@@ -541,7 +541,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                                 if (dr.EcmSystemName.ToString() == "Idle_Shutdown_Period" ||dr.EcmSystemName == SystemName.Diag_Idle_Shutdown_Period)
                                 {
-                                    convertedValue = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(convertedValue), ConvertTimeType.MinutesSeconds, out metricUnits);
+                                    convertedValue = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(convertedValue), ConvertTimeType.ConverMinutesToTime, out metricUnits);
                                 }
 
                                 if ((downType == 1 && (dr.SystemNameId == 236 || dr.SystemNameId == 237 || dr.SystemNameId == 238 || dr.SystemNameId == 239))

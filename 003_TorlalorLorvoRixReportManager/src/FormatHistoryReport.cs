@@ -477,7 +477,7 @@ namespace Torlalor.LorvoRix.ReportManager
                     if (systemName.ToString().Contains("Time") && !systemName.ToString().Contains("Percentage"))
                     {
                         string unitLable = string.Empty;
-                        totalData = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(totalData), ConvertTimeType.DayHourMinuteSeconds, out unitLable);
+                        totalData = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(totalData), ConvertTimeType.ConvertSecondsToTime, out unitLable);
                     }
 
                     dr[CommonViewModel.GetLocalizedContent("SystemName_" + systemName.ToString())] = totalData;
@@ -510,7 +510,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 if (systemName.ToString().ToUpper().Contains("TIME") && !systemName.ToString().ToUpper().Contains("PERCENTAGE"))
                 {
                     string unitLable = string.Empty;
-                    totalData = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(totalData), ConvertTimeType.DayHourMinuteSeconds, out unitLable);
+                    totalData = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(totalData), ConvertTimeType.ConvertSecondsToTime, out unitLable);
                 }
 
                 dr1[CommonViewModel.GetLocalizedContent("SystemName_" + systemName.ToString())] = totalData;
@@ -538,11 +538,11 @@ namespace Torlalor.LorvoRix.ReportManager
                 {
                     case SystemName.Speed:
                     case SystemName.SpeedChosen:
-                        selectedUnit = isEngUnit ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.kmPerHr, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.kmPerHr, 0).UnitLabel;
+                        selectedUnit = isEngUnit ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeed, 0).UnitLabel;
                         break;
 
                     case SystemName.TachChosen:
-                        selectedUnit = isEngUnit ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.rpm, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.rpm, 0).UnitLabel;
+                        selectedUnit = isEngUnit ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.EngineSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.EngineSpeed, 0).UnitLabel;
                         break;
 
                     case SystemName.EngineIdleTime:
@@ -588,7 +588,7 @@ namespace Torlalor.LorvoRix.ReportManager
                     case SystemName.FuelReturnTemperatureMean:
                     case SystemName.FuelReturnTemperatureMeanPeak:
                     case SystemName.FuelReturnTemperatureMeanPeakTimestamp:
-                        selectedUnit = isEngUnit ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.C, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.C, 0).UnitLabel;
+                        selectedUnit = isEngUnit ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Temperature, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Temperature, 0).UnitLabel;
                         
                         // Gas engines label these temperatures in kelvin instead of Celsius.
                         if (isGas)
@@ -601,14 +601,14 @@ namespace Torlalor.LorvoRix.ReportManager
                     case SystemName.DPFSecondsSinceLastRegen:
                     case SystemName.DPFRegenRequest:
                     case SystemName.MILDistanceTraveled:
-                        selectedUnit = isEngUnit ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.m, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.m, 0).UnitLabel;
+                        selectedUnit = isEngUnit ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.DistanceInMeter, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.DistanceInMeter, 0).UnitLabel;
                         break;
 
                     case SystemName.DPFPressure:
                     case SystemName.FuelDeliveryPressure:
                     case SystemName.IntakeAirManifoldAbsolutePeak:
                     case SystemName.MaxAirDeliveredFlowChosen:
-                        selectedUnit = isEngUnit ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.kPaa, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.kPaa, 0).UnitLabel;
+                        selectedUnit = isEngUnit ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Pressure, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Pressure, 0).UnitLabel;
                         break;
 
                     case SystemName.AftertreatmentTravelingIntakeNO:
@@ -812,7 +812,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         ts.Value = UnitConversionManager.Instance.ConvertFromMetricToEnglish(tripStruct.Units, tripStruct.Value).Value;
                         if (tripStruct.Units == Unit.DistanceInMeter)
                         {
-                            ts.Units = Unit.Kilometers;
+                            ts.Units = Unit.Distance;
                         }
                     }
                 }
@@ -823,7 +823,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         ts.Value = UnitConversionManager.Instance.ConvertFromEnglishToMetric(tripStruct.Units, tripStruct.Value).Value;
                         if (tripStruct.Units == Unit.DistanceInMeter)
                         {
-                            ts.Units = Unit.Kilometers;
+                            ts.Units = Unit.Distance;
                         }
                     }
                 }

@@ -497,8 +497,8 @@ namespace Torlalor.LorvoRix.ReportManager
                                         // unitless values are never converted, even when metric
                                         // display is chosen.
                                         if (ReportManager.Instance.DisplayEnglishUnits == false && tempStruct.UnitId != Unit.NoUnit
-                                        && tempStruct.UnitId != Unit.Lbs && tempStruct.UnitId != Unit.Percent
-                                        && tempStruct.UnitId != Unit.Degree)
+                                        && tempStruct.UnitId != Unit.Weight && tempStruct.UnitId != Unit.Percent
+                                        && tempStruct.UnitId != Unit.Angle)
                                         {
                                             offset = Common.UnitConversionManager.UnitConversionManager.Instance.ConvertFromEnglishToMetric(tempStruct.UnitId, currentTrimStruct.OldTrim).Value;
                                             offset = Math.Round(offset, (int)tempStruct.Precision);

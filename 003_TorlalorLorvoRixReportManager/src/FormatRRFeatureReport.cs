@@ -368,7 +368,7 @@ namespace Torlalor.LorvoRix.ReportManager
                             if (template.EcmSystemName == SystemName.PaseTime || template.EcmSystemName == SystemName.PiTime || template.EcmSystemName == SystemName.PtcTime || template.EcmSystemName == SystemName.PtuTime)
                             {
                                 // Convert seconds to minutes
-                                template.UnitId = Unit.Minute;
+                                template.UnitId = Unit.Minutes;
                                 // Seconds are shown as minutes. For example, a value of 300 shows
                                 // as 5, with the unit switched to Minute before the label is
                                 // looked up.

@@ -101,16 +101,16 @@ namespace Torlalor.LorvoRix.ReportManager
                     // no assigned unit, whatever the display setting. A value that already has a
                     // unit and is shown in English units is kept as stored, which means stored
                     // values are taken to be English units.
-                    if (ReportManager.Instance.DisplayEnglishUnits == false || trip.Units == Unit.NoUnitAssigned)
+                    if (ReportManager.Instance.DisplayEnglishUnits == false || trip.Units == Unit.NoUnit)
                     {
                         tempStruct.Value = UnitConversionManager.UnitConversionManager.Instance.ConvertFromEnglishToMetric(trip.Units, trip.Value).Value;
 
                         // Values with no assigned unit are relabelled as percentages after
                         // conversion, so anything later that reads Units sees PCT, never
                         // NoUnitAssigned.
-                        if (trip.Units == Unit.NoUnitAssigned)
+                        if (trip.Units == Unit.NoUnit)
                         {
-                            tempStruct.Units = Unit.PCT;
+                            tempStruct.Units = Unit.Percent;
                         }
                     }
 
@@ -518,12 +518,12 @@ namespace Torlalor.LorvoRix.ReportManager
             // used in the Unit column of the first row.
             if (englishUnits == false)
             {
-                var vsu = UnitConversionManager.UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.CelsiusDegrees, 0);
+                var vsu = UnitConversionManager.UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Temperature, 0);
                 metricEnglishUnitOfMeasurement = vsu.UnitLabel;
             }
             else
             {
-                var vsu = UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.CelsiusDegrees, 0);
+                var vsu = UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Temperature, 0);
                 metricEnglishUnitOfMeasurement = vsu.UnitLabel;
             }
 
@@ -759,61 +759,61 @@ namespace Torlalor.LorvoRix.ReportManager
                     // current culture. The result is rounded to whole units before being converted
                     // to hours, minutes and seconds. The unit output from the conversion is not
                     // used.
-                    col3 = UnitConversionManager.UnitConversionManager.Instance.ConvertDataToTime(Math.Round(double.Parse(col5)), ConvertTimeType.HoursMinutesSeconds, out unit);
+                    col3 = UnitConversionManager.UnitConversionManager.Instance.ConvertDataToTime(Math.Round(double.Parse(col5)), ConvertTimeType.ConvertSecondsToTime, out unit);
                     dt.Rows.Add(String.Format(m_ResourceManager.GetString("RRTripInfoSummary"), m_DriverArray[driver].ToString()), category, m_ResourceManager.GetString("Trip"), col3, m_TripCalculator.ReversePolishNotationCalculator(speedFuel, 2, driver), m_TripCalculator.ReversePolishNotationCalculator(fuelApply, 1, driver), string.Empty);
 
                     speedFuel = string.Format("@{0}", (int)((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.TripDrivingFuelUsed].SystemNameId);
                     fuelApply = string.Format("@{0}", (int)((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.TripDrivingFuelUsedNormalized].SystemNameId);
                     strValue = ((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.TripDrivingTime];
-                    col3 = UnitConversionManager.UnitConversionManager.Instance.ConvertDataToTime(Math.Round(strValue.Value), ConvertTimeType.HoursMinutesSeconds, out unit);
+                    col3 = UnitConversionManager.UnitConversionManager.Instance.ConvertDataToTime(Math.Round(strValue.Value), ConvertTimeType.ConvertSecondsToTime, out unit);
                     dt.Rows.Add(String.Format(m_ResourceManager.GetString("RRTripInfoSummary"), m_DriverArray[driver].ToString()), category, m_ResourceManager.GetString("Driving"), col3, m_TripCalculator.ReversePolishNotationCalculator(speedFuel, 2, driver), m_TripCalculator.ReversePolishNotationCalculator(fuelApply, 1, driver), string.Empty);
 
                     speedFuel = string.Format("@{0}", (int)((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.TripCruiseFuelUsed].SystemNameId);
                     fuelApply = string.Format("@{0}", (int)((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.TripCruiseFuelUsedNormalized].SystemNameId);
                     strValue = ((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.TripCruiseTime];
-                    col3 = UnitConversionManager.UnitConversionManager.Instance.ConvertDataToTime(Math.Round(strValue.Value), ConvertTimeType.HoursMinutesSeconds, out unit);
+                    col3 = UnitConversionManager.UnitConversionManager.Instance.ConvertDataToTime(Math.Round(strValue.Value), ConvertTimeType.ConvertSecondsToTime, out unit);
                     dt.Rows.Add(String.Format(m_ResourceManager.GetString("RRTripInfoSummary"), m_DriverArray[driver].ToString()), category, m_ResourceManager.GetString("Cruise"), col3, m_TripCalculator.ReversePolishNotationCalculator(speedFuel, 2, driver), m_TripCalculator.ReversePolishNotationCalculator(fuelApply, 1, driver), string.Empty);
 
                     speedFuel = string.Format("@{0}", (int)((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.TripTopGearFuelUsed].SystemNameId);
                     fuelApply = string.Format("@{0}", (int)((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.TripTopGearFuelUsedNormalized].SystemNameId);
                     strValue = ((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.TripTopGearTime];
-                    col3 = UnitConversionManager.UnitConversionManager.Instance.ConvertDataToTime(Math.Round(strValue.Value), ConvertTimeType.HoursMinutesSeconds, out unit);
+                    col3 = UnitConversionManager.UnitConversionManager.Instance.ConvertDataToTime(Math.Round(strValue.Value), ConvertTimeType.ConvertSecondsToTime, out unit);
                     dt.Rows.Add(String.Format(m_ResourceManager.GetString("RRTripInfoSummary"), m_DriverArray[driver].ToString()), category, m_ResourceManager.GetString("Top_Gear"), col3, m_TripCalculator.ReversePolishNotationCalculator(speedFuel, 2, driver), m_TripCalculator.ReversePolishNotationCalculator(fuelApply, 1, driver), string.Empty);
 
                     speedFuel = string.Format("@{0}", (int)((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.TripDownShiftFuelUsed].SystemNameId);
                     fuelApply = string.Format("@{0}", (int)((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.TripDownShiftFuelUsedNormalized].SystemNameId);
                     strValue = ((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.TripDownShiftTime];
-                    col3 = UnitConversionManager.UnitConversionManager.Instance.ConvertDataToTime(Math.Round(strValue.Value), ConvertTimeType.HoursMinutesSeconds, out unit);
+                    col3 = UnitConversionManager.UnitConversionManager.Instance.ConvertDataToTime(Math.Round(strValue.Value), ConvertTimeType.ConvertSecondsToTime, out unit);
                     dt.Rows.Add(String.Format(m_ResourceManager.GetString("RRTripInfoSummary"), m_DriverArray[driver].ToString()), category, m_ResourceManager.GetString("Gear_Down"), col3, m_TripCalculator.ReversePolishNotationCalculator(speedFuel, 2, driver), m_TripCalculator.ReversePolishNotationCalculator(fuelApply, 1, driver), string.Empty);
 
                     speedFuel = string.Format("@{0}", (int)((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.TripPTOFuelUsed].SystemNameId);
                     fuelApply = string.Format("@{0}", (int)((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.TripPTOFuelUsedNormalized].SystemNameId);
                     strValue = ((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.TotalPTOTime];
-                    col3 = UnitConversionManager.UnitConversionManager.Instance.ConvertDataToTime(Math.Round(strValue.Value), ConvertTimeType.HoursMinutesSeconds, out unit);
+                    col3 = UnitConversionManager.UnitConversionManager.Instance.ConvertDataToTime(Math.Round(strValue.Value), ConvertTimeType.ConvertSecondsToTime, out unit);
                     dt.Rows.Add(String.Format(m_ResourceManager.GetString("RRTripInfoSummary"), m_DriverArray[driver].ToString()), category, m_ResourceManager.GetString("PTO_Moving"), col3, m_TripCalculator.ReversePolishNotationCalculator(speedFuel, 2, driver), m_TripCalculator.ReversePolishNotationCalculator(fuelApply, 1, driver), string.Empty);
 
                     speedFuel = "N/A";
                     fuelApply = string.Format("@{0}", (int)((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.TripPTOFuelUsedNonMoving].SystemNameId);
                     strValue = ((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.PTONonMovingTime];
-                    col3 = UnitConversionManager.UnitConversionManager.Instance.ConvertDataToTime(Math.Round(strValue.Value), ConvertTimeType.HoursMinutesSeconds, out unit);
+                    col3 = UnitConversionManager.UnitConversionManager.Instance.ConvertDataToTime(Math.Round(strValue.Value), ConvertTimeType.ConvertSecondsToTime, out unit);
                     dt.Rows.Add(String.Format(m_ResourceManager.GetString("RRTripInfoSummary"), m_DriverArray[driver].ToString()), category, m_ResourceManager.GetString("PTO_Non_Moving"), col3, speedFuel, m_TripCalculator.ReversePolishNotationCalculator(fuelApply, 1, driver), string.Empty);
 
                     speedFuel = "N/A";
                     fuelApply = string.Format("@{0}", (int)((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.TripHighIdleFuelUsed].SystemNameId);
                     strValue = ((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.HighIdleMovingTime];
-                    col3 = UnitConversionManager.UnitConversionManager.Instance.ConvertDataToTime(Math.Round(strValue.Value), ConvertTimeType.HoursMinutesSeconds, out unit);
+                    col3 = UnitConversionManager.UnitConversionManager.Instance.ConvertDataToTime(Math.Round(strValue.Value), ConvertTimeType.ConvertSecondsToTime, out unit);
                     dt.Rows.Add(String.Format(m_ResourceManager.GetString("RRTripInfoSummary"), m_DriverArray[driver].ToString()), category, m_ResourceManager.GetString("Idle"), col3, speedFuel, m_TripCalculator.ReversePolishNotationCalculator(fuelApply, 1, driver), string.Empty);
 
                     speedFuel = string.Format("@{0}", (int)((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.TripCruiseFuelUsedOverSpeedLimit1].SystemNameId);
                     fuelApply = string.Format("@{0}", (int)((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.TripOverSpeedFuelUsedNormalized].SystemNameId);
                     strValue = ((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.TotalTimeAboveOverSpeed1Limit];
-                    col3 = UnitConversionManager.UnitConversionManager.Instance.ConvertDataToTime(Math.Round(strValue.Value), ConvertTimeType.HoursMinutesSeconds, out unit);
+                    col3 = UnitConversionManager.UnitConversionManager.Instance.ConvertDataToTime(Math.Round(strValue.Value), ConvertTimeType.ConvertSecondsToTime, out unit);
                     dt.Rows.Add(String.Format(m_ResourceManager.GetString("RRTripInfoSummary"), m_DriverArray[driver].ToString()), category, m_ResourceManager.GetString("RR_Vehicle_Overspeed1"), col3, m_TripCalculator.ReversePolishNotationCalculator(speedFuel, 2, driver), m_TripCalculator.ReversePolishNotationCalculator(fuelApply, 1, driver), string.Empty);
 
                     speedFuel = string.Format("@{0}", (int)((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.TripCruiseFuelUsedOverSpeedLimit2].SystemNameId);
                     fuelApply = string.Format("@{0}", (int)((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.TripOverSpeed2FuelUsedNormalized].SystemNameId);
                     strValue = ((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.TotalTimeAboveOverSpeed2Limit];
-                    col3 = UnitConversionManager.UnitConversionManager.Instance.ConvertDataToTime(Math.Round(strValue.Value), ConvertTimeType.HoursMinutesSeconds, out unit);
+                    col3 = UnitConversionManager.UnitConversionManager.Instance.ConvertDataToTime(Math.Round(strValue.Value), ConvertTimeType.ConvertSecondsToTime, out unit);
                     dt.Rows.Add(String.Format(m_ResourceManager.GetString("RRTripInfoSummary"), m_DriverArray[driver].ToString()), category, m_ResourceManager.GetString("RR_Vehicle_Overspeed2"), col3, m_TripCalculator.ReversePolishNotationCalculator(speedFuel, 2, driver), m_TripCalculator.ReversePolishNotationCalculator(fuelApply, 1, driver), string.Empty);
 
                     ///////////////////////////////////  Driver Reward /////////////////////////////////////
@@ -824,28 +824,28 @@ namespace Torlalor.LorvoRix.ReportManager
                         speedFuel = string.Format("@{0}", (int)((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.RRDriverRewardRegionX_TeamScore].SystemNameId);
                         fuelApply = string.Format("@{0}", (int)((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.RRDriverRewardRegionX_ExperienceScore].SystemNameId);
                         strValue = ((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.RRDriverRewardRegionX_TimeAtExperience];
-                        col3 = UnitConversionManager.UnitConversionManager.Instance.ConvertDataToTime(Math.Round(strValue.Value), ConvertTimeType.HoursMinutesSeconds, out unit);
+                        col3 = UnitConversionManager.UnitConversionManager.Instance.ConvertDataToTime(Math.Round(strValue.Value), ConvertTimeType.ConvertSecondsToTime, out unit);
                         col5 = m_TripCalculator.GetIndividualDriverDataOnSummaryPage(((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.RRDriverRewardRegionX_TimeAtExperience].Value, totalTime, false);
                         dt.Rows.Add(String.Format(m_ResourceManager.GetString("RRTripInfoSummary"), m_DriverArray[driver].ToString()), category, m_ResourceManager.GetString("Reward1"), m_TripCalculator.ReversePolishNotationCalculator(col5, 2, driver), col3, m_TripCalculator.ReversePolishNotationCalculator(speedFuel, 2, driver), m_TripCalculator.ReversePolishNotationCalculator(fuelApply, 1, driver));
 
                         speedFuel = string.Format("@{0}", (int)((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.RRDriverRewardRegionY_TeamScore].SystemNameId);
                         fuelApply = string.Format("@{0}", (int)((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.RRDriverRewardRegionY_ExperienceScore].SystemNameId);
                         strValue = ((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.RRDriverRewardRegionY_TimeAtExperience];
-                        col3 = UnitConversionManager.UnitConversionManager.Instance.ConvertDataToTime(Math.Round(strValue.Value), ConvertTimeType.HoursMinutesSeconds, out unit);
+                        col3 = UnitConversionManager.UnitConversionManager.Instance.ConvertDataToTime(Math.Round(strValue.Value), ConvertTimeType.ConvertSecondsToTime, out unit);
                         col5 = m_TripCalculator.GetIndividualDriverDataOnSummaryPage(((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.RRDriverRewardRegionY_TimeAtExperience].Value, totalTime, false);
                         dt.Rows.Add(String.Format(m_ResourceManager.GetString("RRTripInfoSummary"), m_DriverArray[driver].ToString()), category, m_ResourceManager.GetString("Reward2"), m_TripCalculator.ReversePolishNotationCalculator(col5, 2, driver), col3, m_TripCalculator.ReversePolishNotationCalculator(speedFuel, 2, driver), m_TripCalculator.ReversePolishNotationCalculator(fuelApply, 1, driver));
 
                         speedFuel = string.Format("@{0}", (int)((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.RRDriverRewardRegionZ_TeamScore].SystemNameId);
                         fuelApply = string.Format("@{0}", (int)((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.RRDriverRewardRegionZ_ExperienceScore].SystemNameId);
                         strValue = ((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.RRDriverRewardRegionZ_TimeAtExperience];
-                        col3 = UnitConversionManager.UnitConversionManager.Instance.ConvertDataToTime(Math.Round(strValue.Value), ConvertTimeType.HoursMinutesSeconds, out unit);
+                        col3 = UnitConversionManager.UnitConversionManager.Instance.ConvertDataToTime(Math.Round(strValue.Value), ConvertTimeType.ConvertSecondsToTime, out unit);
                         col5 = m_TripCalculator.GetIndividualDriverDataOnSummaryPage(((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.RRDriverRewardRegionZ_TimeAtExperience].Value, totalTime, false);
                         dt.Rows.Add(String.Format(m_ResourceManager.GetString("RRTripInfoSummary"), m_DriverArray[driver].ToString()), category, m_ResourceManager.GetString("Reward3"), m_TripCalculator.ReversePolishNotationCalculator(col5, 2, driver), col3, m_TripCalculator.ReversePolishNotationCalculator(speedFuel, 2, driver), m_TripCalculator.ReversePolishNotationCalculator(fuelApply, 1, driver));
 
                         speedFuel = string.Format("@{0}", (int)((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.RRDriverRewardRegionA_TeamScore].SystemNameId);
                         fuelApply = string.Format("@{0}", (int)((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.RRDriverRewardRegionA_ExperienceScore].SystemNameId);
                         strValue = ((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.RRDriverRewardRegionA_TimeAtExperience];
-                        col3 = UnitConversionManager.UnitConversionManager.Instance.ConvertDataToTime(Math.Round(strValue.Value), ConvertTimeType.HoursMinutesSeconds, out unit);
+                        col3 = UnitConversionManager.UnitConversionManager.Instance.ConvertDataToTime(Math.Round(strValue.Value), ConvertTimeType.ConvertSecondsToTime, out unit);
                         col5 = m_TripCalculator.GetIndividualDriverDataOnSummaryPage(((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.RRDriverRewardRegionA_TimeAtExperience].Value, totalTime, false);
                         dt.Rows.Add(String.Format(m_ResourceManager.GetString("RRTripInfoSummary"), m_DriverArray[driver].ToString()), category, m_ResourceManager.GetString("Reward4"), m_TripCalculator.ReversePolishNotationCalculator(col5, 2, driver), col3, m_TripCalculator.ReversePolishNotationCalculator(speedFuel, 2, driver), m_TripCalculator.ReversePolishNotationCalculator(fuelApply, 1, driver));
                     }
@@ -866,7 +866,7 @@ namespace Torlalor.LorvoRix.ReportManager
                     dt.Rows.Add(String.Format(m_ResourceManager.GetString("RRTripInfoSummary"), m_DriverArray[driver].ToString()), m_ResourceManager.GetString("DriverCounts"), description, string.Empty, string.Empty, fuelApply, string.Empty);
 
                     // Metric or English unit of measure?
-                    speed = englishUnits ? UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.KilometerPerHour, 0).UnitLabel : UnitConversionManager.UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.KilometerPerHour, 0).UnitLabel;
+                    speed = englishUnits ? UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0).UnitLabel : UnitConversionManager.UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeed, 0).UnitLabel;
 
                     // The speed value is rounded before it goes into the expression, so the
                     // calculator gets a whole number. The speed or RPM label computed just above
@@ -877,7 +877,7 @@ namespace Torlalor.LorvoRix.ReportManager
                     dt.Rows.Add(String.Format(m_ResourceManager.GetString("RRTripInfoSummary"), m_DriverArray[driver].ToString()), m_ResourceManager.GetString("DriverMax"), description, string.Empty, fuelApply, speed, string.Empty);
 
                     // Metric or English unit of measure?
-                    speed = englishUnits ? UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.RPM, 0).UnitLabel : UnitConversionManager.UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.RPM, 0).UnitLabel;
+                    speed = englishUnits ? UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.EngineSpeed, 0).UnitLabel : UnitConversionManager.UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.EngineSpeed, 0).UnitLabel;
 
                     speedFuel = string.Format("{0}", Math.Round(((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.EngineSpeedMaximum].Value));
                     fuelApply = m_TripCalculator.ReversePolishNotationCalculator(speedFuel, 0, driver);

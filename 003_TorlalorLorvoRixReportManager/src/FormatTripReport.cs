@@ -1873,7 +1873,7 @@ namespace Torlalor.LorvoRix.ReportManager
             m_tripDictionary.TryGetValue(SystemName.TotalTime, out structure);
             // TryGetValue leaves structure at its default when the key is missing, so an absent
             // time prints as a converted default value rather than failing.
-            value = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            value = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblDistance"), ReversePolishNotationCalculator(param, DECIMAL_POINT_2) + " " + units, "", CommonViewModel.GetLocalizedContent("Report_TripLblTime"), value });
 
             //// Fuel and idle time
@@ -1889,11 +1889,11 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             m_tripDictionary.TryGetValue(SystemName.IdleTime, out structure);
-            value = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            value = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblFuel"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + units, "", CommonViewModel.GetLocalizedContent("Report_TripLblIdleTime"), value });
 
             //// Fuel economy and percent idle
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MPG, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MPG, 0).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mpg, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mpg, 0).UnitLabel;
             if (m_gasEngine)
             {
                 units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mileskwh, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mileskwh, 0).UnitLabel;
@@ -1909,7 +1909,7 @@ namespace Torlalor.LorvoRix.ReportManager
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblFuel_Economy"), ReversePolishNotationCalculator(param, DECIMAL_POINT_2) + " " + units, "", CommonViewModel.GetLocalizedContent("Report_TripLblPercentIdelTime"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_1) + " " + sectionHeader });
 
             //// Driving fuel economy
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MPG, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MPG, 0).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mpg, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mpg, 0).UnitLabel;
             if (m_gasEngine)
             {
                 sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mileskwh, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mileskwh, 0).UnitLabel;
@@ -1920,13 +1920,13 @@ namespace Torlalor.LorvoRix.ReportManager
                 param = string.Format("@{0}", (int)SystemName.DrivingFuelEconomy);
             }
 
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MilesPerHour, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MilesPerHour, 0).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeed, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.AverageVehicleSpeed);
 
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblDriving_Fuel_Economy"), ReversePolishNotationCalculator(param, DECIMAL_POINT_2) + " " + sectionHeader, "", CommonViewModel.GetLocalizedContent("Report_TripLblAverageVehicleSpeed"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + units });
 
             //// Fuel consumption
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.kW, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.kW, 0).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.HorsePower, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.HorsePower, 0).UnitLabel;
             if (m_gasEngine)
             {
                 units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.LBhr, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.LBhr, 0).UnitLabel;
@@ -1961,7 +1961,7 @@ namespace Torlalor.LorvoRix.ReportManager
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblIdle_Fuel"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + units, "", CommonViewModel.GetLocalizedContent("Report_TripLblTI_Base_Trip_Drive_Average_Load_Factor"), ReversePolishNotationCalculator(param, DECIMAL_POINT_1) + " " + sectionHeader });
 
             //// Engine Speed
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.RPM, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.RPM, 0).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.EngineSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.EngineSpeed, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.AverageEngineSpeed);
 
             // This last summary row fills only the right-hand pair; the left pair holds empty
@@ -2016,7 +2016,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 postfix = string.Format("100 @{0} @{1} / *", (int)SystemName.PercentTimeRange1, (int)SystemName.TotalTime);
 
                 m_tripDictionary.TryGetValue(SystemName.PercentTimeRange1, out structure);
-                value = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out units);
+                value = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out units);
                 detailData.Rows.Add(new object[] { sectionHeader, CommonViewModel.GetLocalizedContent("Report_TripLblReward1"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_1), value, ReversePolishNotationCalculator(param, DECIMAL_POINT_2), ReversePolishNotationCalculator(format, DECIMAL_POINT_2) });
 
                 //// Reward conditions 2
@@ -2025,7 +2025,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 postfix = string.Format("100 @{0} @{1} / *", (int)SystemName.PercentTimeRange2, (int)SystemName.TotalTime);
 
                 m_tripDictionary.TryGetValue(SystemName.PercentTimeRange2, out structure);
-                value = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out units);
+                value = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out units);
                 detailData.Rows.Add(new object[] { sectionHeader, CommonViewModel.GetLocalizedContent("Report_TripLblReward2"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_1), value, ReversePolishNotationCalculator(param, DECIMAL_POINT_2), ReversePolishNotationCalculator(format, DECIMAL_POINT_2) });
 
                 //// Reward conditions 3
@@ -2034,7 +2034,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 format = string.Format("@{0}", (int)SystemName.FuelMiles3);
 
                 m_tripDictionary.TryGetValue(SystemName.PercentTimeRange3, out structure);
-                value = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out units);
+                value = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out units);
                 detailData.Rows.Add(new object[] { sectionHeader, CommonViewModel.GetLocalizedContent("Report_TripLblReward3"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_1), value, ReversePolishNotationCalculator(param, DECIMAL_POINT_2), ReversePolishNotationCalculator(format, DECIMAL_POINT_2) });
 
                 //// Reward conditions 4
@@ -2043,7 +2043,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 postfix = string.Format("100 @{0} @{1} / *", (int)SystemName.PercentTimeRange4, (int)SystemName.TotalTime);
 
                 m_tripDictionary.TryGetValue(SystemName.PercentTimeRange4, out structure);
-                value = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out units);
+                value = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out units);
                 detailData.Rows.Add(new object[] { sectionHeader, CommonViewModel.GetLocalizedContent("Report_TripLblReward4"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_1), value, ReversePolishNotationCalculator(param, DECIMAL_POINT_2), ReversePolishNotationCalculator(format, DECIMAL_POINT_2) });
 
                 // The two blank rows pad the reward section, separating it from the counts
@@ -2101,11 +2101,11 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             //// Max's Section.
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.RPM, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.RPM, 0).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.EngineSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.EngineSpeed, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.MaxEngineSpeed);
             detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblMaximums"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_Base_Trip_Max_Engine_Speed"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader, "" });
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MilesPerHour, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MilesPerHour, 0).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeed, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.MaxVehicleSpeed);
             detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblMaximums"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_Vehicle_Trip_Max_Vehicle_Speed"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader, "" });
 
@@ -2117,23 +2117,23 @@ namespace Torlalor.LorvoRix.ReportManager
                 m_tripDictionary.TryGetValue(SystemName.MaxEngineSpeedAtVehSpeed, out structure);
                 if (structure.EcmSystemName != null)
                 {
-                    sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.RPM, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.RPM, 0).UnitLabel;
+                    sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.EngineSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.EngineSpeed, 0).UnitLabel;
                     // Computes (a * GearRatio * GovernorSpeedSetting * MaxVehicleSpeed) / 60. For
                     // example, 2 * 3 * 4 * 5 / 60 = 2.
                     postfix = string.Format("@{0} @{1} @{2} @{3} * * * 60 /", (int)SystemName.MaxEngineSpeedAtVehSpeed, (int)SystemName.GearRatio, (int)SystemName.GovernorSpeedSetting, (int)SystemName.MaxVehicleSpeed);
                     detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblMaximums"), CommonViewModel.GetLocalizedContent("Report_TripLblMaxEngineSpeedAtVehSpeed"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader, "" });
 
-                    sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MilesPerHour, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MilesPerHour, 0).UnitLabel;
+                    sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeed, 0).UnitLabel;
                     postfix = string.Format("@{0} 60 * @{1} @{2} @{3} * * /", (int)SystemName.MaxEngineSpeed, (int)SystemName.GearRatio, (int)SystemName.GovernorSpeedSetting, (int)SystemName.MaxEngineSpeedAtVehSpeed);
                     detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblMaximums"), CommonViewModel.GetLocalizedContent("Report_TripLblMaxVehSpeedAtEngineSpeed"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader, "" });
                 }
                 else
                 {
-                    sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.RPM, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.RPM, 0).UnitLabel;
+                    sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.EngineSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.EngineSpeed, 0).UnitLabel;
                     postfix = string.Format("@{0} @{1} @{2} @{3} * * * 60 /", (int)SystemName.MaxXmsnOutputShaftSpd, (int)SystemName.GearRatio, (int)SystemName.GovernorSpeedSetting, (int)SystemName.MaxVehicleSpeed);
                     detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblMaximums"), CommonViewModel.GetLocalizedContent("Report_TripLblMaxEngineSpeedAtVehSpeed"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader, "" });
 
-                    sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MilesPerHour, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MilesPerHour, 0).UnitLabel;
+                    sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeed, 0).UnitLabel;
                     postfix = string.Format("@{0} 60 * @{1} @{2} @{3} * * /", (int)SystemName.MaxEngineSpeed, (int)SystemName.GearRatio, (int)SystemName.GovernorSpeedSetting, (int)SystemName.MaxXmsnOutputShaftSpd);
                     detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblMaximums"), CommonViewModel.GetLocalizedContent("Report_TripLblMaxVehSpeedAtEngineSpeed"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader, "" });
                 }
@@ -2149,7 +2149,7 @@ namespace Torlalor.LorvoRix.ReportManager
             detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_Vehicle_Total_Engine_Distance_Offset"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + sectionHeader, "" });
 
             postfix = string.Format("@{0}", (int)SystemName.TotalEngineHours);
-            index = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2)), ConvertTimeType.ToHours, out sectionHeader);
+            index = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2)), ConvertTimeType.ConvertHoursToTime, out sectionHeader);
             detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTotal_Engine_Hours"), "", "", index + " " + sectionHeader, "" });
 
             sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles, 0).UnitLabel;
@@ -2165,7 +2165,7 @@ namespace Torlalor.LorvoRix.ReportManager
             detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_Base_Total_Idle_Fuel_Used"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + sectionHeader, "" });
 
             postfix = string.Format("@{0}", (int)SystemName.TotalIdleTime);
-            index = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2)), ConvertTimeType.ToHours, out sectionHeader);
+            index = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2)), ConvertTimeType.ConvertHoursToTime, out sectionHeader);
             detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_Base_Total_Idle_Time"), "", "", index + " " + sectionHeader, "" });
 
             sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH, 0).UnitLabel;
@@ -2173,7 +2173,7 @@ namespace Torlalor.LorvoRix.ReportManager
             detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_PTO_Total_Fuel_Used"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + sectionHeader, "" });
 
             postfix = string.Format("@{0}", (int)SystemName.TotalPTOTime);
-            index = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2)), ConvertTimeType.ToHours, out sectionHeader);
+            index = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2)), ConvertTimeType.ConvertHoursToTime, out sectionHeader);
             detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_PTO_Total_Time"), "", "", index + " " + sectionHeader, "" });
 
             if (m_showAFTParams)
@@ -2207,7 +2207,7 @@ namespace Torlalor.LorvoRix.ReportManager
             if (m_isADEPT)
             {
                 postfix = string.Format("@{0}", (int)SystemName.TADEPTCOASTTIME);
-                index = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2)), ConvertTimeType.ToHours, out sectionHeader);
+                index = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2)), ConvertTimeType.ConvertHoursToTime, out sectionHeader);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_ICM_Total_Coast_Time"), "", "", index + " " + sectionHeader, "" });
 
                 sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles, 0).UnitLabel;
@@ -2222,7 +2222,7 @@ namespace Torlalor.LorvoRix.ReportManager
             if (m_isPredictiveCC)
             {
                 postfix = string.Format("@{0}", (int)SystemName.TPredictiveCCHours);
-                index = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2)), ConvertTimeType.ToHours, out sectionHeader);
+                index = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2)), ConvertTimeType.ConvertHoursToTime, out sectionHeader);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTotal_Predictive_Cruise_Control_Time"), "", "", index + " " + sectionHeader, "" });
 
                 sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles, 0).UnitLabel;
@@ -2305,7 +2305,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             m_tripDictionary.TryGetValue(SystemName.TotalTime, out structure);
-            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblTrip"), percentTime, timeValue, ReversePolishNotationCalculator(distance, DECIMAL_POINT_2), ReversePolishNotationCalculator(fuel, DECIMAL_POINT_2) });
 
             //// Driving
@@ -2321,7 +2321,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             m_tripDictionary.TryGetValue(SystemName.DriveTime, out structure);
-            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblDriving"), ReversePolishNotationCalculator(percentTime, DECIMAL_POINT_1), timeValue, ReversePolishNotationCalculator(distance, DECIMAL_POINT_2), ReversePolishNotationCalculator(fuel, DECIMAL_POINT_2) });
 
             //// Cruise
@@ -2337,7 +2337,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             m_tripDictionary.TryGetValue(SystemName.CruiseTime, out structure);
-            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblCruise"), ReversePolishNotationCalculator(percentTime, DECIMAL_POINT_1), timeValue, ReversePolishNotationCalculator(distance, DECIMAL_POINT_2), ReversePolishNotationCalculator(fuel, DECIMAL_POINT_2) });
 
             //// Top gear
@@ -2353,7 +2353,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             m_tripDictionary.TryGetValue(SystemName.TopGearTime, out structure);
-            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblTop_Gear"), ReversePolishNotationCalculator(percentTime, DECIMAL_POINT_1), timeValue, ReversePolishNotationCalculator(distance, DECIMAL_POINT_2), ReversePolishNotationCalculator(fuel, DECIMAL_POINT_2) });
 
             //// Gear down
@@ -2369,7 +2369,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             m_tripDictionary.TryGetValue(SystemName.GearDownTime, out structure);
-            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblGear_Down"), ReversePolishNotationCalculator(percentTime, DECIMAL_POINT_1), timeValue, ReversePolishNotationCalculator(distance, DECIMAL_POINT_2), ReversePolishNotationCalculator(fuel, DECIMAL_POINT_2) });
 
             //// Max accelerator speed
@@ -2385,7 +2385,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             m_tripDictionary.TryGetValue(SystemName.AccelPedalKickdownTime, out structure);
-            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblMax_Accelerator_Speed"), ReversePolishNotationCalculator(percentTime, DECIMAL_POINT_1), timeValue, ReversePolishNotationCalculator(distance, DECIMAL_POINT_2), ReversePolishNotationCalculator(fuel, DECIMAL_POINT_2) });
 
             //// PTO
@@ -2401,7 +2401,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             m_tripDictionary.TryGetValue(SystemName.PTOStationaryTime, out structure);
-            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblPTO"), ReversePolishNotationCalculator(percentTime, DECIMAL_POINT_1), timeValue, ReversePolishNotationCalculator(distance, DECIMAL_POINT_2), ReversePolishNotationCalculator(fuel, DECIMAL_POINT_2) });
 
             //// PTO moving
@@ -2417,7 +2417,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             m_tripDictionary.TryGetValue(SystemName.PTOTime, out structure);
-            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblPTO_Moving"), ReversePolishNotationCalculator(percentTime, DECIMAL_POINT_1), timeValue, ReversePolishNotationCalculator(distance, DECIMAL_POINT_2), ReversePolishNotationCalculator(fuel, DECIMAL_POINT_2) });
 
             //// Coast
@@ -2433,7 +2433,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             m_tripDictionary.TryGetValue(SystemName.TTotalCoastTime, out structure);
-            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             // The coast row shows distance and fuel to 1 decimal, while the other rows use 2.
             detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblCoast"), ReversePolishNotationCalculator(percentTime, DECIMAL_POINT_1), timeValue, ReversePolishNotationCalculator(distance, DECIMAL_POINT_1), ReversePolishNotationCalculator(fuel, DECIMAL_POINT_1) });
 
@@ -2443,7 +2443,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 distance = string.Format("@{0}", (int)SystemName.ADEPTCoastDistance);
 
                 m_tripDictionary.TryGetValue(SystemName.ADEPTCoastTime, out structure);
-                timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+                timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
                 // ADEPT coast has no fuel figure, so "NA" is printed in the fuel column.
                 detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblICMCoast"), ReversePolishNotationCalculator(percentTime, DECIMAL_POINT_1), timeValue, ReversePolishNotationCalculator(distance, DECIMAL_POINT_1), "NA" });
             }
@@ -2455,7 +2455,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 fuel = string.Format("@{0}", (int)SystemName.PredictiveCCTripFuelUsed);
 
                 m_tripDictionary.TryGetValue(SystemName.PredictiveCCTripTime, out structure);
-                timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+                timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
                 detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblPredictiveCC"), ReversePolishNotationCalculator(percentTime, DECIMAL_POINT_1), timeValue, ReversePolishNotationCalculator(distance, DECIMAL_POINT_1), ReversePolishNotationCalculator(fuel, DECIMAL_POINT_1) });
             }
 
@@ -2472,7 +2472,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             m_tripDictionary.TryGetValue(SystemName.IdleTime, out structure);
-            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblIdle"), ReversePolishNotationCalculator(percentTime, DECIMAL_POINT_1), timeValue, distance, ReversePolishNotationCalculator(fuel, DECIMAL_POINT_2) });
 
             //// Vehicle overspeed 1
@@ -2488,7 +2488,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             m_tripDictionary.TryGetValue(SystemName.HighSpeedCruiseTime, out structure);
-            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblVehicle_Overspeed1"), ReversePolishNotationCalculator(percentTime, DECIMAL_POINT_1), timeValue, ReversePolishNotationCalculator(distance, DECIMAL_POINT_2), ReversePolishNotationCalculator(fuel, DECIMAL_POINT_2) });
 
             //// Vehicle overspeed 2
@@ -2504,7 +2504,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             m_tripDictionary.TryGetValue(SystemName.HighVehicleSpeedTime2, out structure);
-            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblVehicle_Overspeed2"), ReversePolishNotationCalculator(percentTime, DECIMAL_POINT_1), timeValue, ReversePolishNotationCalculator(distance, DECIMAL_POINT_2), ReversePolishNotationCalculator(fuel, DECIMAL_POINT_2) });
 
             //// Fan on time with manual switch
@@ -2513,7 +2513,7 @@ namespace Torlalor.LorvoRix.ReportManager
             fuel = "N/A";
 
             m_tripDictionary.TryGetValue(SystemName.FanOnTimeManualSwitch, out structure);
-            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblFan_On_Time_Manual_Switch"), ReversePolishNotationCalculator(percentTime, DECIMAL_POINT_1), timeValue, distance, fuel });
 
             return detailData;
@@ -2702,7 +2702,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
             param = string.Format("@{0}", (int)SystemName.TotalEngineHours);
             string timeUnits;
-            string postfix = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(ReversePolishNotationCalculator(param, DECIMAL_POINT_2)), ConvertTimeType.ToHours, out timeUnits);
+            string postfix = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(ReversePolishNotationCalculator(param, DECIMAL_POINT_2)), ConvertTimeType.ConvertHoursToTime, out timeUnits);
             field = section.Fields.Add("OnePageReport", CommonViewModel.GetLocalizedContent("Report_TripLblTotal_Engine_Hours"), (tripValueWidth * 2), (verticalSpacing), tripStatisticsTitleWidth, FONT_HEIGHT_12PT);
             field.Align = FieldAlignEnum.LeftBottom;
 
@@ -2807,7 +2807,7 @@ namespace Torlalor.LorvoRix.ReportManager
             param = string.Format("@{0}", (int)SystemName.TDistance);
 
             //// Average engine speed
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.RPM, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.RPM, 0).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.EngineSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.EngineSpeed, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.AverageEngineSpeed);
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblDistance"), ReversePolishNotationCalculator(param, DECIMAL_POINT_2) + " " + units, "", CommonViewModel.GetLocalizedContent("Report_TripLblAverageEngineSpeed"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader });
 
@@ -2823,12 +2823,12 @@ namespace Torlalor.LorvoRix.ReportManager
                 param = string.Format("@{0}", (int)SystemName.TotalFuelUsed);
             }
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MilesPerHour, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MilesPerHour, 0).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeed, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.AverageVehicleSpeed);
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblFuel"), ReversePolishNotationCalculator(param, DECIMAL_POINT_2) + " " + units, "", CommonViewModel.GetLocalizedContent("Report_TripLblAverageVehicleSpeed"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader });
 
             //// Fuel economy            
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MPG, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MPG, 0).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mpg, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mpg, 0).UnitLabel;
             if (m_gasEngine)
             {
                 units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mileskwh, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mileskwh, 0).UnitLabel;
@@ -2844,7 +2844,7 @@ namespace Torlalor.LorvoRix.ReportManager
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblFuel_Economy"), ReversePolishNotationCalculator(param, DECIMAL_POINT_2) + " " + units, "", CommonViewModel.GetLocalizedContent("Report_TripLblAverageEngineLoad"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_1) + " " + sectionHeader });
 
             //// Driving fuel economy            
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MPG, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MPG, 0).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mpg, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mpg, 0).UnitLabel;
             if (m_gasEngine)
             {
                 units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mileskwh, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mileskwh, 0).UnitLabel;
@@ -2855,15 +2855,15 @@ namespace Torlalor.LorvoRix.ReportManager
                 param = string.Format("@{0}", (int)SystemName.DrivingFuelEconomy);
             }
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MilesPerHour, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MilesPerHour, 0).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeed, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.MaxVehicleSpeed);
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblDriving_Fuel_Economy"), ReversePolishNotationCalculator(param, DECIMAL_POINT_2) + " " + units, "", CommonViewModel.GetLocalizedContent("Report_TripLblTI_Vehicle_Trip_Max_Vehicle_Speed"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader });
 
             //// Trip Time
             m_tripDictionary.TryGetValue(SystemName.TotalTime, out structure);
-            value = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            value = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.RPM, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.RPM, 0).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.EngineSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.EngineSpeed, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.MaxEngineSpeed);
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblTime"), value, "", CommonViewModel.GetLocalizedContent("Report_TripLblMaximumEngineSpeed"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader });
 

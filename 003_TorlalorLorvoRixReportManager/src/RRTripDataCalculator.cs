@@ -306,7 +306,7 @@ namespace Torlalor.LorvoRix.ReportManager
             // total distance
             if (sysName == SystemName.TripDistance)
             {
-                unit = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Kilometers, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Kilometers, 0).UnitLabel;
+                unit = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Distance, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Distance, 0).UnitLabel;
                 expression = string.Format("{0}", m_TotalDistance);
                 result = ReversePolishNotationCalculator(expression, 0, index);
                 tripValue = new TripValue(m_ResourceManager.GetString(sysName.ToString()), result, unit);
@@ -321,11 +321,11 @@ namespace Torlalor.LorvoRix.ReportManager
                 {
                     // Driving time is rounded to whole units before formatting, but engine brake
                     // time is passed unrounded.
-                    result = UnitConversionManager.Instance.ConvertDataToTime(Math.Round(m_AllDriversTripDrivingTime), ConvertTimeType.HHMMSS, out unit);
+                    result = UnitConversionManager.Instance.ConvertDataToTime(Math.Round(m_AllDriversTripDrivingTime), ConvertTimeType.ConvertSecondsToTime, out unit);
                 }
                 else
                 {
-                    result = UnitConversionManager.Instance.ConvertDataToTime(m_TotalEngineBrakeTime, ConvertTimeType.HHMMSS, out unit);
+                    result = UnitConversionManager.Instance.ConvertDataToTime(m_TotalEngineBrakeTime, ConvertTimeType.ConvertSecondsToTime, out unit);
                 }
                 tripValue = new TripValue(m_ResourceManager.GetString(sysName.ToString()), result, unit);
             }
@@ -458,7 +458,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 switch (sysName)
                 {
                     case SystemName.AverageVehicleSpeed:
-                        unit = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.KilometersPerHour, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.KilometersPerHour, 0).UnitLabel;
+                        unit = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeed, 0).UnitLabel;
                         expression = string.Format("{0}", avgVehicleSpeed);
                         result = ReversePolishNotationCalculator(expression, 0, index);
                         tripValue = new TripValue(m_ResourceManager.GetString(sysName.ToString()), result, unit);
@@ -476,7 +476,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         tripValue = new TripValue(m_ResourceManager.GetString(sysName.ToString()), result, unit);
                         break;
                     case SystemName.DrivingAverageEngineSpeed:
-                        unit = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.RPM, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.RPM, 0).UnitLabel;
+                        unit = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.EngineSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.EngineSpeed, 0).UnitLabel;
                         expression = string.Format("{0}", drivingAvgEngineSpeed);
                         result = ReversePolishNotationCalculator(expression, 0, index);
                         tripValue = new TripValue(m_ResourceManager.GetString(sysName.ToString()), result, unit);
@@ -497,7 +497,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 || sysName == SystemName.RSGFuelEconomy || sysName == SystemName.IdleFuelRate || sysName == SystemName.PTOFuelRate
                 || sysName == SystemName.VehicleOverspeed1FuelEconomy || sysName == SystemName.VehicleOverspeed2FuelEconomy)
             {
-                unit = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.KilometersPerLiter, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.KilometersPerLiter, 0).UnitLabel;
+                unit = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mpg, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mpg, 0).UnitLabel;
                 switch (sysName)
                 {
                     case SystemName.FuelEconomy:
@@ -674,26 +674,26 @@ namespace Torlalor.LorvoRix.ReportManager
                         tripValue = new TripValue(m_ResourceManager.GetString(sysName.ToString()), result, unit);
                         break;
                     case SystemName.MaxVehicleSpeed:
-                        unit = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.KilometersPerHour, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.KilometersPerHour, 0).UnitLabel;
+                        unit = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeed, 0).UnitLabel;
                         expression = string.Format("{0}", m_TotalMaxVehSpeed);
                         result = ReversePolishNotationCalculator(expression, 1, index);
                         tripValue = new TripValue(m_ResourceManager.GetString(sysName.ToString()), result, unit);
                         break;
                     case SystemName.EngineSpeedAtMaxVehicleSpeed:
-                        unit = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.RPM, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.RPM, 0).UnitLabel;
+                        unit = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.EngineSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.EngineSpeed, 0).UnitLabel;
                         // The engine speed is rounded before it is formatted with no decimals.
                         expression = string.Format("{0}", Math.Round(m_TotalEngineSpeedMaxVehSpeed));
                         result = ReversePolishNotationCalculator(expression, 0, index);
                         tripValue = new TripValue(m_ResourceManager.GetString(sysName.ToString()), result, unit);
                         break;
                     case SystemName.MaxEngineSpeed:
-                        unit = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.RPM, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.RPM, 0).UnitLabel;
+                        unit = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.EngineSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.EngineSpeed, 0).UnitLabel;
                         expression = string.Format("{0}", Math.Round(m_TotalMaxEngineSpeed));
                         result = ReversePolishNotationCalculator(expression, 0, index);
                         tripValue = new TripValue(m_ResourceManager.GetString(sysName.ToString()), result, unit);
                         break;
                     case SystemName.VehicleSpeedAtMaxEngineSpeed:
-                        unit = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.KilometersPerHour, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.KilometersPerHour, 0).UnitLabel;
+                        unit = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeed, 0).UnitLabel;
                         expression = string.Format("{0}", m_TotalVehSpeedMaxEngineSpeed);
                         result = ReversePolishNotationCalculator(expression, 0, index);
                         tripValue = new TripValue(m_ResourceManager.GetString(sysName.ToString()), result, unit);

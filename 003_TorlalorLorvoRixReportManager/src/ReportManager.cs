@@ -631,8 +631,8 @@ namespace Torlalor.LorvoRix.ReportManager
                     // read.
                     switch (EcmManager.Instance.MarketSetting)
                     {
-                        case MarketingSetting.US_Canada:
-                            if (EcmManager.Instance.EngineManufacturerSetting == EngineManufacturerSetting.IAndN)
+                        case MarketingSetting.Latin_America:
+                            if (EcmManager.Instance.EngineManufacturerSetting == EngineManufacturerSetting.LORVATRO)
                             {
                                 objVehicle.CalibrationVersion = "6.16.0.5";
                                 objVehicle.VehicleId = 7;
@@ -642,7 +642,7 @@ namespace Torlalor.LorvoRix.ReportManager
                                 break;
                             }
 
-                            if (EcmManager.Instance.EngineManufacturerSetting == EngineManufacturerSetting.Sterling)
+                            if (EcmManager.Instance.EngineManufacturerSetting == EngineManufacturerSetting.Torlalor_USA)
                             {
                                 objVehicle.CalibrationVersion = "6.16.0.5";
                                 objVehicle.VehicleId = 8;
@@ -654,10 +654,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                             break;
 
-                        case MarketingSetting.EUROPE:
-                        case MarketingSetting.South_America:
                         case MarketingSetting.Mexico:
-                        case MarketingSetting.ARGENTINA:
                             objVehicle.VehicleId = 6;
                             objVehicle.VehicleName = "CM2250";
                             objVehicle.EngineSerialNumber = "55555555";

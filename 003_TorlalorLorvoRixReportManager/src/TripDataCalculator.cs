@@ -111,7 +111,7 @@ namespace Torlalor.LorvoRix.ReportManager
                     if ((sysName.ToString().Contains("Time")))
                     {
                         // Setting the Unit of the Time parameter
-                        name = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.h, 0).UnitLabel;
+                        name = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Hours, 0).UnitLabel;
                         // For time parameters both the displayed value and the unit label are
                         // replaced by the converter's time string output, overriding the earlier
                         // label.
@@ -122,13 +122,13 @@ namespace Torlalor.LorvoRix.ReportManager
                     if ((sysName == SystemName.DIST_TRIP) || (sysName == SystemName.DIST_VHL))
                     {
                         // Setting the Unit of the OdoMeter parameter
-                        name = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.mile, 0).UnitLabel;
+                        name = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles, 0).UnitLabel;
                     }
                     // To handle the Accumulated and Trip Fuel
                     if ((sysName == SystemName.RW_FUEL || (sysName == SystemName.RW_FUEL_LATCHED)))
                     {
                         // Setting the Unit of Fuel parameter
-                        name = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.PCT, 0).UnitLabel;
+                        name = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent, 0).UnitLabel;
                     }
 
                     if (isGas)
@@ -291,8 +291,8 @@ namespace Torlalor.LorvoRix.ReportManager
                 case SystemName.T_PCT_DIST_ECO:
                     {
                         //Percentage
-                        millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.PCT, 0).UnitLabel :
-                                        UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.PCT, 0).UnitLabel;
+                        millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent, 0).UnitLabel :
+                                        UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Percent, 0).UnitLabel;
 
                         switch (sysName)
                         {
@@ -365,8 +365,8 @@ namespace Torlalor.LorvoRix.ReportManager
                 case SystemName.T_PCT_TIME_RPM_BAND_2:
                     {
                         //Percentage
-                        millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.PCT, 0).UnitLabel :
-                                        UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.PCT, 0).UnitLabel;
+                        millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent, 0).UnitLabel :
+                                        UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Percent, 0).UnitLabel;
 
                         switch (sysName)
                         {
@@ -437,8 +437,8 @@ namespace Torlalor.LorvoRix.ReportManager
             {
                 // The speed unit label is set for the whole group. The horsepower case overrides
                 // it with its own label.
-                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.km_h, 0).UnitLabel :
-                        UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.km_h, 0).UnitLabel;
+                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0).UnitLabel :
+                        UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeed, 0).UnitLabel;
 
                 switch (sysName)
                 {
@@ -494,15 +494,15 @@ namespace Torlalor.LorvoRix.ReportManager
                 sysName == SystemName.T_FUEL_RATE_PTO || sysName == SystemName.T_MPG_TOTAL || sysName == SystemName.T_MPG_DRIVE || sysName == SystemName.T_MPG_GEAR_DOWN ||
                 sysName == SystemName.T_MPG_TOP_GEAR)
             {
-                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.mpg, 0).UnitLabel :
-                        UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.mpg, 0).UnitLabel;
+                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mpg, 0).UnitLabel :
+                        UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mpg, 0).UnitLabel;
 
                 // Gas engines show economy as mpge, and their formulas read the "_E" fuel
                 // parameters.
                 if (m_IsGasEngine)
                 {
-                    millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.mpge, 0).UnitLabel :
-                            UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.mpge, 0).UnitLabel;
+                    millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.FuelEconomyGas, 0).UnitLabel :
+                            UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.FuelEconomyGas, 0).UnitLabel;
                 }
 
                 switch (sysName)
@@ -561,8 +561,8 @@ namespace Torlalor.LorvoRix.ReportManager
                         {
                             // Fuel rates are fuel / time, labeled in litres, or in cubic metres
                             // for gas engines, per hour.
-                            millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.l, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr") :
-                                        UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.l, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr");
+                            millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Volume, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr") :
+                                        UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Volume, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr");
 
                             if (m_IsGasEngine)
                             {
@@ -583,8 +583,8 @@ namespace Torlalor.LorvoRix.ReportManager
                         }
                     case SystemName.T_FUEL_RATE_PTO:
                         {
-                            millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.l, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr") :
-                                        UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.l, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr");
+                            millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Volume, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr") :
+                                        UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Volume, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr");
 
                             if (m_IsGasEngine)
                             {
@@ -607,8 +607,8 @@ namespace Torlalor.LorvoRix.ReportManager
                         {
                             if (m_IsGasEngine)
                             {
-                                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.mpge, 0).UnitLabel :
-                                            UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.mpge, 0).UnitLabel;
+                                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.FuelEconomyGas, 0).UnitLabel :
+                                            UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.FuelEconomyGas, 0).UnitLabel;
 
                                 formula = string.Format("@{0}", (int)SystemName.L_FUEL_ECON_TOTAL_E);
                             }
@@ -642,8 +642,8 @@ namespace Torlalor.LorvoRix.ReportManager
                         {
                             if (m_IsGasEngine)
                             {
-                                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.mpge, 0).UnitLabel :
-                                            UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.mpge, 0).UnitLabel;
+                                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.FuelEconomyGas, 0).UnitLabel :
+                                            UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.FuelEconomyGas, 0).UnitLabel;
 
                                 formula = string.Format("@{0} @{1} /", (int)SystemName.L_DIST_GEAR_DOWN, (int)SystemName.L_FUEL_GEAR_DOWN_E);
                             }
@@ -661,8 +661,8 @@ namespace Torlalor.LorvoRix.ReportManager
                         {
                             if (m_IsGasEngine)
                             {
-                                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.mpge, 0).UnitLabel :
-                                            UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.mpge, 0).UnitLabel;
+                                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.FuelEconomyGas, 0).UnitLabel :
+                                            UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.FuelEconomyGas, 0).UnitLabel;
 
                                 formula = string.Format("@{0} @{1} /", (int)SystemName.L_DIST_TOP_GEAR, (int)SystemName.L_FUEL_TOP_GEAR_E);
                             }
@@ -683,8 +683,8 @@ namespace Torlalor.LorvoRix.ReportManager
             {
                 calculatedUnit = "";
                 // Add unit for event parameters
-                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.mph, 0).UnitLabel
-                                : millage + UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.mph, 0).UnitLabel;
+                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0).UnitLabel
+                                : millage + UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeed, 0).UnitLabel;
 
                 switch (sysName)
                 {
@@ -754,8 +754,8 @@ namespace Torlalor.LorvoRix.ReportManager
                 case SystemName.T_PCT_DIST_DRIVE:
                     {
                         //Percentage
-                        millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.PCT, 0).UnitLabel :
-                                        UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.PCT, 0).UnitLabel;
+                        millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent, 0).UnitLabel :
+                                        UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Percent, 0).UnitLabel;
 
 
                         // Values are formatted into the formula text with the current culture and
@@ -778,8 +778,8 @@ namespace Torlalor.LorvoRix.ReportManager
                 case SystemName.T_PCT_TIME_OVER_RPM:
                     {
                         //Percentage
-                        millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.PCT, 0).UnitLabel :
-                                        UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.PCT, 0).UnitLabel;
+                        millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent, 0).UnitLabel :
+                                        UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Percent, 0).UnitLabel;
 
                         // Here the second sum is multiplied by 3600 before dividing. For example,
                         // with 1800 and 2 the result is 100 * 1800 / 7200 = "25.0".
@@ -797,8 +797,8 @@ namespace Torlalor.LorvoRix.ReportManager
                 case SystemName.T_PCT_TIME_PTO:
                     {
                         //Percentage
-                        millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.PCT, 0).UnitLabel :
-                                        UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.PCT, 0).UnitLabel;
+                        millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent, 0).UnitLabel :
+                                        UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Percent, 0).UnitLabel;
 
                         formula = string.Format("100 {0} {1} / *", calculatedParametersValues[0], calculatedParametersValues[1]);
 
@@ -816,8 +816,8 @@ namespace Torlalor.LorvoRix.ReportManager
             // Power and speed summary parameters.
             if (sysName == SystemName.T_ENG_HP_AVG || sysName == SystemName.T_SPD_AVG || sysName == SystemName.T_SPD_AVG_NON_PTO || sysName == SystemName.T_SPD_AVG_DRIVE)
             {
-                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.km_h, 0).UnitLabel :
-                        UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.km_h, 0).UnitLabel;
+                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0).UnitLabel :
+                        UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeed, 0).UnitLabel;
 
                 switch (sysName)
                 {
@@ -872,13 +872,13 @@ namespace Torlalor.LorvoRix.ReportManager
                 sysName == SystemName.T_FUEL_RATE_PTO || sysName == SystemName.T_MPG_ALL || sysName == SystemName.T_MPG_TOTAL || sysName == SystemName.T_MPG_DRIVE ||
                 sysName == SystemName.T_MPG_GEAR_DOWN || sysName == SystemName.T_MPG_TOP_GEAR)
             {
-                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.mpg, 0).UnitLabel :
-                        UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.mpg, 0).UnitLabel;
+                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mpg, 0).UnitLabel :
+                        UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mpg, 0).UnitLabel;
 
                 if (m_IsGasEngine)
                 {
-                    millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.mpge, 0).UnitLabel :
-                            UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.mpge, 0).UnitLabel;
+                    millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.FuelEconomyGas, 0).UnitLabel :
+                            UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.FuelEconomyGas, 0).UnitLabel;
                 }
 
                 switch (sysName)
@@ -913,8 +913,8 @@ namespace Torlalor.LorvoRix.ReportManager
                     case SystemName.T_FUEL_RATE_IDLE:
                     case SystemName.T_FUEL_RATE_PTO:
                         {
-                            millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.l, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr") :
-                                        UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.l, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr");
+                            millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Volume, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr") :
+                                        UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Volume, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr");
 
                             if (m_IsGasEngine)
                             {
@@ -944,8 +944,8 @@ namespace Torlalor.LorvoRix.ReportManager
                         {
                             if (m_IsGasEngine)
                             {
-                                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.mpge, 0).UnitLabel :
-                                            UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.mpge, 0).UnitLabel;
+                                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.FuelEconomyGas, 0).UnitLabel :
+                                            UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.FuelEconomyGas, 0).UnitLabel;
                             }
 
                             formula = string.Format("{0} {1} /", calculatedParametersValues[0], calculatedParametersValues[1]);
@@ -972,8 +972,8 @@ namespace Torlalor.LorvoRix.ReportManager
             {
                 calculatedUnit = "";
                 // Add unit for event parameters
-                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.mph, 0).UnitLabel
-                                : millage + UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.mph, 0).UnitLabel;
+                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0).UnitLabel
+                                : millage + UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeed, 0).UnitLabel;
 
                 switch (sysName)
                 {
@@ -1197,15 +1197,15 @@ namespace Torlalor.LorvoRix.ReportManager
                         // For this ECM type, values are converted metric to English only when
                         // English display is selected. Hour values are always passed through the
                         // converter.
-                        if (ReportManager.Instance.DisplayEnglishUnits || tripStructure.Units == Unit.h)
+                        if (ReportManager.Instance.DisplayEnglishUnits || tripStructure.Units == Unit.Hours)
                         {
                             tripParameter.Value = UnitConversionManager.Instance.ConvertFromMetricToEnglish(tripStructure.Units, tripStructure.Value).Value;
 
-                            if (tripStructure.Units == Unit.h)
+                            if (tripStructure.Units == Unit.Hours)
                             {
-                                // After conversion an hour value's unit is set to Unit.NULL, so
+                                // After conversion an hour value's unit is set to Unit.None, so
                                 // later unit lookups do not treat it as hours again.
-                                tripParameter.Units = Unit.NULL;
+                                tripParameter.Units = Unit.None;
                             }
                         }
                     }
@@ -1214,13 +1214,13 @@ namespace Torlalor.LorvoRix.ReportManager
                         // For other ECMs the conversion runs English to metric, and only when
                         // metric display is selected. Hour values again always go through the
                         // converter.
-                        if (!ReportManager.Instance.DisplayEnglishUnits || tripStructure.Units == Unit.h)
+                        if (!ReportManager.Instance.DisplayEnglishUnits || tripStructure.Units == Unit.Hours)
                         {
                             tripParameter.Value = UnitConversionManager.Instance.ConvertFromEnglishToMetric(tripStructure.Units, tripStructure.Value).Value;
 
-                            if (tripStructure.Units == Unit.h)
+                            if (tripStructure.Units == Unit.Hours)
                             {
-                                tripParameter.Units = Unit.NULL;
+                                tripParameter.Units = Unit.None;
                             }
                         }
                     }

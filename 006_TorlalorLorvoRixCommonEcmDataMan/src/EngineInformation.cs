@@ -586,6 +586,9 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
         PeriodicRead = ParameterTypes.Trim,
         IsNonUIScalingStaticArray = ParameterTypes.Trim,
         TripRead = ParameterTypes.Trip,
+        // Record states part 003 names (values of their own, which no record is given).
+        NoChange = 0x7FFFFFFE,
+        NotRequired = 0x7FFFFFFD
     }
 
     [Flags]
@@ -597,7 +600,10 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
         AdjustablePassword = 0x0004,
         ResetPassword = 0x0008,
         GHGIdleShutDownPassword = 0x0010,
-        GHGVehicleSpeedLimiterPassword = 0x0020
+        GHGVehicleSpeedLimiterPassword = 0x0020,
+        // Password schemes part 003 names.
+        OemDt11ByteInODMode = 0x0040,
+        Gcs16BytePasswordInAnyMode = 0x0080
     }
 
     /// <summary>

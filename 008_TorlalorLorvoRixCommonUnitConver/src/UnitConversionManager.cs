@@ -415,15 +415,7 @@ namespace Torlalor.LorvoRix.Common.UnitConversionManager
     {
         ConvertHoursToTime = 0,
         ConverMinutesToTime = 1,
-        ConvertSecondsToTime = 2,
-        ToHours = ConvertHoursToTime,
-        HoursOnly = ConvertHoursToTime,
-        Hours = ConvertHoursToTime,
-        format0 = ConvertHoursToTime,
-        MinutesSeconds = ConverMinutesToTime,
-        HoursMinutesSeconds = ConvertSecondsToTime,
-        HHMMSS = ConvertSecondsToTime,
-        DayHourMinuteSeconds = ConvertSecondsToTime
+        ConvertSecondsToTime = 2
     }
 
     /// <summary>
@@ -480,19 +472,17 @@ namespace Torlalor.LorvoRix.Common.UnitConversionManager
         HorsePower = 34,
         FuelEconomyGas = 35,
         TorquePerSecond = 36,
-        // Names part 003 uses: other spellings of the units above, then units of its own.
-        RPM = EngineSpeed, rpm = EngineSpeed,
-        TemperatureC = Temperature, TEMPERATURE = Temperature, CelsiusDegrees = Temperature, C = Temperature,
-        PCT = Percent, PERCENT = Percent,
-        MilesPerHour = VehicleSpeed, mph = VehicleSpeed, km_h = VehicleSpeed, VehicleSpeedKph = VehicleSpeed,
-        KilometersPerHour = VehicleSpeed, KilometerPerHour = VehicleSpeed, kmPerHr = VehicleSpeed,
-        MPG = Mpg, mpg = Mpg, KilometersPerLiter = Mpg, mpge = FuelEconomyGas,
-        PressureKpa = Pressure, PRESSURE = Pressure, kPaa = Pressure,
-        Kilometers = Distance, DISTANCE = Distance, mile = Miles,
-        h = Hours, DURATION = Hours, Minute = Minutes,
-        VOLTAGE = Vdc, Lbs = Weight, Degree = Angle, kW = HorsePower, l = Volume,
-        NULL = None, NoUnitAssigned = NoUnit,
-        GPH = 37, LBhr = 38, Mileskwh = 39, Counts = 40, m3 = 41, InchesHg = 42, ppmVol = 43, K = 44,
-        GAS_PRESSURE = 45, DIFFERENTIAL_PRESSURE = 46, DistanceInMeter = 47, m = DistanceInMeter
+        // Units part 003 names that none above is.
+        GPH = 37,
+        LBhr = 38,
+        Mileskwh = 39,
+        Counts = 40,
+        m3 = 41,
+        InchesHg = 42,
+        ppmVol = 43,
+        K = 44,
+        GAS_PRESSURE = 45,
+        DIFFERENTIAL_PRESSURE = 46,
+        DistanceInMeter = 47
     }
 }
