@@ -2276,8 +2276,7 @@ namespace Torlalor.LorvoRix.ReportManager
                             tmpFeatureData.ExtractDate = (DateTime)resultSet["FnP_Extract_Date"];
                             if (updateDevice)
                             {
-                                m_ByteData = new byte[8000];
-                                resultSet.GetBytes(4, 0, m_ByteData, 0, m_ByteData.Length);
+                                m_ByteData = (byte[])resultSet.GetSqlBinary(4);
                                 tmpFeatureData.BinaryFeatureData = (BinaryFeatureData)m_Formatter.FromByteArray(m_ByteData, new Version(tmpFeatureData.VersionNumber));
                                 DeviceInformationStructure tmpDevice = UpdateDeviceInfo(tmpFeatureData.BinaryFeatureData.DeviceInformation, tmpFeatureData.VehicleId);
                                 tmpFeatureData.BinaryFeatureData.DeviceInformation = tmpDevice;
