@@ -42,6 +42,32 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
         ConstructionVehicle = 0x200000,
         ExpressLogistics = 0x400000,
         ShuttleBus = 0x800000,
+        US_BusChassis = 0x1000000,
+        US_Cement = 0x2000000,
+        US_ConstructionRigid = 0x3000000,
+        US_Dump = 0x4000000,
+        US_Motorhome = 0x5000000,
+        US_OilField = 0x6000000,
+        US_RearEngineBusChassis = 0x7000000,
+        US_Refrigerated = 0x8000000,
+        US_SanitationTruck = 0x9000000,
+        US_ShuttleBus = 0xA000000,
+        US_TransitBus = 0xB000000,
+        // Names part 005 uses.
+        RV = 184549377,
+        EMERGENCY = 184549378,
+        Emergency = 184549379,
+        RECVEHICLE = 184549380,
+        AsTestedBarrel = 184549381,
+        BuildingMaterialsLikeConcreteOrAsphaltMixer = 184549382,
+        Bulk = 184549383,
+        DumpTruck = 184549384,
+        OversizeOrOverweight = 184549385,
+        HeavyHaulerAgriculturalOilField = 184549386,
+        LessTruckload = 184549387,
+        Regional = 184549388,
+        Recreational = 184549389,
+        StepVanUtility = 184549390
     }
 
     public class ProfileManager
@@ -81,7 +107,11 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
             South_America,
             South_Pacific,
             South_Africa,
-            US_Canada 
+            US_Canada,
+            // Names part 005 uses.
+            CHINA,
+            BRAZIL,
+            DOMESTIC
         }
 
         public enum EngineManufacturerSetting
@@ -89,14 +119,19 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
             BFCEC,
             LORVATRO,
             All,
-            XCEC
+            XCEC,
+            DalreTor,
+            ChinaTorlalorJV,
+            LanmenexISLBJV
         }
 
         public enum PowerTrainSetting
         {
             None,
             Integrated,
-            Conventional
+            Conventional,
+            Smart,
+            SmartAdvantage
         }
 
         #endregion
@@ -201,7 +236,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
         private static GearingProfile m_GearingProfile = null;
         public GearingProfile GearingProfile
         {
-            get { return m_GearingProfile; }
+            get { return GearingProfile.GetGearingProfile(); }
         }
 
         //Profile database setting
@@ -354,8 +389,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
             DisplayEnglishUnits = displayEnglishUnit;
             m_ProfileDatabase = new ProfileDatabase(appDataPath, password);
 
-            // The dictionaries below are filled with Add, so running Init twice on one instance
-            // throws on duplicate keys.
+            // The dictionaries below are filled by index, so Init can run again on one instance.
             Init();
         }
 
@@ -381,7 +415,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
             //Iterate Engines
             foreach (EngineType engine in Enum.GetValues(typeof(EngineType)))
             {
-                m_EngineDictionary.Add(sequence, engine.ToString());
+                m_EngineDictionary[sequence] = engine.ToString();
                 sequence++;
             }
 
@@ -390,7 +424,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
             //Iterate Application Types
             foreach (ApplicationType application in Enum.GetValues(typeof(ApplicationType)))
             {
-                m_ApplicationDictionary.Add(sequence, application.ToString());
+                m_ApplicationDictionary[sequence] = application.ToString();
                 sequence++;
             }
 
@@ -401,21 +435,21 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
             sequence = 0;
             foreach (WeightType weight in Enum.GetValues(typeof(WeightType)))
             {
-                m_WeightDictionary.Add(sequence, weight.ToString());
+                m_WeightDictionary[sequence] = weight.ToString();
                 sequence++;
             }
 
             sequence = 0;
             foreach (GovernedSpeed speed in Enum.GetValues(typeof(GovernedSpeed)))
             {
-                m_GovernorSpeedDictionary.Add(sequence, speed.ToString());
+                m_GovernorSpeedDictionary[sequence] = speed.ToString();
                 sequence++;
             }
 
             sequence = 0;
             foreach (Torque torque in Enum.GetValues(typeof(Torque)))
             {
-                m_TorqueDictionary.Add(sequence, torque.ToString());
+                m_TorqueDictionary[sequence] = torque.ToString();
                 sequence++;
             }
 

@@ -14,7 +14,12 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             FuelEconomy, 
             Balanced, 
             Performance,
-            FuelEconomyOnly
+            FuelEconomyOnly,
+            DataLinkWiper,
+            // Names part 005 uses.
+            DashMountedMechanicalSpeedometer,
+            ElectronicSpeedometerORDigitalDisplay,
+            SequenceRpmMarkingsShiftIndicatorLight
         }
 
         public USUserGaugeType Type { get; set; }
