@@ -104,9 +104,17 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				string list = start.Run("report", "list").Output;
 				Assert.Contains("Fault 1 vehicle 1 12345678 2026-01-02 03:04:05", list);
 
+				// Fault descriptions come from the program database by fault code.
+				using (SqlCeConnection connection = new SqlCeConnection("Data Source=" + Path.Combine(start.DataPath, "PowerSpec_Program_Data.sdf")))
+				{
+					connection.Open();
+					new SqlCeCommand("INSERT INTO Fault_Codes VALUES (111, 1)", connection).ExecuteNonQuery();
+					new SqlCeCommand("INSERT INTO Fault_Description VALUES (1, 'Coolant Temperature Sensor Low')", connection).ExecuteNonQuery();
+				}
 				string report = Path.Combine(start.DataPath, "fault.txt");
 				Assert.Equal(0, start.Run("report", "make", "fault", "1", report, "text").Code);
 				string text = File.ReadAllText(report);
+				Assert.Contains("Coolant Temperature Sensor Low", text);
 				Assert.Contains("Engine Fault Report", text);
 				Assert.Contains("111", text);
 				Assert.Contains("Truck7", text);
