@@ -487,7 +487,7 @@ namespace Torlalor.LorvoRix.ReportManager
                                 // label.
                                 if (dr.EcmSystemName.ToString() == "Idle_Shutdown_Period" ||dr.EcmSystemName == SystemName.Diag_Idle_Shutdown_Period)
                                 {
-                                    fromValue = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(fromValue), ConvertTimeType.MinutesSeconds, out metricUnits);
+                                    fromValue = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(fromValue), ConvertTimeType.ConverMinutesToTime, out metricUnits);
                                 }
 
                                 // downType n hides ids from 235 + n to 239. For example, 1 hides
@@ -541,7 +541,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                                 if (dr.EcmSystemName.ToString() == "Idle_Shutdown_Period" ||dr.EcmSystemName == SystemName.Diag_Idle_Shutdown_Period)
                                 {
-                                    convertedValue = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(convertedValue), ConvertTimeType.MinutesSeconds, out metricUnits);
+                                    convertedValue = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(convertedValue), ConvertTimeType.ConverMinutesToTime, out metricUnits);
                                 }
 
                                 if ((downType == 1 && (dr.SystemNameId == 236 || dr.SystemNameId == 237 || dr.SystemNameId == 238 || dr.SystemNameId == 239))
@@ -639,27 +639,27 @@ namespace Torlalor.LorvoRix.ReportManager
                 if (DeviceInfo.EngineModel.Contains("ISX 2013"))
                 {
                     string engine = "";
-                    EngineProfile.GetEngineNameFromDisplacement(DeviceInfo.EngineDisplacement, ref engine);
+                    EngineProfile.GetEngineNameFromDisplacement(DeviceInfo.EngineDisplacement, out engine);
                     engineModel = engine;
                 }
                 m_EngineProfile.EngineType = EngineProfile.GetEngineType(engineModel);
                 m_EngineProfile.EngineName = EngineProfile.GetEngineNameFromDeviceInfo(DeviceInfo.EngineModel, engineDisplacement);
-                m_EngineProfile.UpdateProfile((int)Selection.EngineName, CommonViewModel.GetLocalizedContent("Profile_" + m_EngineProfile.EngineName));
+                m_EngineProfile.UpdateProfile((int)QuestionId.Engine, CommonViewModel.GetLocalizedContent("Profile_" + m_EngineProfile.EngineName));
 
                 m_EngineProfile.Emission = EngineProfile.GetEmissionFromDeviceInfo(DeviceInfo, DeviceInfo.ProductId);
-                m_EngineProfile.UpdateProfile((int)Selection.Emission, CommonViewModel.GetLocalizedContent("Profile_" + m_EngineProfile.Emission));
+                m_EngineProfile.UpdateProfile((int)QuestionId.Emission, CommonViewModel.GetLocalizedContent("Profile_" + m_EngineProfile.Emission));
                 // ADEPT and predictive cruise control are only checked for these three emission
                 // levels.
                 if (m_EngineProfile.Emission == "EPA2013" || m_EngineProfile.Emission == "EPA2017" || m_EngineProfile.Emission == "EPA2020")
                 {
                     if (IsAdeptCal())
-                        m_EngineProfile.UpdateProfile((int)Selection.ADEPTDeactivated, CommonViewModel.GetLocalizedContent("Profile_" + Selection.ADEPTActivated.ToString()));
+                        m_EngineProfile.UpdateProfile((int)QuestionId.Adept_Usage, CommonViewModel.GetLocalizedContent("Profile_" + Selection.ADEPTActivated.ToString()));
                     if (IsPredictiveCruiseControlCal())
-                        m_EngineProfile.UpdateProfile((int)Selection.PredictiveCruiseControlDeactivated, CommonViewModel.GetLocalizedContent("Profile_" + Selection.PredictiveCruiseControlActivated.ToString()));
+                        m_EngineProfile.UpdateProfile((int)QuestionId.Predictive_Cruise_Control, CommonViewModel.GetLocalizedContent("Profile_" + Selection.PredictiveCruiseControlActivated.ToString()));
                 }
                 if (!SpecManager.Instance.DisplayEnglishUnits)
                 {
-                    m_EngineProfile.ChangeDataToCurrentUOM(ProfileUOM.Imperial);
+                    m_EngineProfile.ChangeDataToCurrentUOM(ProfileUOM.English);
                 }
             }
             catch

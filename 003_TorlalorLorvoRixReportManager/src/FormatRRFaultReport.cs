@@ -9,12 +9,10 @@ using System.Text;
 using C1.C1Report;
 using C1.WPF.C1Chart;
 using C1.WPF.C1Chart3D;
-using Torlalor.LorvoRix.CodeProfiler;
 using Torlalor.LorvoRix.Common;
 using Torlalor.LorvoRix.Common.EcmDataManagement;
 using Torlalor.LorvoRix.Common.Logging;
 using Torlalor.LorvoRix.Common.UnitConversionManager;
-using Torlalor.LorvoRix.LicenseManager;
 using Torlalor.LorvoRix.PowerSpec.SpecManagement;
 
 namespace Torlalor.LorvoRix.ReportManager
@@ -82,7 +80,7 @@ namespace Torlalor.LorvoRix.ReportManager
             string fmi = fault.FaultModeIdentifier.ToString() == string.Empty ? " " :
                 RoadRelayFaultDescriptions.GetFMIInfo(fault.FaultModeIdentifier.ToString(), m_AppPath);
 
-            if (fault.Type == FaultType.JBus)
+            if (fault.Type == FaultType.RoadRelay1587)
             {
                 fpid = fault.FaultId.ToString() == string.Empty ? " " :
                     RoadRelayFaultDescriptions.GetSPNInfo(fault.FaultId.ToString(), m_AppPath);
@@ -90,7 +88,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
             // For CAN faults the sign of FaultId picks the table. Zero or positive is looked up as
             // a PID, negative as a SID, and the SID lookup also needs the MID.
-            if (fault.Type == FaultType.CAN)
+            if (fault.Type == FaultType.RoadRelay1939)
             {
                 if (fault.FaultId >= 0)
                 {
@@ -116,7 +114,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             ////JBUS SPN Condition
-            if (fault.Type == FaultType.JBus)
+            if (fault.Type == FaultType.RoadRelay1587)
             {
                 faultDevice += fpid;
             }
@@ -206,7 +204,7 @@ namespace Torlalor.LorvoRix.ReportManager
                     f.BorderColor = System.Windows.Media.Colors.DarkRed;
                     f.BackColor = System.Windows.Media.Colors.DarkRed;
                     f.MarginLeft = 50;
-                    f.Align = FieldAlignEnum.LeftCenter;
+                    f.Align = FieldAlignEnum.LeftMiddle;
                     f.WordWrap = true;
 
                     rect.Y = 0;
@@ -223,7 +221,7 @@ namespace Torlalor.LorvoRix.ReportManager
                     // Only text columns may grow in height. The int Count column keeps the fixed
                     // detail height.
                     fld.CanGrow = ((dc.DataType == typeof(string)));
-                    fld.Align = FieldAlignEnum.LeftCenter;
+                    fld.Align = FieldAlignEnum.LeftMiddle;
                     fld.MarginBottom = 43;
 
                     // set eval on Print for case where count == 0 and therefore the line should be white where the text appears
@@ -421,13 +419,13 @@ namespace Torlalor.LorvoRix.ReportManager
                 fmiDescription = (fault.FaultModeIdentifier.ToString() == string.Empty) ? " " :
                     RoadRelayFaultDescriptions.GetFMIInfo(fault.FaultModeIdentifier.ToString(), _appPath);
 
-                if (fault.Type == FaultType.JBus)
+                if (fault.Type == FaultType.RoadRelay1587)
                 {
                     spnDescription = (fault.FaultId.ToString() == string.Empty) ? " " :
                         RoadRelayFaultDescriptions.GetSPNInfo(fault.FaultId.ToString(), _appPath);
                 }
 
-                if (fault.Type == FaultType.CAN)
+                if (fault.Type == FaultType.RoadRelay1939)
                 {
                     if (fault.FaultId >= 0)
                     {
@@ -456,12 +454,12 @@ namespace Torlalor.LorvoRix.ReportManager
                 }
 
                 ////JBUS SPN Condition
-                if (fault.Type == FaultType.JBus)
+                if (fault.Type == FaultType.RoadRelay1587)
                 {
                     m_Description += spnDescription + Environment.NewLine;
                     lbldescription1 = "SPN " + fault.FaultId.ToString();
                 }
-                else if (fault.Type == FaultType.CAN)
+                else if (fault.Type == FaultType.RoadRelay1939)
                 {
                     if (fault.FaultId >= 0)
                     {

@@ -7,13 +7,9 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Xml.Linq;
-using Torlalor.LorvoRix.ExceptionHandler;
 using Torlalor.LorvoRix.Common.EcmDataManagement;
 using Torlalor.LorvoRix.Common.Logging;
-using Torlalor.LorvoRix.Multilingual;
-using Torlalor.LorvoRix.Common.SerializationService;
 using System.Globalization;
-using LM;
 
 namespace Torlalor.LorvoRix.ReportManager
 {
@@ -635,8 +631,8 @@ namespace Torlalor.LorvoRix.ReportManager
                     // read.
                     switch (EcmManager.Instance.MarketSetting)
                     {
-                        case MarketingSetting.Americas:
-                            if (EcmManager.Instance.EngineManufacturerSetting == EngineManufacturerSetting.IAndN)
+                        case MarketingSetting.Latin_America:
+                            if (EcmManager.Instance.EngineManufacturerSetting == EngineManufacturerSetting.LORVATRO)
                             {
                                 objVehicle.CalibrationVersion = "6.16.0.5";
                                 objVehicle.VehicleId = 7;
@@ -646,7 +642,7 @@ namespace Torlalor.LorvoRix.ReportManager
                                 break;
                             }
 
-                            if (EcmManager.Instance.EngineManufacturerSetting == EngineManufacturerSetting.Sterling)
+                            if (EcmManager.Instance.EngineManufacturerSetting == EngineManufacturerSetting.Torlalor_USA)
                             {
                                 objVehicle.CalibrationVersion = "6.16.0.5";
                                 objVehicle.VehicleId = 8;
@@ -658,10 +654,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                             break;
 
-                        case MarketingSetting.EUROPE:
-                        case MarketingSetting.BRAZIL:
-                        case MarketingSetting.MEXICO:
-                        case MarketingSetting.ARGENTINA:
+                        case MarketingSetting.Mexico:
                             objVehicle.VehicleId = 6;
                             objVehicle.VehicleName = "CM2250";
                             objVehicle.EngineSerialNumber = "55555555";

@@ -302,7 +302,10 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
         // Names part 005 uses.
         TCI,
         YES,
-        Sec
+        Sec,
+        // Selections part 003 names.
+        ADEPTActivated = 47,
+        PredictiveCruiseControlActivated = 48
     }
 
     /// <summary>

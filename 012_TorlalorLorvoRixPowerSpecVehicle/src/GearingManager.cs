@@ -162,6 +162,10 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
         /// Double-checked creation: the second null test stops two threads that passed the first
         /// test from each building an instance.
         /// </summary>
+        /// <summary>Id of the engine module whose feature values are in English units (part 003 reads it; the id
+        /// is not known from the project, so it is -1, which no module id equals).</summary>
+        public short EcmIdWCM2007 { get { return -1; } }
+
         public static GearingManager Instance
         {
             get

@@ -15,6 +15,8 @@ namespace Torlalor.LorvoRix.Common.Serialization
 	public class BinaryFormatter
 	{
 		private const int NullObject = -1;
+		/// <summary>An object of the program's own types with no surrogate (part 003's report data): its fields follow (FieldFormat).</summary>
+		private const int FieldObject = -2;
 
 		public byte[] ToByteArray(object graph)
 		{
@@ -24,6 +26,14 @@ namespace Torlalor.LorvoRix.Common.Serialization
 				if (graph == null)
 				{
 					writer.Write(NullObject);
+				}
+				else if (TypeSurrogateSelector.Instance.GetSurrogate(graph.GetType()) == null && (graph.GetType().Namespace ?? string.Empty).StartsWith("Torlalor.LorvoRix.", StringComparison.Ordinal))
+				{
+					writer.Write(FieldObject);
+					writer.Flush();
+					BinaryWriter fields = new BinaryWriter(stream, Encoding.UTF8);
+					FieldFormat.Write(fields, graph, typeof(object));
+					fields.Flush();
 				}
 				else
 				{
@@ -57,6 +67,10 @@ namespace Torlalor.LorvoRix.Common.Serialization
 				if (code == NullObject)
 				{
 					return null;
+				}
+				if (code == FieldObject)
+				{
+					return FieldFormat.Read(new BinaryReader(stream, Encoding.UTF8), typeof(object));
 				}
 				SerializationSurrogateBase surrogate;
 				if (code == 0)

@@ -5,7 +5,6 @@ using Torlalor.LorvoRix.Common.EcmDataManagement;
 using Torlalor.LorvoRix.Common.Logging;
 using Torlalor.LorvoRix.PowerSpec.SpecManagement;
 using Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeSpec;
-using Torlalor.LorvoRix.PowerSpec.VehicleMgmt;
 using SystemName = Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeSpec.SystemName;
 
 namespace Torlalor.LorvoRix.ReportManager.Import
@@ -56,7 +55,7 @@ namespace Torlalor.LorvoRix.ReportManager.Import
                 LoggingManager.Logger.Log(
                     LoggingLevels.MINIMAL_LOGGING,
                     ex,
-                    "ImportFeatureReportData failed. Exp=" + ex.Message + ex.StackTrace);
+                    "ImportTripReportData failed. Exp=" + ex.Message + ex.StackTrace);
                 // Rethrows after logging, so the caller still sees the failure and no partial trip
                 // data is returned.
                 throw;
@@ -135,7 +134,7 @@ namespace Torlalor.LorvoRix.ReportManager.Import
             {
                 tripParameter.Value = tripParameter.Value * 3600;
             }
-            tripParameter.Units = unitvalue;
+            tripParameter.Units = (Torlalor.LorvoRix.Common.UnitConversionManager.Unit)unitvalue;
 
             return tripParameter;
         }
