@@ -23,7 +23,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 		{
 			ReportManager.ReportManager.PowerSpecDataPath = DataPath;
 			Add("fleet", "fleet [rr] add-company NAME | add-fleet COMPANY_ID NAME [PASSWORD] | add-subfleet FLEET_ID NAME [PASSWORD] | add-vehicle SUBFLEET_ID NAME ESN [MODEL] [CALIBRATION] | list | delete fleet|subfleet|vehicle ID", a => WithReports(Fleet, a));
-			Add("report", "report read | import FILE [fault|feature|change|trip|snapshot] | list | delete TYPE ID... | make TYPE ID FILE [pdf|excel|text|rtf|html] | export trip|dutycycle ID FOLDER [PDF|Excel|Text|HTML|XML] | export-trips FILE | group add|update|delete|list ... | template add|update|delete|list ...", a => WithReports(Report, a));
+			Add("report", "report read | import FILE [fault|feature|change|trip|snapshot] | list | delete TYPE ID... | make TYPE ID FILE [pdf|excel|text|rtf|html] (history: ID of a trip template) | export trip|dutycycle ID FOLDER [PDF|Excel|Text|HTML|XML] | export-trips FILE | group add|update|delete|list ... | template add|update|delete|list ...", a => WithReports(Report, a));
 		}
 
 		/// <summary>Creates the missing databases and tables from their schema scripts, then sets the report manager going.</summary>
@@ -329,8 +329,10 @@ namespace Torlalor.LorvoRix.PowerSpec
 					template = afterTreatment;
 					break;
 				case "history":
-					Trip first = Find<Trip>(reports, TypesOfEngineData.Trip, id);
-					FormatHistoryReport history = new FormatHistoryReport(Stored(reports, TypesOfEngineData.Trip).OfType<Trip>().Where(t => t.VehicleId == first.VehicleId).ToList(), reports.TripParameterList);
+					// The stored trips over the parameters (up to 7) of the trip template ID.
+					SystemName[] parameters = reports.ConfigureTripTemplates.TripTemplateData.First(t => t.TemplateId == id)
+						.TripParametersList.Where(p => p.IsSelected).Select(p => p.SystemId).ToArray();
+					FormatHistoryReport history = new FormatHistoryReport(Stored(reports, TypesOfEngineData.Trip).OfType<Trip>().ToList(), parameters);
 					history.CreateReport();
 					template = history;
 					break;
