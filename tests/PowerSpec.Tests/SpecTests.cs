@@ -56,10 +56,13 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				"INSERT INTO Core2ParameterConfig (Ecm_System_Name, System_Name_ID, Min, Max, Type, Unit_Name) VALUES ('Prog_Shift_Max_Vehicle_Speed', 639, 30, 80, 64, 0)");
 		}
 
-		/// <summary>Runs the start as a program of its own under Xvfb (the exports' save dialog needs a display).</summary>
+		/// <summary>
+		/// Runs the start as a program of its own on the tests' display (the exports' save dialog needs
+		/// one: the tests run under xvfb-run).
+		/// </summary>
 		private static string UnderXvfb(StartFixture start, string arguments)
 		{
-			using (Process run = Process.Start(new ProcessStartInfo("xvfb-run", "-a mono \"" + typeof(Program).Assembly.Location + "\" --data \"" + start.DataPath + "\" " + arguments)
+			using (Process run = Process.Start(new ProcessStartInfo("mono", "\"" + typeof(Program).Assembly.Location + "\" --data \"" + start.DataPath + "\" " + arguments)
 			{
 				UseShellExecute = false,
 				RedirectStandardOutput = true,
