@@ -494,10 +494,11 @@ namespace Torlalor.LorvoRix.SyncManger
                     
                     // Trip conversion needs the engine info file from the same report folder.
                     // LoadReportFiles adds that file before the trip files of its folder, so
-                    // engInfoPath is already set when they arrive.
+                    // engInfoPath is already set when they arrive. AddReportToDatabase deletes the
+                    // working copies, so the conversion reads the archived ones.
                     if(destinationFile.EndsWith(CE_ENGINFO_LOCATION))
                     {                        
-                        engInfoPath = destinationFile;                        
+                        engInfoPath = this.m_syncReportsPath;                        
                     }                  
 
                     // Add the report to the local database.
@@ -523,7 +524,7 @@ namespace Torlalor.LorvoRix.SyncManger
                                 TripReportCoverter t = new TripReportCoverter();
                                 try
                                 {
-                                    if (!t.ConvertTripReport(destinationFile, engInfoPath, this.m_PC_QuickReportInputDirectoryValue))
+                                    if (!t.ConvertTripReport(this.m_syncReportsPath, engInfoPath, this.m_PC_QuickReportInputDirectoryValue))
                                     {
                                         System.Windows.Forms.MessageBox.Show(TextManager.GetString("FailedToConnectToTrip") + destinationFile);
                                     }

@@ -97,7 +97,7 @@ namespace Torlalor.LorvoRix.SyncManger
                 LogFile.AddLogText("QuickCheck CE progress:");
                 // A zero handle means the registry key is absent on the device, so
                 // ApplicationFound stays false.
-                m_DeviceRegistryKey = RapiRegistryManagement.OpenKey(HKey.LOCAL_MACHINE, CE_SOFTWARE_SUBKEY);
+                m_DeviceRegistryKey = RapiRegistryManagement.OpenKey(HKey.HkeyLocalMachine, CE_SOFTWARE_SUBKEY);
 
                 // if registry key exists then device can handle quickcheck
                 if (m_DeviceRegistryKey != IntPtr.Zero)
@@ -138,9 +138,8 @@ namespace Torlalor.LorvoRix.SyncManger
                     var reader = new XmlTextReader(input);
                     m_LogDataset.ReadXmlSchema(reader);
                 }
-                // This reads the field, not QuickCheckDataStore, so the default path is only
-                // applied if that property was read first.
-                if (!Directory.Exists(m_PCFileStorage))
+                // Reading QuickCheckDataStore sets the PC storage path to its default when unset.
+                if (!Directory.Exists(QuickCheckDataStore))
                 {
                     Directory.CreateDirectory(m_PCFileStorage);
                 }
@@ -173,7 +172,7 @@ namespace Torlalor.LorvoRix.SyncManger
         {
             string txt;
             // Every file in the device data store is treated as a report, whatever its extension.
-            RapiFindData[] filelist = RapiFileManagement.FindAllFilesOnDevice(m_DevicefileStorage + @"\*.*", RapiFindAllFileAttributes.NAME);
+            RapiFindData[] filelist = RapiFileManagement.FindAllFilesOnDevice(m_DevicefileStorage + @"\*.*", RapiFindAllFileAttributes.Normal);
             if (filelist.Length == 0)
             {
                 txt = "No new QuickCheck data record files found.";
@@ -427,9 +426,7 @@ namespace Torlalor.LorvoRix.SyncManger
                             }
                         }
                         break;
-                    // The table name is case-sensitive here, so fault rows are collected only if
-                    // their table is named exactly "Fault".
-                    case "Fault":
+                    case "FAULT":
                         var fault = new FAULT_INFO
                             {
                                 faultID = row["FAULTID"].ToString(),
