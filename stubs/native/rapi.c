@@ -40,6 +40,7 @@ typedef int32_t BOOL;
 #define ERROR_MORE_DATA 234
 #define ERROR_NO_MORE_FILES 18
 #define ERROR_MOD_NOT_FOUND 126
+#define ERROR_INVALID_PARAMETER 87
 #define E_FAIL ((HRESULT)0x80004005)
 #define HRESULT_FROM_WIN32(x) ((HRESULT)(((x) & 0x0000FFFF) | 0x80070000))
 #define REG_SZ 1
@@ -131,8 +132,14 @@ static size_t Widen(const char *text, WCHAR *buffer, size_t size)
 /* The host path of a device path: the folder, then the device path with '/' for '\'. */
 static char *HostPath(const WCHAR *devicePath)
 {
-	char *path = Narrow(devicePath), *p;
-	char *result = malloc(strlen(DeviceRoot()) + strlen(path) + 2);
+	char *path, *p, *result;
+	if (devicePath == NULL)
+	{
+		s_LastError = ERROR_INVALID_PARAMETER;
+		return NULL;
+	}
+	path = Narrow(devicePath);
+	result = malloc(strlen(DeviceRoot()) + strlen(path) + 2);
 	for (p = path; *p != 0; p++)
 	{
 		if (*p == '\\')
@@ -296,11 +303,17 @@ HRESULT CeRapiInvoke(const WCHAR *dll, const WCHAR *function, DWORD inputSize, u
 /* Lists the entries of a folder matching the last part of the path ("*.*" matches every name). */
 BOOL CeFindAllFiles(const WCHAR *path, DWORD flags, DWORD *count, CE_FIND_DATA **found)
 {
-	char *host = HostPath(path), *slash = strrchr(host, '/'), *pattern;
+	char *host = HostPath(path), *slash, *pattern;
 	DIR *dir;
 	struct dirent *entry;
 	size_t used = 0, size = 16;
-	CE_FIND_DATA *list = calloc(size, sizeof(CE_FIND_DATA));
+	CE_FIND_DATA *list;
+	if (host == NULL)
+	{
+		return 0;
+	}
+	list = calloc(size, sizeof(CE_FIND_DATA));
+	slash = strrchr(host, '/');
 	*slash = 0;
 	pattern = strcmp(slash + 1, "*.*") == 0 ? "*" : slash + 1;
 	dir = opendir(host);
@@ -348,7 +361,12 @@ DWORD CeGetFileAttributes(const WCHAR *path)
 {
 	char *host = HostPath(path);
 	struct stat info;
-	int result = stat(host, &info);
+	int result;
+	if (host == NULL)
+	{
+		return 0xFFFFFFFFu;
+	}
+	result = stat(host, &info);
 	free(host);
 	if (result != 0)
 	{
@@ -361,7 +379,12 @@ DWORD CeGetFileAttributes(const WCHAR *path)
 BOOL CeCreateDirectory(const WCHAR *path, void *security)
 {
 	char *host = HostPath(path);
-	int result = mkdir(host, 0777);
+	int result;
+	if (host == NULL)
+	{
+		return 0;
+	}
+	result = mkdir(host, 0777);
 	free(host);
 	if (result != 0)
 	{
@@ -374,7 +397,12 @@ BOOL CeCreateDirectory(const WCHAR *path, void *security)
 BOOL CeDeleteFile(const WCHAR *path)
 {
 	char *host = HostPath(path);
-	int result = unlink(host);
+	int result;
+	if (host == NULL)
+	{
+		return 0;
+	}
+	result = unlink(host);
 	free(host);
 	if (result != 0)
 	{
@@ -390,6 +418,10 @@ void *CeCreateFile(const WCHAR *path, DWORD access, DWORD share, void *security,
 	char *host = HostPath(path);
 	FILE *file;
 	struct stat info;
+	if (host == NULL)
+	{
+		return INVALID_HANDLE_VALUE;
+	}
 	if (creation == CREATE_NEW && stat(host, &info) == 0)
 	{
 		free(host);

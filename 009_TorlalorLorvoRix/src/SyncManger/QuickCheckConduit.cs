@@ -198,12 +198,11 @@ namespace Torlalor.LorvoRix.SyncManger
                     if (null != input)
                     {
                         var reader = new XmlTextReader(input);
-                        // Both datasets share one reader, so the second ReadXmlSchema reads from
-                        // an already consumed stream.
                         pcDataset.ReadXmlSchema(reader);
                         pcDataset.ReadXml(m_PCFileStorage + @"\" + file.Name);
 
-                        devDataset.ReadXmlSchema(reader);
+                        // The reader is used up, so the device dataset takes the schema from the PC one.
+                        devDataset = pcDataset.Clone();
                         devDataset.ReadXml(m_PCFileStorage + @"\temp.xml");
 
                         GetRecords(m_PCFileStorage + @"\" + file.Name, m_PCFileStorage + @"\temp.xml");
