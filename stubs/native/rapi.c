@@ -52,6 +52,7 @@ typedef int32_t BOOL;
 #define FILE_ATTRIBUTE_NORMAL 0x80
 #define INVALID_HANDLE_VALUE ((void *)(intptr_t)-1)
 #define HKEY_LOCAL_MACHINE ((intptr_t)(int32_t)0x80000002)
+#define EXPORT __attribute__((visibility("default")))
 
 typedef struct
 {
@@ -163,7 +164,7 @@ static DWORD ErrorOf(int error)
 	}
 }
 
-HRESULT CeRapiInit(void)
+EXPORT HRESULT CeRapiInit(void)
 {
 	struct stat info;
 	if (DeviceRoot() == NULL || stat(DeviceRoot(), &info) != 0 || !S_ISDIR(info.st_mode))
@@ -173,17 +174,17 @@ HRESULT CeRapiInit(void)
 	return 0;
 }
 
-HRESULT CeRapiUninit(void)
+EXPORT HRESULT CeRapiUninit(void)
 {
 	return 0;
 }
 
-DWORD CeGetLastError(void)
+EXPORT DWORD CeGetLastError(void)
 {
 	return s_LastError;
 }
 
-HRESULT CeRapiFreeBuffer(void *buffer)
+EXPORT HRESULT CeRapiFreeBuffer(void *buffer)
 {
 	free(buffer);
 	return 0;
@@ -231,7 +232,7 @@ static int ReadRegistryValue(const char *key, const char *name, char *value, siz
 	return found;
 }
 
-LONG CeRegOpenKeyEx(intptr_t hKey, const WCHAR *subKey, DWORD options, DWORD sam, char **result)
+EXPORT LONG CeRegOpenKeyEx(intptr_t hKey, const WCHAR *subKey, DWORD options, DWORD sam, char **result)
 {
 	char *sub = Narrow(subKey), *key, unused[1];
 	if (hKey != HKEY_LOCAL_MACHINE)
@@ -252,7 +253,7 @@ LONG CeRegOpenKeyEx(intptr_t hKey, const WCHAR *subKey, DWORD options, DWORD sam
 	return ERROR_SUCCESS;
 }
 
-LONG CeRegQueryValueEx(const char *hKey, const WCHAR *valueName, DWORD *reserved, DWORD *type, uint8_t *data,
+EXPORT LONG CeRegQueryValueEx(const char *hKey, const WCHAR *valueName, DWORD *reserved, DWORD *type, uint8_t *data,
 	DWORD *dataSize)
 {
 	char *name = Narrow(valueName), value[4096];
@@ -284,7 +285,7 @@ LONG CeRegQueryValueEx(const char *hKey, const WCHAR *valueName, DWORD *reserved
 
 /* ---- programs on the device ---- */
 
-HRESULT CeRapiInvoke(const WCHAR *dll, const WCHAR *function, DWORD inputSize, uint8_t *input, DWORD *outputSize,
+EXPORT HRESULT CeRapiInvoke(const WCHAR *dll, const WCHAR *function, DWORD inputSize, uint8_t *input, DWORD *outputSize,
 	uint8_t **output, void **stream, DWORD reserved)
 {
 	if (outputSize != NULL)
@@ -301,7 +302,7 @@ HRESULT CeRapiInvoke(const WCHAR *dll, const WCHAR *function, DWORD inputSize, u
 /* ---- files ---- */
 
 /* Lists the entries of a folder matching the last part of the path ("*.*" matches every name). */
-BOOL CeFindAllFiles(const WCHAR *path, DWORD flags, DWORD *count, CE_FIND_DATA **found)
+EXPORT BOOL CeFindAllFiles(const WCHAR *path, DWORD flags, DWORD *count, CE_FIND_DATA **found)
 {
 	char *host = HostPath(path), *slash, *pattern;
 	DIR *dir;
@@ -357,7 +358,7 @@ BOOL CeFindAllFiles(const WCHAR *path, DWORD flags, DWORD *count, CE_FIND_DATA *
 	return 1;
 }
 
-DWORD CeGetFileAttributes(const WCHAR *path)
+EXPORT DWORD CeGetFileAttributes(const WCHAR *path)
 {
 	char *host = HostPath(path);
 	struct stat info;
@@ -376,7 +377,7 @@ DWORD CeGetFileAttributes(const WCHAR *path)
 	return S_ISDIR(info.st_mode) ? FILE_ATTRIBUTE_DIRECTORY : FILE_ATTRIBUTE_NORMAL;
 }
 
-BOOL CeCreateDirectory(const WCHAR *path, void *security)
+EXPORT BOOL CeCreateDirectory(const WCHAR *path, void *security)
 {
 	char *host = HostPath(path);
 	int result;
@@ -394,7 +395,7 @@ BOOL CeCreateDirectory(const WCHAR *path, void *security)
 	return 1;
 }
 
-BOOL CeDeleteFile(const WCHAR *path)
+EXPORT BOOL CeDeleteFile(const WCHAR *path)
 {
 	char *host = HostPath(path);
 	int result;
@@ -412,7 +413,7 @@ BOOL CeDeleteFile(const WCHAR *path)
 	return 1;
 }
 
-void *CeCreateFile(const WCHAR *path, DWORD access, DWORD share, void *security, DWORD creation, DWORD flags,
+EXPORT void *CeCreateFile(const WCHAR *path, DWORD access, DWORD share, void *security, DWORD creation, DWORD flags,
 	void *templateFile)
 {
 	char *host = HostPath(path);
@@ -438,19 +439,19 @@ void *CeCreateFile(const WCHAR *path, DWORD access, DWORD share, void *security,
 	return file;
 }
 
-BOOL CeReadFile(void *handle, void *buffer, DWORD size, DWORD *read, void *overlapped)
+EXPORT BOOL CeReadFile(void *handle, void *buffer, DWORD size, DWORD *read, void *overlapped)
 {
 	*read = (DWORD)fread(buffer, 1, size, (FILE *)handle);
 	return !ferror((FILE *)handle);
 }
 
-BOOL CeWriteFile(void *handle, const void *buffer, DWORD size, DWORD *written, void *overlapped)
+EXPORT BOOL CeWriteFile(void *handle, const void *buffer, DWORD size, DWORD *written, void *overlapped)
 {
 	*written = (DWORD)fwrite(buffer, 1, size, (FILE *)handle);
 	return *written == size;
 }
 
-BOOL CeCloseHandle(void *handle)
+EXPORT BOOL CeCloseHandle(void *handle)
 {
 	return fclose((FILE *)handle) == 0;
 }
