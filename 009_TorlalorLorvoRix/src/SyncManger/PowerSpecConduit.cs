@@ -258,7 +258,7 @@ namespace Torlalor.LorvoRix.SyncManger
                     this.m_CE_ReportPath = RemoteDeviceManagement.RapiRegistryManagement.QueryStringValue(pInstallPath, CE_REPORTS_PATH);
                     if (!string.IsNullOrEmpty(this.m_CE_ReportPath))
                     {
-                        LogFile.AddLogText(@"Report's Path: " + CE_REPORTS_PATH);
+                        LogFile.AddLogText(@"Report's Path: " + this.m_CE_ReportPath);
                     }
                     else 
                     {
