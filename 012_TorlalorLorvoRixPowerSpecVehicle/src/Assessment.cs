@@ -1,4 +1,3 @@
-using Torlalor.LorvoRix.PowerSpec.VehicleGearing.GearingManagerUI.ViewModels;
 using MultilingualFramework.ViewModels;
 using System;
 using System.Collections.Generic;
@@ -747,6 +746,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             // Calculate hands back the check list through an out parameter. That result replaces
             // the instance created just above, and every read below must come after this call.
             m_Calculator.Calculate(out reportData, out m_CheckList);
+            m_Viewlist.SetResultData(reportData);
 
             RPMCalculated = m_CheckList.mRPM.Calculated;
 
@@ -844,7 +844,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                 GradeAtPerformanceRequired_2 = m_CheckList.mGradeRoadTerrain.Required1.ToString() + "%, " + m_CheckList.mGradeRoadTerrain.Required2.ToString() + " " + speedUnit;
                 GradeAtPerformanceResult_2 = m_CheckList.mGradeRoadTerrain.Result;
             }
-            if ((m_Viewlist.GeraingProfilevm.GearingProfile.ApplicationModel.RoadSurface.Type == BrazilRoadSurface.SurfaceType.Paved) || (m_Viewlist.GeraingProfilevm.GearingProfile.ApplicationModel.RoadSurface.Type == BrazilRoadSurface.SurfaceType.NationalRoad))
+            if ((m_Viewlist.GeraingProfilevm.GearingProfile.ApplicationModel.RoadSurface.Type == BrazilRoadSurface.SurfaceType.Highway) || (m_Viewlist.GeraingProfilevm.GearingProfile.ApplicationModel.RoadSurface.Type == BrazilRoadSurface.SurfaceType.NationalRoad))
             {
                 GradeAtPerformanceCalculated_1 = m_CheckList.mGradeCruise.Calculated;
                 GradeAtPerformanceRequired_1 = "";
