@@ -1,0 +1,230 @@
+using System;
+using System.Data.SqlServerCe;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Torlalor.LorvoRix.PowerSpec.ProfileManagement;
+using Torlalor.LorvoRix.PowerSpec.SpecManagement;
+using Xunit;
+
+namespace Torlalor.LorvoRix.PowerSpec.Tests
+{
+	public class SpecTests
+	{
+		private static readonly string[] Answers = { "Engine=B67N", "SPEC_FOR_DELIVERY=B67N", "SPEC_FOR_EMISSION=EPA2017", "ECMType=Standard", "PCCEditionLevel=EPA2017" };
+
+		/// <summary>Runs SQL on a database of the data folder.</summary>
+		private static void Sql(StartFixture start, string database, params string[] statements)
+		{
+			using (SqlCeConnection connection = new SqlCeConnection("Data Source=" + Path.Combine(start.DataPath, database)))
+			{
+				connection.Open();
+				foreach (string statement in statements)
+				{
+					new SqlCeCommand(statement, connection).ExecuteNonQuery();
+				}
+			}
+		}
+
+		/// <summary>The rows a B67N engine spec needs: profile questions, its template with two parameters
+		/// (the speed depends on the idle shutdown switch), their ECM definitions and default values.</summary>
+		private static void PutInTemplate(StartFixture start)
+		{
+			start.Run("help");
+			string[] selections = { "Engine:", "SPEC_FOR_DELIVERY:B67N", "SPEC_FOR_EMISSION:EPA2017", "ECMType:Standard", "PCCEditionLevel:EPA2017" };
+			Sql(start, "PowerSpec_Program_Data.sdf", Enum.GetValues(typeof(QuestionId)).Cast<int>().Distinct().Select(q =>
+			{
+				string selection = selections.FirstOrDefault(s => s.StartsWith(((QuestionId)q) + ":"));
+				return "INSERT INTO ProfileConfiguration VALUES (" + q + ", " + (selection == null ? 3 : 1) + ", '" + (selection == null ? string.Empty : selection.Split(':')[1])
+					+ "', 0, 0, 100000, NULL, '', " + (q + 1) + ", 0, '', 0)";
+			}).Concat(new[]
+			{
+				"INSERT INTO SpecTemplateMapping VALUES ('B67N_2018', '2018_B67N')",
+				"INSERT INTO EngineTemplateCategories VALUES (1, 1)",
+				"INSERT INTO EngineTemplateFeatures VALUES ('Idle_Shutdown_Enable', 1, 1, 'Cruise_Control_Enable')",
+				"INSERT INTO EngineSpecTemplates VALUES ('Idle_Shutdown_Enable', 70, 'Enable_Disable', 'Idle_Shutdown_Enable', 1, 1, 0, 0, 0, 0, 1)",
+				"INSERT INTO EngineSpecTemplates VALUES ('Prog_Shift_Max_Vehicle_Speed', 639, 'Text_Field', 'Idle_Shutdown_Enable', 2, 1, 70, 0, 0, 30, 80)",
+				"INSERT INTO B67N_Default_Values VALUES ('Idle_Shutdown_Enable', 1, 1, 0, 0, 1, 1)",
+				"INSERT INTO B67N_Default_Values VALUES ('Prog_Shift_Max_Vehicle_Speed', 1, 65, 0, 0, 62, 60)",
+			}).ToArray());
+			Sql(start, "EcmConfig.sdf",
+				"INSERT INTO SystemNameMap (System_Name, System_Name_ID, Token_Number) VALUES ('Idle_Shutdown_Enable', 70, 1)",
+				"INSERT INTO SystemNameMap (System_Name, System_Name_ID, Token_Number) VALUES ('Prog_Shift_Max_Vehicle_Speed', 639, 2)",
+				"INSERT INTO Core2ParameterConfig (Ecm_System_Name, System_Name_ID, Min, Max, Type, Unit_Name) VALUES ('Idle_Shutdown_Enable', 70, 0, 1, 64, 0)",
+				"INSERT INTO Core2ParameterConfig (Ecm_System_Name, System_Name_ID, Min, Max, Type, Unit_Name) VALUES ('Prog_Shift_Max_Vehicle_Speed', 639, 30, 80, 64, 0)");
+		}
+
+		[Fact]
+		public void NewSpecComesFromTheTemplateAndIsListedShownAndDeleted()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				PutInTemplate(start);
+				Assert.Equal("Spec 1 saved: Fleet (B67N_2018, 2 parameters)", start.Run(new[] { "spec", "new", "Fleet" }.Concat(Answers).ToArray()).Output.Trim());
+				Assert.StartsWith("1\tFleet\tB67N_2018\t9.1.0.24", start.Run("spec", "list").Output);
+				string shown = start.Run("spec", "show", "1").Output;
+				Assert.Contains("  Idle_Shutdown_Enable = 1", shown);
+				Assert.Contains("  Prog_Shift_Max_Vehicle_Speed = 65 (hidden)", shown);
+				Assert.Equal("Spec 1 deleted.", start.Run("spec", "delete", "1").Output.Trim());
+				Assert.Equal(string.Empty, start.Run("spec", "list").Output);
+			}
+		}
+
+		/// <summary>Switching a feature shows or hides the parameters that depend on it.</summary>
+		[Fact]
+		public void AParameterFollowsTheSwitchItDependsOn()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				PutInTemplate(start);
+				start.Run(new[] { "spec", "new", "Fleet" }.Concat(Answers).ToArray());
+				string msg;
+				FeatureSpec spec = SpecManager.Instance.EngineSpecManager.GetSpecFromDatabase(1, out msg);
+				TemplateStructure idleShutdown = spec.Parameters.First(p => p.SystemNameId == 70);
+				TemplateStructure speed = spec.Parameters.First(p => p.SystemNameId == 639);
+				double on = 1;
+				SpecManager.Instance.EngineSpecManager.EvaluateDependency(ref spec, idleShutdown, ref on);
+				Assert.True(speed.Show);
+				double off = 0;
+				SpecManager.Instance.EngineSpecManager.EvaluateDependency(ref spec, idleShutdown, ref off);
+				Assert.False(speed.Show);
+			}
+		}
+
+		/// <summary>Spec information is written in the newest layout and read in the layout of the row's version.</summary>
+		[Fact]
+		public void SpecInformationIsReadInTheLayoutOfItsVersion()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				start.Run("help");
+				SpecInformation info = new SpecInformation { Title = "T", SpecVersion = "9.1.0.24", PCID = "PC1", Language = "EN", Market = "US_Canada", IsForQC = true, SpeedTorqueOptionSelection = "S" };
+				byte[] data = new Torlalor.LorvoRix.Common.Serialization.BinaryFormatter().ToByteArray(info);
+				SpecInformation current = (SpecInformation)new Torlalor.LorvoRix.Common.Serialization.BinaryFormatter().FromByteArray(data, new Version("9.1.0.24"));
+				Assert.Equal(new[] { "T", "PC1", "EN", "US_Canada", "S" }, new[] { current.Title, current.PCID, current.Language, current.Market, current.SpeedTorqueOptionSelection });
+				Assert.True(current.IsForQC);
+				SpecInformation old = (SpecInformation)new Torlalor.LorvoRix.Common.Serialization.BinaryFormatter().FromByteArray(data, new Version("5.4.2.0"));
+				Assert.True(old.IsForQC);
+				Assert.NotEqual("S", old.SpeedTorqueOptionSelection);
+			}
+		}
+
+		[Fact]
+		public void PcidsAreAddedToAndRemovedFromAStoredSpec()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				PutInTemplate(start);
+				start.Run(new[] { "spec", "new", "Hot" }.Concat(Answers).ToArray());
+				Assert.Equal("PCIDs PC1,PC2 added to spec Hot.", start.Run("spec", "pcid", "add", "1", "PC1|PC2").Output.Trim());
+				Assert.StartsWith("PCIDs PC1 are already in spec Hot.", start.Run("spec", "pcid", "add", "1", "PC1").Output);
+				Assert.Equal("PCIDs PC1 removed from spec Hot.", start.Run("spec", "pcid", "remove", "1", "PC1").Output.Trim());
+				Assert.EndsWith("\tPC2", start.Run("spec", "list").Output.Trim());
+			}
+		}
+
+		[Fact]
+		public void WithoutALicenceOnlyAHotSpecMayBeTransferred()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				PutInTemplate(start);
+				start.Run(new[] { "spec", "new", "Plain" }.Concat(Answers).ToArray());
+				var refused = start.Run("spec", "transfer", "1");
+				Assert.Equal(1, refused.Code);
+				Assert.Equal("This spec may not be transferred without a licence.", refused.Output.Trim());
+			}
+		}
+
+		/// <summary>The export's save dialog needs a display: the start runs under Xvfb.</summary>
+		[Fact]
+		public void AnExportedSpecImportsAgainAndAChangedByteIsRefused()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				PutInTemplate(start);
+				start.Run(new[] { "spec", "new", "Fleet" }.Concat(Answers).ToArray());
+				string file = Path.Combine(start.DataPath, "fleet.par");
+				Process export = Process.Start(new ProcessStartInfo("xvfb-run", "-a mono \"" + typeof(Program).Assembly.Location + "\" --data \"" + start.DataPath + "\" spec export 1 par \"" + file + "\"")
+				{
+					UseShellExecute = false,
+					RedirectStandardOutput = true,
+				});
+				Assert.Equal("Specs exported to " + file, export.StandardOutput.ReadToEnd().Trim());
+				export.WaitForExit();
+				Assert.Contains("CRC=", File.ReadAllText(file));
+
+				Assert.Equal("Imported: Fleet_copy1", start.Run("spec", "import", file).Output.Trim());
+				Assert.Contains("2\tFleet_copy1\tB67N_2018", start.Run("spec", "list").Output);
+
+				string changed = Path.Combine(start.DataPath, "changed.par");
+				File.WriteAllText(changed, File.ReadAllText(file).Replace("Fleet", "Fleex"));
+				var refused = start.Run("spec", "import", changed);
+				Assert.Equal(1, refused.Code);
+				Assert.Equal(changed + ": The imported spec file is corrupted.", refused.Output.Trim());
+			}
+		}
+
+		[Fact]
+		public void RoadRelaySpecIsMadeFromItsTemplateStoredAndDeleted()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				start.Run("help");
+				Sql(start, "PowerSpec_Program_Data.sdf",
+					"INSERT INTO RoadRelayTemplateFeatures VALUES ('Power_Up_Banner', 1, 'Display')",
+					"INSERT INTO RoadRelaySpecTemplates VALUES ('Sweet_Spot_Minimum_RPM', 930, 'Text_Field', 'Power_Up_Banner', 2, 'TRUE', 'TRUE', '1200', '1300', 931)",
+					"INSERT INTO RoadRelaySpecTemplates VALUES ('Unit_Of_Measure_Region', 931, 'Yes_No', 'Power_Up_Banner', 1, 'TRUE', 'FALSE', '1', '1', 0)");
+				Sql(start, "EcmConfig.sdf",
+					"INSERT INTO SystemNameMap (System_Name, System_Name_ID, Token_Number) VALUES ('Sweet_Spot_Minimum_RPM', 930, 12)",
+					"INSERT INTO SystemNameMap (System_Name, System_Name_ID, Token_Number) VALUES ('Unit_Of_Measure_Region', 931, 14)",
+					"INSERT INTO RoadRelay4ParameterConfig (Ecm_System_Name, System_Name_ID, Min, Max, Type, Unit_Name) VALUES ('Sweet_Spot_Minimum_RPM', 930, 0, 3000, 64, 0)",
+					"INSERT INTO RoadRelay4ParameterConfig (Ecm_System_Name, System_Name_ID, Min, Max, Type, Unit_Name) VALUES ('Unit_Of_Measure_Region', 931, 0, 1, 64, 0)");
+				Assert.Equal("RoadRelay spec 1 saved: Fleet (2 parameters)", start.Run("rrspec", "new", "Fleet", "4").Output.Trim());
+				Assert.Equal("1\tFleet\tRoadRelay4\t9.1.0.24", start.Run("rrspec", "list").Output.Trim());
+				Assert.Equal("Fleet\tRoadRelay4\t9.1.0.24\n  Unit_Of_Measure_Region = 1\n  Sweet_Spot_Minimum_RPM = 1200",
+					start.Run("rrspec", "show", "1").Output.Trim().Replace("\r", string.Empty));
+				Assert.Equal("RoadRelay spec 1 deleted.", start.Run("rrspec", "delete", "1").Output.Trim());
+			}
+		}
+
+		/// <summary>The US gearing model goes through the regional surrogates and back.</summary>
+		[Fact]
+		public void GearingSpecIsSavedLoadedAndDeleted()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				Assert.Equal("Gearing spec saved: Haul", start.Run("gearingspec", "save", "Haul", "ISX15", "450", "1650", "80000", "65").Output.Trim());
+				Assert.Equal("1\tHaul\tUS_Canada\t9.1.0.24", start.Run("gearingspec", "list").Output.Trim());
+				Assert.Equal("Haul\tISX15\t450 hp\t1650 lb-ft\t9.1.0.24", start.Run("gearingspec", "show", "1").Output.Trim());
+				Assert.Equal("Gearing spec 1 deleted.", start.Run("gearingspec", "delete", "1").Output.Trim());
+				Assert.Equal(string.Empty, start.Run("gearingspec", "list").Output);
+			}
+		}
+
+		[Fact]
+		public void PcidRegisterAddsListsAndRemoves()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				Assert.Equal("PCID PC7 registered.", start.Run("pcid", "add", "PC7", "desk", "9.1").Output.Trim());
+				Assert.Equal("PC7\tdesk\t9.1", start.Run("pcid", "list").Output.Trim());
+				Assert.Equal("PCID PC7 removed.", start.Run("pcid", "remove", "PC7", "9.1").Output.Trim());
+				Assert.Equal("PCID PC7 is not registered.", start.Run("pcid", "remove", "PC7", "9.1").Output.Trim());
+			}
+		}
+
+		[Fact]
+		public void GeardownGivesTheFiguresAndRefusesAValueOutOfRange()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				Assert.Equal("gear-down speeds: low 41, high 64\nlight load RPM: top gear 1212.9, gear-down 1637.4\nheavy load RPM: top gear 1893.3, gear-down 2556",
+					start.Run("geardown", "1", "1.35", "3.55", "500", "65", "1200").Output.Trim().Replace("\r", string.Empty));
+				var refused = start.Run("geardown", "1", "1.35", "1", "500", "65", "1200");
+				Assert.Equal(1, refused.Code);
+				Assert.Equal("Rear_Axle_Ratio: The value must be between 2 - 16", refused.Output.Trim());
+			}
+		}
+	}
+}
