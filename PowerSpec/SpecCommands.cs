@@ -6,12 +6,17 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 
+using Torlalor.LorvoRix.Common.Connections;
+using Torlalor.LorvoRix.Common.EcmDataManagement;
 using Torlalor.LorvoRix.Common.Licensing;
 using Torlalor.LorvoRix.Common.Logging;
 using Torlalor.LorvoRix.PowerSpec.ProfileManagement;
 using Torlalor.LorvoRix.PowerSpec.SpecManagement;
 using Torlalor.LorvoRix.PowerSpec.VehicleGearing;
 using MarketingSetting = Torlalor.LorvoRix.PowerSpec.SpecManagement.MarketingSetting;
+
+// The product version the spec files carry (Application.ProductVersion): the version of the specs part.
+[assembly: System.Reflection.AssemblyInformationalVersion("9.1.0.24")]
 
 namespace Torlalor.LorvoRix.PowerSpec
 {
@@ -25,8 +30,8 @@ namespace Torlalor.LorvoRix.PowerSpec
 		{
 			Add("spec", "spec new TITLE [PRODUCTID] [QUESTION=ANSWER..] | list | show ID | delete ID | pcid add|remove ID PCID[|PCID..] | transfer ID [MASTERPASSWORD] | import FILE.. | export ID[,ID..] par|hot|csv|veps FILE", Spec);
 			Add("pcid", "pcid list | add PCID DESCRIPTION VERSION | remove PCID VERSION: the register of PCIDs", Pcid);
-			Add("rrspec", "rrspec new TITLE 4|5 | list | show ID | delete ID: RoadRelay specs", RoadRelaySpecs);
-			Add("gearingspec", "gearingspec save TITLE ENGINE HP TORQUE WEIGHT CRUISESPEED | list | show ID | delete ID: US gearing specs (an assessment of the engine and rating given)", GearingSpecs);
+			Add("rrspec", "rrspec new TITLE 4|5 | list | show ID | delete ID | export ID FILE | import FILE: RoadRelay specs", RoadRelaySpecs);
+			Add("gearingspec", "gearingspec save TITLE ENGINE HP TORQUE WEIGHT CRUISESPEED | list | show ID | delete ID | export ID FILE | import FILE: US gearing specs (an assessment of the engine and rating given)", GearingSpecs);
 			Add("geardown", "geardown TOPGEAR GEARDOWN AXLE TIRESIZE ROADSPEED TORQUEPEAKRPM [metric]: gear-down RPM and speed figures", Geardown);
 			try
 			{
@@ -168,7 +173,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 					{
 						break;
 					}
-					return Transfer(specs, int.Parse(args[1]), args.Length > 2 ? args[2] : string.Empty);
+					return Ended(EcmManager.Instance.Dispose, () => Transfer(specs, int.Parse(args[1]), args.Length > 2 ? args[2] : string.Empty));
 				case "import":
 					if (args.Length < 2)
 					{
@@ -190,13 +195,20 @@ namespace Torlalor.LorvoRix.PowerSpec
 		{
 			string msg;
 			FeatureSpec spec = specs.GetSpecFromDatabase(id, out msg);
+			// The spec screen transfers to the module it is connected to (connected as the ecm commands connect).
+			EcmManager ecm = EcmManager.Instance;
+			if (!ecm.IdentifyModule(ecm.DemoMode ? default(InstalledDeviceInformation) : ChosenDevice(), new ToolContextStructure(0, "000000", 0, 0, 0, new byte[6])))
+			{
+				Console.WriteLine("No engine module identified (see the log).");
+				return 1;
+			}
 			TransferReturnCode code;
 			string answer = specs.AllowTransfer(spec, LicensedPcid(), IsLicensedForSpecs(), out code);
 			if (code == TransferReturnCode.Allow_Trasnfer)
 			{
 				code = specs.CheckPassword(spec.SpecInfo, masterPassword);
 				answer = specs.GetErrorText(code);
-				if (code == TransferReturnCode.Xfer_Success)
+				if (code == TransferReturnCode.Allow_Trasnfer)
 				{
 					answer = specs.TransferFeatureSpec(spec, out code);
 				}
@@ -247,6 +259,17 @@ namespace Torlalor.LorvoRix.PowerSpec
 				exporter.ExportFeatureSpec(list, kind == "csv" ? SpecFileFormat.CSV : kind == "veps" ? SpecFileFormat.VEPS : SpecFileFormat.PAR, kind == "hot", false);
 			}
 			Console.WriteLine(state == null ? "Export cancelled." : state.Value.Message.ToString());
+			return state != null && state.Value.Status == ExportStatus.ExportSpec_Success ? 0 : 1;
+		}
+
+		/// <summary>Runs an export that names its file itself and prints its answer.</summary>
+		private static int ExportSpecFile(Action<SpecExportManager> export)
+		{
+			SpecExportManager exporter = new SpecExportManager();
+			ExportState? state = null;
+			exporter.ExportCompleted += (sender, e) => state = e.ExportState;
+			export(exporter);
+			Console.WriteLine(state == null ? "Nothing exported." : state.Value.Message.ToString());
 			return state != null && state.Value.Status == ExportStatus.ExportSpec_Success ? 0 : 1;
 		}
 
@@ -320,6 +343,40 @@ namespace Torlalor.LorvoRix.PowerSpec
 					bool saved = specs.SaveSpecToDatabase(spec, ref id);
 					Console.WriteLine(saved ? "RoadRelay spec " + id + " saved: " + args[1] + " (" + spec.ParameterList.Count + " parameters)" : "The RoadRelay spec cannot be saved.");
 					return saved ? 0 : 1;
+				case "export":
+					if (args.Length < 3)
+					{
+						break;
+					}
+					return ExportSpecFile(exporter => exporter.ExportRoadRelaySpecs(new List<RoadRelaySpec> { specs.GetSpecFromDatabase(int.Parse(args[1])) }, Path.GetFullPath(args[2]), false));
+				case "import":
+					if (args.Length < 2)
+					{
+						break;
+					}
+					ImportRoadRelaySpec relayImport = new ImportRoadRelaySpec();
+					string relayMessage;
+					List<RoadRelaySpec> relaySpecs;
+					SpecManagerReturnCode relayCode = relayImport.Validate(args[1], out relayMessage);
+					if (relayCode == SpecManagerReturnCode.Success)
+					{
+						relayCode = relayImport.GenerateSpecList(new[] { args[1] }, out relaySpecs, out relayMessage);
+					}
+					else
+					{
+						relaySpecs = new List<RoadRelaySpec>();
+					}
+					if (relayCode != SpecManagerReturnCode.Success)
+					{
+						Console.WriteLine(args[1] + ": " + relayCode + " " + relayMessage);
+						return 1;
+					}
+					foreach (RoadRelaySpec imported in relaySpecs)
+					{
+						imported.SpecInfo.SpecId = -1;
+						Console.WriteLine(imported.SpecInfo.Title + ": " + relayImport.SaveSpecToDatabase(imported));
+					}
+					return 0;
 				case "list":
 					foreach (RoadRelaySpecInfo info in specs.GetSpecListFromDatabase())
 					{
@@ -404,6 +461,33 @@ namespace Torlalor.LorvoRix.PowerSpec
 						return 1;
 					}
 					Console.WriteLine(shown.SpecInfo.Title + "\t" + shown.GearingProfileModelData.Engine.Type + "\t" + shown.GearingProfileModelData.HP + " hp\t" + shown.GearingProfileModelData.Torque + " lb-ft\t" + shown.SpecInfo.Version);
+					return 0;
+				case "export":
+					if (args.Length < 3)
+					{
+						break;
+					}
+					return ExportSpecFile(exporter => exporter.ExportUSGearingSpecs(new List<USGearingSpec> { specs.GetUSSpecFromDatabase(int.Parse(args[1])) }, Path.GetFullPath(args[2]), false));
+				case "import":
+					if (args.Length < 2)
+					{
+						break;
+					}
+					ImportGearingSpec gearingImport = new ImportGearingSpec();
+					string gearingMessage;
+					SpecManagerReturnCode gearingCode = gearingImport.Validate(args[1], out gearingMessage);
+					List<USGearingSpec> gearingSpecs;
+					Dictionary<SpecManagerReturnCode, List<string>> gearingErrors;
+					if (gearingCode != SpecManagerReturnCode.Success || !gearingImport.GenerateSpecList(new[] { args[1] }, out gearingSpecs, out gearingErrors))
+					{
+						Console.WriteLine(args[1] + ": " + gearingCode + " " + gearingMessage);
+						return 1;
+					}
+					foreach (USGearingSpec imported in gearingSpecs)
+					{
+						imported.SpecInfo.SpecId = -1;
+						Console.WriteLine(imported.SpecInfo.Title + ": " + gearingImport.SaveUSSpecToDatabase(imported));
+					}
 					return 0;
 				case "list":
 					foreach (GearingSpecInformation info in specs.GetSpecListFromDatabase())

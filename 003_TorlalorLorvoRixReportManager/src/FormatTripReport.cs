@@ -379,20 +379,20 @@ namespace Torlalor.LorvoRix.ReportManager
             if (result == true)
             {
                 bool renderXMLFile = false;
-                FileFormatEnum format = FileFormatEnum.Pdf;
+                FileFormatEnum format = FileFormatEnum.PDF;
 
                 // The filter index is 1-based and follows the order of the dialog filter: PDF,
                 // Excel, Text, XML. Any other index falls back to PDF.
                 switch (filterIndex)
                 {
                     case 1:
-                        format = FileFormatEnum.Pdf;
+                        format = FileFormatEnum.PDF;
                         break;
                     case 2:
-                        format = FileFormatEnum.XlsExcel;
+                        format = FileFormatEnum.Excel;
                         break;
                     case 3:
-                        format = FileFormatEnum.Txt;
+                        format = FileFormatEnum.Text;
                         break;
                     case 4:
                         // XML export bypasses C1Report and writes the trip values directly, so the
@@ -400,7 +400,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         renderXMLFile = true;
                         break;
                     default:
-                        format = FileFormatEnum.Pdf;
+                        format = FileFormatEnum.PDF;
                         break;
                 }
 
@@ -1868,19 +1868,19 @@ namespace Torlalor.LorvoRix.ReportManager
             summaryData.Columns.Add("Value4", typeof(string));
 
             //// Distance and trip time
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles, 0).UnitLabel;
             param = string.Format("@{0}", (int)SystemName.TDistance);
             m_tripDictionary.TryGetValue(SystemName.TotalTime, out structure);
             // TryGetValue leaves structure at its default when the key is missing, so an absent
             // time prints as a converted default value rather than failing.
-            value = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            value = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblDistance"), ReversePolishNotationCalculator(param, DECIMAL_POINT_2) + " " + units, "", CommonViewModel.GetLocalizedContent("Report_TripLblTime"), value });
 
             //// Fuel and idle time
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH, 0).UnitLabel;
             if (m_gasEngine)
             {
-                units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.LBhr).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.LBhr).UnitLabel;
+                units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.LBhr, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.LBhr, 0).UnitLabel;
                 postfix = string.Format("@{0}", (int)SystemName.TTotalFuelUsed);
             }
             else
@@ -1889,14 +1889,14 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             m_tripDictionary.TryGetValue(SystemName.IdleTime, out structure);
-            value = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            value = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblFuel"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + units, "", CommonViewModel.GetLocalizedContent("Report_TripLblIdleTime"), value });
 
             //// Fuel economy and percent idle
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MPG).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MPG).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mpg, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mpg, 0).UnitLabel;
             if (m_gasEngine)
             {
-                units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mileskwh).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mileskwh).UnitLabel;
+                units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mileskwh, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mileskwh, 0).UnitLabel;
                 param = string.Format("@{0}", (int)SystemName.TTripFuelEconomy);
             }
             else
@@ -1904,15 +1904,15 @@ namespace Torlalor.LorvoRix.ReportManager
                 param = string.Format("@{0}", (int)SystemName.TripFuelEconomy);
             }
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Percent).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Percent, 0).UnitLabel;
             postfix = string.Format("100 @{0} @{1} / *", (int)SystemName.IdleTime, (int)SystemName.TotalTime);
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblFuel_Economy"), ReversePolishNotationCalculator(param, DECIMAL_POINT_2) + " " + units, "", CommonViewModel.GetLocalizedContent("Report_TripLblPercentIdelTime"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_1) + " " + sectionHeader });
 
             //// Driving fuel economy
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MPG).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MPG).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mpg, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mpg, 0).UnitLabel;
             if (m_gasEngine)
             {
-                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mileskwh).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mileskwh).UnitLabel;
+                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mileskwh, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mileskwh, 0).UnitLabel;
                 param = string.Format("@{0}", (int)SystemName.TDrivingFuelEconomy);
             }
             else
@@ -1920,16 +1920,16 @@ namespace Torlalor.LorvoRix.ReportManager
                 param = string.Format("@{0}", (int)SystemName.DrivingFuelEconomy);
             }
 
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MilesPerHour).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MilesPerHour).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeed, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.AverageVehicleSpeed);
 
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblDriving_Fuel_Economy"), ReversePolishNotationCalculator(param, DECIMAL_POINT_2) + " " + sectionHeader, "", CommonViewModel.GetLocalizedContent("Report_TripLblAverageVehicleSpeed"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + units });
 
             //// Fuel consumption
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.kW).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.kW).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.HorsePower, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.HorsePower, 0).UnitLabel;
             if (m_gasEngine)
             {
-                units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.LBhr).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.LBhr).UnitLabel;
+                units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.LBhr, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.LBhr, 0).UnitLabel;
                 // Fuel consumption is drive distance divided by total fuel; a zero fuel total
                 // prints 0.00 through the divide-by-zero rule.
                 param = string.Format("@{0} @{1} /", (int)SystemName.DriveDistance, (int)SystemName.TTotalFuelUsed);
@@ -1939,16 +1939,16 @@ namespace Torlalor.LorvoRix.ReportManager
                 param = string.Format("@{0} @{1} /", (int)SystemName.DriveDistance, (int)SystemName.TotalFuelUsed);
             }
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Percent).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Percent, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.AverageEngineLoad);
 
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblFuel_Consumption"), ReversePolishNotationCalculator(param, DECIMAL_POINT_2) + " " + units, "", CommonViewModel.GetLocalizedContent("Report_TripLblAverageEngineLoad"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_1) + " " + sectionHeader });
 
             //// Idle Fuel
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH, 0).UnitLabel;
             if (m_gasEngine)
             {
-                units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.LBhr).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.LBhr).UnitLabel;
+                units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.LBhr, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.LBhr, 0).UnitLabel;
                 postfix = string.Format("@{0}", (int)SystemName.TIdleFuelUsed);
             }
             else
@@ -1956,12 +1956,12 @@ namespace Torlalor.LorvoRix.ReportManager
                 postfix = string.Format("@{0}", (int)SystemName.IdleFuelUsed);
             }
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Percent).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Percent, 0).UnitLabel;
             param = string.Format("@{0}", (int)SystemName.TILoadFactorDrive);
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblIdle_Fuel"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + units, "", CommonViewModel.GetLocalizedContent("Report_TripLblTI_Base_Trip_Drive_Average_Load_Factor"), ReversePolishNotationCalculator(param, DECIMAL_POINT_1) + " " + sectionHeader });
 
             //// Engine Speed
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.RPM).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.RPM).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.EngineSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.EngineSpeed, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.AverageEngineSpeed);
 
             // This last summary row fills only the right-hand pair; the left pair holds empty
@@ -2016,7 +2016,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 postfix = string.Format("100 @{0} @{1} / *", (int)SystemName.PercentTimeRange1, (int)SystemName.TotalTime);
 
                 m_tripDictionary.TryGetValue(SystemName.PercentTimeRange1, out structure);
-                value = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out units);
+                value = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out units);
                 detailData.Rows.Add(new object[] { sectionHeader, CommonViewModel.GetLocalizedContent("Report_TripLblReward1"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_1), value, ReversePolishNotationCalculator(param, DECIMAL_POINT_2), ReversePolishNotationCalculator(format, DECIMAL_POINT_2) });
 
                 //// Reward conditions 2
@@ -2025,7 +2025,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 postfix = string.Format("100 @{0} @{1} / *", (int)SystemName.PercentTimeRange2, (int)SystemName.TotalTime);
 
                 m_tripDictionary.TryGetValue(SystemName.PercentTimeRange2, out structure);
-                value = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out units);
+                value = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out units);
                 detailData.Rows.Add(new object[] { sectionHeader, CommonViewModel.GetLocalizedContent("Report_TripLblReward2"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_1), value, ReversePolishNotationCalculator(param, DECIMAL_POINT_2), ReversePolishNotationCalculator(format, DECIMAL_POINT_2) });
 
                 //// Reward conditions 3
@@ -2034,7 +2034,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 format = string.Format("@{0}", (int)SystemName.FuelMiles3);
 
                 m_tripDictionary.TryGetValue(SystemName.PercentTimeRange3, out structure);
-                value = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out units);
+                value = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out units);
                 detailData.Rows.Add(new object[] { sectionHeader, CommonViewModel.GetLocalizedContent("Report_TripLblReward3"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_1), value, ReversePolishNotationCalculator(param, DECIMAL_POINT_2), ReversePolishNotationCalculator(format, DECIMAL_POINT_2) });
 
                 //// Reward conditions 4
@@ -2043,7 +2043,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 postfix = string.Format("100 @{0} @{1} / *", (int)SystemName.PercentTimeRange4, (int)SystemName.TotalTime);
 
                 m_tripDictionary.TryGetValue(SystemName.PercentTimeRange4, out structure);
-                value = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out units);
+                value = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out units);
                 detailData.Rows.Add(new object[] { sectionHeader, CommonViewModel.GetLocalizedContent("Report_TripLblReward4"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_1), value, ReversePolishNotationCalculator(param, DECIMAL_POINT_2), ReversePolishNotationCalculator(format, DECIMAL_POINT_2) });
 
                 // The two blank rows pad the reward section, separating it from the counts
@@ -2081,7 +2081,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 postfix = string.Format("@{0}", (int)SystemName.TotalIncompleteRegens);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblAftertreatment"), CommonViewModel.GetLocalizedContent("SystemName_" + (SystemName.TotalIncompleteRegens)), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0), "" });
 
-                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH).UnitLabel;
+                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH, 0).UnitLabel;
                 postfix = string.Format("@{0}", (int)SystemName.TotalUsedForDosing);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblAftertreatment"), CommonViewModel.GetLocalizedContent("SystemName_" + (SystemName.TotalUsedForDosing)), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + sectionHeader, "" });
 
@@ -2095,17 +2095,17 @@ namespace Torlalor.LorvoRix.ReportManager
                 string value1 = ((PeakSootFillMonitorStatus)Convert.ToInt16(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0))).ToString();
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblAftertreatment"), CommonViewModel.GetLocalizedContent("SystemName_" + (SystemName.TotalPeakSootFillMonitorSta)), "", "", value1, "" });
 
-                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.InchesHg).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.InchesHg).UnitLabel;
+                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.InchesHg, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.InchesHg, 0).UnitLabel;
                 postfix = string.Format("@{0}", (int)SystemName.TotalPeakSootFilterDeltaPr);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblAftertreatment"), CommonViewModel.GetLocalizedContent("SystemName_" + (SystemName.TotalPeakSootFilterDeltaPr)), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + sectionHeader, "" });
             }
 
             //// Max's Section.
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.RPM).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.RPM).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.EngineSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.EngineSpeed, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.MaxEngineSpeed);
             detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblMaximums"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_Base_Trip_Max_Engine_Speed"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader, "" });
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MilesPerHour).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MilesPerHour).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeed, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.MaxVehicleSpeed);
             detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblMaximums"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_Vehicle_Trip_Max_Vehicle_Speed"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader, "" });
 
@@ -2117,80 +2117,80 @@ namespace Torlalor.LorvoRix.ReportManager
                 m_tripDictionary.TryGetValue(SystemName.MaxEngineSpeedAtVehSpeed, out structure);
                 if (structure.EcmSystemName != null)
                 {
-                    sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.RPM).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.RPM).UnitLabel;
+                    sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.EngineSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.EngineSpeed, 0).UnitLabel;
                     // Computes (a * GearRatio * GovernorSpeedSetting * MaxVehicleSpeed) / 60. For
                     // example, 2 * 3 * 4 * 5 / 60 = 2.
                     postfix = string.Format("@{0} @{1} @{2} @{3} * * * 60 /", (int)SystemName.MaxEngineSpeedAtVehSpeed, (int)SystemName.GearRatio, (int)SystemName.GovernorSpeedSetting, (int)SystemName.MaxVehicleSpeed);
                     detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblMaximums"), CommonViewModel.GetLocalizedContent("Report_TripLblMaxEngineSpeedAtVehSpeed"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader, "" });
 
-                    sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MilesPerHour).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MilesPerHour).UnitLabel;
+                    sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeed, 0).UnitLabel;
                     postfix = string.Format("@{0} 60 * @{1} @{2} @{3} * * /", (int)SystemName.MaxEngineSpeed, (int)SystemName.GearRatio, (int)SystemName.GovernorSpeedSetting, (int)SystemName.MaxEngineSpeedAtVehSpeed);
                     detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblMaximums"), CommonViewModel.GetLocalizedContent("Report_TripLblMaxVehSpeedAtEngineSpeed"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader, "" });
                 }
                 else
                 {
-                    sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.RPM).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.RPM).UnitLabel;
+                    sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.EngineSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.EngineSpeed, 0).UnitLabel;
                     postfix = string.Format("@{0} @{1} @{2} @{3} * * * 60 /", (int)SystemName.MaxXmsnOutputShaftSpd, (int)SystemName.GearRatio, (int)SystemName.GovernorSpeedSetting, (int)SystemName.MaxVehicleSpeed);
                     detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblMaximums"), CommonViewModel.GetLocalizedContent("Report_TripLblMaxEngineSpeedAtVehSpeed"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader, "" });
 
-                    sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MilesPerHour).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MilesPerHour).UnitLabel;
+                    sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeed, 0).UnitLabel;
                     postfix = string.Format("@{0} 60 * @{1} @{2} @{3} * * /", (int)SystemName.MaxEngineSpeed, (int)SystemName.GearRatio, (int)SystemName.GovernorSpeedSetting, (int)SystemName.MaxXmsnOutputShaftSpd);
                     detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblMaximums"), CommonViewModel.GetLocalizedContent("Report_TripLblMaxVehSpeedAtEngineSpeed"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader, "" });
                 }
             }
 
             //// Totals section
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.TotalEngineDistance);
             detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_Vehicle_Total_Engine_Distance"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + sectionHeader, "" });
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.TEngineOffsetDistance);
             detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_Vehicle_Total_Engine_Distance_Offset"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + sectionHeader, "" });
 
             postfix = string.Format("@{0}", (int)SystemName.TotalEngineHours);
-            index = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2)), ConvertTimeType.ToHours, out sectionHeader);
+            index = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2)), ConvertTimeType.ConvertHoursToTime, out sectionHeader);
             detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTotal_Engine_Hours"), "", "", index + " " + sectionHeader, "" });
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.TripOdometer);
             detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_Vehicle_Total_ECM_Distance"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + sectionHeader, "" });
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.TotalEngineFuelUsed);
             detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_Base_Total_Fuel_Used"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + sectionHeader, "" });
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.TotalIdleFuelUsed);
             detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_Base_Total_Idle_Fuel_Used"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + sectionHeader, "" });
 
             postfix = string.Format("@{0}", (int)SystemName.TotalIdleTime);
-            index = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2)), ConvertTimeType.ToHours, out sectionHeader);
+            index = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2)), ConvertTimeType.ConvertHoursToTime, out sectionHeader);
             detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_Base_Total_Idle_Time"), "", "", index + " " + sectionHeader, "" });
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.TotalPTOFuelUsed);
             detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_PTO_Total_Fuel_Used"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + sectionHeader, "" });
 
             postfix = string.Format("@{0}", (int)SystemName.TotalPTOTime);
-            index = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2)), ConvertTimeType.ToHours, out sectionHeader);
+            index = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2)), ConvertTimeType.ConvertHoursToTime, out sectionHeader);
             detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_PTO_Total_Time"), "", "", index + " " + sectionHeader, "" });
 
             if (m_showAFTParams)
             {
-                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Counts).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Counts).UnitLabel;
+                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Counts, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Counts, 0).UnitLabel;
                 postfix = string.Format("@{0}", (int)SystemName.TTotalCompleteRegens);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_AFT_Total_Complete_Regens"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader, "" });
 
-                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Counts).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Counts).UnitLabel;
+                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Counts, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Counts, 0).UnitLabel;
                 postfix = string.Format("@{0}", (int)SystemName.TTotalDesiredRegens);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_AFT_Total_Desired_Regens"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader, "" });
 
-                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH).UnitLabel;
+                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH, 0).UnitLabel;
                 postfix = string.Format("@{0}", (int)SystemName.TOTALFUELUSEDFORDOSING);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTotalFuelUsedForDosing"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + sectionHeader, "" });
 
-                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Counts).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Counts).UnitLabel;
+                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Counts, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Counts, 0).UnitLabel;
                 postfix = string.Format("@{0}", (int)SystemName.TTotalIncompleteRegens);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_AFT_Total_Incomplete_Regens"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader, "" });
 
@@ -2199,7 +2199,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 string value1 = ((PeakSootFillMonitorStatus)Convert.ToInt16(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0))).ToString();
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTotalPeakSootFillMonitorStatus"), "", "", value1, "" });
 
-                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.InchesHg).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.InchesHg).UnitLabel;
+                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.InchesHg, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.InchesHg, 0).UnitLabel;
                 postfix = string.Format("@{0}", (int)SystemName.TTOTALPEAKSOOTFILTERDELTAPRESSURE);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTotalPeakSootFilterDeltaPressure"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + sectionHeader, "" });
             }
@@ -2207,14 +2207,14 @@ namespace Torlalor.LorvoRix.ReportManager
             if (m_isADEPT)
             {
                 postfix = string.Format("@{0}", (int)SystemName.TADEPTCOASTTIME);
-                index = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2)), ConvertTimeType.ToHours, out sectionHeader);
+                index = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2)), ConvertTimeType.ConvertHoursToTime, out sectionHeader);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_ICM_Total_Coast_Time"), "", "", index + " " + sectionHeader, "" });
 
-                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles).UnitLabel;
+                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles, 0).UnitLabel;
                 postfix = string.Format("@{0}", (int)SystemName.TADEPTCOASTDISTANCE);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_ICM_Total_Coast_Distance"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader, "" });
 
-                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Counts).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Counts).UnitLabel;
+                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Counts, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Counts, 0).UnitLabel;
                 postfix = string.Format("@{0}", (int)SystemName.TADEPTCOASTCOUNT);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTI_ICM_Total_Coast_Count"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + sectionHeader, "" });
             }
@@ -2222,14 +2222,14 @@ namespace Torlalor.LorvoRix.ReportManager
             if (m_isPredictiveCC)
             {
                 postfix = string.Format("@{0}", (int)SystemName.TPredictiveCCHours);
-                index = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2)), ConvertTimeType.ToHours, out sectionHeader);
+                index = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2)), ConvertTimeType.ConvertHoursToTime, out sectionHeader);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTotal_Predictive_Cruise_Control_Time"), "", "", index + " " + sectionHeader, "" });
 
-                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles).UnitLabel;
+                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles, 0).UnitLabel;
                 postfix = string.Format("@{0}", (int)SystemName.TPredictiveCCDistance);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTotal_Predictive_Cruise_Control_Distance"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader, "" });
 
-                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH).UnitLabel;
+                sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH, 0).UnitLabel;
                 postfix = string.Format("@{0}", (int)SystemName.TPredictiveCCFuelUsed);
                 detailData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTotals"), CommonViewModel.GetLocalizedContent("Report_TripLblTotal_Predictive_Cruise_Control_Fuel_Used"), "", "", ReversePolishNotationCalculator(postfix, DECIMAL_POINT_2) + " " + sectionHeader, "" });
             }
@@ -2305,7 +2305,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             m_tripDictionary.TryGetValue(SystemName.TotalTime, out structure);
-            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblTrip"), percentTime, timeValue, ReversePolishNotationCalculator(distance, DECIMAL_POINT_2), ReversePolishNotationCalculator(fuel, DECIMAL_POINT_2) });
 
             //// Driving
@@ -2321,7 +2321,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             m_tripDictionary.TryGetValue(SystemName.DriveTime, out structure);
-            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblDriving"), ReversePolishNotationCalculator(percentTime, DECIMAL_POINT_1), timeValue, ReversePolishNotationCalculator(distance, DECIMAL_POINT_2), ReversePolishNotationCalculator(fuel, DECIMAL_POINT_2) });
 
             //// Cruise
@@ -2337,7 +2337,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             m_tripDictionary.TryGetValue(SystemName.CruiseTime, out structure);
-            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblCruise"), ReversePolishNotationCalculator(percentTime, DECIMAL_POINT_1), timeValue, ReversePolishNotationCalculator(distance, DECIMAL_POINT_2), ReversePolishNotationCalculator(fuel, DECIMAL_POINT_2) });
 
             //// Top gear
@@ -2353,7 +2353,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             m_tripDictionary.TryGetValue(SystemName.TopGearTime, out structure);
-            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblTop_Gear"), ReversePolishNotationCalculator(percentTime, DECIMAL_POINT_1), timeValue, ReversePolishNotationCalculator(distance, DECIMAL_POINT_2), ReversePolishNotationCalculator(fuel, DECIMAL_POINT_2) });
 
             //// Gear down
@@ -2369,7 +2369,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             m_tripDictionary.TryGetValue(SystemName.GearDownTime, out structure);
-            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblGear_Down"), ReversePolishNotationCalculator(percentTime, DECIMAL_POINT_1), timeValue, ReversePolishNotationCalculator(distance, DECIMAL_POINT_2), ReversePolishNotationCalculator(fuel, DECIMAL_POINT_2) });
 
             //// Max accelerator speed
@@ -2385,7 +2385,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             m_tripDictionary.TryGetValue(SystemName.AccelPedalKickdownTime, out structure);
-            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblMax_Accelerator_Speed"), ReversePolishNotationCalculator(percentTime, DECIMAL_POINT_1), timeValue, ReversePolishNotationCalculator(distance, DECIMAL_POINT_2), ReversePolishNotationCalculator(fuel, DECIMAL_POINT_2) });
 
             //// PTO
@@ -2401,7 +2401,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             m_tripDictionary.TryGetValue(SystemName.PTOStationaryTime, out structure);
-            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblPTO"), ReversePolishNotationCalculator(percentTime, DECIMAL_POINT_1), timeValue, ReversePolishNotationCalculator(distance, DECIMAL_POINT_2), ReversePolishNotationCalculator(fuel, DECIMAL_POINT_2) });
 
             //// PTO moving
@@ -2417,7 +2417,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             m_tripDictionary.TryGetValue(SystemName.PTOTime, out structure);
-            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblPTO_Moving"), ReversePolishNotationCalculator(percentTime, DECIMAL_POINT_1), timeValue, ReversePolishNotationCalculator(distance, DECIMAL_POINT_2), ReversePolishNotationCalculator(fuel, DECIMAL_POINT_2) });
 
             //// Coast
@@ -2433,7 +2433,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             m_tripDictionary.TryGetValue(SystemName.TTotalCoastTime, out structure);
-            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             // The coast row shows distance and fuel to 1 decimal, while the other rows use 2.
             detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblCoast"), ReversePolishNotationCalculator(percentTime, DECIMAL_POINT_1), timeValue, ReversePolishNotationCalculator(distance, DECIMAL_POINT_1), ReversePolishNotationCalculator(fuel, DECIMAL_POINT_1) });
 
@@ -2443,7 +2443,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 distance = string.Format("@{0}", (int)SystemName.ADEPTCoastDistance);
 
                 m_tripDictionary.TryGetValue(SystemName.ADEPTCoastTime, out structure);
-                timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+                timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
                 // ADEPT coast has no fuel figure, so "NA" is printed in the fuel column.
                 detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblICMCoast"), ReversePolishNotationCalculator(percentTime, DECIMAL_POINT_1), timeValue, ReversePolishNotationCalculator(distance, DECIMAL_POINT_1), "NA" });
             }
@@ -2455,7 +2455,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 fuel = string.Format("@{0}", (int)SystemName.PredictiveCCTripFuelUsed);
 
                 m_tripDictionary.TryGetValue(SystemName.PredictiveCCTripTime, out structure);
-                timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+                timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
                 detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblPredictiveCC"), ReversePolishNotationCalculator(percentTime, DECIMAL_POINT_1), timeValue, ReversePolishNotationCalculator(distance, DECIMAL_POINT_1), ReversePolishNotationCalculator(fuel, DECIMAL_POINT_1) });
             }
 
@@ -2472,7 +2472,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             m_tripDictionary.TryGetValue(SystemName.IdleTime, out structure);
-            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblIdle"), ReversePolishNotationCalculator(percentTime, DECIMAL_POINT_1), timeValue, distance, ReversePolishNotationCalculator(fuel, DECIMAL_POINT_2) });
 
             //// Vehicle overspeed 1
@@ -2488,7 +2488,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             m_tripDictionary.TryGetValue(SystemName.HighSpeedCruiseTime, out structure);
-            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblVehicle_Overspeed1"), ReversePolishNotationCalculator(percentTime, DECIMAL_POINT_1), timeValue, ReversePolishNotationCalculator(distance, DECIMAL_POINT_2), ReversePolishNotationCalculator(fuel, DECIMAL_POINT_2) });
 
             //// Vehicle overspeed 2
@@ -2504,7 +2504,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             m_tripDictionary.TryGetValue(SystemName.HighVehicleSpeedTime2, out structure);
-            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblVehicle_Overspeed2"), ReversePolishNotationCalculator(percentTime, DECIMAL_POINT_1), timeValue, ReversePolishNotationCalculator(distance, DECIMAL_POINT_2), ReversePolishNotationCalculator(fuel, DECIMAL_POINT_2) });
 
             //// Fan on time with manual switch
@@ -2513,7 +2513,7 @@ namespace Torlalor.LorvoRix.ReportManager
             fuel = "N/A";
 
             m_tripDictionary.TryGetValue(SystemName.FanOnTimeManualSwitch, out structure);
-            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            timeValue = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
             detailData.Rows.Add(new object[] { category, CommonViewModel.GetLocalizedContent("Report_TripLblFan_On_Time_Manual_Switch"), ReversePolishNotationCalculator(percentTime, DECIMAL_POINT_1), timeValue, distance, fuel });
 
             return detailData;
@@ -2684,7 +2684,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
             verticalSpacing += 900;
 
-            string units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles).UnitLabel;
+            string units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles, 0).UnitLabel;
             string param = string.Format("@{0}", (int)SystemName.TotalEngineDistance);
 
             // Long localized labels get an extra 460 units above the row and a taller label field
@@ -2702,7 +2702,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
             param = string.Format("@{0}", (int)SystemName.TotalEngineHours);
             string timeUnits;
-            string postfix = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(ReversePolishNotationCalculator(param, DECIMAL_POINT_2)), ConvertTimeType.ToHours, out timeUnits);
+            string postfix = UnitConversionManager.Instance.ConvertDataToTime(Convert.ToDouble(ReversePolishNotationCalculator(param, DECIMAL_POINT_2)), ConvertTimeType.ConvertHoursToTime, out timeUnits);
             field = section.Fields.Add("OnePageReport", CommonViewModel.GetLocalizedContent("Report_TripLblTotal_Engine_Hours"), (tripValueWidth * 2), (verticalSpacing), tripStatisticsTitleWidth, FONT_HEIGHT_12PT);
             field.Align = FieldAlignEnum.LeftBottom;
 
@@ -2724,7 +2724,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 verticalSpacing += FONT_HEIGHT_12PT;
             }
 
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH, 0).UnitLabel;
             param = string.Format("@{0}", (int)SystemName.TotalEngineFuelUsed);
             field = section.Fields.Add("OnePageReport", CommonViewModel.GetLocalizedContent("Report_TripLblTI_Base_Total_Fuel_Used"), 0, verticalSpacing, tripStatisticsValueWidth, FONT_HEIGHT_12PT);
             field.Align = FieldAlignEnum.LeftBottom;
@@ -2737,7 +2737,7 @@ namespace Torlalor.LorvoRix.ReportManager
             field = section.Fields.Add("OnePageReport", ReversePolishNotationCalculator(param, DECIMAL_POINT_2) + "  " + units, tripStatisticsTitleWidth, verticalSpacing, tripStatisticsValueWidth, FONT_HEIGHT_12PT);
             field.Align = FieldAlignEnum.LeftBottom;
 
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH, 0).UnitLabel;
             param = string.Format("@{0}", (int)SystemName.TotalIdleFuelUsed);
             field = section.Fields.Add("OnePageReport", CommonViewModel.GetLocalizedContent("Report_TripLblTI_Base_Total_Idle_Fuel_Used"), (tripValueWidth * 2), verticalSpacing, tripStatisticsTitleWidth, FONT_HEIGHT_12PT);
             field.Align = FieldAlignEnum.LeftBottom;
@@ -2803,19 +2803,19 @@ namespace Torlalor.LorvoRix.ReportManager
             summaryData.Columns.Add("Value4", typeof(string));
 
             //// Distance            
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Miles, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Miles, 0).UnitLabel;
             param = string.Format("@{0}", (int)SystemName.TDistance);
 
             //// Average engine speed
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.RPM).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.RPM).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.EngineSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.EngineSpeed, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.AverageEngineSpeed);
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblDistance"), ReversePolishNotationCalculator(param, DECIMAL_POINT_2) + " " + units, "", CommonViewModel.GetLocalizedContent("Report_TripLblAverageEngineSpeed"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader });
 
             //// Fuel            
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH, 0).UnitLabel;
             if (m_gasEngine)
             {
-                units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.LBhr).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.LBhr).UnitLabel;
+                units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.LBhr, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.LBhr, 0).UnitLabel;
                 param = string.Format("@{0}", (int)SystemName.TTotalFuelUsed);
             }
             else
@@ -2823,15 +2823,15 @@ namespace Torlalor.LorvoRix.ReportManager
                 param = string.Format("@{0}", (int)SystemName.TotalFuelUsed);
             }
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MilesPerHour).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MilesPerHour).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeed, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.AverageVehicleSpeed);
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblFuel"), ReversePolishNotationCalculator(param, DECIMAL_POINT_2) + " " + units, "", CommonViewModel.GetLocalizedContent("Report_TripLblAverageVehicleSpeed"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader });
 
             //// Fuel economy            
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MPG).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MPG).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mpg, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mpg, 0).UnitLabel;
             if (m_gasEngine)
             {
-                units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mileskwh).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mileskwh).UnitLabel;
+                units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mileskwh, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mileskwh, 0).UnitLabel;
                 param = string.Format("@{0}", (int)SystemName.TTripFuelEconomy);
             }
             else
@@ -2839,15 +2839,15 @@ namespace Torlalor.LorvoRix.ReportManager
                 param = string.Format("@{0}", (int)SystemName.TripFuelEconomy);
             }
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Percent).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Percent, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.AverageEngineLoad);
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblFuel_Economy"), ReversePolishNotationCalculator(param, DECIMAL_POINT_2) + " " + units, "", CommonViewModel.GetLocalizedContent("Report_TripLblAverageEngineLoad"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_1) + " " + sectionHeader });
 
             //// Driving fuel economy            
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MPG).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MPG).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mpg, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mpg, 0).UnitLabel;
             if (m_gasEngine)
             {
-                units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mileskwh).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mileskwh).UnitLabel;
+                units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mileskwh, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mileskwh, 0).UnitLabel;
                 param = string.Format("@{0}", (int)SystemName.TDrivingFuelEconomy);
             }
             else
@@ -2855,15 +2855,15 @@ namespace Torlalor.LorvoRix.ReportManager
                 param = string.Format("@{0}", (int)SystemName.DrivingFuelEconomy);
             }
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.MilesPerHour).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.MilesPerHour).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeed, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.MaxVehicleSpeed);
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblDriving_Fuel_Economy"), ReversePolishNotationCalculator(param, DECIMAL_POINT_2) + " " + units, "", CommonViewModel.GetLocalizedContent("Report_TripLblTI_Vehicle_Trip_Max_Vehicle_Speed"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader });
 
             //// Trip Time
             m_tripDictionary.TryGetValue(SystemName.TotalTime, out structure);
-            value = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ToHours, out timeUnits);
+            value = UnitConversionManager.Instance.ConvertDataToTime(structure.Value, ConvertTimeType.ConvertHoursToTime, out timeUnits);
 
-            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.RPM).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.RPM).UnitLabel;
+            sectionHeader = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.EngineSpeed, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.EngineSpeed, 0).UnitLabel;
             postfix = string.Format("@{0}", (int)SystemName.MaxEngineSpeed);
             summaryData.Rows.Add(new object[] { CommonViewModel.GetLocalizedContent("Report_TripLblTrip_Summary"), CommonViewModel.GetLocalizedContent("Report_TripLblTime"), value, "", CommonViewModel.GetLocalizedContent("Report_TripLblMaximumEngineSpeed"), ReversePolishNotationCalculator(postfix, DECIMAL_POINT_0) + " " + sectionHeader });
 
@@ -2910,7 +2910,7 @@ namespace Torlalor.LorvoRix.ReportManager
             param = string.Format("@{0} @{1} 1000 / /", (int)SystemName.BrakeApplications, (int)SystemName.TDistance);
 
             string brakeRate = ReversePolishNotationCalculator(param, DECIMAL_POINT_0);
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH, 0).UnitLabel;
             aftParam = string.Format("@{0}", (int)SystemName.TOTALFUELUSEDFORDOSING);
 
             if (m_showAFTParams)
@@ -2926,7 +2926,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
             //// Number of sudden decels and diesel exhaust fluid used
             param = string.Format("@{0}", (int)SystemName.NumberOfSuddenDecels);
-            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH).UnitLabel;
+            units = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.GPH, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.GPH, 0).UnitLabel;
             aftParam = string.Format("@{0}", (int)SystemName.TotalDosingFuelSum);
 
             if (m_showAFTParams)
@@ -2940,7 +2940,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
             //// Number of coasts out of gear and total complete regens
             param = string.Format("@{0}", (int)SystemName.NumberOfCoasts);
-            countUnits = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Counts).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Counts).UnitLabel;
+            countUnits = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Counts, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Counts, 0).UnitLabel;
             aftParam = string.Format("@{0}", (int)SystemName.TTotalCompleteRegens);
 
             if (m_showAFTParams)
@@ -2971,7 +2971,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
             //// Idle shutdowns and peak soot filter delta pressure
             param = string.Format("@{0}", (int)SystemName.TIdleShutdownsTrip);
-            countUnits = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.InchesHg).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.InchesHg).UnitLabel;
+            countUnits = displayEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.InchesHg, 0).UnitLabel : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.InchesHg, 0).UnitLabel;
             aftParam = string.Format("@{0}", (int)SystemName.TTOTALPEAKSOOTFILTERDELTAPRESSURE);
 
             if (m_showAFTParams)

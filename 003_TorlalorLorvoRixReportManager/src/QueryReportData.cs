@@ -5,7 +5,6 @@ using System.Data;
 using System.Globalization;
 using Torlalor.LorvoRix.Common.Logging;
 using Torlalor.LorvoRix.Common.Serialization;
-using Torlalor.LorvoRix.Common.Time;
 using Torlalor.LorvoRix.Common.EcmDataManagement;
 using System.Collections.ObjectModel;
 using System.Windows;
@@ -2277,8 +2276,7 @@ namespace Torlalor.LorvoRix.ReportManager
                             tmpFeatureData.ExtractDate = (DateTime)resultSet["FnP_Extract_Date"];
                             if (updateDevice)
                             {
-                                m_ByteData = new byte[8000];
-                                resultSet.GetBytes(4, 0, m_ByteData, 0, m_ByteData.Length);
+                                m_ByteData = (byte[])resultSet.GetSqlBinary(4);
                                 tmpFeatureData.BinaryFeatureData = (BinaryFeatureData)m_Formatter.FromByteArray(m_ByteData, new Version(tmpFeatureData.VersionNumber));
                                 DeviceInformationStructure tmpDevice = UpdateDeviceInfo(tmpFeatureData.BinaryFeatureData.DeviceInformation, tmpFeatureData.VehicleId);
                                 tmpFeatureData.BinaryFeatureData.DeviceInformation = tmpDevice;
@@ -2726,7 +2724,7 @@ namespace Torlalor.LorvoRix.ReportManager
                             foreach (Vehicle tmpData in vehicleTempList)
                             { 
                                 tmpVehicleInfo = tmpData; 
-                                if(ids.Contains(tmpData.VehicleId.ToString()))
+                                if(Array.IndexOf(ids.Split(','), tmpData.VehicleId.ToString()) >= 0)
                                     tmpVehicleInfo.IsChecked = true;
                                 vehicleListData.Add(tmpVehicleInfo);
                             }
@@ -2775,7 +2773,7 @@ namespace Torlalor.LorvoRix.ReportManager
                             foreach (SystemName tmpData in allParameters)
                             {
                                 tmpParameter = tmpData;
-                                if (ids.Contains(((int)tmpParameter).ToString()))
+                                if (Array.IndexOf(ids.Split(','), ((int)tmpParameter).ToString()) >= 0)
                                 {
                                     tripTemplateParameter = new TripTemplateParameter(tmpData, CommonViewModel.GetLocalizedContent("SystemName_" + tmpData.ToString()));
                                     tripTemplateParameter.IsSelected = true;

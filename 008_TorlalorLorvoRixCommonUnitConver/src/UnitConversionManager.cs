@@ -483,6 +483,18 @@ namespace Torlalor.LorvoRix.Common.UnitConversionManager
         WeightMetric = Weight,
         unit_none = None,
         // Names part 005 uses.
-        seconds = 37
+        seconds = 37,
+        // Units part 003 names that none above is.
+        GPH = 38,
+        LBhr = 39,
+        Mileskwh = 40,
+        Counts = 41,
+        m3 = 42,
+        InchesHg = 43,
+        ppmVol = 44,
+        K = 45,
+        GAS_PRESSURE = 46,
+        DIFFERENTIAL_PRESSURE = 47,
+        DistanceInMeter = 48
     }
 }

@@ -66,7 +66,9 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
         STANDARD,
         US10,
         US07,
-        Certified
+        Certified,
+        // Emission part 003 names.
+        PCC2021 = 45
     }
 
     /// <summary>
