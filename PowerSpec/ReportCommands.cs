@@ -34,7 +34,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 			CreateTables("PowerSpec_Program_Data.sdf", "Fault_Codes", "ProgramTables.sql");
 			if (File.Exists(Path.Combine(DataPath, "EcmConfig.sdf")))
 			{
-				CreateTables("EcmConfig.sdf", "SystemNameMap", "EcmConfigTables.sql");
+				CreateTables("EcmConfig.sdf", "[4_3_SystemNameMap]", "EcmConfigTables.sql");
 			}
 			ReportManager.ReportManager reports = ReportManager.ReportManager.Instance;
 			reports.DisplayEnglishUnits = !Options.ContainsKey("--metric");
