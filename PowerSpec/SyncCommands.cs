@@ -16,10 +16,11 @@ namespace Torlalor.LorvoRix.PowerSpec
 		{
 			Host.m_PowerSpecDataPath = DataPath + @"\PowerSpec5";
 			Environment.SetEnvironmentVariable("RAPI_DEVICE", Path.Combine(DataPath, "Handheld"));
-			Add("sync", "sync [QC5200|QC5300|QC5600|HasForsklift]: syncs the handheld (folder Handheld in the data folder): reports in, hot specs out; --quickreport DIR registers QuickReport's input folder", Sync);
+			Add("sync", "sync [QC5200|QC5300|QC5600|HasForsklift]: syncs the handheld (folder Handheld in the data folder): reports in, hot specs out; --quickreport DIR registers QuickReport's input folder (a relative DIR is in the data folder)", Sync);
 		}
 
-		/// <summary>sync [DEVICETYPE]: the conduits import reports through the report manager, closed after the run.</summary>
+		/// <summary>sync [DEVICETYPE]: the conduits import reports through the report manager, closed after the run.
+		/// --quickreport DIR registers QuickReport's input folder, as its installer did.</summary>
 		private static int Sync(string[] args)
 		{
 			string quickReport;
@@ -27,7 +28,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 			{
 				using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"Software\Torlalor\QuickReport"))
 				{
-					key.SetValue("InputDirectory", Path.GetFullPath(quickReport));
+					key.SetValue("InputDirectory", Path.Combine(DataPath, quickReport));
 				}
 			}
 			Host.Instance.DeviceType = args.Length > 0 ? (HandEraDeviceType)Enum.Parse(typeof(HandEraDeviceType), args[0], true) : HandEraDeviceType.QC5200;
