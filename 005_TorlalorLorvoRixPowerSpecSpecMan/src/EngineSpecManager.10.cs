@@ -457,7 +457,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
 			{
 				// Validating an empty password succeeds only when the controller has no master
 				// password, in which case any spec may be written.
-				if (EcmManager.Instance.ValidatePassword(SystemName.CoreWPF, "") == true)
+				if (EcmManager.Instance.ValidatePassword(SystemName.Password_Master, "") == true)
 				{
 					// There is no master password set. so return TransferReturnCode.Allow_Trasnfer
 					return TransferReturnCode.Allow_Trasnfer;
@@ -478,7 +478,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
 				///If ECM has password, check if spec has the password
 				if (originalMasterPassword != "")
 				{
-					if (EcmManager.Instance.ValidatePassword(SystemName.CoreWPF, originalMasterPassword) == true)
+					if (EcmManager.Instance.ValidatePassword(SystemName.Password_Master, originalMasterPassword) == true)
 					{
 						return TransferReturnCode.Allow_Trasnfer;
 					}
@@ -486,7 +486,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
 
 				if (newMasterPassword != "")
 				{
-					if (EcmManager.Instance.ValidatePassword(SystemName.CoreWPF, newMasterPassword) == true)
+					if (EcmManager.Instance.ValidatePassword(SystemName.Password_Master, newMasterPassword) == true)
 					{
 						return TransferReturnCode.Allow_Trasnfer;
 					}
@@ -496,7 +496,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
 				// is.
 				if (persistentMasterPassword != "")
 				{
-					if (EcmManager.Instance.ValidatePassword(SystemName.CoreWPF, persistentMasterPassword) == true)
+					if (EcmManager.Instance.ValidatePassword(SystemName.Password_Master, persistentMasterPassword) == true)
 					{
 						return TransferReturnCode.Allow_Trasnfer;
 					}

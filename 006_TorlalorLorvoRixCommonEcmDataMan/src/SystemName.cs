@@ -1662,7 +1662,6 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
       // Names part 005 uses.
       Identification_Mode_Inhibited = 1541,
       // Names part 005 uses.
-      CoreWPF = 1542,
       Cruise_Control_Set_Speed_Control_Intervention = 1543,
       Engine_Brake_Status = 1544,
       Undefined = 1545,

@@ -27,7 +27,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		}
 
 		/// <summary>Starts once (creating EcmConfig.sdf), then writes the adapter, the image and the rows.</summary>
-		private static StartFixture Module(string image, params string[] rows)
+		internal static StartFixture Module(string image, params string[] rows)
 		{
 			StartFixture start = new StartFixture();
 			File.WriteAllText(Path.Combine(start.DataPath, "Adapters.txt"), Adapter + "\n");

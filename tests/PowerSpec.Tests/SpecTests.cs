@@ -143,27 +143,41 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 			}
 		}
 
+		/// <summary>An engine module an ISB spec may be written to (CM550: ISB, application 17742), master password ABCDEF
+		/// (stored as the module keeps it: each character doubled).</summary>
+		private static StartFixture Cm550()
+		{
+			const string rows = "EncoreParameterConfig (Ecm_System_Name, System_Name_ID, Length, Scale, Range_Type, Min, Max, Type, Operation_Flags, Unit_Name, Precision, Dependencies) VALUES ";
+			string password = " 303030303030\n";
+			return EcmTests.Module("module 454E\nECM_Identifier 454E\nSSPH 0000040000000000\nPassword_Master 828486888A8C\nPassword_OEM" + password + "Password_Adjustment" + password + "Password_Reset" + password
+				+ "AENBLFLG 00000000\nAVAILFLGS FFFFFFFF\nECM_Code 5645\nAlternate_AFC_Fueling_Table_Enable 00000000\nGovernor_Type 00000000\nIdle_Shutdown_Enable 00000000\nProg_Shift_Max_Vehicle_Speed 0000000000004E40\n",
+				rows + "('Password_Master', 12, 6, 1, 0, 0, 6, 4, 8, 0, 0, ''), ('Password_OEM', 14, 6, 1, 0, 0, 6, 4, 8, 0, 0, ''), ('Password_Adjustment', 10, 6, 1, 0, 0, 6, 4, 8, 0, 0, ''), ('Password_Reset', 16, 6, 1, 0, 0, 6, 4, 8, 0, 0, ''), "
+				+ "('ECM_Code', 3, 2, 1, 0, 0, 0, 1, 8, 0, 0, ''), ('Alternate_AFC_Fueling_Table_Enable', 467, 4, 1, 0, 0, 1, 2, 40, 0, 0, ''), ('Governor_Type', 196, 4, 1, 0, 0, 1, 64, 40, 0, 0, ''), "
+				+ "('Idle_Shutdown_Enable', 70, 4, 1, 0, 0, 1, 2, 40, 0, 0, ''), ('Prog_Shift_Max_Vehicle_Speed', 639, 8, 1, 0, 30, 80, 64, 168, 0, 1, '')");
+		}
+
 		[Fact]
 		public void WithoutALicenceOnlyAHotSpecForThisPcPassesTheTransferChecks()
 		{
-			using (StartFixture start = new StartFixture())
+			using (StartFixture start = Cm550())
 			{
 				PutInTemplate(start);
 				start.Run(new[] { "spec", "new", "Plain" }.Concat(Answers).ToArray());
-				// --demo: the code's demo module (an ISX) is the connected engine.
-				var refused = start.Run("--demo", "spec", "transfer", "1");
+				var refused = start.Run("spec", "transfer", "1");
 				Assert.Equal(1, refused.Code);
 				Assert.Equal("This spec may not be transferred without a licence.", refused.Output.Trim());
 
-				// A hot spec for this PC passes the licence check and is refused by the engine check.
+				// A hot spec for this PC (an ISB spec) passes the licence check and goes on to the engine check and the master password.
 				string file = Path.Combine(start.DataPath, "plain.par");
 				UnderXvfb(start, "spec export 1 par \"" + file + "\"");
 				string hot = Path.Combine(start.DataPath, "hot.par");
 				File.WriteAllText(hot, File.ReadAllText(file).Replace("HotSpec=\"false\"", "HotSpec=\"true\"").Replace("PCID=\"\"", "PCID=\"" + LicenseManager.LicenseInstance.LicenseList[0].Pcid + "\"")
-					.Replace("StartDate=\"0001-01-01T00:00:00\"", "StartDate=\"2020-01-01T00:00:00\"").Replace("Expiration=\"0001-01-01T00:00:00\"", "Expiration=\"2099-01-01T00:00:00\""));
+					.Replace("StartDate=\"0001-01-01T00:00:00\"", "StartDate=\"2020-01-01T00:00:00\"").Replace("Expiration=\"0001-01-01T00:00:00\"", "Expiration=\"2099-01-01T00:00:00\"").Replace("EngineId=\"B67N_2018\"", "EngineId=\"Isb67\""));
 				new SecurityService().CrcFile(hot, "FeatureSpecDB");
 				Assert.Equal("Imported: Plain_copy1", start.Run("spec", "import", hot).Output.Trim());
+				// --demo: the code's demo module (an ISX) is the connected engine.
 				Assert.Equal("The spec does not match the connected engine.", start.Run("--demo", "spec", "transfer", "2").Output.Trim());
+				Assert.Equal("A password is needed.", start.Run("spec", "transfer", "2", "ABCDEG").Output.Trim());
 			}
 		}
 
