@@ -150,9 +150,10 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 			const string rows = "EncoreParameterConfig (Ecm_System_Name, System_Name_ID, Length, Scale, Range_Type, Min, Max, Type, Operation_Flags, Unit_Name, Precision, Dependencies) VALUES ";
 			string password = " 303030303030\n";
 			return EcmTests.Module("module 454E\nECM_Identifier 454E\nSSPH 0000040000000000\nPassword_Master 828486888A8C\nPassword_OEM" + password + "Password_Adjustment" + password + "Password_Reset" + password
-				+ "AENBLFLG 00000000\nAVAILFLGS FFFFFFFF\nECM_Code 5645\nAlternate_AFC_Fueling_Table_Enable 00000000\nGovernor_Type 00000000\nIdle_Shutdown_Enable 00000000\nProg_Shift_Max_Vehicle_Speed 0000000000004E40\n",
+				+ "AENBLFLG 00000000\nAVAILFLGS FFFFFFFF\nECM_Code 5645\nAlternate_AFC_Fueling_Table_Enable 00000000\nGovernor_Type 00000000\nIdle_Shutdown_Enable 00000000\nProg_Shift_Max_Vehicle_Speed 0000000000004E40\n"
+				+ "Audit_Trail_Length 005C\nAudit_Trail_Pointer 01\nAudit_Trail_Record_Length 16\nAudit_Trail_88 0000000151530100000000000064" + new string('0', 148) + "\nECM_Run_Time 0000000000000000\nECMSTATUS 600D\nFOOTPRNT 600D\nEngine_Speed 0000000000000000\n",
 				rows + "('Password_Master', 12, 6, 1, 0, 0, 6, 4, 8, 0, 0, ''), ('Password_OEM', 14, 6, 1, 0, 0, 6, 4, 8, 0, 0, ''), ('Password_Adjustment', 10, 6, 1, 0, 0, 6, 4, 8, 0, 0, ''), ('Password_Reset', 16, 6, 1, 0, 0, 6, 4, 8, 0, 0, ''), "
-				+ "('ECM_Code', 3, 2, 1, 0, 0, 0, 1, 8, 0, 0, ''), ('Alternate_AFC_Fueling_Table_Enable', 467, 4, 1, 0, 0, 1, 2, 40, 0, 0, ''), ('Governor_Type', 196, 4, 1, 0, 0, 1, 64, 40, 0, 0, ''), "
+				+ "('ECM_Code', 3, 2, 1, 0, 0, 0, 1, 8, 0, 0, ''), ('Alternate_AFC_Fueling_Table_Enable', 467, 4, 1, 0, 0, 1, 2, 40, 0, 0, ''), ('Governor_Type', 196, 4, 1, 0, 0, 1, 64, 40, 0, 0, ''), ('Engine_Speed', 383, 8, 1, 0, 0, 0, 16, 8, 5, 0, ''), "
 				+ "('Idle_Shutdown_Enable', 70, 4, 1, 0, 0, 1, 2, 40, 0, 0, ''), ('Prog_Shift_Max_Vehicle_Speed', 639, 8, 1, 0, 30, 80, 64, 168, 0, 1, '')");
 		}
 
@@ -175,9 +176,12 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 					.Replace("StartDate=\"0001-01-01T00:00:00\"", "StartDate=\"2020-01-01T00:00:00\"").Replace("Expiration=\"0001-01-01T00:00:00\"", "Expiration=\"2099-01-01T00:00:00\"").Replace("EngineId=\"B67N_2018\"", "EngineId=\"Isb67\""));
 				new SecurityService().CrcFile(hot, "FeatureSpecDB");
 				Assert.Equal("Imported: Plain_copy1", start.Run("spec", "import", hot).Output.Trim());
+				Sql(start, "PowerSpec_Program_Data.sdf", "INSERT INTO SpecTemplateMapping VALUES ('Isb67', '2018_B67N')");
 				// --demo: the code's demo module (an ISX) is the connected engine.
 				Assert.Equal("The spec does not match the connected engine.", start.Run("--demo", "spec", "transfer", "2").Output.Trim());
 				Assert.Equal("A password is needed.", start.Run("spec", "transfer", "2", "ABCDEG").Output.Trim());
+				Assert.Equal("The spec was transferred.", start.Run("spec", "transfer", "2", "ABCDEF").Output.Trim());
+				Assert.Contains("Prog_Shift_Max_Vehicle_Speed 0000000000405040\n", File.ReadAllText(Path.Combine(start.DataPath, "EcmImage.txt")));
 			}
 		}
 
