@@ -19,7 +19,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 		/// </summary>
 		static partial void StartProfiles()
 		{
-			CreateProgramDatabase();
+			CreateDatabase(Path.Combine(DataPath, "PowerSpec_Program_Data.sdf"), typeof(ProfileManager).Assembly.GetManifestResourceStream("PowerSpec_Program_Data.sql"));
 			// The SQL helpers keep the connection they borrowed; one of an earlier start belongs to another data folder.
 			ProfileManagement.SqlEngine.CloseSqlConnection();
 			VehicleGearing.SqlEngine.CloseSqlConnection();
@@ -35,31 +35,6 @@ namespace Torlalor.LorvoRix.PowerSpec
 			Add("gearing", "gearing us|china|brazil NAME=VALUE ...: gearing assessment of a vehicle (see README)", Gearing);
 			Add("equipment", "equipment axle|tire|transmission [MANUFACTURER]: equipment catalogue", Equipment);
 			Add("lists", "lists [ENGINE]: application, engine and emission lists of the market (--market)", Lists);
-		}
-
-		/// <summary>Creates PowerSpec_Program_Data.sdf in the data folder from part 010's schema when it is missing.</summary>
-		private static void CreateProgramDatabase()
-		{
-			string file = Path.Combine(DataPath, "PowerSpec_Program_Data.sdf");
-			if (File.Exists(file))
-			{
-				return;
-			}
-			string source = "Data Source=" + file;
-			new SqlCeEngine(source).CreateDatabase();
-			string schema;
-			using (StreamReader reader = new StreamReader(typeof(ProfileManager).Assembly.GetManifestResourceStream("PowerSpec_Program_Data.sql")))
-			{
-				schema = string.Join("\n", reader.ReadToEnd().Split('\n').Where(l => !l.TrimStart().StartsWith("--")));
-			}
-			using (SqlCeConnection connection = new SqlCeConnection(source))
-			{
-				connection.Open();
-				foreach (string statement in schema.Split(';').Where(s => s.Trim().Length > 0))
-				{
-					new SqlCeCommand(statement, connection).ExecuteNonQuery();
-				}
-			}
 		}
 
 		private static T ParseEnum<T>(string name)
