@@ -23,7 +23,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 		{
 			ReportManager.ReportManager.PowerSpecDataPath = DataPath;
 			Add("fleet", "fleet [rr] add-company NAME | add-fleet COMPANY_ID NAME [PASSWORD] | add-subfleet FLEET_ID NAME [PASSWORD] | add-vehicle SUBFLEET_ID NAME ESN [MODEL] [CALIBRATION] | list | delete fleet|subfleet|vehicle ID", a => WithReports(Fleet, a));
-			Add("report", "report read | import FILE [fault|feature|change|trip|snapshot] | list | delete TYPE ID... | make TYPE ID FILE [pdf|excel|text|rtf|html] (history: ID of a trip template) | export trip|dutycycle ID FOLDER [PDF|Excel|Text|HTML|XML] | export-trips FILE | group add|update|delete|list ... | template add|update|delete|list ...", a => WithReports(Report, a));
+			Add("report", "report read | import FILE [fault|feature|change|trip|snapshot] | list | delete TYPE ID... | make TYPE ID FILE [pdf|excel|text|rtf|html] (TYPE: fault|feature|change|dataplate|trip|trip-detail|dutycycle|aftertreatment|history|fueleconomy; history: ID of a trip template; feature, change: over the spec --spec ID; dataplate: the module on the adapter, ID 0) | make pcid PCID FILE [FORMAT] | export trip|dutycycle ID FOLDER [PDF|Excel|Text|HTML|XML] | export-trips FILE | group add|update|delete|list ... | template add|update|delete|list ...", a => WithReports(Report, a));
 		}
 
 		/// <summary>Creates the missing databases and tables from their schema scripts, then sets the report manager going.</summary>
@@ -171,6 +171,8 @@ namespace Torlalor.LorvoRix.PowerSpec
 					bool deleted = reports.Remove.DeleteReports(args.Skip(2).Select(int.Parse).ToList(), type);
 					Console.WriteLine(deleted ? "Done" : "Failed");
 					return deleted ? 0 : 1;
+				case "make" when args[1] == "pcid":
+					return PcidReport(args[2], args[3], Arg(args, 4));
 				case "make":
 					return MakeReport(reports, args[1], int.Parse(args[2]), args[3], Arg(args, 4));
 				case "export":
@@ -308,6 +310,15 @@ namespace Torlalor.LorvoRix.PowerSpec
 					FormatFaultReport fault = new FormatFaultReport(Find<Fault>(reports, TypesOfEngineData.Fault, id));
 					fault.CreateReport();
 					template = fault;
+					break;
+				case "feature":
+					template = FeatureReport(reports, id);
+					break;
+				case "change":
+					template = new FormatChangeReport(Find<ChangeFeature>(reports, TypesOfEngineData.ChangeReport, id), SpecOption(), true);
+					break;
+				case "dataplate":
+					template = DataplateReport();
 					break;
 				case "trip":
 				case "trip-detail":

@@ -55,7 +55,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
             // The map and axis names hold arrays and start as an empty double[]; every other name
             // holds a single double that starts at 0.0.
             if (systemNameId == SystemName.DC_Mon_RPM_Axis || systemNameId == SystemName.DC_Mon_Load_Axis || systemNameId == SystemName.DC_Mon_Short_Process_1 || systemNameId == SystemName.DC_Mon_Short_Process_2 ||
-                systemNameId == SystemName.DC_Mon_Long_Term_Map)
+                systemNameId == SystemName.DC_Mon_Long_Term_Map || systemNameId == SystemName.DC_Inf_Bin_Hist || systemNameId == SystemName.DC_Inf_NRegn_Hist || systemNameId == SystemName.DC_Inf_NRegn_Re_Part_Hist)
             {
                 // The array starts empty so that readers can take Length without a null check
                 // before data arrives.

@@ -13,7 +13,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 {
 	public class SpecTests
 	{
-		private static readonly string[] Answers = { "Engine=B67N", "SPEC_FOR_DELIVERY=B67N", "SPEC_FOR_EMISSION=EPA2017", "ECMType=Standard", "PCCEditionLevel=EPA2017" };
+		internal static readonly string[] Answers = { "Engine=B67N", "SPEC_FOR_DELIVERY=B67N", "SPEC_FOR_EMISSION=EPA2017", "ECMType=Standard", "PCCEditionLevel=EPA2017" };
 
 		/// <summary>Runs SQL on a database of the data folder.</summary>
 		private static void Sql(StartFixture start, string database, params string[] statements)
@@ -30,7 +30,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 
 		/// <summary>The rows a B67N engine spec needs: profile questions, its template with two parameters
 		/// (the speed depends on the idle shutdown switch), their ECM definitions and default values.</summary>
-		private static void PutInTemplate(StartFixture start)
+		internal static void PutInTemplate(StartFixture start)
 		{
 			start.Run("help");
 			string[] selections = { "Engine:", "SPEC_FOR_DELIVERY:B67N", "SPEC_FOR_EMISSION:EPA2017", "ECMType:Standard", "PCCEditionLevel:EPA2017" };
