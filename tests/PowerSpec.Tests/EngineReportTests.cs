@@ -27,9 +27,65 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		private static StartFixture Core2(string lines, params string[] rows)
 		{
 			return EcmTests.Module("module 5858\n_Product_ID 424258\n_Calibration_Version 0010000500000000\n_Interface_Level 00000500\n_Product_Structure_Options 0000\n"
-				+ "_ECM_Part_Number 60304C0000000000\n_Enabled_Password_Types 0100000004000000\n_Supported_TIS_IDs\n_ECM_Code " + Text("EC01") + "\n_Customer_Name " + Text("Acme")
+				+ "_ECM_Part_Number 60304C0000000000\n_Enabled_Password_Types 0100000004000000\n_Supported_TIS_IDs\n_PTP_Axle_Torque_Limit " + Hex(0) + "\n_ECM_Faults 6F0000000300000001000000DE0000000100000000000000\n_ECM_Code " + Text("EC01") + "\n_Customer_Name " + Text("Acme")
 				+ "\n_Unit_Number " + Text("Truck7") + "\n" + lines, rows.Concat(new[] { "('_PTP_Axle_Torque_Limit', 249, 8, 1, 0, 0, 0, 64, 8, 0, 0, '')",
 				"('_GHG_Idle_Shutdown_Password', 1378, 6, 1, 0, 0, 6, 4, 8, 0, 0, '')", "('_GHG_Vehicle_Speed_Limiter_Password', 1379, 6, 1, 0, 0, 6, 4, 8, 0, 0, '')" }).Select(r => Columns + r).ToArray());
+		}
+
+		[Fact]
+		public void FeatureReportShowsTheModulesValuesOfTheSpecsParameters()
+		{
+			using (StartFixture start = Core2("Idle_Shutdown_Enable " + Hex(1) + "\nProg_Shift_Max_Vehicle_Speed " + Hex(62) + "\n_Cruise_Control_Enable 01000000\n",
+				"('_Cruise_Control_Enable', 31, 4, 1, 0, 0, 0, 2, 40, 0, 0, '')"))
+			{
+				start.Run("report", "list"); // (the report tables first, as in the change report test)
+				SpecTests.PutInTemplate(start);
+				// The spec's two parameters as trims the module read reads.
+				using (SqlCeConnection connection = new SqlCeConnection("Data Source=" + Path.Combine(start.DataPath, "EcmConfig.sdf")))
+				{
+					connection.Open();
+					new SqlCeCommand("UPDATE Core2ParameterConfig SET Length = 8, Scale = 1, Operation_Flags = 8, Precision = 0 WHERE System_Name_ID IN (70, 639)", connection).ExecuteNonQuery();
+				}
+				start.Run(new[] { "spec", "new", "Fleet" }.Concat(SpecTests.Answers).ToArray());
+				Assert.Contains("features stored", start.Run("report", "read").Output);
+				string file = Path.Combine(start.DataPath, "feature.txt");
+				Assert.Equal(0, start.Run("--spec", "1", "report", "make", "feature", "1", file, "text").Code);
+				string[] lines = File.ReadAllLines(file).Select(l => l.Trim()).ToArray();
+				Assert.Contains("Engine Feature Settings Report", lines);
+				// The spec's parameters in its order, with the values the module holds (spec: 1 and 65).
+				Assert.Equal(new[] { "1", "62" }, lines.Where(l => l == "1" || l == "62" || l == "65"));
+			}
+		}
+
+		[Fact]
+		public void ChangeReportShowsAnImportedChangeOverTheSpec()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				// The report tables first: a spec run in this process may still hold the program database.
+				start.Run("report", "list");
+				SpecTests.PutInTemplate(start);
+				start.Run(new[] { "spec", "new", "Fleet" }.Concat(SpecTests.Answers).ToArray());
+				// The import maps the report's (4.x) SystemID to the module's parameter through EcmConfig.sdf.
+				using (SqlCeConnection connection = new SqlCeConnection("Data Source=" + Path.Combine(start.DataPath, "EcmConfig.sdf")))
+				{
+					connection.Open();
+					new SqlCeCommand("INSERT INTO [4_3_SystemNameMap] (SystemName_ID_4_3, SystemName_ID_5) VALUES ("
+						+ (int)SpecManagement.Shared_Code.UpgradeSpec.SystemName.Prog_Shift_Max_Vehicle_Speed + ", 639)", connection).ExecuteNonQuery();
+				}
+				string file = Path.Combine(start.DataPath, "Change.xml");
+				File.WriteAllText(file, "<QuickCheckReport><EngineInfo ApplicationID=\"0\" BootPhase=\"1\" SoftwarePhase=\"1\" Location=\"Depot\" CustomerName=\"Fleet Co\" ECMCode=\"EC01\" "
+					+ "ModuleID=\"22616\" EngineBuildDate=\"2020-01-01\" EngineSerialNumber=\"12345678\" ECMPartNumber=\"4321\" ECMSerialNumber=\"5678\" ProductId=\"4277059\" "
+					+ "UnitNumber=\"Truck7\" VehicleNumber=\"VIN7\" ReportDate=\"2026-01-02 03:04:05\" /><Changes><Record SystemID=\"Prog_Shift_Max_Vehicle_Speed\" "
+					+ "ValueMetric=\"96.6\" NewValueMetric=\"104.6\" TargetValueMetric=\"104.6\" Unit=\"UT_VEHICLE_SPEED\" ErrorNote=\"\" /></Changes></QuickCheckReport>");
+				Assert.Equal("Imported change report", start.Run("report", "import", file).Output.Trim());
+				string report = Path.Combine(start.DataPath, "change.txt");
+				Assert.Equal(0, start.Run("--spec", "1", "report", "make", "change", "1", report, "text").Code);
+				string text = File.ReadAllText(report);
+				Assert.Contains("Engine Feature Setting Change Report", text);
+				// Previous, target and new value of the spec's speed parameter, at its precision (0).
+				Assert.Matches(@"97\s+105\s+105", text);
+			}
 		}
 
 		[Fact]
