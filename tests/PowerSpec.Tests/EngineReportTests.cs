@@ -13,6 +13,10 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 	{
 		private const string Columns = "Core2ParameterConfig (Ecm_System_Name, System_Name_ID, Length, Scale, Range_Type, Min, Max, Type, Operation_Flags, Unit_Name, Precision, Dependencies) VALUES ";
 
+		private const string EngineInfo = "<EngineInfo ApplicationID=\"0\" BootPhase=\"1\" SoftwarePhase=\"1\" Location=\"Depot\" CustomerName=\"Fleet Co\" ECMCode=\"EC01\" "
+			+ "ModuleID=\"22616\" EngineBuildDate=\"2020-01-01\" EngineSerialNumber=\"12345678\" ECMPartNumber=\"4321\" ECMSerialNumber=\"5678\" ProductId=\"4277059\" "
+			+ "UnitNumber=\"Truck7\" VehicleNumber=\"VIN7\" ReportDate=\"2026-01-02 03:04:05\" />";
+
 		private static string Hex(params double[] values)
 		{
 			return string.Concat(values.Select(v => BitConverter.ToString(BitConverter.GetBytes(v)).Replace("-", string.Empty)));
@@ -74,9 +78,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 						+ (int)SpecManagement.Shared_Code.UpgradeSpec.SystemName.Prog_Shift_Max_Vehicle_Speed + ", 639)", connection).ExecuteNonQuery();
 				}
 				string file = Path.Combine(start.DataPath, "Change.xml");
-				File.WriteAllText(file, "<QuickCheckReport><EngineInfo ApplicationID=\"0\" BootPhase=\"1\" SoftwarePhase=\"1\" Location=\"Depot\" CustomerName=\"Fleet Co\" ECMCode=\"EC01\" "
-					+ "ModuleID=\"22616\" EngineBuildDate=\"2020-01-01\" EngineSerialNumber=\"12345678\" ECMPartNumber=\"4321\" ECMSerialNumber=\"5678\" ProductId=\"4277059\" "
-					+ "UnitNumber=\"Truck7\" VehicleNumber=\"VIN7\" ReportDate=\"2026-01-02 03:04:05\" /><Changes><Record SystemID=\"Prog_Shift_Max_Vehicle_Speed\" "
+				File.WriteAllText(file, "<QuickCheckReport>" + EngineInfo + "<Changes><Record SystemID=\"Prog_Shift_Max_Vehicle_Speed\" "
 					+ "ValueMetric=\"96.6\" NewValueMetric=\"104.6\" TargetValueMetric=\"104.6\" Unit=\"UT_VEHICLE_SPEED\" ErrorNote=\"\" /></Changes></QuickCheckReport>");
 				Assert.Equal("Imported change report", start.Run("report", "import", file).Output.Trim());
 				string report = Path.Combine(start.DataPath, "change.txt");
@@ -141,6 +143,42 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				var run = start.Run("report", "make", "pcid", "PS000000", Path.Combine(start.DataPath, "pcid.txt"));
 				Assert.Equal(1, run.Code);
 				Assert.Contains("ConnectFailure", run.Output);
+			}
+		}
+		/// <summary>
+		/// In demo mode the reports are the demo database's (Program_Data) rows, which the code reads and never writes:
+		/// a row put in for the demo vehicle (6) is listed and written; storing and deleting do nothing there.
+		/// </summary>
+		[Fact]
+		public void DemoReportsAreTheDemoDatabasesRows()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				string file = Path.Combine(start.DataPath, "Fault.xml");
+				File.WriteAllText(file, "<QuickCheckReport>" + EngineInfo + "<Active><Fault CFC=\"111\" Count=\"2\" FMI=\"3\" /></Active><Inactive /></QuickCheckReport>");
+				start.Run("report", "import", file);
+				using (SqlCeConnection user = new SqlCeConnection("Data Source=" + Path.Combine(start.DataPath, "PowerSpec_User_Data.sdf")))
+				using (SqlCeConnection demo = new SqlCeConnection("Data Source=" + Path.Combine(start.DataPath, "PowerSpec_Program_Data.sdf")))
+				{
+					user.Open();
+					demo.Open();
+					SqlCeCommand insert = new SqlCeCommand("INSERT INTO Fault_Table (Vehicle_ID, Version_Number, Fault_Extract_Date, Fault_Data) VALUES (6, @Version, @Date, @Data)", demo);
+					insert.Parameters.AddWithValue("@Version", "1.5.3.12");
+					insert.Parameters.AddWithValue("@Date", new DateTime(2025, 5, 6, 7, 8, 9));
+					insert.Parameters.AddWithValue("@Data", new SqlCeCommand("SELECT Fault_Data FROM Fault_Table", user).ExecuteScalar());
+					insert.ExecuteNonQuery();
+				}
+				Assert.Equal(0, start.Run("--demo", "report", "import", file).Code);
+				Assert.Equal("Fault 1 vehicle 6 12345678 2025-05-06 07:08:09", start.Run("--demo", "report", "list").Output.Trim());
+				string report = Path.Combine(start.DataPath, "fault.txt");
+				Assert.Equal(0, start.Run("--demo", "report", "make", "fault", "1", report, "text").Code);
+				// The header is the demo vehicle's (ReportManager.DemoVehicle), the faults the row's.
+				Assert.Matches(@"Engine Type\s+ISX 2010", File.ReadAllText(report));
+				Assert.Matches(@"Unit ID\s+CM2250", File.ReadAllText(report));
+				Assert.Matches(@"111\s+2", File.ReadAllText(report));
+				Assert.Equal("Failed", start.Run("--demo", "report", "delete", "Fault", "1").Output.Trim());
+				Assert.Contains("Fault 1 vehicle 6", start.Run("--demo", "report", "list").Output);
+				Assert.DoesNotContain("vehicle 6", start.Run("report", "list").Output);
 			}
 		}
 	}
