@@ -906,12 +906,12 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                      {
                          Version version = new Version(document.SelectSingleNode("//FeatureSpecDB").Attributes["Version"].Value);
 
-                         if (ProfileManager.Instance.MarketSetting == ProfileManager.MarketingSetting.CHINA)
+                         if (ProfileManager.Instance.MarketSetting == ProfileManager.MarketingSetting.East_Asia)
                          {
                              if (version < new Version("1.0.0.0"))
                                 return true;
                          }
-                         else if (ProfileManager.Instance.MarketSetting == ProfileManager.MarketingSetting.DOMESTIC)
+                         else if (ProfileManager.Instance.MarketSetting == ProfileManager.MarketingSetting.US_Canada)
                          {
                              if (version < new Version("5.0.0.0"))
                                 return true;

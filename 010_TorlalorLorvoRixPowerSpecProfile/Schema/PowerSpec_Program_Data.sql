@@ -3,7 +3,7 @@
 -- ratings, gearing rules, equipment) is what a user or a test puts in.
 
 -- 010: profile questions and their conditions
-CREATE TABLE ProfileConfiguration (Question_Id int NOT NULL PRIMARY KEY, Data_Type int NOT NULL, Selections nvarchar(1000), Default_Value int NOT NULL, Min int NOT NULL, Max int NOT NULL, Unit_Name int, Engine_Dependency nvarchar(1000) NOT NULL, Engine_Sequence int NOT NULL, Gearing_Sequence int NOT NULL, Gearing_Dependency nvarchar(1000) NOT NULL, System_Name_ID int NOT NULL);
+CREATE TABLE ProfileConfiguration (Question_Id int NOT NULL PRIMARY KEY, Data_Type int NOT NULL, Selections nvarchar(1000), Default_Value int NOT NULL, Min int NOT NULL, Max int NOT NULL, Unit_Name int, Engine_Dependency nvarchar(1000) NOT NULL, Engine_Sequence int NOT NULL, Gearing_Sequence int NOT NULL, Gearing_Dependency nvarchar(1000) NOT NULL, System_Name_ID int NOT NULL, Question_Text_42 nvarchar(100));
 CREATE TABLE ProfileConditions (Engine_Class_Id nvarchar(100) NOT NULL, Application_Conditions int NOT NULL, Torque_Conditions int NOT NULL, Governed_Speed_Conditions int NOT NULL);
 
 -- engine ratings and torque curves

@@ -31,7 +31,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 			int[] values = { (int)QuestionId.GVW, (int)QuestionId.RoadClass_A, (int)QuestionId.RoadClass_B, (int)QuestionId.RoadClass_C, (int)QuestionId.RoadClass_D };
 			foreach (int id in Enum.GetValues(typeof(QuestionId)).Cast<int>().Where(i => i > 0))
 			{
-				yield return string.Format("INSERT INTO ProfileConfiguration VALUES({0},{1},NULL,0,0,100,NULL,'',{0},0,'',0)", id, values.Contains(id) ? (int)DataType.Value : (int)DataType.Selection);
+				yield return string.Format("INSERT INTO ProfileConfiguration VALUES({0},{1},NULL,0,0,100,NULL,'',{0},0,'',0,NULL)", id, values.Contains(id) ? (int)DataType.Value : (int)DataType.Selection);
 			}
 			yield return "INSERT INTO Engine_Emission_Mapping (EngineType, US_Canada_Seq, US_Canada) VALUES('X15', 1, 'EPA2021')";
 			yield return "INSERT INTO Engine_Emission_Mapping (EngineType, US_Canada_Seq, US_Canada) VALUES('X12', 2, 'EPA2021,EPA2017')";

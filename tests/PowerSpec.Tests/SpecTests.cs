@@ -16,7 +16,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		private static readonly string[] Answers = { "Engine=B67N", "SPEC_FOR_DELIVERY=B67N", "SPEC_FOR_EMISSION=EPA2017", "ECMType=Standard", "PCCEditionLevel=EPA2017" };
 
 		/// <summary>Runs SQL on a database of the data folder.</summary>
-		private static void Sql(StartFixture start, string database, params string[] statements)
+		internal static void Sql(StartFixture start, string database, params string[] statements)
 		{
 			using (SqlCeConnection connection = new SqlCeConnection("Data Source=" + Path.Combine(start.DataPath, database)))
 			{
@@ -30,7 +30,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 
 		/// <summary>The rows a B67N engine spec needs: profile questions, its template with two parameters
 		/// (the speed depends on the idle shutdown switch), their ECM definitions and default values.</summary>
-		private static void PutInTemplate(StartFixture start)
+		internal static void PutInTemplate(StartFixture start)
 		{
 			start.Run("help");
 			string[] selections = { "Engine:", "SPEC_FOR_DELIVERY:B67N", "SPEC_FOR_EMISSION:EPA2017", "ECMType:Standard", "PCCEditionLevel:EPA2017" };
@@ -38,7 +38,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 			{
 				string selection = selections.FirstOrDefault(s => s.StartsWith(((QuestionId)q) + ":"));
 				return "INSERT INTO ProfileConfiguration VALUES (" + q + ", " + (selection == null ? 3 : 1) + ", '" + (selection == null ? string.Empty : selection.Split(':')[1])
-					+ "', 0, 0, 100000, NULL, '', " + (q + 1) + ", 0, '', 0)";
+					+ "', 0, 0, 100000, NULL, '', " + (q + 1) + ", 0, '', 0, NULL)";
 			}).Concat(new[]
 			{
 				"INSERT INTO SpecTemplateMapping VALUES ('B67N_2018', '2018_B67N')",
@@ -182,6 +182,8 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				Assert.Equal("A password is needed.", start.Run("spec", "transfer", "2", "ABCDEG").Output.Trim());
 				Assert.Equal("The spec was transferred.", start.Run("spec", "transfer", "2", "ABCDEF").Output.Trim());
 				Assert.Contains("Prog_Shift_Max_Vehicle_Speed 0000000000405040\n", File.ReadAllText(Path.Combine(start.DataPath, "EcmImage.txt")));
+				// The feature Idle_Shutdown_Enable (on) is its enable bit (1, the Scale column) in the Encore table AENBLFLG.
+				Assert.Contains("AENBLFLG 00020000\n", File.ReadAllText(Path.Combine(start.DataPath, "EcmImage.txt")));
 			}
 		}
 

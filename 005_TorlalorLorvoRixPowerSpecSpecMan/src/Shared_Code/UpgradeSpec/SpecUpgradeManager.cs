@@ -223,6 +223,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeSpec
                 newSpecInfo.TimeStamp = DateTime.Parse(featureSpec_4x.m_Info.m_CreationDateTime);
             }
             newSpecInfo.Title = featureSpec_4x.m_Info.m_SpecTitle;
+            newSpecInfo.SpecVersion = featureSpec_4x.m_Info.m_PSVersion;
             newSpecInfo.TripPath = featureSpec_4x.m_Info.m_TripPath;
 
             // The slots are read in a different order than the exporter writes them: the exporter
