@@ -192,7 +192,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 		/// gearing china application= cab= topography= surface= city= engine= emission= hp= torque= (N-m)
 		/// weight= (t) speed= maxspeed= (km/h) gauge= ratios=TOP,GEARDOWN,...,SECOND,FIRST axle= tire= (m)
 		/// </summary>
-		private static int GearingChina(Dictionary<string, string> a)
+		internal static ListViewModel ChinaGearing(Dictionary<string, string> a)
 		{
 			ListViewModel list = new ListViewModel(new GearingProfileViewModel());
 			GearingProfileModel model = list.GeraingProfilevm.GearingProfile;
@@ -214,7 +214,12 @@ namespace Torlalor.LorvoRix.PowerSpec
 			model.TransmissionRatios = a["ratios"];
 			model.RearAxleRatio = double.Parse(a["axle"], CultureInfo.InvariantCulture);
 			model.TireSize = Single(a["tire"]);
+			return list;
+		}
 
+		private static int GearingChina(Dictionary<string, string> a)
+		{
+			ListViewModel list = ChinaGearing(a);
 			ChinaAssesment assessment = list.GearingAssesment;
 			assessment.PerformCalculations();
 			Console.WriteLine("RPM at cruise: " + assessment.RPMCalculated + " (" + assessment.EngineRPMRange + "): " + assessment.RPMAtCruiseResult);
@@ -233,7 +238,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 		/// gearing brazil application= cab= topography= surface= city= engine= hp= torque= (N-m) weight= (t)
 		/// speed= nominalspeed= (km/h) gauge= ratios=TOP,GEARDOWN,...,SECOND,FIRST axle= tire= (m)
 		/// </summary>
-		private static int GearingBrazil(Dictionary<string, string> a)
+		internal static BrazilListViewModel BrazilGearing(Dictionary<string, string> a)
 		{
 			BrazilListViewModel list = new BrazilListViewModel(new BrazilGearingProfileViewModel());
 			BrazilGearingProfileModel model = list.GeraingProfilevm.GearingProfile;
@@ -254,7 +259,12 @@ namespace Torlalor.LorvoRix.PowerSpec
 			model.TransmissionRatios = a["ratios"];
 			model.RearAxleRatio = double.Parse(a["axle"], CultureInfo.InvariantCulture);
 			model.TireSize = Single(a["tire"]);
+			return list;
+		}
 
+		private static int GearingBrazil(Dictionary<string, string> a)
+		{
+			BrazilListViewModel list = BrazilGearing(a);
 			BrazilAssesment assessment = list.GearingAssesment;
 			assessment.PerformCalculations();
 			Console.WriteLine("RPM at cruise: " + assessment.RPMCalculated + " (" + assessment.EngineRPMRange + "): " + assessment.RPMAtCruiseResult);

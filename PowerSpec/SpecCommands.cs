@@ -31,7 +31,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 			Add("spec", "spec new TITLE [PRODUCTID] [QUESTION=ANSWER..] | list | show ID | delete ID | pcid add|remove ID PCID[|PCID..] | transfer ID [MASTERPASSWORD] | import FILE.. | export ID[,ID..] par|hot|csv|veps FILE", Spec);
 			Add("pcid", "pcid list | add PCID DESCRIPTION VERSION | remove PCID VERSION: the register of PCIDs", Pcid);
 			Add("rrspec", "rrspec new TITLE 4|5 | list | show ID | delete ID | export ID FILE | import FILE: RoadRelay specs", RoadRelaySpecs);
-			Add("gearingspec", "gearingspec save TITLE ENGINE HP TORQUE WEIGHT CRUISESPEED | list | show ID | delete ID | export ID FILE | import FILE: US gearing specs (an assessment of the engine and rating given)", GearingSpecs);
+			Add("gearingspec", "gearingspec save TITLE ENGINE HP TORQUE WEIGHT CRUISESPEED | list | show ID | delete ID | export ID FILE | import FILE: US gearing specs (an assessment of the engine and rating given); --market East_Asia|South_America: gearingspec save TITLE NAME=VALUE.. (as gearing china|brazil) | list | show ID | delete ID", GearingSpecs);
 			Add("geardown", "geardown TOPGEAR GEARDOWN AXLE TIRESIZE ROADSPEED TORQUEPEAKRPM [metric]: gear-down RPM and speed figures", Geardown);
 			try
 			{
@@ -415,9 +415,15 @@ namespace Torlalor.LorvoRix.PowerSpec
 		private static int GearingSpecs(string[] args)
 		{
 			GearingSpecManager specs = new GearingSpecManager();
+			MarketingSetting market = SpecManager.Instance.MarketSetting;
+			bool regional = market == MarketingSetting.East_Asia || market == MarketingSetting.South_America;
 			switch (args.Length > 0 ? args[0] : string.Empty)
 			{
 				case "save":
+					if (regional && args.Length > 1)
+					{
+						return SaveRegionalGearingSpec(specs, args[1], Answers(args.Skip(2)));
+					}
 					if (args.Length < 7)
 					{
 						break;
@@ -453,6 +459,10 @@ namespace Torlalor.LorvoRix.PowerSpec
 					if (args.Length < 2)
 					{
 						break;
+					}
+					if (regional)
+					{
+						return ShowRegionalGearingSpec(specs, int.Parse(args[1]));
 					}
 					USGearingSpec shown = specs.GetUSSpecFromDatabase(int.Parse(args[1]));
 					if (shown == null || shown.GearingProfileModelData == null)
@@ -505,6 +515,53 @@ namespace Torlalor.LorvoRix.PowerSpec
 					return deleted ? 0 : 1;
 			}
 			return Help();
+		}
+
+		/// <summary>gearingspec save in the East Asia or South America market: the China or Brazil assessment
+		/// of the answers given (as "gearing china|brazil" takes them) stored as the gearing screen did.</summary>
+		private static int SaveRegionalGearingSpec(GearingSpecManager specs, string title, Dictionary<string, string> answers)
+		{
+			GearingSpecInformation info = new GearingSpecInformation(Languages.EN, SpecManager.Instance.MarketSetting) { Title = title, Version = SpecManager.CurrentVersion, SpecId = -1, EAManufacturer = SpecManager.Instance.EngineManufacturerSetting.ToString() };
+			// The ratios are typed, no transmission of the catalogue is chosen: its ratios stay 0, as in the US save.
+			bool saved;
+			if (SpecManager.Instance.MarketSetting == MarketingSetting.East_Asia)
+			{
+				GearingProfileModel china = ChinaGearing(answers).GeraingProfilevm.GearingProfile;
+				china.Transmission.NumberOfGears = 0;
+				china.Transmission.GearDownRatio = china.Transmission.TopGearRatio = 0;
+				saved = specs.SaveChinaSpecToDatabase(new ChinaGearingSpec(info) { GearingProfileModelData = china });
+			}
+			else
+			{
+				BrazilGearingProfileModel brazil = BrazilGearing(answers).GeraingProfilevm.GearingProfile;
+				brazil.Transmission.NumberOfGears = 0;
+				brazil.Transmission.GearDownRatio = brazil.Transmission.TopGearRatio = 0;
+				saved = specs.SaveBrazilSpecToDatabase(new BrazilGearingSpec(info) { GearingProfileModelData = brazil });
+			}
+			Console.WriteLine(saved ? "Gearing spec saved: " + title : "The gearing spec cannot be saved.");
+			return saved ? 0 : 1;
+		}
+
+		private static int ShowRegionalGearingSpec(GearingSpecManager specs, int id)
+		{
+			if (SpecManager.Instance.MarketSetting == MarketingSetting.East_Asia)
+			{
+				GearingProfileModel china = specs.GetChinaSpecFromDatabase(id).GearingProfileModelData;
+				return ShowRegionalGearingSpec(id, specs.GetSpecInfoFromDatabase(id), china.Engine?.Value, china.HP, china.Torque);
+			}
+			BrazilGearingProfileModel brazil = specs.GetBrazilSpecFromDatabase(id).GearingProfileModelData;
+			return ShowRegionalGearingSpec(id, specs.GetSpecInfoFromDatabase(id), brazil?.Engine?.Value, brazil?.HP, brazil?.Torque);
+		}
+
+		private static int ShowRegionalGearingSpec(int id, GearingSpecInformation info, string engine, int? hp, int? torque)
+		{
+			if (info == null || engine == null)
+			{
+				Console.WriteLine("No gearing spec " + id + ".");
+				return 1;
+			}
+			Console.WriteLine(info.Title + "\t" + engine + "\t" + hp + " hp\t" + torque + " N-m\t" + info.Version);
+			return 0;
 		}
 
 		/// <summary>geardown: each value is checked with ValidateValue before the calculation.</summary>

@@ -37,7 +37,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				"roads=80,10,10,0", "transmission=Eaton,FRO-16210C", "axle=2.64", "tire=502" };
 		}
 
-		private static readonly string[] Chassis = { "cab=FlatRoof", "topography=Plain", "surface=Highway", "engine=ISL8.9", "hp=375", "torque=1500", "speed=80", "gauge=Balanced", "ratios=0.78,1.0,1.2,1.5,1.9,2.4,3.0,4.0,5.5,7.5,10,12.5", "axle=3.7", "tire=0.5" };
+		internal static readonly string[] Chassis = { "cab=FlatRoof", "topography=Plain", "surface=Highway", "engine=ISL8.9", "hp=375", "torque=1500", "speed=80", "gauge=Balanced", "ratios=0.78,1.0,1.2,1.5,1.9,2.4,3.0,4.0,5.5,7.5,10,12.5", "axle=3.7", "tire=0.5" };
 
 		[Fact]
 		public void UsGearingGivesRpmsGradesRecommendationAndPerformance()
