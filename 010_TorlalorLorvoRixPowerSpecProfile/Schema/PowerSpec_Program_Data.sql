@@ -87,7 +87,7 @@ CREATE TABLE EngineTemplateCategories (Category_Id int NOT NULL, Category_Sequen
 CREATE TABLE RoadRelaySpecTemplates (Ecm_system_Name nvarchar(100) NOT NULL, System_Name_Id int NOT NULL, UI_Type nvarchar(50) NOT NULL, Feature_Id nvarchar(100) NOT NULL, Sequence int NOT NULL, RoadRelay_4 nvarchar(5), RoadRelay_5 nvarchar(5), Default_Value_4 nvarchar(100), Default_Value_5 nvarchar(100), Dependency_Id int NOT NULL);
 CREATE TABLE RoadRelayTemplateFeatures (Feature_Id nvarchar(100) NOT NULL, Feature_Sequence int NOT NULL, Feature_Name nvarchar(100) NOT NULL);
 -- 005: ratings of 5.5 gearing specs (gearing spec upgrade)
-CREATE TABLE Engine_Fuel_Rating_5_5 (Model_Name nvarchar(100) NOT NULL, Rated_HorsePower int NOT NULL, Peak_Torque int NOT NULL);
+CREATE TABLE Engine_Fuel_Rating_5_5 (Model_Name nvarchar(100) NOT NULL, Rated_HorsePower int NOT NULL, Peak_Torque int NOT NULL, Fuel_Rating_ID nvarchar(100));
 -- 005: default values of a template's parameters, one table per engine family; the query builders of
 -- EngineSpecManager pick the columns by the profile's answers (B67 natural gas shown here)
 CREATE TABLE B67N_Default_Values (SystemName nvarchar(100) NOT NULL, [Template] bit NOT NULL, GCE_Default_Values float, RV float, Emergency float, PS_Fuel float, PS_Balance float);

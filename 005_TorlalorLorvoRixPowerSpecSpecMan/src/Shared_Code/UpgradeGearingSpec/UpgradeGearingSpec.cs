@@ -712,6 +712,8 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeGearingS
 
         private void AddHPTorqueValues(ref USGearingSpec newSpec, int hp,int torque, string version, int engineType, GearingCategory gearingClass)
         {
+            // The ratings of the new model's engine and emission, as the gearing screen lists them.
+            newSpec.GearingProfileModelData.USHorsePower.GetHPList(newSpec.GearingProfileModelData);
             string[] horsePowerList = new string[newSpec.GearingProfileModelData.USHorsePower.HPList.Count];
             for (int i = 0; i < newSpec.GearingProfileModelData.USHorsePower.HPList.Count; i++)
             {
