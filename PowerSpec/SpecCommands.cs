@@ -40,6 +40,8 @@ namespace Torlalor.LorvoRix.PowerSpec
 				MarketingSetting marketSetting = Options.TryGetValue("--market", out market) ? (MarketingSetting)Enum.Parse(typeof(MarketingSetting), market, true) : MarketingSetting.US_Canada;
 				SpecManager.Instance.Init(DataPath);
 				SpecManager.Instance.MarketSetting = marketSetting;
+				SpecManager.Instance.EngineManufacturerSetting = Options.TryGetValue("--manufacturer", out market)
+					? (SpecManagement.EngineManufacturerSetting)Enum.Parse(typeof(SpecManagement.EngineManufacturerSetting), market, true) : SpecManagement.EngineManufacturerSetting.All;
 				SpecManager.Instance.Langauge = Languages.EN;
 				SpecManager.Instance.ToolName = "PowerSpec";
 				SpecManager.Instance.SpecVersion = SpecManager.CurrentVersion;
