@@ -33,7 +33,7 @@ namespace Torlalor.LorvoRix.ReportManager
         /// <summary>
         /// Used to get the path of the executing assembly.
         /// </summary>
-        private string m_AppPath = Path.GetDirectoryName(Assembly.GetAssembly(typeof(ReportManager)).CodeBase);
+        private string m_AppPath = Path.GetDirectoryName(Assembly.GetAssembly(typeof(ReportManager)).Location);
         #endregion
 
         #region C-tors
@@ -70,9 +70,8 @@ namespace Torlalor.LorvoRix.ReportManager
         {
             string faultDevice = "Engine ";
             string fpid = "";
-            // Code base plus GetDirectoryName yields a "file:\..." string. Stripping the prefix
-            // turns it into a plain directory for the description lookups. Repeating this on later
-            // calls changes nothing once the prefix is gone.
+            // The assembly's folder (Location: a code base URI is no folder under Mono); a
+            // "file:\" prefix, if any, is stripped.
             m_AppPath = m_AppPath.Replace("file:\\", "");
 
             string description = fault.MessageId.ToString() == string.Empty ? " " :
@@ -403,7 +402,7 @@ namespace Torlalor.LorvoRix.ReportManager
             // The path is derived locally and does not depend on m_AppPath having been cleaned
             // yet, since this runs from the constructor.
             string _appPath =
-                        Path.GetDirectoryName(Assembly.GetAssembly(typeof(ReportManager)).CodeBase);
+                        Path.GetDirectoryName(Assembly.GetAssembly(typeof(ReportManager)).Location);
             _appPath = _appPath.Replace("file:\\", "");
             
             try
@@ -463,7 +462,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 {
                     if (fault.FaultId >= 0)
                     {
-                        m_Description += "- " + pidDescription + pidDescription + Environment.NewLine;
+                        m_Description += "- " + pidDescription + Environment.NewLine;
                         lbldescription1 += " PID " + fault.FaultId.ToString();
                     }
                     else

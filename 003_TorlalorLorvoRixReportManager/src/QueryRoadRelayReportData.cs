@@ -3146,11 +3146,8 @@ namespace Torlalor.LorvoRix.ReportManager
                         changefeature.VehicleId = resultSet.GetInt32(1);
                         changefeature.VersionNumber = resultSet.GetString(2);
                         changefeature.ExtractDate = resultSet.GetDateTime(3);
-                        // The payload is copied into a fixed 5500-byte buffer. Bytes past that
-                        // length are not read, and a shorter payload leaves the rest of the buffer
-                        // as zeros.
-                        m_ByteData = new byte[5500];
-                        resultSet.GetBytes(4, 0, m_ByteData, 0, m_ByteData.Length);
+                        // The payload is read whole.
+                        m_ByteData = (byte[])resultSet.GetSqlBinary(4);
                         // Change reports are always deserialized and always get their device unit
                         // id replaced by the vehicle name.
                         changefeature.BinaryChangeData = (RoadRelayBinaryChangeData)m_Formatter.FromByteArray(m_ByteData, new Version(changefeature.VersionNumber));

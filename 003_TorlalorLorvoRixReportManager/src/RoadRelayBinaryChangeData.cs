@@ -83,15 +83,15 @@ namespace Torlalor.LorvoRix.ReportManager
             ChangeTrimStructure cts;
             List<TemplateStructure> TemplateParams;
 
-            // RoadRelay5 devices are compared against the INCAL parameter set. All other devices
-            // use INSITE.
+            // RoadRelay5 devices are compared against the RoadRelay5 (INCAL) parameter set. All
+            // other devices use the RoadRelay4 (INSITE) one.
             if (RoadRelayManager.Instance.DeviceInfo.IsRoadRelay5)
             {
-                TemplateParams = SpecManager.Instance.RoadRelaySpecManager.GetParametersForRoadRelay(RoadRelayType.INCAL);
+                TemplateParams = SpecManager.Instance.RoadRelaySpecManager.GetParametersForRoadRelay(RoadRelayType.RoadRelay5);
             }
             else
             {
-                TemplateParams = SpecManager.Instance.RoadRelaySpecManager.GetParametersForRoadRelay(RoadRelayType.INSITE);
+                TemplateParams = SpecManager.Instance.RoadRelaySpecManager.GetParametersForRoadRelay(RoadRelayType.RoadRelay4);
             }
             double check;
             Dictionary<int, TemplateStructure> templateInfo = new Dictionary<int, TemplateStructure>();
