@@ -115,7 +115,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 		/// torque= weight= (1000 lb) speed= gauge= roads=A,B,C,D transmission=MANUFACTURER,MODEL axle=
 		/// tire= (revolutions per mile)
 		/// </summary>
-		private static int GearingUs(Dictionary<string, string> a)
+		private static int GearingUs(Dictionary<string, string> a, Func<USListViewModel, int> report = null)
 		{
 			USListViewModel list = new USListViewModel(new USGearingProfileViewModel());
 			USGearingProfileModel model = list.GeraingProfilevm.GearingProfile;
@@ -156,6 +156,10 @@ namespace Torlalor.LorvoRix.PowerSpec
 
 			USAssesment assessment = list.GearingAssesment;
 			assessment.PerformCalculations();
+			if (report != null)
+			{
+				return report(list);
+			}
 			Console.WriteLine("Gearing class: " + model.GearingClass);
 			if (GearingManager.DbiDformdatabase == -1)
 			{
@@ -192,7 +196,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 		/// gearing china application= cab= topography= surface= city= engine= emission= hp= torque= (N-m)
 		/// weight= (t) speed= maxspeed= (km/h) gauge= ratios=TOP,GEARDOWN,...,SECOND,FIRST axle= tire= (m)
 		/// </summary>
-		private static int GearingChina(Dictionary<string, string> a)
+		private static int GearingChina(Dictionary<string, string> a, Func<ListViewModel, int> report = null)
 		{
 			ListViewModel list = new ListViewModel(new GearingProfileViewModel());
 			GearingProfileModel model = list.GeraingProfilevm.GearingProfile;
@@ -217,6 +221,10 @@ namespace Torlalor.LorvoRix.PowerSpec
 
 			ChinaAssesment assessment = list.GearingAssesment;
 			assessment.PerformCalculations();
+			if (report != null)
+			{
+				return report(list);
+			}
 			Console.WriteLine("RPM at cruise: " + assessment.RPMCalculated + " (" + assessment.EngineRPMRange + "): " + assessment.RPMAtCruiseResult);
 			Console.WriteLine("Startability: " + assessment.StartabilityCalculated + " % (" + assessment.StartabilityRequired + "): " + assessment.StartResult);
 			Console.WriteLine("Startability in second gear: " + assessment.StartabilityInSecondGearCalculated + " % (" + assessment.StartabilityInSecondGearRequired + "): " + assessment.StartInSecondGearResult);
@@ -233,7 +241,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 		/// gearing brazil application= cab= topography= surface= city= engine= hp= torque= (N-m) weight= (t)
 		/// speed= nominalspeed= (km/h) gauge= ratios=TOP,GEARDOWN,...,SECOND,FIRST axle= tire= (m)
 		/// </summary>
-		private static int GearingBrazil(Dictionary<string, string> a)
+		private static int GearingBrazil(Dictionary<string, string> a, Func<BrazilListViewModel, int> report = null)
 		{
 			BrazilListViewModel list = new BrazilListViewModel(new BrazilGearingProfileViewModel());
 			BrazilGearingProfileModel model = list.GeraingProfilevm.GearingProfile;
@@ -257,6 +265,10 @@ namespace Torlalor.LorvoRix.PowerSpec
 
 			BrazilAssesment assessment = list.GearingAssesment;
 			assessment.PerformCalculations();
+			if (report != null)
+			{
+				return report(list);
+			}
 			Console.WriteLine("RPM at cruise: " + assessment.RPMCalculated + " (" + assessment.EngineRPMRange + "): " + assessment.RPMAtCruiseResult);
 			Console.WriteLine("Startability: " + assessment.StartabilityCalculated + " % (" + assessment.StartabilityRequired + "): " + assessment.StartResult);
 			Console.WriteLine("Grade at cruise: " + assessment.GradeForCruiseCalculated + " % (" + assessment.GradeForCruiseRequired + "): " + assessment.GradeForCruiseResult);

@@ -23,7 +23,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 		{
 			ReportManager.ReportManager.PowerSpecDataPath = DataPath;
 			Add("fleet", "fleet [rr] add-company NAME | add-fleet COMPANY_ID NAME [PASSWORD] | add-subfleet FLEET_ID NAME [PASSWORD] | add-vehicle SUBFLEET_ID NAME ESN [MODEL] [CALIBRATION] | list | delete fleet|subfleet|vehicle ID", a => WithReports(Fleet, a));
-			Add("report", "report read | import FILE [fault|feature|change|trip|snapshot] | list | delete TYPE ID... | make TYPE ID FILE [pdf|excel|text|rtf|html] (history: ID of a trip template) | export trip|dutycycle ID FOLDER [PDF|Excel|Text|HTML|XML] | export-trips FILE | group add|update|delete|list ... | template add|update|delete|list ...", a => WithReports(Report, a));
+			Add("report", "report read | import FILE [fault|feature|change|trip|snapshot] | list | delete TYPE ID... | make TYPE ID FILE [pdf|excel|text|rtf|html] (history: ID of a trip template) | export trip|dutycycle ID FOLDER [PDF|Excel|Text|HTML|XML] | export-trips FILE | group add|update|delete|list ... | template add|update|delete|list ... | gearing us|china|brazil [short] FILE NAME=VALUE... | gearing compare ID,ID FILE", a => WithReports(Report, a));
 		}
 
 		/// <summary>Creates the missing databases and tables from their schema scripts, then sets the report manager going.</summary>
@@ -183,6 +183,8 @@ namespace Torlalor.LorvoRix.PowerSpec
 					return TripGroups(reports, args.Skip(1).ToArray());
 				case "template":
 					return TripTemplates(reports, args.Skip(1).ToArray());
+				case "gearing":
+					return GearingReport(args.Skip(1).ToArray());
 			}
 			return Help();
 		}

@@ -6,7 +6,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 {
 	public class GearingTests
 	{
-		private static readonly string[] Rows =
+		internal static readonly string[] Rows =
 		{
 			"INSERT INTO Axle_Manufacturers VALUES('Meritor')",
 			"INSERT INTO Axle_Model VALUES('Meritor','RT-40-145','40','Tandem','3.36,3.55,3.73,')",
@@ -30,14 +30,14 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 			"INSERT INTO EngineEmissionMapping_Gearing VALUES(1,1)",
 		};
 
-		private static string[] Us(string weight)
+		internal static string[] Us(string weight)
 		{
 			return new[] { "--market", "US_Canada", "gearing", "us", "application=US_LineHaulTruckload", "engine=X15_Efficiency", "emission=EPA2017", "driveline=Manual",
 				"cab=ModernFront", "sleeper=MidRoof", "trailer=EnclosedVan", "hp=450", "torque=1650", "weight=" + weight, "speed=65", "gauge=FuelEconomy",
 				"roads=80,10,10,0", "transmission=Eaton,FRO-16210C", "axle=2.64", "tire=502" };
 		}
 
-		private static readonly string[] Chassis = { "cab=FlatRoof", "topography=Plain", "surface=Highway", "engine=ISL8.9", "hp=375", "torque=1500", "speed=80", "gauge=Balanced", "ratios=0.78,1.0,1.2,1.5,1.9,2.4,3.0,4.0,5.5,7.5,10,12.5", "axle=3.7", "tire=0.5" };
+		internal static readonly string[] Chassis = { "cab=FlatRoof", "topography=Plain", "surface=Highway", "engine=ISL8.9", "hp=375", "torque=1500", "speed=80", "gauge=Balanced", "ratios=0.78,1.0,1.2,1.5,1.9,2.4,3.0,4.0,5.5,7.5,10,12.5", "axle=3.7", "tire=0.5" };
 
 		[Fact]
 		public void UsGearingGivesRpmsGradesRecommendationAndPerformance()
