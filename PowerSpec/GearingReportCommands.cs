@@ -38,21 +38,21 @@ namespace Torlalor.LorvoRix.PowerSpec
 			switch (args[0].ToLowerInvariant())
 			{
 				case "us":
-					return GearingUs(answers, list => isShort ? UsShortGearingReport(list, title, file) : UsGearingReport(list, title, file));
+					USListViewModel us = UsGearing(answers);
+					us.GearingAssesment.PerformCalculations();
+					return isShort ? UsShortGearingReport(us, title, file) : UsGearingReport(us, title, file);
 				case "china":
-					return GearingChina(answers, list =>
-					{
-						FormatChinaGearingSummaryReport china = new FormatChinaGearingSummaryReport(list, title);
-						china.FormatAsSummaryReport(false);
-						return Written(china, file);
-					});
+					ListViewModel chinaList = ChinaGearing(answers);
+					chinaList.GearingAssesment.PerformCalculations();
+					FormatChinaGearingSummaryReport china = new FormatChinaGearingSummaryReport(chinaList, title);
+					china.FormatAsSummaryReport(false);
+					return Written(china, file);
 				case "brazil":
-					return GearingBrazil(answers, list =>
-					{
-						FormatBrazilGearingSummaryReport brazil = new FormatBrazilGearingSummaryReport(list, title);
-						brazil.FormatAsSummaryReport(false);
-						return Written(brazil, file);
-					});
+					BrazilListViewModel brazilList = BrazilGearing(answers);
+					brazilList.GearingAssesment.PerformCalculations();
+					FormatBrazilGearingSummaryReport brazil = new FormatBrazilGearingSummaryReport(brazilList, title);
+					brazil.FormatAsSummaryReport(false);
+					return Written(brazil, file);
 			}
 			return Help();
 		}

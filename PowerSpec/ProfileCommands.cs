@@ -115,7 +115,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 		/// torque= weight= (1000 lb) speed= gauge= roads=A,B,C,D transmission=MANUFACTURER,MODEL axle=
 		/// tire= (revolutions per mile)
 		/// </summary>
-		private static int GearingUs(Dictionary<string, string> a, Func<USListViewModel, int> report = null)
+		internal static USListViewModel UsGearing(Dictionary<string, string> a)
 		{
 			USListViewModel list = new USListViewModel(new USGearingProfileViewModel());
 			USGearingProfileModel model = list.GeraingProfilevm.GearingProfile;
@@ -153,13 +153,15 @@ namespace Torlalor.LorvoRix.PowerSpec
 			model.TireSize = Single(a["tire"]);
 			model.GearingClass = model.UpdateGearingClass();
 			list.SetEngineFRData(model.USHorsePower.HP.Display, a["torque"]);
+			return list;
+		}
 
+		private static int GearingUs(Dictionary<string, string> a)
+		{
+			USListViewModel list = UsGearing(a);
+			USGearingProfileModel model = list.GeraingProfilevm.GearingProfile;
 			USAssesment assessment = list.GearingAssesment;
 			assessment.PerformCalculations();
-			if (report != null)
-			{
-				return report(list);
-			}
 			Console.WriteLine("Gearing class: " + model.GearingClass);
 			if (GearingManager.DbiDformdatabase == -1)
 			{
@@ -196,7 +198,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 		/// gearing china application= cab= topography= surface= city= engine= emission= hp= torque= (N-m)
 		/// weight= (t) speed= maxspeed= (km/h) gauge= ratios=TOP,GEARDOWN,...,SECOND,FIRST axle= tire= (m)
 		/// </summary>
-		private static int GearingChina(Dictionary<string, string> a, Func<ListViewModel, int> report = null)
+		internal static ListViewModel ChinaGearing(Dictionary<string, string> a)
 		{
 			ListViewModel list = new ListViewModel(new GearingProfileViewModel());
 			GearingProfileModel model = list.GeraingProfilevm.GearingProfile;
@@ -218,13 +220,14 @@ namespace Torlalor.LorvoRix.PowerSpec
 			model.TransmissionRatios = a["ratios"];
 			model.RearAxleRatio = double.Parse(a["axle"], CultureInfo.InvariantCulture);
 			model.TireSize = Single(a["tire"]);
+			return list;
+		}
 
+		private static int GearingChina(Dictionary<string, string> a)
+		{
+			ListViewModel list = ChinaGearing(a);
 			ChinaAssesment assessment = list.GearingAssesment;
 			assessment.PerformCalculations();
-			if (report != null)
-			{
-				return report(list);
-			}
 			Console.WriteLine("RPM at cruise: " + assessment.RPMCalculated + " (" + assessment.EngineRPMRange + "): " + assessment.RPMAtCruiseResult);
 			Console.WriteLine("Startability: " + assessment.StartabilityCalculated + " % (" + assessment.StartabilityRequired + "): " + assessment.StartResult);
 			Console.WriteLine("Startability in second gear: " + assessment.StartabilityInSecondGearCalculated + " % (" + assessment.StartabilityInSecondGearRequired + "): " + assessment.StartInSecondGearResult);
@@ -241,7 +244,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 		/// gearing brazil application= cab= topography= surface= city= engine= hp= torque= (N-m) weight= (t)
 		/// speed= nominalspeed= (km/h) gauge= ratios=TOP,GEARDOWN,...,SECOND,FIRST axle= tire= (m)
 		/// </summary>
-		private static int GearingBrazil(Dictionary<string, string> a, Func<BrazilListViewModel, int> report = null)
+		internal static BrazilListViewModel BrazilGearing(Dictionary<string, string> a)
 		{
 			BrazilListViewModel list = new BrazilListViewModel(new BrazilGearingProfileViewModel());
 			BrazilGearingProfileModel model = list.GeraingProfilevm.GearingProfile;
@@ -262,13 +265,14 @@ namespace Torlalor.LorvoRix.PowerSpec
 			model.TransmissionRatios = a["ratios"];
 			model.RearAxleRatio = double.Parse(a["axle"], CultureInfo.InvariantCulture);
 			model.TireSize = Single(a["tire"]);
+			return list;
+		}
 
+		private static int GearingBrazil(Dictionary<string, string> a)
+		{
+			BrazilListViewModel list = BrazilGearing(a);
 			BrazilAssesment assessment = list.GearingAssesment;
 			assessment.PerformCalculations();
-			if (report != null)
-			{
-				return report(list);
-			}
 			Console.WriteLine("RPM at cruise: " + assessment.RPMCalculated + " (" + assessment.EngineRPMRange + "): " + assessment.RPMAtCruiseResult);
 			Console.WriteLine("Startability: " + assessment.StartabilityCalculated + " % (" + assessment.StartabilityRequired + "): " + assessment.StartResult);
 			Console.WriteLine("Grade at cruise: " + assessment.GradeForCruiseCalculated + " % (" + assessment.GradeForCruiseRequired + "): " + assessment.GradeForCruiseResult);

@@ -61,5 +61,21 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				Assert.Matches(@"\nCruiseSpeed +65 mph +55 mph\r?\n", text);
 			}
 		}
+
+		[Fact]
+		public void ChinaGearingSpecCompareReportAssessesBothStoredSpecs()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				ProfileTests.Seed(start, GearingTests.Rows);
+				foreach (string weight in new[] { "49", "40" })
+				{
+					start.Run(new[] { "--market", "East_Asia", "gearingspec", "save", "T" + weight, "application=LORVATRO_TractorFlatbed", "emission=NS5", "weight=" + weight, "maxspeed=100" }.Concat(GearingTests.Chassis).ToArray());
+				}
+				string text = Report(start, "East_Asia", "compare", "1,2", "FILE");
+				Assert.Matches(@"\nGearing Spec +T49 +T40\r?\n", text);
+				Assert.Matches(@"\nGrade At First Gear +25.63 +32.1\r?\n", text);
+			}
+		}
 	}
 }
