@@ -115,7 +115,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 		/// torque= weight= (1000 lb) speed= gauge= roads=A,B,C,D transmission=MANUFACTURER,MODEL axle=
 		/// tire= (revolutions per mile)
 		/// </summary>
-		private static int GearingUs(Dictionary<string, string> a)
+		internal static USListViewModel UsGearing(Dictionary<string, string> a)
 		{
 			USListViewModel list = new USListViewModel(new USGearingProfileViewModel());
 			USGearingProfileModel model = list.GeraingProfilevm.GearingProfile;
@@ -153,7 +153,13 @@ namespace Torlalor.LorvoRix.PowerSpec
 			model.TireSize = Single(a["tire"]);
 			model.GearingClass = model.UpdateGearingClass();
 			list.SetEngineFRData(model.USHorsePower.HP.Display, a["torque"]);
+			return list;
+		}
 
+		private static int GearingUs(Dictionary<string, string> a)
+		{
+			USListViewModel list = UsGearing(a);
+			USGearingProfileModel model = list.GeraingProfilevm.GearingProfile;
 			USAssesment assessment = list.GearingAssesment;
 			assessment.PerformCalculations();
 			Console.WriteLine("Gearing class: " + model.GearingClass);

@@ -13,7 +13,5 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
         RoadRelay5,
 
         None,
-        INCAL,
-        INSITE,
     }
 }

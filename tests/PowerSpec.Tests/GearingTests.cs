@@ -6,7 +6,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 {
 	public class GearingTests
 	{
-		private static readonly string[] Rows =
+		internal static readonly string[] Rows =
 		{
 			"INSERT INTO Axle_Manufacturers VALUES('Meritor')",
 			"INSERT INTO Axle_Model VALUES('Meritor','RT-40-145','40','Tandem','3.36,3.55,3.73,')",
@@ -30,7 +30,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 			"INSERT INTO EngineEmissionMapping_Gearing VALUES(1,1)",
 		};
 
-		private static string[] Us(string weight)
+		internal static string[] Us(string weight)
 		{
 			return new[] { "--market", "US_Canada", "gearing", "us", "application=US_LineHaulTruckload", "engine=X15_Efficiency", "emission=EPA2017", "driveline=Manual",
 				"cab=ModernFront", "sleeper=MidRoof", "trailer=EnclosedVan", "hp=450", "torque=1650", "weight=" + weight, "speed=65", "gauge=FuelEconomy",
