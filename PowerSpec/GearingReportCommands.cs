@@ -88,8 +88,8 @@ namespace Torlalor.LorvoRix.PowerSpec
 			if (SpecManager.Instance.MarketSetting == MarketingSetting.East_Asia)
 			{
 				ChinaGearingSpec china1 = specs.GetChinaSpecFromDatabase(first), china2 = specs.GetChinaSpecFromDatabase(second);
-				ListViewModel list1 = new ListViewModel(new GearingProfileViewModel { GearingProfile = china1.GearingProfileModelData });
-				ListViewModel list2 = new ListViewModel(new GearingProfileViewModel { GearingProfile = china2.GearingProfileModelData });
+				ListViewModel list1 = new ListViewModel(new GearingProfileViewModel { GearingProfile = Graded(china1.GearingProfileModelData) });
+				ListViewModel list2 = new ListViewModel(new GearingProfileViewModel { GearingProfile = Graded(china2.GearingProfileModelData) });
 				list1.GearingAssesment.PerformCalculations();
 				list2.GearingAssesment.PerformCalculations();
 				FormatChinaGearingSpecCompareReport china = new FormatChinaGearingSpecCompareReport(list1, list2, china1.SpecInfo.Title, china2.SpecInfo.Title);
@@ -106,6 +106,21 @@ namespace Torlalor.LorvoRix.PowerSpec
 			report.ExportGearingReport(file, 1);
 			Console.WriteLine(file);
 			return 0;
+		}
+
+		/// <summary>
+		/// What the gearing screen works out from a stored China profile's answers and the spec does not hold (the surrogates
+		/// store the road surface, topography and gauge by type only): the road's grades, the gauge's and the grade data, as ChinaGearing does.
+		/// </summary>
+		private static GearingProfileModel Graded(GearingProfileModel model)
+		{
+			ApplicationModel application = model.ApplicationModel;
+			application.RoadSurface = new RoadSurface(application.RoadSurface.Type, application.Topography);
+			UserGauge gauge = new UserGauge(model.UserGauge.Type);
+			gauge.UpdateGradeForFirstGear(application.FirstGearGrades);
+			model.UserGauge = gauge;
+			model.GradeData = gauge.UpdateRoadData(new GradeDataStruct(application.RoadSurface.RoadRequirement, gauge.GradeForTargetSpeed, gauge.GradeForMaxSpeed) { GradeForFirstGear = gauge.GradeForFirstGear });
+			return model;
 		}
 
 		/// <summary>Writes a report with no export of its own through the report engine.</summary>

@@ -75,6 +75,8 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				string text = Report(start, "East_Asia", "compare", "1,2", "FILE");
 				Assert.Matches(@"\nGearing Spec +T49 +T40\r?\n", text);
 				Assert.Matches(@"\nGrade At First Gear +25.63 +32.1\r?\n", text);
+				// The road's grade and the assessment as "report gearing china" gives them for T49 (1.28, Assesment 07).
+				Assert.Matches(@"\nGrade Ability For Road ORTopo +1.28 +[\d.]+\r?\n(.*\n)*? +Assesment 07 +Assesment \d+", text);
 			}
 		}
 	}
