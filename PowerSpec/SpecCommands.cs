@@ -479,6 +479,12 @@ namespace Torlalor.LorvoRix.PowerSpec
 					{
 						break;
 					}
+					if (regional)
+					{
+						return market == MarketingSetting.East_Asia
+							? ExportSpecFile(exporter => exporter.ExportChinaGearingSpecs(new List<ChinaGearingSpec> { specs.GetChinaSpecFromDatabase(int.Parse(args[1])) }, Path.GetFullPath(args[2]), false))
+							: ExportSpecFile(exporter => exporter.ExportBrazilGearingSpecs(new List<BrazilGearingSpec> { specs.GetBrazilSpecFromDatabase(int.Parse(args[1])) }, Path.GetFullPath(args[2]), false));
+					}
 					return ExportSpecFile(exporter => exporter.ExportUSGearingSpecs(new List<USGearingSpec> { specs.GetUSSpecFromDatabase(int.Parse(args[1])) }, Path.GetFullPath(args[2]), false));
 				case "import":
 					if (args.Length < 2)
@@ -488,6 +494,10 @@ namespace Torlalor.LorvoRix.PowerSpec
 					ImportGearingSpec gearingImport = new ImportGearingSpec();
 					string gearingMessage;
 					SpecManagerReturnCode gearingCode = gearingImport.Validate(args[1], out gearingMessage);
+					if (regional && gearingCode == SpecManagerReturnCode.Success)
+					{
+						return ImportRegionalGearingSpecs(gearingImport, args[1]);
+					}
 					List<USGearingSpec> gearingSpecs;
 					Dictionary<SpecManagerReturnCode, List<string>> gearingErrors;
 					if (gearingCode != SpecManagerReturnCode.Success || !gearingImport.GenerateSpecList(new[] { args[1] }, out gearingSpecs, out gearingErrors))
@@ -542,6 +552,30 @@ namespace Torlalor.LorvoRix.PowerSpec
 			}
 			Console.WriteLine(saved ? "Gearing spec saved: " + title : "The gearing spec cannot be saved.");
 			return saved ? 0 : 1;
+		}
+
+		/// <summary>gearingspec import in the East Asia or South America market: the market's spec file read and its specs stored as new rows.</summary>
+		private static int ImportRegionalGearingSpecs(ImportGearingSpec import, string file)
+		{
+			List<ChinaGearingSpec> china = new List<ChinaGearingSpec>();
+			List<BrazilGearingSpec> brazil = new List<BrazilGearingSpec>();
+			Dictionary<SpecManagerReturnCode, List<string>> errors;
+			if (!(SpecManager.Instance.MarketSetting == MarketingSetting.East_Asia ? import.GenerateSpecList_China(new[] { file }, out china, out errors) : import.GenerateSpecList_Brazil(new[] { file }, out brazil, out errors)))
+			{
+				Console.WriteLine(file + ": " + string.Join(" ", errors.Where(e => e.Value.Count > 0).Select(e => e.Key + " " + string.Join(",", e.Value))));
+				return 1;
+			}
+			foreach (ChinaGearingSpec spec in china)
+			{
+				spec.SpecInfo.SpecId = -1;
+				Console.WriteLine(spec.SpecInfo.Title + ": " + import.SaveChinaSpecToDatabase(spec));
+			}
+			foreach (BrazilGearingSpec spec in brazil)
+			{
+				spec.SpecInfo.SpecId = -1;
+				Console.WriteLine(spec.SpecInfo.Title + ": " + import.SaveBrazilSpecToDatabase(spec));
+			}
+			return 0;
 		}
 
 		private static int ShowRegionalGearingSpec(GearingSpecManager specs, int id)

@@ -1033,13 +1033,13 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                  /// Build the crc file name
                  string crcFileName = "FeatureSpecDB";
                  ///China version need to move spec by config
-                 if (ProfileManager.Instance.MarketSetting == ProfileManager.MarketingSetting.CHINA)
+                 if (ProfileManager.Instance.MarketSetting == ProfileManager.MarketingSetting.East_Asia)
                  {
                      if (isGearing && !isRoadRelay)
                          crcFileName = "ChinaGearingSpecDB";
                  }
                  ///Brazil version need to move spec by config
-                 else if (ProfileManager.Instance.MarketSetting == ProfileManager.MarketingSetting.BRAZIL)
+                 else if (ProfileManager.Instance.MarketSetting == ProfileManager.MarketingSetting.South_America)
                  {
                      if (isGearing && !isRoadRelay)
                          crcFileName = "BrazilGearingSpecDB";

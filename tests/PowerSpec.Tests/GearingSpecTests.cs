@@ -15,7 +15,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 	public class GearingSpecTests
 	{
 		/// <summary>The China assessment of "gearing china" is stored in GearingSpecDatabase_China, listed
-		/// for the session's engine manufacturer, read back through the China surrogates and deleted.</summary>
+		/// for the session's engine manufacturer, read back through the China surrogates, exported, deleted and imported.</summary>
 		[Fact]
 		public void ChinaGearingSpecIsSavedLoadedAndDeleted()
 		{
@@ -27,8 +27,12 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				Assert.Equal("1\tTractor\tEast_Asia\t9.1.0.24", start.Run(china.Concat(new[] { "list" }).ToArray()).Output.Trim());
 				Assert.Equal("Tractor\tISL8.9\t375 hp\t1500 N-m\t9.1.0.24", start.Run(china.Concat(new[] { "show", "1" }).ToArray()).Output.Trim());
 				Assert.Equal(string.Empty, start.Run("gearingspec", "list").Output.Trim());
+				string file = Path.Combine(start.DataPath, "Tractor.par");
+				Assert.Equal("Specs exported to " + file, start.Run(china.Concat(new[] { "export", "1", file }).ToArray()).Output.Trim());
 				Assert.Equal("Gearing spec 1 deleted.", start.Run(china.Concat(new[] { "delete", "1" }).ToArray()).Output.Trim());
 				Assert.Equal(string.Empty, start.Run(china.Concat(new[] { "list" }).ToArray()).Output.Trim());
+				// The China file's CRC is checked under its own root (ChinaGearingSpecDB).
+				Assert.Equal("Tractor: Success", start.Run(china.Concat(new[] { "import", file }).ToArray()).Output.Trim());
 			}
 		}
 
