@@ -31,7 +31,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 			Add("spec", "spec new TITLE [PRODUCTID] [QUESTION=ANSWER..] | list | show ID | delete ID | pcid add|remove ID PCID[|PCID..] | transfer ID [MASTERPASSWORD] | import FILE.. | export ID[,ID..] par|hot|csv|veps FILE", Spec);
 			Add("pcid", "pcid list | add PCID DESCRIPTION VERSION | remove PCID VERSION: the register of PCIDs", Pcid);
 			Add("rrspec", "rrspec new TITLE 4|5 | list | show ID | delete ID | export ID FILE | import FILE: RoadRelay specs", RoadRelaySpecs);
-			Add("gearingspec", "gearingspec save TITLE ENGINE HP TORQUE WEIGHT CRUISESPEED | list | show ID | delete ID | export ID FILE | import FILE: US gearing specs (an assessment of the engine and rating given); --market East_Asia|South_America: gearingspec save TITLE NAME=VALUE.. (as gearing china|brazil) | list | show ID | delete ID", GearingSpecs);
+			Add("gearingspec", "gearingspec save TITLE ENGINE HP TORQUE WEIGHT CRUISESPEED | list | show ID | delete ID | export ID FILE | import FILE: US gearing specs (an assessment of the engine and rating given); --market East_Asia|South_America: gearingspec save TITLE NAME=VALUE.. (as gearing china|brazil) | list | show ID | delete ID | export ID FILE | import FILE", GearingSpecs);
 			Add("geardown", "geardown TOPGEAR GEARDOWN AXLE TIRESIZE ROADSPEED TORQUEPEAKRPM [metric]: gear-down RPM and speed figures", Geardown);
 			try
 			{
