@@ -145,6 +145,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				Assert.Contains("ConnectFailure", run.Output);
 			}
 		}
+
 		/// <summary>
 		/// In demo mode the reports are the demo database's (Program_Data) rows, which the code reads and never writes:
 		/// a row put in for the demo vehicle (6) is listed and written; storing and deleting do nothing there.
