@@ -18,17 +18,13 @@ namespace Torlalor.LorvoRix.PowerSpec
 {
 	public static partial class Program
 	{
-		/// <summary>Does what the host did for part 003 (report data path, databases) and adds its commands.</summary>
+		/// <summary>
+		/// Does what the host did for part 003 (report data path, databases) and adds its commands. The missing tables
+		/// are created on every start, as the other parts' databases are, before a command has the databases open.
+		/// </summary>
 		static partial void StartReports()
 		{
 			ReportManager.ReportManager.PowerSpecDataPath = DataPath;
-			Add("fleet", "fleet [rr] add-company NAME | add-fleet COMPANY_ID NAME [PASSWORD] | add-subfleet FLEET_ID NAME [PASSWORD] | add-vehicle SUBFLEET_ID NAME ESN [MODEL] [CALIBRATION] | list | delete fleet|subfleet|vehicle ID", a => WithReports(Fleet, a));
-			Add("report", "report read | import FILE [fault|feature|change|trip|snapshot] | list | delete TYPE ID... | make TYPE ID FILE [pdf|excel|text|rtf|html] (TYPE: fault|feature|change|dataplate|trip|trip-detail|dutycycle|aftertreatment|history|fueleconomy; history: ID of a trip template; feature, change: over the spec --spec ID; dataplate: the module on the adapter, ID 0) | make pcid PCID FILE [FORMAT] | export trip|dutycycle ID FOLDER [PDF|Excel|Text|HTML|XML] | export-trips FILE | group add|update|delete|list ... | template add|update|delete|list ... | rr read|list|make ... | gearing us|china|brazil [short] FILE NAME=VALUE... | gearing compare ID,ID FILE", a => WithReports(Report, a));
-		}
-
-		/// <summary>Creates the missing databases and tables from their schema scripts, then sets the report manager going.</summary>
-		private static ReportManager.ReportManager StartReportManager()
-		{
 			CreateTables("PowerSpec_User_Data.sdf", "Company_Table", "ReportTables.sql");
 			CreateTables("PowerSpec_Program_Data.sdf", "Company_Table", "ReportTables.sql");
 			CreateTables("PowerSpec_Program_Data.sdf", "Fault_Codes", "ProgramTables.sql");
@@ -36,6 +32,13 @@ namespace Torlalor.LorvoRix.PowerSpec
 			{
 				CreateTables("EcmConfig.sdf", "[4_3_SystemNameMap]", "EcmConfigTables.sql");
 			}
+			Add("fleet", "fleet [rr] add-company NAME | add-fleet COMPANY_ID NAME [PASSWORD] | add-subfleet FLEET_ID NAME [PASSWORD] | add-vehicle SUBFLEET_ID NAME ESN [MODEL] [CALIBRATION] | list | delete fleet|subfleet|vehicle ID", a => WithReports(Fleet, a));
+			Add("report", "report read | import FILE [fault|feature|change|trip|snapshot] | list | delete TYPE ID... | make TYPE ID FILE [pdf|excel|text|rtf|html] (TYPE: fault|feature|change|dataplate|trip|trip-detail|dutycycle|aftertreatment|history|fueleconomy; history: ID of a trip template; feature, change: over the spec --spec ID; dataplate: the module on the adapter, ID 0) | make pcid PCID FILE [FORMAT] | export trip|dutycycle ID FOLDER [PDF|Excel|Text|HTML|XML] | export-trips FILE | group add|update|delete|list ... | template add|update|delete|list ... | rr read|list|make ... | gearing us|china|brazil [short] FILE NAME=VALUE... | gearing compare ID,ID FILE", a => WithReports(Report, a));
+		}
+
+		/// <summary>Sets the report manager going.</summary>
+		private static ReportManager.ReportManager StartReportManager()
+		{
 			ReportManager.ReportManager reports = ReportManager.ReportManager.Instance;
 			reports.DisplayEnglishUnits = !Options.ContainsKey("--metric");
 			bool demo = Options.ContainsKey("--demo");
