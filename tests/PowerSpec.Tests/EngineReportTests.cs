@@ -42,7 +42,6 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 			using (StartFixture start = Core2("Idle_Shutdown_Enable " + Hex(1) + "\nProg_Shift_Max_Vehicle_Speed " + Hex(62) + "\n_Cruise_Control_Enable 01000000\n",
 				"('_Cruise_Control_Enable', 31, 4, 1, 0, 0, 0, 2, 40, 0, 0, '')"))
 			{
-				start.Run("report", "list"); // (the report tables first, as in the change report test)
 				SpecTests.PutInTemplate(start);
 				// The spec's two parameters as trims the module read reads.
 				using (SqlCeConnection connection = new SqlCeConnection("Data Source=" + Path.Combine(start.DataPath, "EcmConfig.sdf")))
@@ -66,8 +65,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		{
 			using (StartFixture start = new StartFixture())
 			{
-				// The report tables first: a spec run in this process may still hold the program database.
-				start.Run("report", "list");
+				start.Run("report", "list"); // the databases
 				SpecTests.PutInTemplate(start);
 				start.Run(new[] { "spec", "new", "Fleet" }.Concat(SpecTests.Answers).ToArray());
 				// The import maps the report's (4.x) SystemID to the module's parameter through EcmConfig.sdf.
