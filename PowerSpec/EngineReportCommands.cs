@@ -55,7 +55,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 				}
 				ecm.ReadData.ReadEcmDataplateData();
 				FormatDataplateReport dataplate = new FormatDataplateReport(new DataPlate { EcmManagerinstance = ecm, DeviceInformation = ecm.DeviceInfo,
-					ExtractDate = DateTime.Now, VersionNumber = typeof(ReportManager.ReportManager).Assembly.GetName().Version.ToString() });
+					ExtractDate = DateTime.Now, VersionNumber = System.Windows.Forms.Application.ProductVersion });
 				dataplate.FormatAsSummaryReport();
 				report = dataplate;
 				return 0;

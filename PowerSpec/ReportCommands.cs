@@ -214,7 +214,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 				EngineSerialNumber = info.EngineSerialNumber, EngineModel = info.EngineModel, CalibrationVersion = info.CalibrationVersion };
 			reports.Input.AddVehicleData(vehicle);
 			int id = reports.Query.GetVehicleByEngineSerialNumber(info.EngineSerialNumber).VehicleId;
-			string version = typeof(ReportManager.ReportManager).Assembly.GetName().Version.ToString();
+			string version = System.Windows.Forms.Application.ProductVersion;
 			Console.WriteLine("Vehicle " + id + " " + info.EngineSerialNumber);
 			Store("faults", () => { read.ReadFaultCodes(); BinaryFaultData data = new BinaryFaultData(); data.CopyFaultDatafromECM(); return reports.Input.AddFaultData(id, data, version); });
 			Store("features", () => { read.ReadEcmFeatureData(); read.ReadEcmTrimData(); BinaryFeatureData data = new BinaryFeatureData(); data.CopyFeatureDataFromEcm(); return reports.Input.AddFeaturesParamaters(id, data, version); });
