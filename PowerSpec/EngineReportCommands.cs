@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 
-using C1.C1Report;
 using Torlalor.LorvoRix.Common.Connections;
 using Torlalor.LorvoRix.Common.EcmDataManagement;
 using Torlalor.LorvoRix.Common.Licensing;
@@ -75,9 +74,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 			}
 			FormatSearchPcidReport report = new FormatSearchPcidReport(found, pcid);
 			report.FormatAsSummaryReport();
-			report.ReportDocument.RenderToFile(file, format.Length == 0 ? FileFormatEnum.PDF : (FileFormatEnum)Enum.Parse(typeof(FileFormatEnum), format, true));
-			Console.WriteLine(file);
-			return 0;
+			return Written(report.ReportDocument, file, format);
 		}
 	}
 }

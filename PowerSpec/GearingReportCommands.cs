@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
-using C1.C1Report;
 using Torlalor.LorvoRix.PowerSpec.SpecManagement;
 using Torlalor.LorvoRix.PowerSpec.VehicleGearing;
 using Torlalor.LorvoRix.ReportManager;
@@ -46,13 +45,13 @@ namespace Torlalor.LorvoRix.PowerSpec
 					chinaList.GearingAssesment.PerformCalculations();
 					FormatChinaGearingSummaryReport china = new FormatChinaGearingSummaryReport(chinaList, title);
 					china.FormatAsSummaryReport(false);
-					return Written(china, file);
+					return Written(china.ReportDocument, file, string.Empty);
 				case "brazil":
 					BrazilListViewModel brazilList = BrazilGearing(answers);
 					brazilList.GearingAssesment.PerformCalculations();
 					FormatBrazilGearingSummaryReport brazil = new FormatBrazilGearingSummaryReport(brazilList, title);
 					brazil.FormatAsSummaryReport(false);
-					return Written(brazil, file);
+					return Written(brazil.ReportDocument, file, string.Empty);
 			}
 			return Help();
 		}
@@ -71,7 +70,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 		{
 			bool none = GearingManager.DbiDformdatabase == -1;
 			return Written(new FormatGearingSummaryShortReport(list, title, SpecManager.CurrentVersion, none ? string.Empty : list.GearingAssesment.MinimumRequirementAssessment,
-				none ? ShortReportMessageType.NoRecommendationFound : ShortReportMessageType.AMessage), file);
+				none ? ShortReportMessageType.NoRecommendationFound : ShortReportMessageType.AMessage).ReportDocument, file, string.Empty);
 		}
 
 		private static List<RecommendationTextStruct> Recommendations(USListViewModel list)
@@ -94,7 +93,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 				list2.GearingAssesment.PerformCalculations();
 				FormatChinaGearingSpecCompareReport china = new FormatChinaGearingSpecCompareReport(list1, list2, china1.SpecInfo.Title, china2.SpecInfo.Title);
 				china.FormatAsGearingCompareReport(false);
-				return Written(china, file);
+				return Written(china.ReportDocument, file, string.Empty);
 			}
 			USGearingSpec us1 = specs.GetUSSpecFromDatabase(first), us2 = specs.GetUSSpecFromDatabase(second);
 			USListViewModel us1List = new USListViewModel(new USGearingProfileViewModel { GearingProfile = us1.GearingProfileModelData });
@@ -104,29 +103,6 @@ namespace Torlalor.LorvoRix.PowerSpec
 			FormatGearingSpecCompareReport report = new FormatGearingSpecCompareReport(us1List, us2List, us1.SpecInfo.Title, us2.SpecInfo.Title, Recommendations(us1List), Recommendations(us2List));
 			report.FormatAsCompareReport(false, false);
 			report.ExportGearingReport(file, 1);
-			Console.WriteLine(file);
-			return 0;
-		}
-
-		/// <summary>
-		/// What the gearing screen works out from a stored China profile's answers and the spec does not hold (the surrogates
-		/// store the road surface, topography and gauge by type only): the road's grades, the gauge's and the grade data, as ChinaGearing does.
-		/// </summary>
-		private static GearingProfileModel Graded(GearingProfileModel model)
-		{
-			ApplicationModel application = model.ApplicationModel;
-			application.RoadSurface = new RoadSurface(application.RoadSurface.Type, application.Topography);
-			UserGauge gauge = new UserGauge(model.UserGauge.Type);
-			gauge.UpdateGradeForFirstGear(application.FirstGearGrades);
-			model.UserGauge = gauge;
-			model.GradeData = gauge.UpdateRoadData(new GradeDataStruct(application.RoadSurface.RoadRequirement, gauge.GradeForTargetSpeed, gauge.GradeForMaxSpeed) { GradeForFirstGear = gauge.GradeForFirstGear });
-			return model;
-		}
-
-		/// <summary>Writes a report with no export of its own through the report engine.</summary>
-		private static int Written(BaseReportTemplate report, string file)
-		{
-			report.ReportDocument.RenderToFile(file, FileFormatEnum.PDF);
 			Console.WriteLine(file);
 			return 0;
 		}

@@ -175,9 +175,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 			Console.WriteLine("Grade at cruise speed: " + assessment.GradeAtCruiseSpeedCalculated + " % (minimum " + assessment.MinimumGradeabilityAtCruise + ")");
 			Console.WriteLine("Grade in top gear: " + assessment.GradeInTopGearCalculated + " % (minimum " + assessment.MinimumGradeabilityOnTop + ")");
 			Console.WriteLine("Transmission efficiency: " + assessment.TransmissionEfficiency);
-			List<RecommendationTextStruct> recommendations = new List<RecommendationTextStruct>();
-			GearingManager.Instance.GetGearingRecommendation(ref recommendations, model);
-			foreach (RecommendationTextStruct recommendation in recommendations)
+			foreach (RecommendationTextStruct recommendation in Recommendations(list))
 			{
 				Console.WriteLine("Recommendation: " + (recommendation.arguments == null ? recommendation.masterText : string.Format(recommendation.masterText, recommendation.arguments.ToArray())));
 			}
@@ -213,14 +211,27 @@ namespace Torlalor.LorvoRix.PowerSpec
 			model.MaxWeight = int.Parse(a["weight"]);
 			model.CruiseSpeed = int.Parse(a["speed"]);
 			model.MaximumVehicleSpeed = int.Parse(a["maxspeed"]);
-			UserGauge gauge = new UserGauge(ParseEnum<UserGauge.UserGaugeType>(a["gauge"]));
-			gauge.UpdateGradeForFirstGear(model.ApplicationModel.FirstGearGrades);
-			model.UserGauge = gauge;
-			model.GradeData = gauge.UpdateRoadData(new GradeDataStruct(model.ApplicationModel.RoadSurface.RoadRequirement, gauge.GradeForTargetSpeed, gauge.GradeForMaxSpeed) { GradeForFirstGear = gauge.GradeForFirstGear });
+			model.UserGauge = new UserGauge(ParseEnum<UserGauge.UserGaugeType>(a["gauge"]));
+			Graded(model);
 			model.TransmissionRatios = a["ratios"];
 			model.RearAxleRatio = double.Parse(a["axle"], CultureInfo.InvariantCulture);
 			model.TireSize = Single(a["tire"]);
 			return list;
+		}
+
+		/// <summary>
+		/// What the gearing screen works out from a China profile's answers: the road's grades, the gauge's and the grade data
+		/// (for the answers given, and for a stored spec, whose surrogates keep the road surface, topography and gauge by type only).
+		/// </summary>
+		private static GearingProfileModel Graded(GearingProfileModel model)
+		{
+			ApplicationModel application = model.ApplicationModel;
+			application.RoadSurface = new RoadSurface(application.RoadSurface.Type, application.Topography);
+			UserGauge gauge = new UserGauge(model.UserGauge.Type);
+			gauge.UpdateGradeForFirstGear(application.FirstGearGrades);
+			model.UserGauge = gauge;
+			model.GradeData = gauge.UpdateRoadData(new GradeDataStruct(application.RoadSurface.RoadRequirement, gauge.GradeForTargetSpeed, gauge.GradeForMaxSpeed) { GradeForFirstGear = gauge.GradeForFirstGear });
+			return model;
 		}
 
 		private static int GearingChina(Dictionary<string, string> a)

@@ -362,7 +362,13 @@ namespace Torlalor.LorvoRix.PowerSpec
 				default:
 					return Help();
 			}
-			template.ReportDocument.RenderToFile(file, format.Length == 0 ? FileFormatEnum.PDF : (FileFormatEnum)Enum.Parse(typeof(FileFormatEnum), format, true));
+			return Written(template.ReportDocument, file, format);
+		}
+
+		/// <summary>Writes a laid-out report to the file in the format named (PDF where none is) and names the file.</summary>
+		private static int Written(C1Report document, string file, string format)
+		{
+			document.RenderToFile(file, format.Length == 0 ? FileFormatEnum.PDF : (FileFormatEnum)Enum.Parse(typeof(FileFormatEnum), format, true));
 			Console.WriteLine(file);
 			return 0;
 		}

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 
-using C1.C1Report;
 using Torlalor.LorvoRix.Common.Connections;
 using Torlalor.LorvoRix.Common.EcmDataManagement;
 using Torlalor.LorvoRix.PowerSpec.SpecManagement;
@@ -152,9 +151,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 				default:
 					return Help();
 			}
-			template.ReportDocument.RenderToFile(file, format.Length == 0 ? FileFormatEnum.PDF : (FileFormatEnum)Enum.Parse(typeof(FileFormatEnum), format, true));
-			Console.WriteLine(file);
-			return 0;
+			return Written(template.ReportDocument, file, format);
 		}
 	}
 }
