@@ -107,7 +107,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 		{
 			if (args.Length < 1)
 			{
-				return Help();
+				return Usage("datalink");
 			}
 			ConnectionManager connections = Connections;
 			InstalledDeviceInformation device = (connections.InstalledDevices ?? Enumerable.Empty<InstalledDeviceInformation>())
@@ -141,7 +141,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 		{
 			if (args.Length < 2)
 			{
-				return Help();
+				return Usage("lightbox");
 			}
 			LightBox box = Connections.LightBox;
 			if (!box.Open(args[0]))
@@ -160,7 +160,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 				case "test":
 					Console.WriteLine(box.Test() ? "Light box answered" : "Light box did not answer");
 					return 0;
-				default: return Help();
+				default: return Usage("lightbox");
 			}
 			Console.WriteLine("Sent " + args[1] + " to " + args[0]);
 			return 0;

@@ -95,7 +95,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 		{
 			if (args.Length == 0)
 			{
-				return Help();
+				return Usage("ecm");
 			}
 			EcmManager ecm = EcmManager.Instance;
 			ToolContextStructure toolContext = new ToolContextStructure(0, "000000", 0, 0, 0, new byte[6]);
@@ -124,7 +124,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 				case "password":
 					if (args.Length < 3)
 					{
-						return Help();
+						return Usage("ecm");
 					}
 					SystemName level = (SystemName)Enum.Parse(typeof(SystemName), "Password_" + (args[1] == "oem" ? "OEM" : char.ToUpper(args[1][0]) + args[1].Substring(1)));
 					Console.WriteLine(args[1] + " password " + (ecm.ValidatePassword(level, args[2]) ? "accepted" : "refused"));
@@ -138,7 +138,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 					Console.WriteLine("Fault group: " + EcmManager.GetFaultGroup(info));
 					return 0;
 			}
-			return Help();
+			return Usage("ecm");
 		}
 
 		/// <summary>A value in the units the read shows: English unless --metric.</summary>
@@ -231,7 +231,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 						}
 						break;
 					default:
-						return Help();
+						return Usage("ecm");
 				}
 			}
 			return 0;
@@ -313,7 +313,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 					}
 					break;
 				default:
-					return Help();
+					return Usage("ecm");
 			}
 			Console.WriteLine("Reset " + what + " done.");
 			return 0;

@@ -23,7 +23,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 		{
 			if (args.Length < 3)
 			{
-				return Help();
+				return Usage("report");
 			}
 			if (args[0] == "compare")
 			{
@@ -53,7 +53,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 					brazil.FormatAsSummaryReport(false);
 					return Written(brazil.ReportDocument, file, string.Empty);
 			}
-			return Help();
+			return Usage("report");
 		}
 
 		private static int UsGearingReport(USListViewModel list, string title, string file)

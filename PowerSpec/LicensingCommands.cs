@@ -60,7 +60,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 				case "admin":
 					return Admin(args[1], (SearchCriteria)Enum.Parse(typeof(SearchCriteria), args[2], true), args[3]);
 				default:
-					return Help();
+					return Usage("licence");
 			}
 			foreach (License license in licensing.LicenseList)
 			{
@@ -115,7 +115,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 			}
 			else if (args.Length > 0)
 			{
-				return Help();
+				return Usage("register");
 			}
 			UserInfo registered;
 			licensing.GetUserDataFromLicenseFile(null, out registered);

@@ -95,7 +95,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 		{
 			if (args.Length == 0)
 			{
-				return Help();
+				return Usage("gearing");
 			}
 			Dictionary<string, string> answers = Answers(args.Skip(1));
 			switch (args[0].ToLowerInvariant())
@@ -107,7 +107,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 				case "brazil":
 					return GearingBrazil(answers);
 			}
-			return Help();
+			return Usage("gearing");
 		}
 
 		/// <summary>
@@ -312,7 +312,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 		{
 			if (args.Length == 0)
 			{
-				return Help();
+				return Usage("equipment");
 			}
 			EquipmentType type = ParseEnum<EquipmentType>(args[0].StartsWith("trans", StringComparison.OrdinalIgnoreCase) ? "Trans" : args[0]);
 			string message;

@@ -109,6 +109,13 @@ namespace Torlalor.LorvoRix.PowerSpec
 			s_Commands[name] = new Command { Usage = usage, Run = run };
 		}
 
+		/// <summary>Prints the usage of the command named and answers 1: the command was given wrongly.</summary>
+		private static int Usage(string name)
+		{
+			Console.WriteLine("Usage: " + s_Commands[name].Usage);
+			return 1;
+		}
+
 		private static int Help()
 		{
 			Console.WriteLine("PowerSpec [--data DIR] [options] COMMAND [ARGS]");

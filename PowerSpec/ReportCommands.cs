@@ -32,8 +32,8 @@ namespace Torlalor.LorvoRix.PowerSpec
 			{
 				CreateTables("EcmConfig.sdf", "[4_3_SystemNameMap]", "EcmConfigTables.sql");
 			}
-			Add("fleet", "fleet [rr] add-company NAME | add-fleet COMPANY_ID NAME [PASSWORD] | add-subfleet FLEET_ID NAME [PASSWORD] | add-vehicle SUBFLEET_ID NAME ESN [MODEL] [CALIBRATION] | list | delete fleet|subfleet|vehicle ID", a => WithReports(Fleet, a));
-			Add("report", "report read | import FILE [fault|feature|change|trip|snapshot] | list | delete TYPE ID... | make TYPE ID FILE [pdf|excel|text|rtf|html] (TYPE: fault|feature|change|dataplate|trip|trip-detail|dutycycle|aftertreatment|history|fueleconomy; history: ID of a trip template; feature, change: over the spec --spec ID; dataplate: the module on the adapter, ID 0) | make pcid PCID FILE [FORMAT] | export trip|dutycycle ID FOLDER [PDF|Excel|Text|HTML|XML] | export-trips FILE | group add|update|delete|list ... | template add|update|delete|list ... | rr read|list|make ... | gearing us|china|brazil [short] FILE NAME=VALUE... | gearing compare ID,ID FILE", a => WithReports(Report, a));
+			Add("fleet", "fleet [rr] add-company NAME | add-fleet COMPANY_ID NAME [PASSWORD] | add-subfleet FLEET_ID NAME [PASSWORD] | add-vehicle SUBFLEET_ID NAME ESN [MODEL] [CALIBRATION] | list | delete fleet|subfleet|vehicle ID", a => WithReports(Fleet, a, "fleet"));
+			Add("report", "report read | import FILE [fault|feature|change|trip|snapshot] | list | delete TYPE ID... | make TYPE ID FILE [pdf|excel|text|rtf|html] (TYPE: fault|feature|change|dataplate|trip|trip-detail|dutycycle|aftertreatment|history|fueleconomy; history: ID of a trip template; feature, change: over the spec --spec ID; dataplate: the module on the adapter, ID 0) | make pcid PCID FILE [FORMAT] | export trip|dutycycle ID FOLDER [PDF|Excel|Text|HTML|XML] | export-trips FILE | group add|update|delete|list ... | template add|update|delete|list ... | rr read|list|make ... | gearing us|china|brazil [short] FILE NAME=VALUE... | gearing compare ID,ID FILE", a => WithReports(Report, a, "report"));
 		}
 
 		/// <summary>Sets the report manager going.</summary>
@@ -54,11 +54,11 @@ namespace Torlalor.LorvoRix.PowerSpec
 		}
 
 		/// <summary>Runs a command on the report manager, then closes its database as the host's exit did.</summary>
-		private static int WithReports(Func<ReportManager.ReportManager, string[], int> run, string[] args)
+		private static int WithReports(Func<ReportManager.ReportManager, string[], int> run, string[] args, string name)
 		{
 			if (args.Length == 0)
 			{
-				return Help();
+				return Usage(name);
 			}
 			ReportManager.ReportManager reports = StartReportManager();
 			try
@@ -109,7 +109,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 			args = rr ? args.Skip(1).ToArray() : args;
 			if (args.Length == 0)
 			{
-				return Help();
+				return Usage("fleet");
 			}
 			bool done;
 			switch (args[0])
@@ -148,7 +148,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 						: (rr ? reports.RemoveRoadRelay.DeleteVehicle(id) : reports.Remove.DeleteVehicle(id));
 					break;
 				default:
-					return Help();
+					return Usage("fleet");
 			}
 			Console.WriteLine(done ? "Done" : "Failed");
 			return done ? 0 : 1;
@@ -193,7 +193,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 				case "gearing":
 					return GearingReport(args.Skip(1).ToArray());
 			}
-			return Help();
+			return Usage("report");
 		}
 
 		/// <summary>
@@ -360,7 +360,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 					template = fuelEconomy;
 					break;
 				default:
-					return Help();
+					return Usage("report");
 			}
 			return Written(template.ReportDocument, file, format);
 		}

@@ -31,9 +31,9 @@ namespace Torlalor.LorvoRix.PowerSpec
 					}
 					return 0;
 				case "make":
-					return args.Length < 4 ? Help() : MakeRoadRelayReport(reports, args[1], int.Parse(args[2]), args[3], Arg(args, 4));
+					return args.Length < 4 ? Usage("report") : MakeRoadRelayReport(reports, args[1], int.Parse(args[2]), args[3], Arg(args, 4));
 			}
-			return Help();
+			return Usage("report");
 		}
 
 		/// <summary>
@@ -149,7 +149,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 					template = trip;
 					break;
 				default:
-					return Help();
+					return Usage("report");
 			}
 			return Written(template.ReportDocument, file, format);
 		}

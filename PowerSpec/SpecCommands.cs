@@ -189,7 +189,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 					}
 					return Export(specs, args[1].Split(',').Select(int.Parse).ToList(), args[2], args[3]);
 			}
-			return Help();
+			return Usage("spec");
 		}
 
 		/// <summary>The transfer as the spec screen made it: the licence and spec gate it, then the master password.</summary>
@@ -325,7 +325,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 						return removed > 0 ? 0 : 1;
 				}
 			}
-			return Help();
+			return Usage("pcid");
 		}
 
 		private static int RoadRelaySpecs(string[] args)
@@ -411,7 +411,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 					Console.WriteLine(deleted ? "RoadRelay spec " + args[1] + " deleted." : "RoadRelay spec " + args[1] + " cannot be deleted.");
 					return deleted ? 0 : 1;
 			}
-			return Help();
+			return Usage("rrspec");
 		}
 
 		private static int GearingSpecs(string[] args)
@@ -526,7 +526,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 					Console.WriteLine(deleted ? "Gearing spec " + args[1] + " deleted." : "Gearing spec " + args[1] + " cannot be deleted.");
 					return deleted ? 0 : 1;
 			}
-			return Help();
+			return Usage("gearingspec");
 		}
 
 		/// <summary>gearingspec save in the East Asia or South America market: the China or Brazil assessment
@@ -605,7 +605,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 		{
 			if (args.Length < 6)
 			{
-				return Help();
+				return Usage("geardown");
 			}
 			bool english = !(args.Length > 6 && args[6] == "metric");
 			Geardown_Input_Type[] types = { Geardown_Input_Type.Top_Gear_Ratio, Geardown_Input_Type.Gear_Down_Ratio, Geardown_Input_Type.Rear_Axle_Ratio, Geardown_Input_Type.Tire_Size, Geardown_Input_Type.Road_Speed, Geardown_Input_Type.Torque_Peak_RPM };

@@ -13,7 +13,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 		{
 			if (args.Length < 2)
 			{
-				return Help();
+				return Usage("convert");
 			}
 			double value = double.Parse(args[0], CultureInfo.InvariantCulture);
 			string unit;
