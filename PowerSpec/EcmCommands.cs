@@ -319,10 +319,12 @@ namespace Torlalor.LorvoRix.PowerSpec
 			return 0;
 		}
 
-		/// <summary>Whether a RoadRelay licence is among the licences licensing holds.</summary>
+		/// <summary>Whether this PC's own licence is a RoadRelay licence that licensing holds as licensed (a handheld's entry counts not).</summary>
 		private static bool IsLicensed()
 		{
-			return LicenseManager.LicenseInstance.LicenseList.Any(license => (license.LicenseType & LicenseTypes.RoadRelay) != 0);
+			License license = LicenseManager.LicenseInstance.GetLicense(Torlalor.LorvoRix.Common.Licensing.DeviceType.PC);
+			return license != null && (license.LicenseType & LicenseTypes.RoadRelay) != 0
+				&& license.StatusMessage == MultilingualFramework.ViewModels.CommonViewModel.GetLocalizedContent("Licensing_Licensed");
 		}
 
 		private static int RoadRelayCommand(string[] args)

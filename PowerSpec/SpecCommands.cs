@@ -68,10 +68,12 @@ namespace Torlalor.LorvoRix.PowerSpec
 			return LicenseManager.LicenseInstance.LicenseList.Count > 0 ? LicenseManager.LicenseInstance.LicenseList[0].Pcid : string.Empty;
 		}
 
-		/// <summary>True where licensing holds a PowerSpec licence.</summary>
+		/// <summary>True where this PC's own licence is a PowerSpec licence that licensing holds as licensed (a handheld's entry counts not).</summary>
 		private static bool IsLicensedForSpecs()
 		{
-			return LicenseManager.LicenseInstance.LicenseList.Any(l => (l.LicenseType & LicenseTypes.PowerSpec) != 0);
+			License license = LicenseManager.LicenseInstance.GetLicense(Torlalor.LorvoRix.Common.Licensing.DeviceType.PC);
+			return license != null && (license.LicenseType & LicenseTypes.PowerSpec) != 0
+				&& license.StatusMessage == MultilingualFramework.ViewModels.CommonViewModel.GetLocalizedContent("Licensing_Licensed");
 		}
 
 		private static int Spec(string[] args)

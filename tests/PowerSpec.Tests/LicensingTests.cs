@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 
 using Xunit;
 
@@ -90,6 +91,57 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		}
 
 		[Fact]
+		public void AHandheldEntryInLicenseXmlOpensNoLicenceGate()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				SpecTests.PutInTemplate(start);
+				start.Run(new[] { "spec", "new", "Plain" }.Concat(SpecTests.Answers).ToArray());
+				string file = LicenceFile(start, "License.xml");
+				File.WriteAllText(file, File.ReadAllText(file).Replace("</Devices>", "<Device PCID=\"PS123456\" Machine=\"QC5200\" License=\"AAAA\" LastValidation=\"0001-01-01T00:00:00\" /></Devices>"));
+				Assert.Equal(0, start.Run("crc", file, "LicenseInformation").Code);
+				string[] licences = start.Run("licence").Output.Trim().Split('\n');
+				Assert.Equal(2, licences.Length);
+				Assert.Equal(licences[0].Substring(0, 8) + "  PowerSpec  Not licensed, licence expired", licences[1].Trim());
+				Assert.Equal("This spec may not be transferred without a licence.", start.Run("--demo", "spec", "transfer", "1").Output.Trim());
+			}
+		}
+
+		[Fact]
+		public void RecoveryRewritesReadsAndRemovesTheLicenceFiles()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				string pcid = start.Run("licence").Output.Substring(0, 8);
+				start.Run("register", "jdoe", "John", "Doe", "john@example.com", "ACME", "555-0100");
+				File.Delete(LicenceFile(start, "License.xml"));
+				var written = start.Run("licence", "default");
+				Assert.Equal(0, written.Code);
+				Assert.StartsWith(pcid + "    no licence\nHardware: ", written.Output.Replace("\r", string.Empty));
+				Assert.Equal(written.Output, start.Run("licence", "hardware").Output);
+				Assert.Equal("Registration.xml removed", start.Run("licence", "unregister").Output.Trim());
+				Assert.Equal("License.xml removed", start.Run("licence", "recover").Output.Trim());
+				Assert.False(File.Exists(LicenceFile(start, "License.xml")));
+				Assert.Equal(1, start.Run("licence", "key").Code);
+			}
+		}
+
+		[Fact]
+		public void OnlineRegistrationByKeyIsRefusedByTheWebPortal()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				var signup = start.Run("licence", "signup", "jdoe", "John", "Doe", "john@example.com", "ACME", "555-0100");
+				Assert.Equal(1, signup.Code);
+				Assert.Contains("ConnectFailure", signup.Output);
+				Assert.Contains("ConnectFailure", start.Run("licence", "user", "jdoe").Output);
+				var missing = start.Run("licence", "registration", "jdoe");
+				Assert.Equal(1, missing.Code);
+				Assert.StartsWith("Usage: licence ", missing.Output);
+			}
+		}
+
+		[Fact]
 		public void LicenceAdministrationIsRefusedByOracleAndByTheWebPortal()
 		{
 			using (StartFixture start = new StartFixture())
@@ -100,6 +152,9 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				var web = start.Run("licence", "admin", "web", "Pcid", "PS000000");
 				Assert.Equal(1, web.Code);
 				Assert.Contains("ConnectFailure", web.Output);
+				Assert.Contains("ORA-12541", start.Run("licence", "admin", "oracle", "insert", "adm", "PS000000", "j@example.com", "2", "2030-01-01").Output);
+				Assert.Contains("ConnectFailure", start.Run("licence", "admin", "web", "delete", "PS000000", "2").Output);
+				Assert.Equal(1, start.Run("licence", "admin", "web", "list").Code);
 			}
 		}
 	}
