@@ -56,14 +56,14 @@ namespace Torlalor.LorvoRix.PowerSpec
 			Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
 			Environment.SetEnvironmentVariable("POWERSPEC_DATA", DataPath);
 
-			Add("devices", "devices: lists the installed and the available adapters (the adapter stand-in reads Adapters.txt in the data folder)", Devices);
+			Add("devices", "devices: the adapter library's version and the installed and available adapters (the adapter stand-in reads Adapters.txt in the data folder)", Devices);
 			Add("datalink", "datalink DEVICE [J1939|J1708|\"Auto Detect\"]: selects the adapter (name or description) and protocol and reports the datalink up or down", Datalink);
 			Add("lightbox", "lightbox PORT Ready|Processing|Done|KeyOn|KeyOff|StopAll|Test: signals on the light box at the serial port", LightBoxCommand);
 
-			Add("crc", "crc FILE NODE: stamps the XML node of FILE with its CRC; crc check FILE NODE: validates it", SecurityCrc);
-			Add("keycrc", "keycrc TEXT: the licence-key check digits of TEXT", a => SecurityResult(new SecurityService().CrcLicenseKey(a[0], out StringBuilder digits), digits));
-			Add("encrypt", "encrypt TEXT: encrypts a string", a => SecurityResult(new SecurityService().EncryptString(a[0], out StringBuilder text), text));
-			Add("decrypt", "decrypt TEXT: decrypts a string", a => SecurityResult(new SecurityService().DecryptString(a[0], out StringBuilder text), text));
+			Add("crc", "crc FILE NODE: stamps the XML node of FILE (with a CRC attribute) with its CRC; crc check FILE NODE: validates it; crc pcid TEXT: the 10-digit CRC of a PCID XML text", SecurityCrc);
+			Add("keycrc", "keycrc TEXT: the licence-key check digits of TEXT", a => a.Length < 1 ? Usage("keycrc") : SecurityResult(new SecurityService().CrcLicenseKey(a[0], out StringBuilder digits), digits));
+			Add("encrypt", "encrypt TEXT: encrypts a string", a => a.Length < 1 ? Usage("encrypt") : SecurityResult(new SecurityService().EncryptString(a[0], out StringBuilder text), text));
+			Add("decrypt", "decrypt TEXT: decrypts a string", a => a.Length < 1 ? Usage("decrypt") : SecurityResult(new SecurityService().DecryptString(a[0], out StringBuilder text), text));
 		}
 
 		/// <summary>
@@ -90,6 +90,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 				Console.WriteLine("Adapter driver detection failed: no adapter drivers are installed");
 				return 1;
 			}
+			Console.WriteLine("Adapter library version: " + Connections.ReadVersion());
 			Console.WriteLine("Installed adapters:");
 			foreach (InstalledDeviceInformation device in installed)
 			{
@@ -169,11 +170,20 @@ namespace Torlalor.LorvoRix.PowerSpec
 		private static int SecurityCrc(string[] args)
 		{
 			SecurityService security = new SecurityService();
+			if (args.Length == 2 && args[0] == "pcid")
+			{
+				Console.WriteLine(security.CalculateCRCPcidXml(args[1]));
+				return 0;
+			}
 			if (args.Length == 3 && args[0] == "check")
 			{
 				bool valid = security.ValidateFileCrc(args[1], args[2]);
 				Console.WriteLine(valid ? "CRC valid" : "CRC invalid");
 				return valid ? 0 : 1;
+			}
+			if (args.Length != 2)
+			{
+				return Usage("crc");
 			}
 			security.CrcFile(args[0], args[1]);
 			Console.WriteLine("CRC stamped");

@@ -15,6 +15,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 		static partial void StartSync()
 		{
 			Host.m_PowerSpecDataPath = DataPath + @"\PowerSpec5";
+			Host.m_LicensePath = Path.Combine(DataPath, "Licence");
 			Environment.SetEnvironmentVariable("RAPI_DEVICE", Path.Combine(DataPath, "Handheld"));
 			Add("sync", "sync [QC5200|QC5300|QC5600|HasForsklift]: syncs the handheld (folder Handheld in the data folder): reports in, hot specs out; --quickreport DIR registers QuickReport's input folder (a relative DIR is in the data folder)", Sync);
 		}

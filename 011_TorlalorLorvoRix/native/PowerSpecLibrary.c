@@ -4,11 +4,14 @@
  * from the first commit).
  * - CRCString: CRC-32 (IEEE 802.3) of a UTF-16 text, as 8 hexadecimal digits.
  * - CrcLicenseKey: the 6 check digits of a licence key: the CRC-32 of its text, modulo 1 000 000.
+ * - CalculateCRCPcidXmlFile: the CRC-32 of a text (a PCID XML file's), in decimal without leading
+ *   zeros (at most 10 digits; the caller pads it to 10).
  * - Encrypt / Decrypt: XTEA in counter mode over the UTF-16 code units; the cipher text is
  *   4 hexadecimal digits per code unit.
  */
 #include <stdint.h>
 #include <stdio.h>
+#include <stdlib.h>
 #include <string.h>
 
 #define EXPORT __attribute__((visibility("default")))
@@ -76,6 +79,14 @@ EXPORT void CrcLicenseKey(const char *key, char *checkDigits)
 {
 	uint32_t value = ~crc32_update(0xFFFFFFFFu, (const uint8_t *)key, strlen(key));
 	snprintf(checkDigits, 7, "%06u", value % 1000000u);
+}
+
+/* The answer is also returned as a copy, which the caller's marshaller frees. */
+EXPORT char *CalculateCRCPcidXmlFile(const char *text, char *crc)
+{
+	uint32_t value = ~crc32_update(0xFFFFFFFFu, (const uint8_t *)text, strlen(text));
+	snprintf(crc, 11, "%u", value);
+	return strdup(crc);
 }
 
 EXPORT int64_t Encrypt(const uint16_t *text, uint16_t *cipher)

@@ -201,6 +201,15 @@ IPCL_EXPORT uint8_t RP1210GetHardwareStatus(int16_t client, uint8_t *info, int16
 	return 0;
 }
 
+/* The stand-in's own versions: library 1.0, RP1210 API 3.0 (each part fits the caller's 4 characters). */
+IPCL_EXPORT void RP1210ReadVersion(char *dllMajor, char *dllMinor, char *apiMajor, char *apiMinor)
+{
+	strcpy(dllMajor, "1");
+	strcpy(dllMinor, "0");
+	strcpy(apiMajor, "3");
+	strcpy(apiMinor, "0");
+}
+
 IPCL_EXPORT void GetLastErrorInformation(IpclErrorInformation *error)
 {
 	*error = s_LastError;

@@ -17,14 +17,14 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		}
 
 		[Fact]
-		public void DevicesListsInstalledAdaptersAndOnlyThoseWhosePortExistsAsAvailable()
+		public void DevicesGivesTheLibraryVersionAndListsInstalledAdaptersAndOnlyThoseWhosePortExistsAsAvailable()
 		{
 			using (StartFixture start = new StartFixture())
 			{
 				Adapters(start, "90|Torlalor INLINE 5|INLINE 5 USB|INLINE5, USB|CMNS32", "91|Torlalor INLINE 5|INLINE 5 RS232|INLINE5, COM7|CMNS32");
 				var run = start.Run("devices");
 				Assert.Equal(0, run.Code);
-				Assert.Equal(new[] { "Installed adapters:", "  INLINE 5 USB: INLINE5, USB, Channel ID=90, CMNS32", "  INLINE 5 RS232: INLINE5, COM7, Channel ID=91, CMNS32",
+				Assert.Equal(new[] { "Adapter library version: 1.0.3.0", "Installed adapters:", "  INLINE 5 USB: INLINE5, USB, Channel ID=90, CMNS32", "  INLINE 5 RS232: INLINE5, COM7, Channel ID=91, CMNS32",
 					"Available adapters:", "  INLINE 5 USB: INLINE5, USB, Channel ID=90, CMNS32" }, run.Output.Trim().Split(new[] { Environment.NewLine }, StringSplitOptions.None));
 			}
 		}

@@ -29,6 +29,39 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		}
 
 		[Fact]
+		public void PcidCrcIsTheCrc32OfTheTextPaddedToTenDigits()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				uint crc = 0xFFFFFFFF;
+				foreach (byte b in Encoding.ASCII.GetBytes("PS000003"))
+				{
+					crc ^= b;
+					for (int bit = 0; bit < 8; bit++)
+					{
+						crc = (crc >> 1) ^ ((crc & 1) != 0 ? 0xEDB88320 : 0);
+					}
+				}
+				Assert.Equal((~crc).ToString("D10"), start.Run("crc", "pcid", "PS000003").Output.Trim());
+			}
+		}
+
+		[Fact]
+		public void CommandsGivenWronglyPrintTheirUsageAndAnswerOne()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				foreach (string[] command in new[] { new[] { "keycrc" }, new[] { "encrypt" }, new[] { "decrypt" }, new[] { "crc", "/tmp/spec.xml" },
+					new[] { "convert", "60" }, new[] { "register", "a", "b", "c" }, new[] { "licence", "bogus" } })
+				{
+					var run = start.Run(command);
+					Assert.Equal(1, run.Code);
+					Assert.StartsWith("Usage: " + command[0] + " ", run.Output);
+				}
+			}
+		}
+
+		[Fact]
 		public void ChangedXmlOrMissingCrcFailsValidationAndWrongCipherFailsDecryption()
 		{
 			using (StartFixture start = new StartFixture())

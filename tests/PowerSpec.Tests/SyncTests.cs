@@ -62,6 +62,49 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		}
 
 		[Fact]
+		public void ATripRewrittenUnderTheSameNameIsConvertedFromEachVersionWithItsEngineInfo()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				string engine = Path.Combine(start.DataPath, "Handheld", "eMMC", "Reports", "A", "engine");
+				string quickReport = Path.Combine(start.DataPath, "QuickReport");
+				Write(Path.Combine(start.DataPath, "Handheld.reg"), Registry);
+				try
+				{
+					foreach (string version in new[] { "U7|111.1", "U8|222.2" })
+					{
+						string info = EngineInfo.Replace("U7", version.Split('|')[0]);
+						Write(Path.Combine(engine, "eng-info.xml"), "<Report>" + info + "</Report>");
+						Write(Path.Combine(engine, "TripInfo", "trip.xml"), "<Report>" + info + "<TripInfo Name=\"D\" Value=\"" + version.Split('|')[1] + "\" SystemID=\"TI_Vehicle_Trip_ECM_Distance\" Unit=\"UT_MILES\" Precision=\"1\" /></Report>");
+						Assert.Equal(0, start.Run("--quickreport", quickReport, "sync").Code);
+					}
+
+					var trips = Directory.GetFiles(quickReport).Select(XDocument.Load).Select(d => d.Root.Element("TRIP").Element("DIST").Value + " " + d.Root.Element("VEH").Element("VEHUNITNUM").Value);
+					Assert.Equal(new[] { "111.1 U7", "222.2 U8" }, trips.OrderBy(t => t));
+				}
+				finally
+				{
+					Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(@"Software\Torlalor\QuickReport", false);
+				}
+			}
+		}
+
+		[Fact]
+		public void SyncCopiesTheHandheldsLicenceFileToTheLicenceFolderAndTheLicenceStaysRefused()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				Write(Path.Combine(start.DataPath, "Handheld.reg"), Registry + "InstallDir=\\Program Files\\PowerSpec\n");
+				Write(Path.Combine(start.DataPath, "Handheld", "Program Files", "PowerSpec", "License.bin"), "handheld licence");
+
+				Assert.Equal(0, start.Run("sync").Code);
+
+				Assert.Equal("handheld licence", File.ReadAllText(Path.Combine(start.DataPath, "Licence", "License.bin")));
+				Assert.Contains("Not licensed", start.Run("licence").Output);
+			}
+		}
+
+		[Fact]
 		public void OnlyHotSpecsForThisHandheldThatHaveNotExpiredArePushed()
 		{
 			using (StartFixture start = new StartFixture())
@@ -79,7 +122,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		}
 
 		[Fact]
-		public void QuickCheckAddsOnlyNewDateRecordsWithTheirTripAndFaults()
+		public void QuickCheckAddsOnlyNewDateRecordsWithTheirOwnTripAndFaults()
 		{
 			using (StartFixture start = new StartFixture())
 			{
@@ -88,15 +131,17 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				string pc = Path.Combine(start.DataPath, "Common", "QuickCheck", "Reports", "qc.xml");
 				Write(pc, "<ROOT><DATE TimeStamp=\"A\"><TRIP TOTALFUELUSED=\"10\" /><FAULT FAULTID=\"1\" /></DATE></ROOT>");
 				Write(device, "<ROOT><DATE TimeStamp=\"A\"><TRIP TOTALFUELUSED=\"10\" /><FAULT FAULTID=\"1\" /></DATE>"
-					+ "<DATE TimeStamp=\"B\"><TRIP TOTALFUELUSED=\"25\" /><FAULT FAULTID=\"2\" /><FAULT FAULTID=\"3\" /></DATE></ROOT>");
+					+ "<DATE TimeStamp=\"B\"><TRIP TOTALFUELUSED=\"25\" /><FAULT FAULTID=\"2\" /><FAULT FAULTID=\"3\" /></DATE><DATE TimeStamp=\"C\"><FAULT FAULTID=\"4\" /></DATE></ROOT>");
 
 				Assert.Contains("QuickCheckConduit: 1 report(s) (0 trip, 1 measurement)", start.Run("sync", "QC5600").Output);
 
 				XDocument merged = XDocument.Load(pc);
-				Assert.Equal(new[] { "A", "B" }, merged.Descendants("DATE").Select(d => (string)d.Attribute("TimeStamp")));
-				XElement added = merged.Descendants("DATE").Last();
+				Assert.Equal(new[] { "A", "B", "C" }, merged.Descendants("DATE").Select(d => (string)d.Attribute("TimeStamp")));
+				XElement added = merged.Descendants("DATE").ElementAt(1);
 				Assert.Equal("25", (string)added.Element("TRIP").Attribute("TOTALFUELUSED"));
 				Assert.Equal(new[] { "2", "3" }, added.Elements("FAULT").Select(f => (string)f.Attribute("FAULTID")));
+				// A fault-only record takes no trip values from the record before it.
+				Assert.Null(merged.Descendants("DATE").Last().Element("TRIP"));
 				Assert.False(File.Exists(device));
 				Assert.Contains("appended with new records: qc.xml", File.ReadAllText(Path.Combine(Path.GetDirectoryName(pc), "ActivityLog.xml")));
 			}

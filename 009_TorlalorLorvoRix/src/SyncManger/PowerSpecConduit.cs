@@ -36,6 +36,11 @@ namespace Torlalor.LorvoRix.SyncManger
         private string m_CE_DeviceID;
 
         /// <summary>
+        /// Installation path of the PowerSpec CE application, which holds its licence file
+        /// </summary>
+        private string m_CE_InstallPath;
+
+        /// <summary>
         /// The PC Quickreport input dirctory actual value
         /// </summary>
         private string m_PC_QuickReportInputDirectoryValue;
@@ -173,6 +178,18 @@ namespace Torlalor.LorvoRix.SyncManger
                 LogFile.AddLogText("LoadReportFiles() Exception " + a_exp.Message + Environment.NewLine + "Stack Trace " + a_exp.StackTrace);
             }
 
+            // The handheld's licence file goes to the PC's licence folder, where the handheld
+            // licence initialisation reads it.
+            try
+            {
+                this.CopyLicenseFileToPC(this.m_CE_InstallPath + LICENSE_FILENAME, SyncManger.m_LicensePath + LICENSE_FILENAME);
+                LogFile.AddLogText(@"License file copied to: " + SyncManger.m_LicensePath + LICENSE_FILENAME);
+            }
+            catch (Exception a_exp)
+            {
+                LogFile.AddLogText(@"License file not copied: " + a_exp.Message);
+            }
+
             // If report files were found, move them to the PC, then delete them from the CE device.
             if (this.m_CE_ReportFilePaths.Count > 0)
             {
@@ -250,9 +267,10 @@ namespace Torlalor.LorvoRix.SyncManger
                         LogFile.AddLogText(@"SpecDBPath: " + this.m_CE_SpecDbPath);
                     }
 
-                    if (!string.IsNullOrEmpty(CE_SOFTWARE_PATH))
+                    this.m_CE_InstallPath = RemoteDeviceManagement.RapiRegistryManagement.QueryStringValue(pInstallPath, CE_SOFTWARE_PATH);
+                    if (!string.IsNullOrEmpty(this.m_CE_InstallPath))
                     {
-                        LogFile.AddLogText(@"Installation Path: " + CE_SOFTWARE_PATH);
+                        LogFile.AddLogText(@"Installation Path: " + this.m_CE_InstallPath);
                     }
                     //Report path in the CE Device
                     this.m_CE_ReportPath = RemoteDeviceManagement.RapiRegistryManagement.QueryStringValue(pInstallPath, CE_REPORTS_PATH);
@@ -492,18 +510,20 @@ namespace Torlalor.LorvoRix.SyncManger
                   
                     RemoteDeviceManagement.RapiFileManagement.CopyFileFromDevice(currentFile, destinationFile);
                     
-                    // Trip conversion needs the engine info file from the same report folder.
-                    // LoadReportFiles adds that file before the trip files of its folder, so
-                    // engInfoPath is already set when they arrive. AddReportToDatabase deletes the
-                    // working copies, so the conversion reads the archived ones.
-                    if(destinationFile.EndsWith(CE_ENGINFO_LOCATION))
-                    {                        
-                        engInfoPath = this.m_syncReportsPath;                        
-                    }                  
-
                     // Add the report to the local database.
                     if (this.AddReportToDatabase(destinationFile))
                     {
+                        // Trip conversion needs the engine info file from the same report folder.
+                        // LoadReportFiles adds that file before the trip files of its folder, so
+                        // engInfoPath is already set when they arrive. AddReportToDatabase deletes
+                        // the working copy (an older archive copy is kept), so the engine info,
+                        // which stays on the device, is copied back for the conversion.
+                        if (destinationFile.EndsWith(CE_ENGINFO_LOCATION))
+                        {
+                            engInfoPath = destinationFile;
+                            RemoteDeviceManagement.RapiFileManagement.CopyFileFromDevice(currentFile, destinationFile);
+                        }
+
                         // If the report was successfully added to the local database, then
                         // we can move to the next step of copying the report to the QuickReport
                         // input folder.
@@ -519,12 +539,17 @@ namespace Torlalor.LorvoRix.SyncManger
                                     this.m_PC_QuickReportInputDirectoryValue += @"\";
                                 }
 
+                                // AddReportToDatabase deletes the local copy, so the trip file is
+                                // copied from the device a second time to put it back at
+                                // destinationFile, and the conversion reads that copy.
+                                RemoteDeviceManagement.RapiFileManagement.CopyFileFromDevice(currentFile, destinationFile);
+
                                 // A failed conversion shows a message box or logs an exception.
                                 // The report is still deleted from the device afterwards.
                                 TripReportCoverter t = new TripReportCoverter();
                                 try
                                 {
-                                    if (!t.ConvertTripReport(this.m_syncReportsPath, engInfoPath, this.m_PC_QuickReportInputDirectoryValue))
+                                    if (!t.ConvertTripReport(destinationFile, engInfoPath, this.m_PC_QuickReportInputDirectoryValue))
                                     {
                                         System.Windows.Forms.MessageBox.Show(TextManager.GetString("FailedToConnectToTrip") + destinationFile);
                                     }
@@ -541,11 +566,6 @@ namespace Torlalor.LorvoRix.SyncManger
                                     LogFile.AddLogText(log);
                                 }
                                 LogFile.AddLogText("--- TripReportCoverter log end", ReportType.publicInfo);
-
-                                // AddReportToDatabase deletes the local copy, so the trip file is
-                                // copied from the device a second time to put it back at
-                                // destinationFile.
-                                RemoteDeviceManagement.RapiFileManagement.CopyFileFromDevice(currentFile, destinationFile);
 
                                 LogFile.AddLogText("COPIED " + destinationFile + " to QuickReport input folder: " + this.m_PC_QuickReportInputDirectoryValue);
                             }

@@ -218,7 +218,7 @@ namespace Torlalor.LorvoRix.SyncManger
 
                             // Parse the trip/faults parameters and add them to local report database
 
-                            ParseTripFault(devDataset, strRecord);
+                            bool hasTrip = ParseTripFault(devDataset, strRecord);
 
                             // New DATE rows all hang under the first ROOT row of the local report.
                             var rootRow = pcDataset.Tables["ROOT"].Rows[0];
@@ -228,11 +228,14 @@ namespace Torlalor.LorvoRix.SyncManger
                             dateRow.SetParentRow(rootRow);
                             pcDataset.Tables["Date"].Rows.Add(dateRow);
 
-                            // add TRIP row
-                            var tripRow = pcDataset.Tables["TRIP"].NewRow();
-                            CreateTripRecord(ref tripRow);
-                            tripRow.SetParentRow(dateRow);
-                            pcDataset.Tables["TRIP"].Rows.Add(tripRow);
+                            // add TRIP row, when the record has one
+                            if (hasTrip)
+                            {
+                                var tripRow = pcDataset.Tables["TRIP"].NewRow();
+                                CreateTripRecord(ref tripRow);
+                                tripRow.SetParentRow(dateRow);
+                                pcDataset.Tables["TRIP"].Rows.Add(tripRow);
+                            }
                             // add FAULT row(s)
                             foreach (FAULT_INFO fault in m_FaultArray.Cast<FAULT_INFO>())
                             {
@@ -371,12 +374,17 @@ namespace Torlalor.LorvoRix.SyncManger
                                 
         }
 
-        private void ParseTripFault(DataSet deviceDataset, string selectedRecord)
+        /// <summary>
+        /// Reads the TRIP values and FAULT rows of one DATE record of the device; true when it has a TRIP.
+        /// </summary>
+        private bool ParseTripFault(DataSet deviceDataset, string selectedRecord)
         {
             // Single quotes are doubled so a timestamp containing ' stays a valid DataTable.Select
             // literal.
             string selection = "TimeStamp = '" + selectedRecord.Replace("'", "''") + "'";
             m_FaultArray.Clear();
+            m_TripParameters = new TRIP_PARAMETERS();
+            bool hasTrip = false;
             var selectedDate = deviceDataset.Tables["DATE"].Select(selection);
              // Gathers the child rows of the selected DATE rows across every child relation of
              // DATE, such as TRIP and fault rows.
@@ -392,6 +400,7 @@ namespace Torlalor.LorvoRix.SyncManger
                 switch (row.Table.TableName)
                 {
                     case "TRIP":
+                        hasTrip = true;
                         for (var column = 0; column < row.Table.Columns.Count; column++)
                         {
                             // Columns are matched by Caption, which defaults to the column name.
@@ -441,6 +450,7 @@ namespace Torlalor.LorvoRix.SyncManger
 
                 }
             }             
+            return hasTrip;
 
         }
 

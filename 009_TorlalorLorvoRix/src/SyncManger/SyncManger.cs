@@ -17,6 +17,12 @@ namespace Torlalor.LorvoRix.SyncManger
         /// </summary>
         public static string m_PowerSpecDataPath;
 
+        /// <summary>
+        /// The PC's licence folder (the one licensing is initialised on), without a trailing
+        /// separator: the handheld's licence file is copied there.
+        /// </summary>
+        public static string m_LicensePath;
+
         private static SyncManger s_Instance;
 
         public static SyncManger Instance
