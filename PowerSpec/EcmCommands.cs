@@ -32,8 +32,8 @@ namespace Torlalor.LorvoRix.PowerSpec
 			AuditTrail.Instance.ProgramVersion = new byte[] { 0x50, 0x53, 1, 0, 0, 0 };
 			CreateDatabase(Path.Combine(DataPath, "EcmConfig.sdf"), typeof(EcmManager).Assembly.GetManifestResourceStream("EcmConfig.sql"));
 
-			Add("ecm", "ecm identify | read dataplate|features|trims|monitors|trips|faults|dutycycle|aftertreatment | write NAME=VALUE... | reset faults|trip|dutycycle|maintenance | password master|oem|adjustment|reset PASSWORD | audit | faultgroup: the engine module on the adapter (--device NAME of the devices list, else the first; --demo: the demo module)", a => Ended(EcmManager.Instance.Dispose, () => Ecm(a)));
-			Add("roadrelay", "roadrelay [settime]: the RoadRelay on the adapter: identity, clock, power-up banner, last tool", a => Ended(RoadRelayManager.Instance.Dispose, () => RoadRelayCommand(a)));
+			Add("ecm", "ecm identify | read dataplate|features|trims|monitors|maintenance|trips|faults|dutycycle|aftertreatment | write NAME=VALUE... (dataplate, features, trims) | reset faults|trip|dutycycle|maintenance | password master|oem|adjustment|reset PASSWORD | audit | faultgroup: the engine module on the adapter (--device NAME of the devices list, else the first; --protocol J1939|J1708|\"Auto Detect\"; --password PASSWORD: for a protected module's write; --demo: the demo module)", a => Ended(EcmManager.Instance.Dispose, () => Ecm(a)));
+			Add("roadrelay", "roadrelay [settime] | write NAME=VALUE... | reset faults|trip: the RoadRelay on the adapter (--protocol J1939|J1708|\"Auto Detect\"): identity, clock, power-up banner, last tool; writes features and trims, resets inactive faults or the trip", a => Ended(RoadRelayManager.Instance.Dispose, () => RoadRelayCommand(a)));
 		}
 
 		/// <summary>Creates a missing database from its schema script (statements end with ';').</summary>
@@ -78,10 +78,14 @@ namespace Torlalor.LorvoRix.PowerSpec
 			}
 		}
 
-		/// <summary>The available adapter named (name or description) by --device, else the first.</summary>
+		/// <summary>The available adapter named (name or description) by --device, else the first; --protocol sets the datalink protocol.</summary>
 		private static InstalledDeviceInformation ChosenDevice()
 		{
 			string name;
+			if (Options.TryGetValue("--protocol", out name))
+			{
+				Connections.ProtocolSettings = name;
+			}
 			bool named = Options.TryGetValue("--device", out name);
 			InstalledDeviceInformation device = Connections.AvailableDevices.FirstOrDefault(d => !named || d.DeviceName == name || d.DeviceDescription == name);
 			if (device.DeviceDescription == null)
@@ -141,13 +145,39 @@ namespace Torlalor.LorvoRix.PowerSpec
 			return Usage("ecm");
 		}
 
-		/// <summary>A value in the units the read shows: English unless --metric.</summary>
+		/// <summary>Whether the module keeps metric values: CORE2 only, the others English (RangeTest's rule).</summary>
+		private static bool MetricModule
+		{
+			get { return EcmManager.Instance.DeviceInfo.EcmId == (short)EcmId.CORE2; }
+		}
+
+		/// <summary>A module value in the units the read shows: English unless --metric.</summary>
 		private static string Shown(Unit unit, double value, int precision)
 		{
-			ValueUnitStructure shown = Options.ContainsKey("--metric")
+			bool metric = Options.ContainsKey("--metric");
+			ValueUnitStructure shown = metric
 				? Converter.Instance.ConvertFromEnglishToMetric(unit, value)
 				: Converter.Instance.ConvertFromMetricToEnglish(unit, value);
-			return Math.Round(Options.ContainsKey("--metric") ? value : shown.Value, precision).ToString(CultureInfo.InvariantCulture) + " " + shown.UnitLabel;
+			return Math.Round(metric == MetricModule ? value : shown.Value, precision).ToString(CultureInfo.InvariantCulture) + " " + shown.UnitLabel;
+		}
+
+		/// <summary>A value given in the units shown (English unless --metric) in the module's units.</summary>
+		private static double Stored(Unit unit, double value, bool metricModule)
+		{
+			bool metric = Options.ContainsKey("--metric");
+			return metric == metricModule ? value : metric
+				? Converter.Instance.ConvertFromMetricToEnglish(unit, value).Value
+				: Converter.Instance.ConvertFromEnglishToMetric(unit, value).Value;
+		}
+
+		/// <summary>The NAME=VALUE assignments by SystemName; null when one lacks its value.</summary>
+		private static Tuple<SystemName, string>[] Assignments(string[] args)
+		{
+			if (args.Length == 0 || args.Any(a => a.IndexOf('=') <= 0))
+			{
+				return null;
+			}
+			return args.Select(a => Tuple.Create((SystemName)Enum.Parse(typeof(SystemName), a.Substring(0, a.IndexOf('='))), a.Substring(a.IndexOf('=') + 1))).ToArray();
 		}
 
 		private static int EcmRead(EcmManager ecm, string[] parts)
@@ -188,6 +218,25 @@ namespace Torlalor.LorvoRix.PowerSpec
 						{
 							MonitorStructure record = library.MonitorData.RetrieveMonitorRecord(i);
 							Console.WriteLine(record.EcmSystemName + " = " + Shown(record.Units, record.NewValue, record.Precision));
+						}
+						break;
+					case "maintenance":
+						read.ReadEcmMaintenanceMonitorData();
+						for (int i = 0; i < library.MaintenanceMonitorData.Count; i++)
+						{
+							MaintenanceMonitorData data = library.MaintenanceMonitorData.RetrieveMaintenanceMonitorRecord(i).Tag;
+							if (data.TotalVehicleDistance == null)
+							{
+								continue;
+							}
+							Console.WriteLine("Maintenance monitor: mode " + data.OperatingMode + ", interval used " + Shown(Unit.Percent, data.IntervalUsed, 1)
+								+ ", since reset " + Shown(Unit.Distance, data.DistanceUsed, 1) + ", " + Shown(Unit.FuelUsed, data.FuelUsed, 1) + ", " + Shown(Unit.Hours, data.TimeUsed, 1));
+							for (int j = 0; j < data.TotalVehicleDistance.Count; j++)
+							{
+								Console.WriteLine("Reset log " + (j + 1) + ": distance " + Shown(Unit.Distance, data.TotalVehicleDistance[j], 1) + " (since reset " + Shown(Unit.Distance, data.DistanceSinceLastReset[j], 1)
+									+ "), fuel " + Shown(Unit.FuelUsed, data.TotalFuelUsed[j], 1) + " (" + Shown(Unit.FuelUsed, data.FuelSinceLastReset[j], 1)
+									+ "), run time " + Shown(Unit.Hours, data.EngineRunTime[j], 1) + " (" + Shown(Unit.Hours, data.TimeSinceLastReset[j], 1) + ")");
+							}
 						}
 						break;
 					case "trips":
@@ -238,37 +287,68 @@ namespace Torlalor.LorvoRix.PowerSpec
 		}
 
 		/// <summary>
-		/// Reads the trims and features, sets the values given (in the units a read shows), checks
-		/// them as the editor did (ValidateNewSettings) and, when none was refused, writes them as
-		/// the spec manager does (prepare, write features and trims, complete).
+		/// Sets the dataplate texts, features (1/enabled or 0/disabled) and trims (in the units a
+		/// read shows) given on the records just read; false when a name is of none of these.
 		/// </summary>
-		private static int EcmWrite(EcmManager ecm, string[] assignments)
+		private static bool SetRecords(ILibraryInterface library, Tuple<SystemName, string>[] assignments, bool metricModule)
 		{
+			foreach (Tuple<SystemName, string> assignment in assignments)
+			{
+				ParameterTypes type = library.GetTypeBySystemName(assignment.Item1);
+				if ((type & ParameterTypes.Dataplate) != 0)
+				{
+					library.DataplateData.SetDataplateRecord(assignment.Item1, assignment.Item2);
+				}
+				else if ((type & ParameterTypes.Feature) != 0)
+				{
+					library.FeatureData.SetFeatureRecord(assignment.Item1, assignment.Item2 == "1" || assignment.Item2 == "enabled");
+				}
+				else if ((type & ParameterTypes.Trim) != 0)
+				{
+					Unit unit = library.TrimData.RetrieveTrimRecord(assignment.Item1).Units;
+					library.TrimData.SetTrimRecord(assignment.Item1, Stored(unit, double.Parse(assignment.Item2, CultureInfo.InvariantCulture), metricModule));
+				}
+				else
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Reads the dataplate, trims and features, sets the values given, checks them as the
+		/// editor did (ValidateNewSettings) and, when none was refused, writes them as the spec
+		/// manager does (prepare, write dataplate, features and trims, complete).
+		/// </summary>
+		private static int EcmWrite(EcmManager ecm, string[] args)
+		{
+			Tuple<SystemName, string>[] assignments = Assignments(args);
+			if (assignments == null)
+			{
+				return Usage("ecm");
+			}
 			ILibraryInterface library = ecm.LibraryInterface;
 			ecm.ReadData.ReadEcmTrimData();
 			if (library.FeatureData.Count > 0)
 			{
 				ecm.ReadData.ReadEcmFeatureData();
 			}
-			SystemName[] names = assignments.Select(a => (SystemName)Enum.Parse(typeof(SystemName), a.Split('=')[0])).ToArray();
-			for (int i = 0; i < names.Length; i++)
+			if (library.DataplateData.Count > 0)
 			{
-				string value = assignments[i].Split('=')[1];
-				if ((library.GetTypeBySystemName(names[i]) & ParameterTypes.Feature) != 0)
-				{
-					library.FeatureData.SetFeatureRecord(names[i], value == "1" || value == "enabled");
-					continue;
-				}
-				double number = double.Parse(value, CultureInfo.InvariantCulture);
-				Unit unit = library.TrimData.RetrieveTrimRecord(names[i]).Units;
-				library.TrimData.SetTrimRecord(names[i], Options.ContainsKey("--metric") ? number : Converter.Instance.ConvertFromEnglishToMetric(unit, number).Value);
+				ecm.ReadData.ReadEcmDataplateData();
+			}
+			if (!SetRecords(library, assignments, MetricModule))
+			{
+				return Usage("ecm");
 			}
 			ecm.WriteEcmData.ValidateNewSettings();
 			int refused = 0;
-			foreach (SystemName name in names)
+			foreach (SystemName name in assignments.Select(a => a.Item1))
 			{
-				string message = (library.GetTypeBySystemName(name) & ParameterTypes.Feature) != 0
-					? library.FeatureData.RetrieveFeatureRecord(name).ErrorMessage : library.TrimData.RetrieveTrimRecord(name).ErrorMessage;
+				ParameterTypes type = library.GetTypeBySystemName(name);
+				string message = (type & ParameterTypes.Dataplate) != 0 ? library.DataplateData.RetrieveDataplateRecord(name).ErrorMessage
+					: (type & ParameterTypes.Feature) != 0 ? library.FeatureData.RetrieveFeatureRecord(name).ErrorMessage : library.TrimData.RetrieveTrimRecord(name).ErrorMessage;
 				if (!string.IsNullOrEmpty(message))
 				{
 					Console.WriteLine(name + ": " + message.Trim());
@@ -280,7 +360,11 @@ namespace Torlalor.LorvoRix.PowerSpec
 				Console.WriteLine("Nothing written.");
 				return 1;
 			}
-			ecm.WriteEcmData.PrepareForEcmWrite();
+			PrepareForWrite(ecm);
+			if (library.DataplateData.Count > 0)
+			{
+				ecm.WriteEcmData.WriteEcmDataplateData(false);
+			}
 			if (library.FeatureData.Count > 0)
 			{
 				ecm.WriteEcmData.WriteEcmFeatureData(false);
@@ -289,6 +373,38 @@ namespace Torlalor.LorvoRix.PowerSpec
 			ecm.WriteEcmData.CompleteEcmWrite();
 			Console.WriteLine("Written.");
 			return 0;
+		}
+
+		/// <summary>
+		/// Prepares the module for a write. A protected module asks for a password
+		/// (OnPasswordRequired) and refuses the write: the start answers with --password as the
+		/// host's dialog did (validated as the master, else the adjustment password) and, when one
+		/// was given, prepares again, which the module now allows or refuses with its message.
+		/// </summary>
+		private static void PrepareForWrite(EcmManager ecm)
+		{
+			string password;
+			bool given = Options.TryGetValue("--password", out password);
+			EventHandler answer = (sender, e) =>
+			{
+				if (given && !ecm.ValidatePassword(SystemName.Password_Master, password))
+				{
+					ecm.ValidatePassword(SystemName.Password_Adjustment, password);
+				}
+			};
+			ecm.WriteEcmData.OnPasswordRequired += answer;
+			try
+			{
+				ecm.WriteEcmData.PrepareForEcmWrite();
+			}
+			catch (PasswordNotSetException) when (given)
+			{
+				ecm.WriteEcmData.PrepareForEcmWrite();
+			}
+			finally
+			{
+				ecm.WriteEcmData.OnPasswordRequired -= answer;
+			}
 		}
 
 		private static int EcmReset(WriteEcmData write, string[] args)
@@ -338,6 +454,10 @@ namespace Torlalor.LorvoRix.PowerSpec
 			{
 				Console.WriteLine(RoadRelayManager.WriteRTC(IsLicensed()) ? "Clock set." : "Clock not set: PowerSpec is not licensed.");
 			}
+			else if (args.Length > 0)
+			{
+				return RoadRelayChange(relay, args);
+			}
 			relay.ReadPowerUpBanner();
 			RoadRelayDeviceInformationStructure info = relay.DeviceInfo;
 			Console.WriteLine("RoadRelay: " + (EcmId)info.EcmId + " calibration " + info.CalibrationVersionRaw.ToString(CultureInfo.InvariantCulture) + " unit " + info.UnitID);
@@ -345,6 +465,44 @@ namespace Torlalor.LorvoRix.PowerSpec
 			Console.WriteLine("Banner: " + info.PowerUpBanner.Trim());
 			Console.WriteLine("Last tool: " + info.LastToolUsed + " " + info.LastPcidUsed);
 			return 0;
+		}
+
+		/// <summary>
+		/// Writes the features and trims given (in the units shown; a RoadRelay keeps English
+		/// ones) as WriteRTC writes the clock, or resets the inactive faults or the trip.
+		/// </summary>
+		private static int RoadRelayChange(RoadRelayManager relay, string[] args)
+		{
+			WriteEcmData write = relay.WriteEcmData;
+			ILibraryInterface library = relay.LibraryInterface;
+			Tuple<SystemName, string>[] assignments = Assignments(args.Skip(1).ToArray());
+			if (args[0] == "write" && assignments != null)
+			{
+				relay.ReadData.ReadEcmTrimData();
+				if (library.FeatureData.Count > 0)
+				{
+					relay.ReadData.ReadEcmFeatureData();
+				}
+				if (!SetRecords(library, assignments, false))
+				{
+					return Usage("roadrelay");
+				}
+				write.PrepareForEcmWrite();
+				if (library.FeatureData.Count > 0)
+				{
+					write.WriteEcmFeatureDataRR(false);
+				}
+				write.WriteEcmTrimDataRR(false);
+				Console.WriteLine("Written.");
+				return 0;
+			}
+			if (args[0] != "reset" || args.Length < 2 || (args[1] != "faults" && args[1] != "trip"))
+			{
+				return Usage("roadrelay");
+			}
+			bool done = args[1] == "faults" ? write.ResetRRInactiveFaults() : write.ResetRRTripInformation();
+			Console.WriteLine("Reset " + args[1] + (done ? " done." : " refused."));
+			return done ? 0 : 1;
 		}
 	}
 }

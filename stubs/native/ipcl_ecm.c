@@ -10,7 +10,10 @@
  *   on WHAT NAME[=HEX]...      an operation (ExecuteOperation) or a written parameter or record that
  *                              sets the named parameters or records to HEX, or to zero bytes
  *                              without it, e.g. "on resetTripInfo _Trip_Distance"
- * Lines starting with '#' are comments. Writes go back into the file. setPassword and
+ * Lines starting with '#' are comments. Writes go back into the file, each parameter in the form
+ * it has there (a module keeps one form per parameter): an 8-byte double written to a parameter
+ * kept as a 1-, 2- or 4-byte integer (a feature, read as an integer) is kept as that integer.
+ * setPassword and
  * validatePassword keep a password of type T (first argument byte) as parameter _Password_T.
  * The module answers on a session opened on a listed adapter whose datalink is up: an ECM
  * session (ClipOpenConnection, CppOpenConnection; "j1708..." metadata needs J1708, the others
@@ -326,6 +329,20 @@ IPCL_EXPORT int8_t GetData(uint32_t requestId, uint8_t *data, uint16_t *length)
 	return result;
 }
 
+/* A whole-numbered double written to a parameter kept as a 1-, 2- or 4-byte integer: stores it in
+ * that form (little-endian, as the reads decode it); 0 when the value is kept as written. */
+static int KeptAsInteger(Entry *entry, const uint8_t *value, int length)
+{
+	double number;
+	if (length != 8 || (entry->length != 1 && entry->length != 2 && entry->length != 4)) return 0;
+	memcpy(&number, value, sizeof(number));
+	if (!(number >= -2147483648.0 && number <= 4294967295.0) || number != (double)(int64_t)number) return 0;
+	int64_t integer = (int64_t)number;
+	for (int i = 0; i < entry->length; i++) entry->value[i] = (uint8_t)(integer >> (8 * i));
+	Apply(entry->key);
+	return 1;
+}
+
 IPCL_EXPORT int8_t WriteMultipleData(uint8_t clientId, const char **names, int32_t count, const uint8_t *values, const int16_t *lengths)
 {
 	int8_t result = -1;
@@ -338,6 +355,7 @@ IPCL_EXPORT int8_t WriteMultipleData(uint8_t clientId, const char **names, int32
 		for (int i = 0, position = 0; i < count && result == 0; position += lengths[i++])
 		{
 			int index = Find(names[i]);
+			if (KeptAsInteger(&s_Entries[index], values + position, lengths[i])) continue;
 			free(s_Entries[index].value);
 			s_Entries[index].value = calloc((size_t)lengths[i] + 1, 1);
 			s_Entries[index].length = lengths[i];

@@ -47,7 +47,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		private const string Trim = " (Ecm_System_Name, System_Name_ID, Length, Scale, Range_Type, Min, Max, Type, Operation_Flags, Unit_Name, Precision, Dependencies) VALUES ";
 
 		/// <summary>A CORE2 module (product BBX) on the Clip path: a road-speed trim (metric, 40 to 128.7 km/h, not above 110 with cruise off), a feature, faults, a trip value.</summary>
-		private static StartFixture Core2()
+		private static StartFixture Core2(params string[] rows)
 		{
 			string image = "module 5858\n_Product_ID 424258\n_Calibration_Version 0010000500000000\n_Interface_Level 00000500\n"
 				+ "_Product_Structure_Options 0000\n_ECM_Part_Number 60304C0000000000\n"
@@ -56,7 +56,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				+ "_ECM_Faults 6F0000000300000001000000DE0000000100000000000000\n_DC_Mon_RPM_Axis " + Double(800) + Double(1200) + " 8\n"
 				+ "on eraseEcmFaults _ECM_Faults=6F0000000300000001000000\non resetTripInfo _Trip_Distance\n";
 			const string table = "Core2ParameterConfig";
-			return Module(image,
+			return Module(image, new[] {
 				table + Trim + "('_Max_Road_Speed', 560, 8, 1, 12, 40, 128.7, 64, 168, 31, 1, '> 110 31 = 0 Old')",
 				table + Trim + "('_PTP_Axle_Torque_Limit', 249, 8, 1, 0, 0, 0, 64, 8, 0, 0, '')",
 				table + Trim + "('_Engine_Speed', 383, 8, 1, 0, 0, 0, 16, 8, 5, 0, '')",
@@ -64,26 +64,39 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				table + Trim + "('_Cruise_Control_Enable', 31, 4, 1, 0, 0, 0, 2, 40, 0, 0, '')",
 				table + Trim + "('_DC_Mon_RPM_Axis', 1352, 8, 1, 0, 0, 0, 256, 10, 5, 0, '')",
 				table + Trim + "('_GHG_Idle_Shutdown_Password', 1378, 6, 1, 0, 0, 6, 4, 8, 0, 0, '')",
-				table + Trim + "('_GHG_Vehicle_Speed_Limiter_Password', 1379, 6, 1, 0, 0, 6, 4, 8, 0, 0, '')");
+				table + Trim + "('_GHG_Vehicle_Speed_Limiter_Password', 1379, 6, 1, 0, 0, 6, 4, 8, 0, 0, '')" }.Concat(rows).ToArray());
 		}
 
-		/// <summary>A virtual ECM (0x7999) on the Cpp path, no passwords set, with an audit trail last written by QuickSpec.</summary>
-		private static StartFixture VirtualEcm()
+		/// <summary>A virtual ECM (0x7999) on the Cpp path, no passwords set (else the master password given, as the module keeps it), with an audit trail last written by QuickSpec.</summary>
+		private static StartFixture VirtualEcm(string master = "303030303030", params string[] rows)
 		{
 			byte[] audit = new byte[88];
 			new byte[] { 0, 0, 0, 1, 0x51, 0x53, 1, 0, 0, 0, 0, 0, 0, 100 }.CopyTo(audit, 0);
 			string image = "module 7999\nECM_Identifier 7999\nSSPH " + Double(2051100) + "\nECMSTATUS 600D\nFOOTPRNT 600D\nECM_Code " + Hex(new byte[] { 0x56, 0x45 }) + "\n"
-				+ "Password_Master 303030303030\nPassword_OEM 303030303030\nPassword_Adjustment 303030303030\nPassword_Reset 303030303030\n"
+				+ "Password_Master " + master + "\nPassword_OEM 303030303030\nPassword_Adjustment 303030303030\nPassword_Reset 303030303030\n"
 				+ "Max_Road_Speed " + Double(104.6) + "\nEngine_Speed " + Double(0) + "\n"
 				+ "Audit_Trail_Length 005C\nAudit_Trail_Pointer 01\nAudit_Trail_Record_Length 16\nAudit_Trail_88 " + Hex(audit) + "\nECM_Run_Time " + Double(36000) + "\n";
 			const string table = "VirtualEcmParameterConfig";
-			return Module(image,
+			return Module(image, new[] {
 				table + Trim + "('Password_Master', 12, 6, 1, 0, 0, 6, 4, 8, 0, 0, '')",
 				table + Trim + "('Password_OEM', 14, 6, 1, 0, 0, 6, 4, 8, 0, 0, '')",
 				table + Trim + "('Password_Adjustment', 10, 6, 1, 0, 0, 6, 4, 8, 0, 0, '')",
 				table + Trim + "('Password_Reset', 16, 6, 1, 0, 0, 6, 4, 8, 0, 0, '')",
 				table + Trim + "('Max_Road_Speed', 560, 8, 1, 12, 40, 128.7, 64, 168, 31, 1, '')",
-				table + Trim + "('Engine_Speed', 383, 8, 1, 0, 0, 0, 16, 8, 5, 0, '')");
+				table + Trim + "('Engine_Speed', 383, 8, 1, 0, 0, 0, 16, 8, 5, 0, '')" }.Concat(rows.Select(row => table + row)).ToArray());
+		}
+
+		/// <summary>A RoadRelay 5 with its identity, audit trail and clock records, on an adapter with the datalinks given (both when none).</summary>
+		private static StartFixture RoadRelay(string datalinks, params string[] rows)
+		{
+			string records = string.Concat(Enumerable.Range(0, 5).Select(x => "ntn:" + (0x1651 + x) + " " + (x == 0 ? "505350454331" : "000000000000") + "000000070000000A\n"));
+			string image = "ntn:0 5235\nntn:4222 07020400\nntn:4530 00000001\nntn:5636 554E49543432\nntn:46 525235\nntn:1 00000064\nntn:5632 5858\n"
+				+ "ntn:20488 526F616452656C6179\nntn:6 3739\nntn:5712 0001\n" + records + "ntn:8192 190C0D0A1E00\nntn:13056 00000000\n";
+			StartFixture start = Module(image, new[] { "RoadRelay5ParameterConfig (Ecm_System_Name, System_Name_ID, Length, Scale, Type, Operation_Flags, NTN, Offset_Data) VALUES "
+				+ "('RTC_Year', 522, 1, 1, 64, 40, 8192, 0), ('RTC_Month', 517, 1, 1, 64, 40, 8192, 1), ('RTC_Day', 927, 1, 1, 64, 40, 8192, 2), "
+				+ "('RTC_Hour', 515, 1, 1, 64, 40, 8192, 3), ('RTC_Minute', 516, 1, 1, 64, 40, 8192, 4), ('RTC_Second', 520, 1, 1, 64, 40, 8192, 5)" }.Concat(rows).ToArray());
+			File.WriteAllText(Path.Combine(start.DataPath, "Adapters.txt"), Adapter + datalinks + "\n");
+			return start;
 		}
 
 		private static string Image(StartFixture start)
@@ -189,12 +202,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		[Fact]
 		public void RoadRelayShowsItsIdentityClockBannerAndLastTool()
 		{
-			string records = string.Concat(Enumerable.Range(0, 5).Select(x => "ntn:" + (0x1651 + x) + " " + (x == 0 ? "505350454331" : "000000000000") + "000000070000000A\n"));
-			string image = "ntn:0 5235\nntn:4222 07020400\nntn:4530 00000001\nntn:5636 554E49543432\nntn:46 525235\nntn:1 00000064\nntn:5632 5858\n"
-				+ "ntn:20488 526F616452656C6179\nntn:6 3739\nntn:5712 0001\n" + records + "ntn:8192 190C0D0A1E00\n";
-			using (StartFixture start = Module(image, "RoadRelay5ParameterConfig (Ecm_System_Name, System_Name_ID, Length, Scale, Type, Operation_Flags, NTN, Offset_Data) VALUES "
-				+ "('RTC_Year', 522, 1, 1, 64, 40, 8192, 0), ('RTC_Month', 517, 1, 1, 64, 40, 8192, 1), ('RTC_Day', 927, 1, 1, 64, 40, 8192, 2), "
-				+ "('RTC_Hour', 515, 1, 1, 64, 40, 8192, 3), ('RTC_Minute', 516, 1, 1, 64, 40, 8192, 4), ('RTC_Second', 520, 1, 1, 64, 40, 8192, 5)"))
+			using (StartFixture start = RoadRelay(string.Empty))
 			{
 				string output = start.Run("roadrelay", "settime").Output;
 				Assert.Contains("Clock not set: PowerSpec is not licensed.", output);
@@ -232,6 +240,94 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				ecm.SelectEcmLibrary(EcmId.CM556, ProductId.ISB_NGG, 0);
 				Assert.IsType<Common.EcmDataManagement.CGas.Librarian>(ecm.LibraryInterface);
 				Assert.Throws<UnsupportedEcmException>(() => ecm.SelectEcmLibrary(EcmId.CM550, ProductId.ISB_ENC, 0x00030000));
+			}
+		}
+
+		[Fact]
+		public void AWrittenFeatureReadsBackAsWritten()
+		{
+			using (StartFixture start = Core2())
+			{
+				Assert.Contains("Written.", start.Run("ecm", "write", "Cruise_Control_Enable=0").Output);
+				Assert.Contains("_Cruise_Control_Enable = disabled", start.Run("ecm", "read", "features").Output);
+				start.Run("ecm", "write", "Cruise_Control_Enable=1");
+				Assert.Contains("_Cruise_Control_Enable = enabled", start.Run("ecm", "read", "features").Output);
+				var bare = start.Run("ecm", "write", "Cruise_Control_Enable");
+				Assert.Equal(1, bare.Code);
+				Assert.StartsWith("Usage: ecm", bare.Output);
+			}
+		}
+
+		[Fact]
+		public void LimitsOfAModuleKeepingEnglishValuesAreShownInTheUnitsChosen()
+		{
+			using (StartFixture start = VirtualEcm())
+			{
+				Assert.Contains("Max_Road_Speed: must be less than or equal to 128.7.", start.Run("ecm", "write", "Max_Road_Speed=130").Output);
+				Assert.Contains("Max_Road_Speed: must be less than or equal to 207.1.", start.Run("--metric", "ecm", "write", "Max_Road_Speed=250").Output);
+				Assert.Contains("Max_Road_Speed = 104.6 mph", start.Run("ecm", "read", "trims").Output);
+			}
+		}
+
+		[Fact]
+		public void AProtectedModuleIsWrittenWithItsPasswordOnly()
+		{
+			// "ABCDEF" as the module keeps it: each character shifted left by one bit.
+			using (StartFixture start = VirtualEcm("828486888A8C"))
+			{
+				var wrong = start.Run("--password", "ABCDEG", "ecm", "write", "Max_Road_Speed=60");
+				Assert.Equal("Error: A password is needed to write to the engine module.", wrong.Output.Trim());
+				Assert.Contains("Max_Road_Speed " + Double(104.6), Image(start));
+				Assert.Contains("Audit_Trail_Pointer 01", Image(start));
+				Assert.Contains("Written.", start.Run("--password", "abcdef", "ecm", "write", "Max_Road_Speed=60").Output);
+				Assert.Contains("Max_Road_Speed " + Double(60), Image(start));
+			}
+		}
+
+		[Fact]
+		public void ARoadRelayOnAJ1939OnlyAdapterIsReadWithTheProtocolGiven()
+		{
+			using (StartFixture start = RoadRelay("|J1939"))
+			{
+				Assert.Contains("The J1708 datalink of NXULNK32 is down", start.Run("roadrelay").Output);
+				Assert.Contains("RoadRelay: RoadRelay5 calibration 117572608 unit UNIT42", start.Run("--protocol", "J1939", "roadrelay").Output);
+			}
+		}
+
+		[Fact]
+		public void DataplateMaintenanceMonitorsAndRoadRelayWritesReachTheModule()
+		{
+			const string plate = "(Ecm_System_Name, System_Name_ID, Max, Type, Operation_Flags) VALUES ";
+			using (StartFixture start = VirtualEcm("303030303030", plate + "('Customer_Name', 2, 20, 1, 40)", plate + "('Vehicle_Or_Equipment_Year', 8, 4, 1, 40)"))
+			{
+				File.AppendAllText(Path.Combine(start.DataPath, "EcmImage.txt"), "Customer_Name 4F4C44\nVehicle_Or_Equipment_Year 32303130\n");
+				Assert.Contains("Written.", start.Run("ecm", "write", "Customer_Name=ACME Haulage", "Vehicle_Or_Equipment_Year=2024").Output);
+				string output = start.Run("ecm", "read", "dataplate").Output;
+				Assert.Contains("Customer_Name = ACME Haulage", output);
+				Assert.Contains("Vehicle_Or_Equipment_Year = 2024", output);
+			}
+			const string monitor = "Core2ParameterConfig (Ecm_System_Name, System_Name_ID, Type, Operation_Flags, Selections) VALUES ";
+			string log = string.Concat(Enumerable.Range(1, 3).Select(i => Double(16093.44 * i) + Double(1609.344) + Double(0) + Double(0) + "00000000"));
+			using (StartFixture start = Core2(monitor + "('_OCM_Percent_Interval_Used', 376, 8, 8, ''), ('_OCM_Distance_Since_Last_Reset', 369, 8, 8, ''), "
+				+ "('_OCM_Time_Since_Last_Reset', 380, 8, 8, ''), ('_OCM_Fuel_Since_Last_Reset', 375, 8, 8, ''), ('_OCM_Distance_Reset_Log', 368, 8, 8, ''), "
+				+ "('_OCM_Fuel_Reset_Log', 374, 8, 8, ''), ('_OCM_Time_Reset_Log', 379, 8, 8, ''), ('_OCM_Mode', 218, 64, 8, '0/Automatic|1/Distance')"))
+			{
+				File.AppendAllText(Path.Combine(start.DataPath, "EcmImage.txt"), "_OCM_Percent_Interval_Used " + Double(42) + "\n_OCM_Distance_Since_Last_Reset " + Double(1609.344)
+					+ "\n_OCM_Time_Since_Last_Reset " + Double(30) + "\n_OCM_Fuel_Since_Last_Reset " + Double(378.5412) + "\n_OCM_Mode " + Double(1)
+					+ "\n_OCM_Distance_Reset_Log " + log + "\n_OCM_Fuel_Reset_Log " + log + "\n_OCM_Time_Reset_Log " + log + "\n");
+				string output = start.Run("ecm", "read", "maintenance").Output;
+				Assert.Contains("mode Distance, interval used 42 %, since reset 1000 mi", output);
+				Assert.Contains("Reset log 3: distance 30000 mi (since reset 1000 mi)", output);
+			}
+			using (StartFixture start = RoadRelay(string.Empty, "RoadRelay5ParameterConfig (Ecm_System_Name, System_Name_ID, Length, Scale, Type, Operation_Flags, NTN, Offset_Data) VALUES ('Max_Road_Speed', 560, 1, 1, 64, 40, 8193, 0)"))
+			{
+				File.AppendAllText(Path.Combine(start.DataPath, "EcmImage.txt"), "ntn:8193 41\n");
+				Assert.Contains("Written.", start.Run("roadrelay", "write", "Max_Road_Speed=68").Output);
+				Assert.Contains("ntn:8193 44", Image(start));
+				start.Run("roadrelay", "reset", "trip");
+				Assert.Contains("ntn:13056 00004000", Image(start));
+				start.Run("roadrelay", "reset", "faults");
+				Assert.Contains("ntn:13056 00100000", Image(start));
 			}
 		}
 	}
