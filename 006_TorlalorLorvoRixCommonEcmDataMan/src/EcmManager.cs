@@ -682,12 +682,12 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                     }
 
                     // A fixed selection overrides what the probes found. "J1939" sets only the
-                    // J1939 bit, "J1587" sets only the byte-4 bit, and any other value clears
-                    // both, which ends in DatalinkDownException below.
+                    // J1939 bit, "J1708" (or "J1587") only the byte-4 bit, and any other value
+                    // clears both, which ends in DatalinkDownException below.
                     if (m_ProtocolSelection != null && m_ProtocolSelection != "Auto Detect")
                     {
                         hwStatus[2] = (byte)(m_ProtocolSelection == "J1939" ? 0x02 : 0x00);
-                        hwStatus[4] = (byte)(m_ProtocolSelection == "J1587" ? 0x02 : 0x00);
+                        hwStatus[4] = (byte)(m_ProtocolSelection == "J1708" || m_ProtocolSelection == "J1587" ? 0x02 : 0x00);
                     }
 
                     // J1939 wins when both links report up; the J1708 branch runs only when the

@@ -2042,7 +2042,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
         {
             // The offset between log entries steps by 50 bytes: entry 0 at 0, entry 1 at 50, entry
             // 2 at 100.
-            UInt16 incr = 0;
+            UInt16 incr = 50;
 
             #region Exceptions
             if ((iLibrary.MaintenanceMonitorData == null) || (iLibrary.MaintenanceMonitorData.Count == 0))
@@ -2107,8 +2107,11 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                 maintenanceMonitorData.TimeAdjThreshold.Add(BitConverter.ToSingle(totalTimeDataBytes, 12 + incr * i));
                 // Fault status is a 16-bit value per entry starting at byte 2: bytes 2, 4 and 6.
                 maintenanceMonitorData.TimeFaultStatusElement.Add(BitConverter.ToUInt16(faultElementDataBytes, (i * 2) + 2));
-                incr = (UInt16)(incr + 50);
             }
+            // Kept on the distance table's record, as the Clip read keeps it on the distance log's.
+            MaintenanceMonitorStructure maintenanceMonitor = iLibrary.MaintenanceMonitorData.RetrieveMaintenanceMonitorRecord(SystemName.Total_Distance_Table);
+            maintenanceMonitor.Tag = maintenanceMonitorData;
+            iLibrary.MaintenanceMonitorData.SetMaintenanceMonitorRecord(maintenanceMonitor);
         }
         #endregion
 

@@ -47,7 +47,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		private const string Trim = " (Ecm_System_Name, System_Name_ID, Length, Scale, Range_Type, Min, Max, Type, Operation_Flags, Unit_Name, Precision, Dependencies) VALUES ";
 
 		/// <summary>A CORE2 module (product BBX) on the Clip path: a road-speed trim (metric, 40 to 128.7 km/h, not above 110 with cruise off), a feature, faults, a trip value.</summary>
-		private static StartFixture Core2(params string[] rows)
+		private static StartFixture Core2()
 		{
 			string image = "module 5858\n_Product_ID 424258\n_Calibration_Version 0010000500000000\n_Interface_Level 00000500\n"
 				+ "_Product_Structure_Options 0000\n_ECM_Part_Number 60304C0000000000\n"
@@ -56,7 +56,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				+ "_ECM_Faults 6F0000000300000001000000DE0000000100000000000000\n_DC_Mon_RPM_Axis " + Double(800) + Double(1200) + " 8\n"
 				+ "on eraseEcmFaults _ECM_Faults=6F0000000300000001000000\non resetTripInfo _Trip_Distance\n";
 			const string table = "Core2ParameterConfig";
-			return Module(image, new[] {
+			return Module(image,
 				table + Trim + "('_Max_Road_Speed', 560, 8, 1, 12, 40, 128.7, 64, 168, 31, 1, '> 110 31 = 0 Old')",
 				table + Trim + "('_PTP_Axle_Torque_Limit', 249, 8, 1, 0, 0, 0, 64, 8, 0, 0, '')",
 				table + Trim + "('_Engine_Speed', 383, 8, 1, 0, 0, 0, 16, 8, 5, 0, '')",
@@ -64,7 +64,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				table + Trim + "('_Cruise_Control_Enable', 31, 4, 1, 0, 0, 0, 2, 40, 0, 0, '')",
 				table + Trim + "('_DC_Mon_RPM_Axis', 1352, 8, 1, 0, 0, 0, 256, 10, 5, 0, '')",
 				table + Trim + "('_GHG_Idle_Shutdown_Password', 1378, 6, 1, 0, 0, 6, 4, 8, 0, 0, '')",
-				table + Trim + "('_GHG_Vehicle_Speed_Limiter_Password', 1379, 6, 1, 0, 0, 6, 4, 8, 0, 0, '')" }.Concat(rows).ToArray());
+				table + Trim + "('_GHG_Vehicle_Speed_Limiter_Password', 1379, 6, 1, 0, 0, 6, 4, 8, 0, 0, '')");
 		}
 
 		/// <summary>A virtual ECM (0x7999) on the Cpp path, no passwords set (else the master password given, as the module keeps it), with an audit trail last written by QuickSpec.</summary>
@@ -285,39 +285,44 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		}
 
 		[Fact]
-		public void ARoadRelayOnAJ1939OnlyAdapterIsReadWithTheProtocolGiven()
+		public void TheProtocolGivenReachesARoadRelayOnJ1939AndAModuleOnJ1708()
 		{
 			using (StartFixture start = RoadRelay("|J1939"))
 			{
 				Assert.Contains("The J1708 datalink of NXULNK32 is down", start.Run("roadrelay").Output);
 				Assert.Contains("RoadRelay: RoadRelay5 calibration 117572608 unit UNIT42", start.Run("--protocol", "J1939", "roadrelay").Output);
 			}
+			using (StartFixture start = VirtualEcm())
+			{
+				File.WriteAllText(Path.Combine(start.DataPath, "Adapters.txt"), Adapter + "|J1708\n");
+				Assert.Contains("Module: VirtualEcm", start.Run("--protocol", "J1708", "ecm", "identify").Output);
+			}
 		}
 
 		[Fact]
 		public void DataplateMaintenanceMonitorsAndRoadRelayWritesReachTheModule()
 		{
-			const string plate = "(Ecm_System_Name, System_Name_ID, Max, Type, Operation_Flags) VALUES ";
-			using (StartFixture start = VirtualEcm("303030303030", plate + "('Customer_Name', 2, 20, 1, 40)", plate + "('Vehicle_Or_Equipment_Year', 8, 4, 1, 40)"))
+			// Three reset-log entries 50 bytes apart: total 1000, 2000, 3000 and 100 since the reset before.
+			byte[] log = new byte[160];
+			for (int i = 0; i < 3; i++)
 			{
-				File.AppendAllText(Path.Combine(start.DataPath, "EcmImage.txt"), "Customer_Name 4F4C44\nVehicle_Or_Equipment_Year 32303130\n");
+				BitConverter.GetBytes(1000f * (i + 1)).CopyTo(log, 50 * i);
+				BitConverter.GetBytes(100f).CopyTo(log, 50 * i + 4);
+			}
+			const string row = " (Ecm_System_Name, System_Name_ID, Max, Type, Operation_Flags) VALUES ";
+			using (StartFixture start = VirtualEcm("303030303030", row + "('Customer_Name', 2, 20, 1, 40), ('Vehicle_Or_Equipment_Year', 8, 4, 1, 40), ('OCM_Enable', 88, 0, 2, 8), "
+				+ "('OCM_Percent_Interval_Used', 376, 0, 8, 8), ('OCM_Miles_Since_Last_Reset', 542, 0, 8, 8), ('OCM_Hours_Since_Last_Reset', 538, 0, 8, 8), ('OCM_Fuel_Since_Last_Reset', 375, 0, 8, 8), "
+				+ "('OCM_Mode', 218, 0, 8, 8), ('Total_Distance_Table', 547, 0, 8, 8), ('Total_Fuel_Usage_Table', 548, 0, 8, 8), ('Total_Time_Table', 549, 0, 8, 8), ('OCM_Error_Log_Table', 534, 0, 8, 8)"))
+			{
+				File.AppendAllText(Path.Combine(start.DataPath, "EcmImage.txt"), "Customer_Name 4F4C44\nVehicle_Or_Equipment_Year 32303130\nAENBLFLG 00000000\nAVAILFLGS 00000000\nOCM_Enable 01000000\n"
+					+ "OCM_Percent_Interval_Used " + Double(42) + "\nOCM_Miles_Since_Last_Reset " + Double(1000) + "\nOCM_Hours_Since_Last_Reset " + Double(30) + "\nOCM_Fuel_Since_Last_Reset " + Double(100)
+					+ "\nOCM_Mode 01000000\nTotal_Distance_Table " + Hex(log) + "\nTotal_Fuel_Usage_Table " + Hex(log) + "\nTotal_Time_Table " + Hex(log) + "\nOCM_Error_Log_Table 0000000000000000\n");
 				Assert.Contains("Written.", start.Run("ecm", "write", "Customer_Name=ACME Haulage", "Vehicle_Or_Equipment_Year=2024").Output);
-				string output = start.Run("ecm", "read", "dataplate").Output;
+				string output = start.Run("ecm", "read", "dataplate", "maintenance").Output;
 				Assert.Contains("Customer_Name = ACME Haulage", output);
 				Assert.Contains("Vehicle_Or_Equipment_Year = 2024", output);
-			}
-			const string monitor = "Core2ParameterConfig (Ecm_System_Name, System_Name_ID, Type, Operation_Flags, Selections) VALUES ";
-			string log = string.Concat(Enumerable.Range(1, 3).Select(i => Double(16093.44 * i) + Double(1609.344) + Double(0) + Double(0) + "00000000"));
-			using (StartFixture start = Core2(monitor + "('_OCM_Percent_Interval_Used', 376, 8, 8, ''), ('_OCM_Distance_Since_Last_Reset', 369, 8, 8, ''), "
-				+ "('_OCM_Time_Since_Last_Reset', 380, 8, 8, ''), ('_OCM_Fuel_Since_Last_Reset', 375, 8, 8, ''), ('_OCM_Distance_Reset_Log', 368, 8, 8, ''), "
-				+ "('_OCM_Fuel_Reset_Log', 374, 8, 8, ''), ('_OCM_Time_Reset_Log', 379, 8, 8, ''), ('_OCM_Mode', 218, 64, 8, '0/Automatic|1/Distance')"))
-			{
-				File.AppendAllText(Path.Combine(start.DataPath, "EcmImage.txt"), "_OCM_Percent_Interval_Used " + Double(42) + "\n_OCM_Distance_Since_Last_Reset " + Double(1609.344)
-					+ "\n_OCM_Time_Since_Last_Reset " + Double(30) + "\n_OCM_Fuel_Since_Last_Reset " + Double(378.5412) + "\n_OCM_Mode " + Double(1)
-					+ "\n_OCM_Distance_Reset_Log " + log + "\n_OCM_Fuel_Reset_Log " + log + "\n_OCM_Time_Reset_Log " + log + "\n");
-				string output = start.Run("ecm", "read", "maintenance").Output;
-				Assert.Contains("mode Distance, interval used 42 %, since reset 1000 mi", output);
-				Assert.Contains("Reset log 3: distance 30000 mi (since reset 1000 mi)", output);
+				Assert.Contains("interval used 42 %, since reset 1000 mi, 100 gal, 30 h", output);
+				Assert.Contains("Reset log 3: distance 3000 mi (since reset 100 mi)", output);
 			}
 			using (StartFixture start = RoadRelay(string.Empty, "RoadRelay5ParameterConfig (Ecm_System_Name, System_Name_ID, Length, Scale, Type, Operation_Flags, NTN, Offset_Data) VALUES ('Max_Road_Speed', 560, 1, 1, 64, 40, 8193, 0)"))
 			{
