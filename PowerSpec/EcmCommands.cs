@@ -182,6 +182,10 @@ namespace Torlalor.LorvoRix.PowerSpec
 
 		private static int EcmRead(EcmManager ecm, string[] parts)
 		{
+			if (parts.Length == 0)
+			{
+				return Usage("ecm");
+			}
 			ReadEcmData read = ecm.ReadData;
 			ILibraryInterface library = ecm.LibraryInterface;
 			foreach (string part in parts)
