@@ -13,8 +13,8 @@
  * Lines starting with '#' are comments. Writes go back into the file, each parameter in the form
  * it has there (a module keeps one form per parameter): an 8-byte double written to a parameter
  * kept as a 1-, 2- or 4-byte integer (a feature, read as an integer) is kept as that integer.
- * setPassword and
- * validatePassword keep a password of type T (first argument byte) as parameter _Password_T.
+ * setPassword and validatePassword keep a password of type T (first argument byte) as parameter
+ * _Password_T.
  * The module answers on a session opened on a listed adapter whose datalink is up: an ECM
  * session (ClipOpenConnection, CppOpenConnection; "j1708..." metadata needs J1708, the others
  * J1939) or a RoadRelay session (ActivateRoadRelay1939Protocol, ActivateRoadRelay1587Protocol).
