@@ -84,6 +84,11 @@ namespace Torlalor.LorvoRix.PowerSpec
 		private static int CompareGearingSpecs(int first, int second, string file)
 		{
 			GearingSpecManager specs = new GearingSpecManager();
+			foreach (int missing in new[] { first, second }.Where(id => specs.GetSpecInfoFromDatabase(id) == null))
+			{
+				Console.WriteLine("No gearing spec " + missing + ".");
+				return 1;
+			}
 			if (SpecManager.Instance.MarketSetting == MarketingSetting.East_Asia)
 			{
 				ChinaGearingSpec china1 = specs.GetChinaSpecFromDatabase(first), china2 = specs.GetChinaSpecFromDatabase(second);

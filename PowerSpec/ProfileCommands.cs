@@ -23,9 +23,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 			// The SQL helpers keep the connection they borrowed; one of an earlier start belongs to another data folder.
 			ProfileManagement.SqlEngine.CloseSqlConnection();
 			VehicleGearing.SqlEngine.CloseSqlConnection();
-			string market;
-			Options.TryGetValue("--market", out market);
-			ProfileManager.MarketingSetting profileMarket = ParseEnum<ProfileManager.MarketingSetting>(string.IsNullOrEmpty(market) ? "None" : market);
+			ProfileManager.MarketingSetting profileMarket = ParseEnum<ProfileManager.MarketingSetting>(Options["--market"]);
 			bool english = !Options.ContainsKey("--metric");
 			ProfileManager.Instance.Init(DataPath, english, profileMarket);
 			GearingManager.Instance.Init(DataPath, english);

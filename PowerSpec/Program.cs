@@ -54,6 +54,11 @@ namespace Torlalor.LorvoRix.PowerSpec
 				Options[args[i]] = s_Flags.Contains(args[i]) || i + 1 == args.Length ? string.Empty : args[++i];
 			}
 			string[] rest = args.Skip(i).ToArray();
+			// Every part runs under one market: the one given, else US_Canada.
+			if (!Options.ContainsKey("--market"))
+			{
+				Options["--market"] = "US_Canada";
+			}
 
 			string dataPath;
 			DataPath = Path.GetFullPath(Options.TryGetValue("--data", out dataPath) ? dataPath : "PowerSpecData");

@@ -12,6 +12,7 @@ using Torlalor.LorvoRix.Common.Licensing;
 using Torlalor.LorvoRix.Common.Logging;
 using Torlalor.LorvoRix.PowerSpec.ProfileManagement;
 using Torlalor.LorvoRix.PowerSpec.SpecManagement;
+using CEHotSpecExporter = Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeSpec.CEHotSpecExporter;
 using Torlalor.LorvoRix.PowerSpec.VehicleGearing;
 using MarketingSetting = Torlalor.LorvoRix.PowerSpec.SpecManagement.MarketingSetting;
 
@@ -28,17 +29,20 @@ namespace Torlalor.LorvoRix.PowerSpec
 		/// </summary>
 		static partial void StartSpecs()
 		{
-			Add("spec", "spec new TITLE [PRODUCTID] [QUESTION=ANSWER..] | list | show ID | delete ID | pcid add|remove ID PCID[|PCID..] | transfer ID [MASTERPASSWORD] | import FILE.. | export ID[,ID..] par|hot|csv|veps FILE", Spec);
+			Add("spec", "spec new TITLE [PRODUCTID] [qc=PCID[|PCID..] expires=DATE] [QUESTION=ANSWER..] | set ID [qc=.. expires=..] NAME=VALUE.. | update ID | list | show ID | delete ID | pcid add|remove ID PCID[|PCID..] | transfer ID [MASTERPASSWORD] | import FILE.. | export ID[,ID..] par|hot|csv|veps FILE", Spec);
 			Add("pcid", "pcid list | add PCID DESCRIPTION VERSION | remove PCID VERSION: the register of PCIDs", Pcid);
-			Add("rrspec", "rrspec new TITLE 4|5 | list | show ID | delete ID | export ID FILE | import FILE: RoadRelay specs", RoadRelaySpecs);
-			Add("gearingspec", "gearingspec save TITLE ENGINE HP TORQUE WEIGHT CRUISESPEED | list | show ID | delete ID | export ID FILE | import FILE: US gearing specs (an assessment of the engine and rating given); --market East_Asia|South_America: gearingspec save TITLE NAME=VALUE.. (as gearing china|brazil) | list | show ID | delete ID | export ID FILE | import FILE", GearingSpecs);
+			Add("rrspec", "rrspec new TITLE 4|5 | set ID NAME=VALUE.. | list | show ID | delete ID | export ID FILE | import FILE: RoadRelay specs", RoadRelaySpecs);
+			Add("gearingspec", "gearingspec save TITLE ENGINE HP TORQUE WEIGHT CRUISESPEED | update ID | list | show ID | delete ID | export ID FILE | import FILE: US gearing specs (an assessment of the engine and rating given); --market East_Asia|South_America: gearingspec save TITLE NAME=VALUE.. (as gearing china|brazil) | list | show ID | delete ID | export ID FILE | import FILE", GearingSpecs);
 			Add("geardown", "geardown TOPGEAR GEARDOWN AXLE TIRESIZE ROADSPEED TORQUEPEAKRPM [metric]: gear-down RPM and speed figures", Geardown);
 			try
 			{
 				CreateDatabase(Path.Combine(DataPath, "PowerSpec_User_Data.sdf"), typeof(SpecManager).Assembly.GetManifestResourceStream("PowerSpec_User_Data.sql"));
 				string market;
-				MarketingSetting marketSetting = Options.TryGetValue("--market", out market) ? (MarketingSetting)Enum.Parse(typeof(MarketingSetting), market, true) : MarketingSetting.US_Canada;
+				MarketingSetting marketSetting = ParseEnum<MarketingSetting>(Options["--market"]);
 				SpecManager.Instance.Init(DataPath);
+				// The data folder stands for the common application data's Torlalor folder: the hot specs for
+				// QuickCheck go to its Common\HotSpecs, beside the PowerSpec5 folder that sync reads.
+				CEHotSpecExporter.HotSpecFolder = DataPath + @"\Common\HotSpecs";
 				SpecManager.Instance.MarketSetting = marketSetting;
 				SpecManager.Instance.EngineManufacturerSetting = Options.TryGetValue("--manufacturer", out market)
 					? (SpecManagement.EngineManufacturerSetting)Enum.Parse(typeof(SpecManagement.EngineManufacturerSetting), market, true) : SpecManagement.EngineManufacturerSetting.All;
@@ -90,7 +94,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 					EngineProfile.CreateProfile(ProfileType.Engine);
 					EngineProfile profile = EngineProfile.GetEngineProfile();
 					List<QuestionId> answered = new List<QuestionId>();
-					foreach (string answer in args.Skip(2).Where(a => a.Contains("=")))
+					foreach (string answer in args.Skip(2).Where(a => a.Contains("=") && !IsQuickCheck(a)))
 					{
 						string[] pair = answer.Split('=');
 						answered.Add((QuestionId)Enum.Parse(typeof(QuestionId), pair[0]));
@@ -105,6 +109,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 						Console.WriteLine("No template for the engine profile.");
 						return 1;
 					}
+					SetQuickCheck(spec.SpecInfo, args);
 					spec.SpecInfo.Title = args[1];
 					spec.SpecInfo.SpecVersion = SpecManager.CurrentVersion;
 					spec.SpecInfo.TimeStamp = DateTime.Now;
@@ -127,10 +132,9 @@ namespace Torlalor.LorvoRix.PowerSpec
 					{
 						break;
 					}
-					FeatureSpec shown = specs.GetSpecFromDatabase(int.Parse(args[1]), out msg);
-					if (shown == null)
+					FeatureSpec shown = StoredSpec(specs, args[1]) == null ? null : specs.GetSpecFromDatabase(int.Parse(args[1]), out msg);
+					if (shown == null || shown.SpecInfo == null)
 					{
-						Console.WriteLine("No spec " + args[1] + ". " + msg);
 						return 1;
 					}
 					Console.WriteLine(shown.SpecInfo.Title + "\t" + shown.SpecInfo.EngineId + "\t" + shown.SpecInfo.SpecVersion);
@@ -138,11 +142,28 @@ namespace Torlalor.LorvoRix.PowerSpec
 					{
 						Console.WriteLine("  profile " + (QuestionId)answer.QuestionId + " = " + answer.EnglishValue);
 					}
-					foreach (TemplateStructure parameter in shown.Parameters)
-					{
-						Console.WriteLine("  " + parameter.EcmSystemName + " = " + parameter.Value.ToString(CultureInfo.InvariantCulture) + (parameter.Show ? string.Empty : " (hidden)"));
-					}
+					ShowParameters(shown.Parameters);
 					return 0;
+				case "set":
+					if (args.Length < 3)
+					{
+						break;
+					}
+					return StoredSpec(specs, args[1]) == null ? 1 : SetSpec(specs, specs.GetSpecFromDatabase(int.Parse(args[1]), out msg), args.Skip(2).ToArray());
+				case "update":
+					if (args.Length < 2)
+					{
+						break;
+					}
+					if (StoredSpec(specs, args[1]) == null)
+					{
+						return 1;
+					}
+					bool updated = specs.UpdateFeatureSpecFromDatabase(int.Parse(args[1]));
+					SpecInformation now = StoredSpec(specs, args[1]);
+					Console.WriteLine(updated ? "Spec " + args[1] + " updated: " + now.Title + " (" + now.EngineId + ", " + now.SpecVersion + ")"
+						: "Spec " + args[1] + " is not updated: only 6.1.0.46 and 6.1.1.0 specs of the X15 and X12 platforms are.");
+					return updated ? 0 : 1;
 				case "delete":
 					if (args.Length < 2)
 					{
@@ -159,7 +180,11 @@ namespace Torlalor.LorvoRix.PowerSpec
 					EngineSpecManager engineSpecs = (EngineSpecManager)specs;
 					string message = string.Empty;
 					engineSpecs.AddRemovePCIDsCompleted += (sender, e) => message += e.AddRemoveMessage + Environment.NewLine;
-					SpecInformation target = specs.GetSpecListFromDatabase().First(i => i.SpecId == int.Parse(args[2]));
+					SpecInformation target = StoredSpec(specs, args[2]);
+					if (target == null)
+					{
+						return 1;
+					}
 					if (args[1] == "add")
 					{
 						engineSpecs.AddNewPCIDsToHotSpec(args[3], target);
@@ -175,6 +200,10 @@ namespace Torlalor.LorvoRix.PowerSpec
 					{
 						break;
 					}
+					if (StoredSpec(specs, args[1]) == null)
+					{
+						return 1;
+					}
 					return Ended(EcmManager.Instance.Dispose, () => Transfer(specs, int.Parse(args[1]), args.Length > 2 ? args[2] : string.Empty));
 				case "import":
 					if (args.Length < 2)
@@ -187,9 +216,95 @@ namespace Torlalor.LorvoRix.PowerSpec
 					{
 						break;
 					}
+					if (args[1].Split(',').Any(i => StoredSpec(specs, i) == null))
+					{
+						return 1;
+					}
 					return Export(specs, args[1].Split(',').Select(int.Parse).ToList(), args[2], args[3]);
 			}
 			return Usage("spec");
+		}
+
+		/// <summary>The stored spec of the id given, from the spec list; where there is none, says so and answers null.</summary>
+		private static SpecInformation StoredSpec(ISpecManager specs, string id)
+		{
+			SpecInformation info = (specs.GetSpecListFromDatabase() ?? new System.Collections.ObjectModel.ObservableCollection<SpecInformation>()).FirstOrDefault(i => i.SpecId.ToString() == id);
+			if (info == null)
+			{
+				Console.WriteLine("No spec " + id + ".");
+			}
+			return info;
+		}
+
+		private static void ShowParameters(IEnumerable<TemplateStructure> parameters)
+		{
+			foreach (TemplateStructure parameter in parameters)
+			{
+				Console.WriteLine("  " + parameter.EcmSystemName + " = " + parameter.Value.ToString(CultureInfo.InvariantCulture) + (parameter.Show ? string.Empty : " (hidden)"));
+			}
+		}
+
+		/// <summary>The QuickCheck choice of the spec screen: qc=PCID[|PCID..] (the handhelds' ids) and expires=DATE.</summary>
+		private static bool IsQuickCheck(string arg)
+		{
+			return arg.StartsWith("qc=") || arg.StartsWith("expires=");
+		}
+
+		/// <summary>
+		/// qc= makes the spec a hot spec for QuickCheck (IsForQC) for the PCIDs given, from now; expires= is its end.
+		/// SaveSpecToDatabase exports such a spec as a hot spec for the handhelds, which sync takes to them.
+		/// </summary>
+		private static void SetQuickCheck(SpecInformation info, IEnumerable<string> args)
+		{
+			foreach (string[] pair in args.Where(IsQuickCheck).Select(a => a.Split(new[] { '=' }, 2)))
+			{
+				if (pair[0] == "qc")
+				{
+					info.IsForQC = info.HotSpec = true;
+					info.PCID = pair[1];
+					info.StartDate = DateTime.Now;
+				}
+				else
+				{
+					info.Expiration = DateTime.Parse(pair[1], CultureInfo.InvariantCulture);
+				}
+			}
+		}
+
+		/// <summary>
+		/// spec set: the spec screen's edit. Each value goes through EvaluateDependency (which shows or hides the
+		/// parameters depending on it); a value it refuses is answered with its message and nothing is stored.
+		/// Then the spec is stored under its id (SaveSpecToDatabase) and its parameters shown.
+		/// </summary>
+		private static int SetSpec(ISpecManager specs, FeatureSpec spec, string[] values)
+		{
+			SetQuickCheck(spec.SpecInfo, values);
+			foreach (string[] pair in values.Where(v => !IsQuickCheck(v)).Select(v => v.Split(new[] { '=' }, 2)))
+			{
+				TemplateStructure parameter = spec.Parameters.FirstOrDefault(p => string.Equals(p.EcmSystemName.ToString(), pair[0], StringComparison.OrdinalIgnoreCase));
+				if (parameter == null || pair.Length < 2)
+				{
+					Console.WriteLine("No parameter " + pair[0] + " in spec " + spec.SpecInfo.Title + ".");
+					return 1;
+				}
+				double value = double.Parse(pair[1], CultureInfo.InvariantCulture);
+				string refused = specs.EvaluateDependency(ref spec, parameter, ref value);
+				if (refused.Length > 0)
+				{
+					Console.WriteLine(parameter.EcmSystemName + ": " + refused.Trim());
+					return 1;
+				}
+				parameter.Value = value;
+			}
+			int id = spec.SpecInfo.SpecId;
+			if (!specs.SaveSpecToDatabase(spec, ref id))
+			{
+				Console.WriteLine("The spec cannot be saved.");
+				return 1;
+			}
+			Console.WriteLine("Spec " + spec.SpecInfo.SpecId + " saved: " + spec.SpecInfo.Title);
+			ShowParameters(spec.Parameters);
+			return 0;
 		}
 
 		/// <summary>The transfer as the spec screen made it: the licence and spec gate it, then the master password.</summary>
@@ -334,7 +449,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 			switch (args.Length > 0 ? args[0] : string.Empty)
 			{
 				case "new":
-					if (args.Length < 3)
+					if (args.Length < 3 || args[2] != "4" && args[2] != "5")
 					{
 						break;
 					}
@@ -390,18 +505,21 @@ namespace Torlalor.LorvoRix.PowerSpec
 					{
 						break;
 					}
-					RoadRelaySpec shown = specs.GetSpecFromDatabase(int.Parse(args[1]));
+					RoadRelaySpec shown = StoredRoadRelaySpec(specs, args[1]);
 					if (shown == null)
 					{
-						Console.WriteLine("No RoadRelay spec " + args[1] + ".");
 						return 1;
 					}
 					Console.WriteLine(shown.SpecInfo.Title + "\t" + shown.SpecInfo.RoadRelayId + "\t" + shown.SpecInfo.Version);
-					foreach (TemplateStructure parameter in shown.ParameterList)
-					{
-						Console.WriteLine("  " + parameter.EcmSystemName + " = " + (string.IsNullOrEmpty(parameter.EnglishValue) ? parameter.Value.ToString(CultureInfo.InvariantCulture) : parameter.EnglishValue));
-					}
+					ShowRoadRelayParameters(shown);
 					return 0;
+				case "set":
+					if (args.Length < 3)
+					{
+						break;
+					}
+					RoadRelaySpec edited = StoredRoadRelaySpec(specs, args[1]);
+					return edited == null ? 1 : SetRoadRelaySpec(specs, edited, args.Skip(2).ToArray());
 				case "delete":
 					if (args.Length < 2)
 					{
@@ -414,11 +532,64 @@ namespace Torlalor.LorvoRix.PowerSpec
 			return Usage("rrspec");
 		}
 
+		/// <summary>The stored RoadRelay spec of the id given; where there is none, says so and answers null.</summary>
+		private static RoadRelaySpec StoredRoadRelaySpec(RoadRelaySpecManager specs, string id)
+		{
+			RoadRelaySpec spec = specs.GetSpecFromDatabase(int.Parse(id));
+			if (spec == null || spec.SpecInfo == null)
+			{
+				Console.WriteLine("No RoadRelay spec " + id + ".");
+				return null;
+			}
+			return spec;
+		}
+
+		private static void ShowRoadRelayParameters(RoadRelaySpec spec)
+		{
+			foreach (TemplateStructure parameter in spec.ParameterList)
+			{
+				Console.WriteLine("  " + parameter.EcmSystemName + " = " + (string.IsNullOrEmpty(parameter.EnglishValue) ? parameter.Value.ToString(CultureInfo.InvariantCulture) : parameter.EnglishValue));
+			}
+		}
+
+		/// <summary>rrspec set: the RoadRelay spec screen's edit, each value through EvaluateDependency (a refused value:
+		/// its message, nothing stored), then the spec stored under its id.</summary>
+		private static int SetRoadRelaySpec(RoadRelaySpecManager specs, RoadRelaySpec spec, string[] values)
+		{
+			foreach (string[] pair in values.Select(v => v.Split(new[] { '=' }, 2)))
+			{
+				TemplateStructure parameter = spec.ParameterList.FirstOrDefault(p => string.Equals(p.EcmSystemName.ToString(), pair[0], StringComparison.OrdinalIgnoreCase));
+				if (parameter == null || pair.Length < 2)
+				{
+					Console.WriteLine("No parameter " + pair[0] + " in RoadRelay spec " + spec.SpecInfo.Title + ".");
+					return 1;
+				}
+				double value = double.Parse(pair[1], CultureInfo.InvariantCulture);
+				string refused = specs.EvaluateDependency(ref spec, parameter, ref value);
+				if (refused.Length > 0)
+				{
+					Console.WriteLine(parameter.EcmSystemName + ": " + refused.Trim());
+					return 1;
+				}
+				parameter.Value = value;
+			}
+			int id = spec.SpecInfo.SpecId;
+			bool saved = specs.SaveSpecToDatabase(spec, ref id);
+			Console.WriteLine(saved ? "RoadRelay spec " + spec.SpecInfo.SpecId + " saved: " + spec.SpecInfo.Title : "The RoadRelay spec cannot be saved.");
+			ShowRoadRelayParameters(spec);
+			return saved ? 0 : 1;
+		}
+
 		private static int GearingSpecs(string[] args)
 		{
 			GearingSpecManager specs = new GearingSpecManager();
 			MarketingSetting market = SpecManager.Instance.MarketSetting;
 			bool regional = market == MarketingSetting.East_Asia || market == MarketingSetting.South_America;
+			if (args.Length > 1 && new[] { "show", "delete", "update", "export" }.Contains(args[0]) && specs.GetSpecInfoFromDatabase(int.Parse(args[1])) == null)
+			{
+				Console.WriteLine("No gearing spec " + args[1] + ".");
+				return 1;
+			}
 			switch (args.Length > 0 ? args[0] : string.Empty)
 			{
 				case "save":
@@ -474,6 +645,22 @@ namespace Torlalor.LorvoRix.PowerSpec
 					}
 					Console.WriteLine(shown.SpecInfo.Title + "\t" + shown.GearingProfileModelData.Engine.Type + "\t" + shown.GearingProfileModelData.HP + " hp\t" + shown.GearingProfileModelData.Torque + " lb-ft\t" + shown.SpecInfo.Version);
 					return 0;
+				case "update":
+					if (args.Length < 2 || regional)
+					{
+						break;
+					}
+					// A 6.1.0.46 or 6.1.1.0 spec of the ISX15 (EPA 2013) is reclassified as X15 Efficiency or Performance;
+					// then its gearing engine type is set from its engine.
+					bool updated = specs.UpdateGearingSpecFromDatabase(int.Parse(args[1]));
+					if (updated)
+					{
+						specs.UpdateEngineType(int.Parse(args[1]));
+					}
+					USGearingSpec now = specs.GetUSSpecFromDatabase(int.Parse(args[1]));
+					Console.WriteLine(updated ? "Gearing spec " + args[1] + " updated: " + now.SpecInfo.Title + " (" + now.GearingProfileModelData.Engine.Type + ", " + now.SpecInfo.GearingEngineType + ", " + now.SpecInfo.Version + ")"
+						: "Gearing spec " + args[1] + " is not updated: only 6.1.0.46 and 6.1.1.0 specs of the ISX15 (EPA 2013) are.");
+					return updated ? 0 : 1;
 				case "export":
 					if (args.Length < 3)
 					{
@@ -533,6 +720,14 @@ namespace Torlalor.LorvoRix.PowerSpec
 		/// of the answers given (as "gearing china|brazil" takes them) stored as the gearing screen did.</summary>
 		private static int SaveRegionalGearingSpec(GearingSpecManager specs, string title, Dictionary<string, string> answers)
 		{
+			string[] needed = { "application", "cab", "topography", "surface", "engine", "hp", "torque", "weight", "speed", "gauge", "ratios", "axle", "tire" };
+			string[] market = SpecManager.Instance.MarketSetting == MarketingSetting.East_Asia ? new[] { "emission", "maxspeed" } : new[] { "nominalspeed" };
+			string missing = needed.Concat(market).FirstOrDefault(n => !answers.ContainsKey(n));
+			if (missing != null)
+			{
+				Console.WriteLine("The answer " + missing + "= is missing.");
+				return Usage("gearingspec");
+			}
 			GearingSpecInformation info = new GearingSpecInformation(Languages.EN, SpecManager.Instance.MarketSetting) { Title = title, Version = SpecManager.CurrentVersion, SpecId = -1, EAManufacturer = SpecManager.Instance.EngineManufacturerSetting.ToString() };
 			// The ratios are typed, no transmission of the catalogue is chosen: its ratios stay 0, as in the US save.
 			bool saved;

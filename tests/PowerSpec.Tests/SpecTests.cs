@@ -210,21 +210,27 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 			}
 		}
 
+		/// <summary>A RoadRelay 4 template of two parameters (the RPM from 0 to 3000).</summary>
+		private static void PutInRoadRelayTemplate(StartFixture start)
+		{
+			start.Run("help");
+			Sql(start, "PowerSpec_Program_Data.sdf",
+				"INSERT INTO RoadRelayTemplateFeatures VALUES ('Power_Up_Banner', 1, 'Display')",
+				"INSERT INTO RoadRelaySpecTemplates VALUES ('Sweet_Spot_Minimum_RPM', 930, 'Text_Field', 'Power_Up_Banner', 2, 'TRUE', 'TRUE', '1200', '1300', 931)",
+				"INSERT INTO RoadRelaySpecTemplates VALUES ('Unit_Of_Measure_Region', 931, 'Yes_No', 'Power_Up_Banner', 1, 'TRUE', 'FALSE', '1', '1', 0)");
+			Sql(start, "EcmConfig.sdf",
+				"INSERT INTO SystemNameMap (System_Name, System_Name_ID, Token_Number) VALUES ('Sweet_Spot_Minimum_RPM', 930, 12)",
+				"INSERT INTO SystemNameMap (System_Name, System_Name_ID, Token_Number) VALUES ('Unit_Of_Measure_Region', 931, 14)",
+				"INSERT INTO RoadRelay4ParameterConfig (Ecm_System_Name, System_Name_ID, Min, Max, Type, Unit_Name) VALUES ('Sweet_Spot_Minimum_RPM', 930, 0, 3000, 64, 0)",
+				"INSERT INTO RoadRelay4ParameterConfig (Ecm_System_Name, System_Name_ID, Min, Max, Type, Unit_Name) VALUES ('Unit_Of_Measure_Region', 931, 0, 1, 64, 0)");
+		}
+
 		[Fact]
 		public void RoadRelaySpecIsMadeFromItsTemplateStoredAndDeleted()
 		{
 			using (StartFixture start = new StartFixture())
 			{
-				start.Run("help");
-				Sql(start, "PowerSpec_Program_Data.sdf",
-					"INSERT INTO RoadRelayTemplateFeatures VALUES ('Power_Up_Banner', 1, 'Display')",
-					"INSERT INTO RoadRelaySpecTemplates VALUES ('Sweet_Spot_Minimum_RPM', 930, 'Text_Field', 'Power_Up_Banner', 2, 'TRUE', 'TRUE', '1200', '1300', 931)",
-					"INSERT INTO RoadRelaySpecTemplates VALUES ('Unit_Of_Measure_Region', 931, 'Yes_No', 'Power_Up_Banner', 1, 'TRUE', 'FALSE', '1', '1', 0)");
-				Sql(start, "EcmConfig.sdf",
-					"INSERT INTO SystemNameMap (System_Name, System_Name_ID, Token_Number) VALUES ('Sweet_Spot_Minimum_RPM', 930, 12)",
-					"INSERT INTO SystemNameMap (System_Name, System_Name_ID, Token_Number) VALUES ('Unit_Of_Measure_Region', 931, 14)",
-					"INSERT INTO RoadRelay4ParameterConfig (Ecm_System_Name, System_Name_ID, Min, Max, Type, Unit_Name) VALUES ('Sweet_Spot_Minimum_RPM', 930, 0, 3000, 64, 0)",
-					"INSERT INTO RoadRelay4ParameterConfig (Ecm_System_Name, System_Name_ID, Min, Max, Type, Unit_Name) VALUES ('Unit_Of_Measure_Region', 931, 0, 1, 64, 0)");
+				PutInRoadRelayTemplate(start);
 				Assert.Equal("RoadRelay spec 1 saved: Fleet (2 parameters)", start.Run("rrspec", "new", "Fleet", "4").Output.Trim());
 				Assert.Equal("1\tFleet\tRoadRelay4\t9.1.0.24", start.Run("rrspec", "list").Output.Trim());
 				Assert.Equal("Fleet\tRoadRelay4\t9.1.0.24\n  Unit_Of_Measure_Region = 1\n  Sweet_Spot_Minimum_RPM = 1200",
@@ -247,6 +253,61 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				Assert.Equal("Haul: Success", start.Run("gearingspec", "import", file).Output.Trim());
 				Assert.Equal("Gearing spec 1 deleted.", start.Run("gearingspec", "delete", "1").Output.Trim());
 				Assert.Equal("2\tHaul\tUS_Canada\t9.1.0.24", start.Run("gearingspec", "list").Output.Trim());
+			}
+		}
+
+		/// <summary>spec set and rrspec set: a value goes through EvaluateDependency (switching the feature on shows the
+		/// parameter depending on it) and is stored; a value it refuses gives its message and leaves the spec as it was.</summary>
+		[Fact]
+		public void ASetValueIsStoredAndARefusedOneLeavesTheSpecAsItWas()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				PutInTemplate(start);
+				PutInRoadRelayTemplate(start);
+				start.Run(new[] { "spec", "new", "Fleet" }.Concat(Answers).ToArray());
+				Assert.Contains("  Prog_Shift_Max_Vehicle_Speed = 70\n", start.Run("spec", "set", "1", "Idle_Shutdown_Enable=1", "Prog_Shift_Max_Vehicle_Speed=70").Output);
+				var refused = start.Run("spec", "set", "1", "Prog_Shift_Max_Vehicle_Speed=90");
+				Assert.Equal(1, refused.Code);
+				Assert.Equal("Prog_Shift_Max_Vehicle_Speed: must be between 30 and 80.", refused.Output.Trim());
+				Assert.Contains("  Prog_Shift_Max_Vehicle_Speed = 70 (hidden)", start.Run("spec", "show", "1").Output);
+
+				start.Run("rrspec", "new", "Relay", "4");
+				Assert.Contains("  Sweet_Spot_Minimum_RPM = 1500", start.Run("rrspec", "set", "1", "Sweet_Spot_Minimum_RPM=1500").Output);
+				Assert.Equal(1, start.Run("rrspec", "set", "1", "Sweet_Spot_Minimum_RPM=4000").Code);
+				Assert.Contains("  Sweet_Spot_Minimum_RPM = 1500", start.Run("rrspec", "show", "1").Output);
+			}
+		}
+
+		/// <summary>A QuickCheck spec of spec new is exported to Common/HotSpecs in the data folder, which sync takes to the handheld of its PCID.</summary>
+		[Fact]
+		public void AQuickCheckSpecGoesToItsHandheldOnTheNextSync()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				PutInTemplate(start);
+				start.Run(new[] { "spec", "new", "Fleet", "qc=12345678", "expires=2099-12-31" }.Concat(Answers).ToArray());
+				File.WriteAllText(Path.Combine(start.DataPath, "Handheld.reg"), "[HKEY_LOCAL_MACHINE\\Software\\Torlalor\\QC5100]\nFeatureSpecDB=\\eMMC\\FeatureSpecs\nReports=\\eMMC\\Reports\\\nDeviceID=QC12345678\n");
+				Directory.CreateDirectory(Path.Combine(start.DataPath, "Handheld", "eMMC"));
+				Assert.Contains("1 file(s) to the device", start.Run("sync").Output);
+				Assert.True(File.Exists(Path.Combine(start.DataPath, "Handheld", "eMMC", "FeatureSpecs", "Fleet.par")));
+			}
+		}
+
+		/// <summary>A missing id or answer gets the start's own message; a command given wrongly its usage.</summary>
+		[Fact]
+		public void AMissingIdIsNamed()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				Assert.Equal("No spec 1.", start.Run("spec", "show", "1").Output.Trim());
+				Assert.Equal("No spec 1.", start.Run("spec", "pcid", "add", "1", "PC1").Output.Trim());
+				Assert.Equal("No gearing spec 1.", start.Run("gearingspec", "show", "1").Output.Trim());
+				Assert.Equal("No gearing spec 1.", start.Run("report", "gearing", "compare", "1,2", Path.Combine(start.DataPath, "c.pdf")).Output.Trim());
+				Assert.StartsWith("The answer application= is missing.", start.Run("--market", "East_Asia", "gearingspec", "save", "X", "weight=40").Output);
+				var wrong = start.Run("rrspec", "new", "X");
+				Assert.Equal(1, wrong.Code);
+				Assert.StartsWith("Usage: rrspec new TITLE 4|5", wrong.Output);
 			}
 		}
 

@@ -1,7 +1,12 @@
+using System.Collections.Generic;
+using System.Data.SqlServerCe;
 using System.IO;
+using System.Linq;
 using System.Xml.Serialization;
 using Torlalor.LorvoRix.Common.SecurityServices;
+using Torlalor.LorvoRix.Common.Serialization;
 using Torlalor.LorvoRix.PowerSpec.ProfileManagement;
+using Specs = Torlalor.LorvoRix.PowerSpec.SpecManagement;
 using Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeSpec;
 using Xunit;
 using FeatureSpec42 = Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeSpec.FeatureSpec;
@@ -14,7 +19,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		/// <summary>A 4.2 spec file (root Version below 5.0, 4.2 system and question names) goes through
 		/// SpecUpgradeManager: its names are mapped by SystemNameMap.SystemNameId_42 and
 		/// ProfileConfiguration.Question_Text_42, and the upgraded spec is stored with the file's value
-		/// (Idle_Shutdown_Enable 0; the template's default is 1).</summary>
+		/// (Idle_Shutdown_Enable 0; the template's default is 1). Without --market: every part runs as US_Canada.</summary>
 		[Fact]
 		public void A42SpecFileIsUpgradedStoredAndListed()
 		{
@@ -46,9 +51,51 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				}
 				new SecurityService().CrcFile(file, "FeatureSpecDB");
 
-				Assert.Equal("Imported: Old", start.Run("--market", "US_Canada", "spec", "import", file).Output.Trim());
+				Assert.Equal("Imported: Old", start.Run("spec", "import", file).Output.Trim());
 				Assert.StartsWith("1\tOld\tB67N_2018\t9.1.0.24", start.Run("spec", "list").Output);
 				Assert.Contains("  Idle_Shutdown_Enable = 0", start.Run("spec", "show", "1").Output);
+			}
+		}
+
+		/// <summary>Writes blobs (@p0, @p1, ..) into the user database.</summary>
+		private static void Store(StartFixture start, string sql, params byte[][] blobs)
+		{
+			using (SqlCeConnection connection = new SqlCeConnection("Data Source=" + Path.Combine(start.DataPath, "PowerSpec_User_Data.sdf")))
+			{
+				connection.Open();
+				SqlCeCommand command = new SqlCeCommand(sql, connection);
+				for (int i = 0; i < blobs.Length; i++)
+				{
+					command.Parameters.Add("@p" + i, System.Data.SqlDbType.VarBinary, blobs[i].Length).Value = blobs[i];
+				}
+				command.ExecuteNonQuery();
+			}
+		}
+
+		/// <summary>Specs stored by 6.1.1.0 (in its layout: no parameter values, the spec information without the speed
+		/// and torque option) are updated: an X12 platform spec gets the X15_EF engine, an ISX15 (EPA 2013) gearing spec
+		/// its X15 series; both the program's version.</summary>
+		[Fact]
+		public void SixOneSpecsAreUpdated()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				SpecTests.PutInTemplate(start);
+				start.Run(new[] { "spec", "new", "Old" }.Concat(SpecTests.Answers).ToArray());
+				string msg;
+				Specs.FeatureSpec spec = Specs.SpecManager.Instance.EngineSpecManager.GetSpecFromDatabase(1, out msg);
+				spec.SpecInfo.SpecVersion = "6.1.1.0";
+				spec.Profile[0].EnglishValue = 38;
+				BinaryFormatter formatter = new BinaryFormatter();
+				Store(start, "UPDATE EngineSpecDatabase SET Spec_Info = @p0, Profile = @p1, Parameters = @p2, Version = '6.1.1.0'",
+					formatter.ToByteArray(spec.SpecInfo), formatter.ToByteArray(spec.Profile), formatter.ToByteArray(new List<Specs.TemplateStructure>()));
+				Assert.Equal("Spec 1 updated: Old (X15_EF, 9.1.0.24)", start.Run("spec", "update", "1").Output.Trim());
+
+				start.Run("gearingspec", "save", "Haul", "ISX15_EPA2013", "450", "1650", "80000", "65");
+				Specs.USGearingSpec gearing = new Specs.GearingSpecManager().GetUSSpecFromDatabase(1);
+				gearing.SpecInfo.Version = "6.1.1.0";
+				Store(start, "UPDATE GearingSpecDatabase SET Spec_Info = @p0, Version = '6.1.1.0'", formatter.ToByteArray(gearing.SpecInfo));
+				Assert.Equal("Gearing spec 1 updated: Haul (ISX15_Performance, X15_Performance, 9.1.0.24)", start.Run("gearingspec", "update", "1").Output.Trim());
 			}
 		}
 	}

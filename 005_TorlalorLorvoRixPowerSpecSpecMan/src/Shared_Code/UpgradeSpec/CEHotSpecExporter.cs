@@ -34,6 +34,12 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeSpec
         /// holder of selected spec
         /// </summary>
         private Torlalor.LorvoRix.PowerSpec.SpecManagement.FeatureSpec m_Spec5x;
+        /// <summary>
+        /// The folder the hot specs are written to: Common\HotSpecs in the Torlalor folder of the common
+        /// application data, beside the PowerSpec5 folder whose sync takes them to the handheld. A host
+        /// whose data folder lies elsewhere (under Mono the common application data is /usr/share) sets it.
+        /// </summary>
+        public static string HotSpecFolder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\Torlalor\\Common\\HotSpecs";
 
         /// <summary>
         /// constructor, calls the mapp function
@@ -133,14 +139,14 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeSpec
             XmlSerializer serializeObject = new XmlSerializer(typeof(FeatureSpecDB));
             FeatureSpecDB featureSpecDB = fSpecDb;
 
-            if (!Directory.Exists(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\Torlalor\\Common\\HotSpecs"))
+            if (!Directory.Exists(HotSpecFolder))
             {
-                Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\Torlalor\\Common\\HotSpecs");
+                Directory.CreateDirectory(HotSpecFolder);
             }
 
             // The spec title becomes the file name, so exports with the same title overwrite each
             // other; only the first item is used to name the file.
-            String fileName = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\Torlalor\\Common\\HotSpecs\\" + fSpecDb.items[0].m_Info.m_SpecTitle + ".par";
+            String fileName = HotSpecFolder + "\\" + fSpecDb.items[0].m_Info.m_SpecTitle + ".par";
 
             // The writer must be closed before CrcFile runs so the checksum covers the complete
             // flushed file.
@@ -190,8 +196,9 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeSpec
             int answer;
             foreach (Torlalor.LorvoRix.PowerSpec.ProfileManagement.Profile item in spec5x.Profile)
             {
-                // Question 38 is left out of the exported profile entirely.
-                if (item.QuestionId != 38) // no need for the rev_flag in RB
+                // Question 38 is left out of the exported profile entirely, as are the questions the
+                // older format has no id for (the serializer refuses them, and no file was written).
+                if (item.QuestionId != 38 && Enum.IsDefined(typeof(ProfileQuestion), item.QuestionId)) // no need for the rev_flag in RB
                 {
 
 
