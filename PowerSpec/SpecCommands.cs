@@ -132,9 +132,14 @@ namespace Torlalor.LorvoRix.PowerSpec
 					{
 						break;
 					}
-					FeatureSpec shown = StoredSpec(specs, args[1]) == null ? null : specs.GetSpecFromDatabase(int.Parse(args[1]), out msg);
+					if (StoredSpec(specs, args[1]) == null)
+					{
+						return 1;
+					}
+					FeatureSpec shown = specs.GetSpecFromDatabase(int.Parse(args[1]), out msg);
 					if (shown == null || shown.SpecInfo == null)
 					{
+						Console.WriteLine("Spec " + args[1] + " cannot be read. " + msg);
 						return 1;
 					}
 					Console.WriteLine(shown.SpecInfo.Title + "\t" + shown.SpecInfo.EngineId + "\t" + shown.SpecInfo.SpecVersion);
