@@ -1,12 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Data.SqlServerCe;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 
+using Torlalor.LorvoRix.Common.UnitConversionManager;
 using Torlalor.LorvoRix.PowerSpec.ProfileManagement;
 using Torlalor.LorvoRix.PowerSpec.VehicleGearing;
+using Converter = Torlalor.LorvoRix.Common.UnitConversionManager.UnitConversionManager;
 
 namespace Torlalor.LorvoRix.PowerSpec
 {
@@ -32,7 +35,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 			GearingManager.Instance.MarketSetting = ParseEnum<GearingManager.MarketingSetting>(profileMarket.ToString());
 
 			Add("profile", "profile [QUESTION=ANSWER ...]: engine profile: the visible questions and choices, engine and gearing class, HP/torque, driveline and operational-objective lists", Profile);
-			Add("gearing", "gearing us|china|brazil NAME=VALUE ...: gearing assessment of a vehicle (see README)", Gearing);
+			Add("gearing", "gearing us|china|brazil [match] NAME=VALUE ...: gearing assessment of a vehicle; china|brazil match: the power it needs and the engines that match (see README)", Gearing);
 			Add("equipment", "equipment axle|tire|transmission [MANUFACTURER]: equipment catalogue", Equipment);
 			Add("lists", "lists [ENGINE]: application, engine and emission lists of the market (--market)", Lists);
 		}
@@ -57,17 +60,17 @@ namespace Torlalor.LorvoRix.PowerSpec
 			{
 				QuestionId id = ParseEnum<QuestionId>(answer[0]);
 				DataType type = profile.FullProfileList[id].DataType;
+				if (Invalid(profile, id, answer[1]))
+				{
+					return 1;
+				}
 				profile.UpdateProfile((int)id, type == DataType.Value || type == DataType.Slider ? answer[1] : ProfileManager.GetSelectionsText(id, new[] { answer[1] })[0]);
 			}
+			// Once all are in, the typed answers again (the road classes' total).
 			foreach (string[] answer in answers)
 			{
-				QuestionId id = ParseEnum<QuestionId>(answer[0]);
-				DataType type = profile.FullProfileList[id].DataType;
-				string right, min = null, max = null;
-				ProfileManager.ProfileErrorCode code = type == DataType.Value || type == DataType.Slider ? profile.ValidateInput(id, answer[1], out right, out min, out max) : ProfileManager.ProfileErrorCode.Success;
-				if (code != ProfileManager.ProfileErrorCode.Success)
+				if (Invalid(profile, ParseEnum<QuestionId>(answer[0]), answer[1]))
 				{
-					Console.WriteLine(id + ": " + code + " (" + min + " to " + max + ")");
 					return 1;
 				}
 			}
@@ -81,6 +84,20 @@ namespace Torlalor.LorvoRix.PowerSpec
 			PrintList("Driveline", ProfileManager.DrivelineList);
 			PrintList("Operational objective", ProfileManager.OperationalObjectiveList);
 			return 0;
+		}
+
+		/// <summary>A typed answer (value or slider) checked as the profile screen did (ValidateInput); prints the code's error.</summary>
+		private static bool Invalid(EngineProfile profile, QuestionId id, string value)
+		{
+			DataType type = profile.FullProfileList[id].DataType;
+			string right, min = null, max = null;
+			ProfileManager.ProfileErrorCode code = type == DataType.Value || type == DataType.Slider ? profile.ValidateInput(id, value, out right, out min, out max) : ProfileManager.ProfileErrorCode.Success;
+			if (code != ProfileManager.ProfileErrorCode.Success)
+			{
+				Console.WriteLine(id + ": " + code + " (" + min + " to " + max + ")");
+				return true;
+			}
+			return false;
 		}
 
 		private static void PrintList(string name, Dictionary<string, List<string>> list)
@@ -113,10 +130,11 @@ namespace Torlalor.LorvoRix.PowerSpec
 		/// <summary>
 		/// gearing us application= engine= emission= driveline= [cab= sleeper= trailer=] [accessory=] hp=
 		/// torque= weight= (1000 lb) speed= gauge= roads=A,B,C,D transmission=MANUFACTURER,MODEL axle=
-		/// tire= (revolutions per mile)
+		/// tire= (revolutions per mile); with --metric: torque= (N-m), weight= (1000 kg), speed= (km/h), tire= (revolutions per km)
 		/// </summary>
 		internal static USListViewModel UsGearing(Dictionary<string, string> a)
 		{
+			string torque = Math.Round(English(a["torque"], Unit.Torque)).ToString(CultureInfo.InvariantCulture);
 			USListViewModel list = new USListViewModel(new USGearingProfileViewModel());
 			USGearingProfileModel model = list.GeraingProfilevm.GearingProfile;
 			list.SetApplicationSelection(new USApplication(ParseEnum<USApplication.USApplicationType>(a["application"])));
@@ -132,9 +150,9 @@ namespace Torlalor.LorvoRix.PowerSpec
 			model.ApplicationModel.AccessoryPowerLost = a.ContainsKey("accessory") ? int.Parse(a["accessory"]) : 15;
 			string hp = a["hp"];
 			list.SetHPSelection(new VehicleGearing.HP(int.Parse(new string(hp.TakeWhile(char.IsDigit).ToArray())), ParseEnum<VehicleGearing.HP.HPExtension>(hp.Any(char.IsLetter) ? new string(hp.SkipWhile(char.IsDigit).ToArray()) : "None")));
-			list.SetTorqueSelection(new USListItem(a["torque"], a["torque"]));
-			model.MaxWeight = int.Parse(a["weight"]);
-			model.CruiseSpeed = int.Parse(a["speed"]);
+			list.SetTorqueSelection(new USListItem(torque, torque));
+			model.MaxWeight = (int)Math.Round(English(a["weight"], Unit.Weight));
+			model.CruiseSpeed = (int)Math.Round(English(a["speed"], Unit.VehicleSpeed));
 			model.UserGauge = new USUserGauge(ParseEnum<USUserGauge.USUserGaugeType>(a["gauge"]));
 			int[] roads = a["roads"].Split(',').Select(int.Parse).ToArray();
 			model.RoadClassA = roads[0];
@@ -150,10 +168,20 @@ namespace Torlalor.LorvoRix.PowerSpec
 				model.FirstGearRatio = model.Transmission.LowGearRatio;
 			}
 			model.AxleRatio = new Axle { AxleRatio = double.Parse(a["axle"], CultureInfo.InvariantCulture) };
-			model.TireSize = Single(a["tire"]);
+			model.TireSize = (float)English(a["tire"], Unit.TireRevolution);
 			model.GearingClass = model.UpdateGearingClass();
-			list.SetEngineFRData(model.USHorsePower.HP.Display, a["torque"]);
+			list.SetEngineFRData(model.USHorsePower.HP.Display, torque);
 			return list;
+		}
+
+		/// <summary>
+		/// An answer in the English units the US calculator and the rule tables take: with --metric it is given in metric
+		/// and turned into English units by part 008, as the profile keeps its data (the results are shown in metric).
+		/// </summary>
+		private static double English(string text, Unit unit)
+		{
+			double value = double.Parse(text, CultureInfo.InvariantCulture);
+			return GearingManager.DisplayEnglishUnits ? value : Converter.Instance.ConvertFromMetricToEnglish(unit, value).Value;
 		}
 
 		private static int GearingUs(Dictionary<string, string> a)
@@ -204,10 +232,13 @@ namespace Torlalor.LorvoRix.PowerSpec
 			model.ApplicationModel = new ApplicationModel { CabStyle = new CabStyle { Type = ParseEnum<CabStyle.Style>(a["cab"]) }, Topography = topography, RoadSurface = new RoadSurface(ParseEnum<RoadSurface.SurfaceType>(a["surface"]), topography) };
 			model.ApplicationModel.Application = new ChinaApplication(ParseEnum<ChinaApplication.LORVATROApplicationType>(a["application"]));
 			model.PercentCityHw = a.ContainsKey("city") ? int.Parse(a["city"]) : 0;
-			model.Engine = new ChinaListItem(a["engine"], a["engine"]);
 			model.Emission = new ChinaListItem(a["emission"], a["emission"]);
-			model.HP = int.Parse(a["hp"]);
-			model.Torque = int.Parse(a["torque"]);
+			if (a.ContainsKey("engine"))
+			{
+				model.Engine = new ChinaListItem(a["engine"], a["engine"]);
+				model.HP = int.Parse(a["hp"]);
+				model.Torque = int.Parse(a["torque"]);
+			}
 			model.MaxWeight = int.Parse(a["weight"]);
 			model.CruiseSpeed = int.Parse(a["speed"]);
 			model.MaximumVehicleSpeed = int.Parse(a["maxspeed"]);
@@ -237,6 +268,10 @@ namespace Torlalor.LorvoRix.PowerSpec
 		private static int GearingChina(Dictionary<string, string> a)
 		{
 			ListViewModel list = ChinaGearing(a);
+			if (a.ContainsKey("match"))
+			{
+				return ChinaMatch(list);
+			}
 			ChinaAssesment assessment = list.GearingAssesment;
 			assessment.PerformCalculations();
 			Console.WriteLine("RPM at cruise: " + assessment.RPMCalculated + " (" + assessment.EngineRPMRange + "): " + assessment.RPMAtCruiseResult);
@@ -248,6 +283,36 @@ namespace Torlalor.LorvoRix.PowerSpec
 			Console.WriteLine("Grade in top gear: " + assessment.GradeForTopGearCalculated + " %, geardown: " + assessment.GradeForGearDownCalculated + " %");
 			Console.WriteLine("Assessment: " + assessment.AssesMentText + " (" + assessment.AssesmentBrush + ")");
 			PrintResults(list.ResultList);
+			return 0;
+		}
+
+		/// <summary>
+		/// The China screen's engine matching (gearing china match, the vehicle without engine= hp= torque=): the power the
+		/// vehicle needs, then of the ratings of the emission given (China_Engine_Fuel_Rating, curves read in N-m by
+		/// FindEngineRating) those FindCandidateEnginesI passes and FindMatchEngines keeps.
+		/// </summary>
+		private static int ChinaMatch(ListViewModel list)
+		{
+			GearingProfileModel model = list.GeraingProfilevm.GearingProfile;
+			ChinaGearingCalculator calculator = new ChinaGearingCalculator(list.GeraingProfilevm);
+			double power;
+			calculator.FindRequiredPower(out power);
+			Console.WriteLine("Required power: " + Math.Round(power, 1) + " kW");
+			List<EngineRatingData> candidates = new List<EngineRatingData>();
+			foreach (DataRow row in VehicleGearing.SqlEngine.GetDataTable("SELECT Model_Name, Rated_HorsePower, Peak_Torque FROM China_Engine_Fuel_Rating").Rows)
+			{
+				string engine = (string)row[0];
+				double torque = Math.Round(System.Convert.ToDouble(row[2]) * 1.356);
+				Dictionary<double, double> ratings;
+				if (list.FindEngineRating(engine, model.Emission.Value, row[1].ToString(), row[2].ToString(), out ratings) && ratings.Count > 0 && calculator.FindCandidateEnginesI(engine, torque, ratings))
+				{
+					candidates.Add(new EngineRatingData(engine, model.Emission.Value, ratings, 0, 0, 0, System.Convert.ToDouble(row[1]), torque, model.GradeData.GradeForFirstGear, false, engine));
+				}
+			}
+			foreach (EngineRatingData match in calculator.FindMatchEngines(candidates) ?? new List<EngineRatingData>())
+			{
+				Console.WriteLine("Match: " + match.Engine + " " + match.Emission + " " + match.HorsePower + " hp " + match.Torque + " N-m (" + Math.Round(match.EnginePower) + " kW at " + Math.Round(match.VehicleSpeed, 1) + " km/h in first gear)");
+			}
 			return 0;
 		}
 
@@ -264,9 +329,12 @@ namespace Torlalor.LorvoRix.PowerSpec
 			model.ApplicationModel = new BrazilApplicationModel { CabStyle = new BrazilCabStyle(ParseEnum<BrazilCabStyle.Style>(a["cab"])), Topography = topography, RoadSurface = new BrazilRoadSurface(ParseEnum<BrazilRoadSurface.SurfaceType>(a["surface"]), topography, gauge) };
 			model.ApplicationModel.Application = new BrazilApplication(ParseEnum<BrazilApplication.BrazilApplicationType>(a["application"]));
 			model.PercentCityHw = a.ContainsKey("city") ? int.Parse(a["city"]) : 0;
-			model.Engine = new BrazilListItem(a["engine"], a["engine"]);
-			model.HP = int.Parse(a["hp"]);
-			model.Torque = int.Parse(a["torque"]);
+			if (a.ContainsKey("engine"))
+			{
+				model.Engine = new BrazilListItem(a["engine"], a["engine"]);
+				model.HP = int.Parse(a["hp"]);
+				model.Torque = int.Parse(a["torque"]);
+			}
 			model.MaxWeight = int.Parse(a["weight"]);
 			model.CruiseSpeed = int.Parse(a["speed"]);
 			model.NominalVehicleSpeed = int.Parse(a["nominalspeed"]);
@@ -282,6 +350,13 @@ namespace Torlalor.LorvoRix.PowerSpec
 		private static int GearingBrazil(Dictionary<string, string> a)
 		{
 			BrazilListViewModel list = BrazilGearing(a);
+			if (a.ContainsKey("match"))
+			{
+				double power;
+				new BrazilGearingCalculator(list.GeraingProfilevm).FindRequiredPower(out power);
+				Console.WriteLine("Required power: " + power + " kW");
+				return 0;
+			}
 			BrazilAssesment assessment = list.GearingAssesment;
 			assessment.PerformCalculations();
 			Console.WriteLine("RPM at cruise: " + assessment.RPMCalculated + " (" + assessment.EngineRPMRange + "): " + assessment.RPMAtCruiseResult);

@@ -3419,8 +3419,8 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
         #endregion
         /// <summary>
         /// Works out the gearing category from the live FullProfileList. GVW labels are in
-        /// thousands and are multiplied by 1000 here, so "60" becomes 60000. Empty labels count as
-        /// 0. The result is LNH unless the weight or the gcw rules pick HVH, VOCSTRAIGHT or
+        /// thousands and are multiplied by 1000 here, so "60" becomes 60000; metric labels are in
+        /// the GVW unit (kg) and are converted to lb. Empty labels count as 0. The result is LNH unless the weight or the gcw rules pick HVH, VOCSTRAIGHT or
         /// VOCTRACTOR.
         /// </summary>
         public GearingCategory GetGearingClass()
@@ -3449,7 +3449,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
             if (!string.IsNullOrEmpty(FullProfileList[QuestionId.GVW].EnglishLabel))
             {
                 gvw = Convert.ToInt32(FullProfileList[QuestionId.GVW].EnglishLabel);
-                gvw *= 1000;
+                gvw = ProfileManager.DisplayEnglishUnits ? gvw * 1000 : Convert.ToInt32(UnitConversionManager.Instance.ConvertFromMetricToEnglish(FullProfileList[QuestionId.GVW].UnitId, gvw).Value);
             }
             // gcw starts at 14, which maps to LNH. Only the values 28 and 20 change the category
             // below.
@@ -3582,7 +3582,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
             if (!string.IsNullOrEmpty(profileFullList[QuestionId.GVW].EnglishLabel))
             {
                 gvw = Convert.ToInt32(profileFullList[QuestionId.GVW].EnglishLabel);
-                gvw *= 1000;
+                gvw = ProfileManager.DisplayEnglishUnits ? gvw * 1000 : Convert.ToInt32(UnitConversionManager.Instance.ConvertFromMetricToEnglish(profileFullList[QuestionId.GVW].UnitId, gvw).Value);
             }
 
             int gcw = 14;

@@ -768,6 +768,12 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
                         filteredDrivelines.Add(drivelines[i]);
                     }
                 }
+
+                // The driveline choices also fill the list created above, as SetOperationalObjective fills its list.
+                for (int i = 0; i < filteredDrivelines.Count; i++)
+                {
+                    ProfileManager.DrivelineList.Add(filteredDrivelines[i], null);
+                }
             }
             catch (Exception ex)
             {
@@ -1021,7 +1027,8 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
                                     defval = 0;
 
                                     // English units use the fixed range 40 to 200. Metric units
-                                    // convert 20000 and 200000 through the GVW unit instead.
+                                    // keep 20000 and 200000 lb, which the Minimum and Maximum getters
+                                    // convert through the GVW unit (limits are stored in English units).
                                     if (ProfileManager.DisplayEnglishUnits)
                                     {
                                         max = "200";
@@ -1031,10 +1038,8 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
                                     {
                                         outValuestruct = UnitConversionManager.Instance.ConvertFromEnglishToMetric(unitVale, Convert.ToDouble(defval));
                                         defval = Convert.ToInt32(outValuestruct.Value);
-                                        outValuestruct = UnitConversionManager.Instance.ConvertFromEnglishToMetric(unitVale, Convert.ToDouble(20000));
-                                        min = Convert.ToInt32(outValuestruct.Value).ToString();
-                                        outValuestruct = UnitConversionManager.Instance.ConvertFromEnglishToMetric(unitVale, Convert.ToDouble(200000));
-                                        max = Convert.ToInt32(outValuestruct.Value).ToString();
+                                        min = "20000";
+                                        max = "200000";
                                     }
 
                                     value = defval.ToString();

@@ -1196,10 +1196,8 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
         private bool FindMatchedRPMs(double velocity/*kmh*/, out List<double> rpmList)
         {
             rpmList = new List<double>();
-            // Matching only runs when one ratio equals exactly 44. Otherwise rpmList stays empty
-            // and no speed gets extra RPM/torque rows.
-            bool is44Found = m_TransmissionRatioList.Contains(44);
-            if (!is44Found)
+            // As in the China calculator, matching runs when there is a ratio list.
+            if (m_TransmissionRatioList.Length < 2)
             {
                 return false;
             }
@@ -1219,9 +1217,9 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             for (int i = 0; i < m_TransmissionRatioList.Length; i++)
             {
                 gearRatio = m_TransmissionRatioList[i];
-                // Rpm comes from speed × axle × gear × rev/mile / 60. For example, 80 × 4.1 × 1 ×
-                // 513 / 60 = 2804.
-                resultRPM = (Convert.ToDouble(velocity) * m_AxleRatio * gearRatio * m_TireSize_Eng) / 60;
+                // Rpm comes from the speed in km/h and the tire radius in m, as in CheckAtRatios. For
+                // example, 80 × 3.7 × 1 × 60 / (0.5 × 2 × 3.14 × 3.6) = 1571.
+                resultRPM = (Convert.ToDouble(velocity) * m_AxleRatio * gearRatio * 60) / (m_TireSize_m * 2 * 3.14 * 3.6);
                 rpm = Convert.ToInt32(Math.Round(resultRPM, 0));
                 if (resultRPM >= highestPeak && resultRPM <= lowestPeak)
                     rpmList.Add(rpm);

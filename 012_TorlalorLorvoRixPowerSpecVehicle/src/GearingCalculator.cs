@@ -2085,7 +2085,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                 else
                 {
                     ValueUnitStructure convertedResultMPH = ConvertSpeedToMetric(m_PerformanceDataAtTop.Speed);
-                    returnStr = returnStr + convertedResultMPH.UnitLabel + ".";
+                    returnStr = string.Format(CommonViewModel.GetLocalizedContent("UIGear_MsgTop1Message"), m_PerformanceDataAtTop.Grade1, Math.Round(convertedResultMPH.Value)) + " " + convertedResultMPH.UnitLabel + ".";
                 }
 
                 if (m_Top1Error != "")
@@ -2111,8 +2111,8 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                 }
                 else
                 {
-                    ValueUnitStructure convertedResultMPH = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.SpeedMilePerHour, m_PerformanceDataAtTop.Speed);
-                    returnStr = returnStr + convertedResultMPH.UnitLabel + ".";
+                    ValueUnitStructure convertedResultMPH = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.SpeedMilePerHour, m_PerformanceDataAtGeardown.Speed);
+                    returnStr = string.Format(CommonViewModel.GetLocalizedContent("UIGear_MsgTop2Message"), m_PerformanceDataAtTop.Grade2, Math.Round(convertedResultMPH.Value)) + " " + convertedResultMPH.UnitLabel + ".";
                 }
                 if (m_Top2Error != "")
                 {

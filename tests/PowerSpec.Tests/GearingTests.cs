@@ -58,6 +58,25 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		}
 
 		[Fact]
+		public void MetricUsGearingGivesTheFiguresOfTheSameVehicleInEnglishUnits()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				ProfileTests.Seed(start, Rows);
+				// 1650 lb-ft, 80000 lb, 65 mph and 502 revolutions per mile in metric.
+				var metric = new[] { "--metric" }.Concat(Us("36.287")).Select(a => a == "torque=1650" ? "torque=2237" : a == "speed=65" ? "speed=104.607" : a == "tire=502" ? "tire=311.93" : a).ToArray();
+				var run = start.Run(metric);
+				Assert.Equal(0, run.Code);
+				Assert.Contains("RPM at 88 km/h: 1215", run.Output);
+				Assert.Contains("RPM at 104 km/h: 1436", run.Output);
+				Assert.Contains("Startability: 23 %", run.Output);
+				Assert.Contains("Grade at cruise speed: 1.33 %", run.Output);
+				Assert.Contains("Recommendation: MaxFuelEconomy: engine speed 1050 - 1250 rpm at cruise speed (km/h)", run.Output);
+				Assert.Contains("Top gear: Top gear: 1.48 % grade at 105 km/h.", run.Output);
+			}
+		}
+
+		[Fact]
 		public void UsProfileThatMatchesNoRuleGivesTheNoRecommendationMessage()
 		{
 			using (StartFixture start = new StartFixture())
@@ -93,6 +112,27 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				Assert.Equal(0, run.Code);
 				Assert.Contains("Startability: 31 % (25%): True", run.Output);
 				Assert.Contains("Grade for the road: 4.46 % (3%): True", run.Output);
+				// The per-speed table: engine speed and torque of each ratio whose engine speed is within the curve.
+				Assert.Contains("60 | 0.5 | 1178 | 1485 | 1 | 1.68 | Pass | Pass", run.Output);
+				Assert.Contains("60 | 0.5 | 1414 | 1413.24 | 1 | 2.03 | Pass | Pass", run.Output);
+			}
+		}
+
+		[Fact]
+		public void ChinaMatchingGivesTheRequiredPowerAndTheMatchingRatingsBrazilThePower()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				// A weak rating of the same engine, which cannot climb the road's grade.
+				ProfileTests.Seed(start, Rows.Concat(new[] { "INSERT INTO China_Engine_Fuel_Rating VALUES('ISL8.9','ISL8.9_NS5',150,150,'CFR2')", "INSERT INTO China_Engine_RPM_Torque VALUES('CFR2','1000,120|1400,150|1800,120|2100,100')" }));
+				var vehicle = Chassis.Where(a => !a.StartsWith("engine=") && !a.StartsWith("hp=") && !a.StartsWith("torque=")).Select(a => a == "axle=3.7" ? "axle=5" : a);
+				var run = start.Run(new[] { "--market", "East_Asia", "gearing", "china", "match", "application=LORVATRO_TractorFlatbed", "emission=NS5", "weight=49", "maxspeed=100" }.Concat(vehicle).ToArray());
+				Assert.Equal(0, run.Code);
+				Assert.Contains("Required power: 70.9 kW", run.Output);
+				Assert.Contains("Match: ISL8.9 NS5 375 hp 1500 N-m", run.Output);
+				Assert.DoesNotContain("150 hp", run.Output);
+				run = start.Run(new[] { "--market", "South_America", "gearing", "brazil", "match", "application=BrazilApp_GeneralCargo", "weight=45", "nominalspeed=90" }.Concat(vehicle).ToArray());
+				Assert.Equal("Required power: 243 kW", run.Output.Trim());
 			}
 		}
 

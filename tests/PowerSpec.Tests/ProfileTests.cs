@@ -25,13 +25,13 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 			}
 		}
 
-		/// <summary>Every question in the engine profile (sequence = id); road classes and GVW take typed values.</summary>
+		/// <summary>Every question in the engine profile (sequence = id); road classes and GVW take typed values, GVW in unit Weight.</summary>
 		private static IEnumerable<string> EngineProfileRows()
 		{
 			int[] values = { (int)QuestionId.GVW, (int)QuestionId.RoadClass_A, (int)QuestionId.RoadClass_B, (int)QuestionId.RoadClass_C, (int)QuestionId.RoadClass_D };
 			foreach (int id in Enum.GetValues(typeof(QuestionId)).Cast<int>().Where(i => i > 0))
 			{
-				yield return string.Format("INSERT INTO ProfileConfiguration VALUES({0},{1},NULL,0,0,100,NULL,'',{0},0,'',0,NULL)", id, values.Contains(id) ? (int)DataType.Value : (int)DataType.Selection);
+				yield return string.Format("INSERT INTO ProfileConfiguration VALUES({0},{1},NULL,0,0,100,{2},'',{0},0,'',0,NULL)", id, values.Contains(id) ? (int)DataType.Value : (int)DataType.Selection, id == (int)QuestionId.GVW ? "33" : "NULL");
 			}
 			yield return "INSERT INTO Engine_Emission_Mapping (EngineType, US_Canada_Seq, US_Canada) VALUES('X15', 1, 'EPA2021')";
 			yield return "INSERT INTO Engine_Emission_Mapping (EngineType, US_Canada_Seq, US_Canada) VALUES('X12', 2, 'EPA2021,EPA2017')";
@@ -41,6 +41,10 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 			yield return "INSERT INTO Engine_Fuel_Rating VALUES('X15-2021',500,NULL,1850,1800,'FR20002',1000,'1000')";
 			yield return "INSERT INTO MasterOperationalObjective_Feature VALUES(1,'FuelEconomy','Fuel Economy')";
 			yield return string.Format("INSERT INTO EngineEmissionToOperationalObjectiveMapping_Feature VALUES({0},{1},1,NULL)", engine, emission);
+			yield return "INSERT INTO MasterDriveline_Feature VALUES(1,'Manual','Manual',1)";
+			yield return "INSERT INTO MasterDriveline_Feature VALUES(2,'Endurant','Endurant',2)";
+			yield return string.Format("INSERT INTO EngineEmissionToDrivelineMapping_Feature VALUES({0},{1},1,'')", engine, emission);
+			yield return string.Format("INSERT INTO EngineEmissionToDrivelineMapping_Feature VALUES({0},{1},2,'')", engine, emission);
 		}
 
 		private static readonly string[] Answers = { "Engine=X15", "Application=LineHaulTruckload", "Emission=EPA2021", "RoadClass_A=80", "RoadClass_B=10", "RoadClass_C=10", "RoadClass_D=0" };
@@ -74,6 +78,44 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				Assert.Equal("GVW: Error_OverMax (40 to 200)", run.Output.Trim());
 				run = start.Run("--market", "US_Canada", "profile", "Engine=X15", "Application=LineHaulTruckload", "Emission=EPA2021", "RoadClass_A=80", "RoadClass_B=10", "RoadClass_C=5", "RoadClass_D=0");
 				Assert.Equal("RoadClass_A: Error_Road_Data_Not100 (0 to 100)", run.Output.Trim());
+			}
+		}
+
+		[Fact]
+		public void MetricGvwHasItsLimitsInKgAndItsGearingClassFromTheKg()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				Seed(start, EngineProfileRows());
+				var run = start.Run(new[] { "--metric", "--market", "US_Canada", "profile" }.Concat(Answers).Concat(new[] { "GVW=30000" }).ToArray());
+				Assert.Equal(0, run.Code);
+				// 30000 kg is about 66000 lb: line haul (taken as 30000 thousand lb it was HVH).
+				Assert.Contains("Gearing class: LNH", run.Output);
+				run = start.Run(new[] { "--metric", "--market", "US_Canada", "profile" }.Concat(Answers).Concat(new[] { "GVW=95000" }).ToArray());
+				Assert.Equal("GVW: Error_OverMax (9072 to 90718)", run.Output.Trim());
+			}
+		}
+
+		[Fact]
+		public void AWrongNumberGivesTheInvalidInputError()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				Seed(start, EngineProfileRows());
+				var run = start.Run(new[] { "--market", "US_Canada", "profile" }.Concat(Answers).Concat(new[] { "GVW=abc" }).ToArray());
+				Assert.Equal(1, run.Code);
+				Assert.Equal("GVW: Error_Invalid_Input (40 to 200)", run.Output.Trim());
+			}
+		}
+
+		[Fact]
+		public void AHorsepowerAnswerListsTheDrivelineChoices()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				Seed(start, EngineProfileRows());
+				var run = start.Run(new[] { "--market", "US_Canada", "profile" }.Concat(Answers).Concat(new[] { "GVW=80", "HoursePower=450" }).ToArray());
+				Assert.Contains("Driveline: Manual, Endurant", run.Output);
 			}
 		}
 
