@@ -3420,8 +3420,8 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
         /// <summary>
         /// Works out the gearing category from the live FullProfileList. GVW labels are in
         /// thousands and are multiplied by 1000 here, so "60" becomes 60000; metric labels are in
-        /// the GVW unit (kg) and are converted to lb. Empty labels count as 0. The result is LNH unless the weight or the gcw rules pick HVH, VOCSTRAIGHT or
-        /// VOCTRACTOR.
+        /// the GVW unit (kg) and are converted to lb. Empty labels count as 0. The result is LNH
+        /// unless the weight or the gcw rules pick HVH, VOCSTRAIGHT or VOCTRACTOR.
         /// </summary>
         public GearingCategory GetGearingClass()
         {
