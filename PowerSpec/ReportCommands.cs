@@ -10,6 +10,7 @@ using System.Linq;
 using C1.C1Report;
 using Torlalor.LorvoRix.Common.EcmDataManagement;
 using Torlalor.LorvoRix.Common.Logging;
+using Torlalor.LorvoRix.PowerSpec.SpecManagement;
 using Torlalor.LorvoRix.ReportManager;
 using Torlalor.LorvoRix.ReportManager.Import;
 using SystemName = Torlalor.LorvoRix.Common.EcmDataManagement.SystemName;
@@ -32,8 +33,8 @@ namespace Torlalor.LorvoRix.PowerSpec
 			{
 				CreateTables("EcmConfig.sdf", "[4_3_SystemNameMap]", "EcmConfigTables.sql");
 			}
-			Add("fleet", "fleet [rr] add-company NAME | add-fleet COMPANY_ID NAME [PASSWORD] | add-subfleet FLEET_ID NAME [PASSWORD] | add-vehicle SUBFLEET_ID NAME ESN [MODEL] [CALIBRATION] | list | delete fleet|subfleet|vehicle ID", a => WithReports(Fleet, a, "fleet"));
-			Add("report", "report read | import FILE [fault|feature|change|trip|snapshot] | list | delete TYPE ID... | make TYPE ID FILE [pdf|excel|text|rtf|html] (TYPE: fault|feature|change|dataplate|trip|trip-detail|dutycycle|aftertreatment|history|fueleconomy; history: ID of a trip template; feature, change: over the spec --spec ID; dataplate: the module on the adapter, ID 0) | make pcid PCID FILE [FORMAT] | export trip|dutycycle ID FOLDER [PDF|Excel|Text|HTML|XML] | export-trips FILE | group add|update|delete|list ... | template add|update|delete|list ... | rr read|list|make ... | gearing us|china|brazil [short] FILE NAME=VALUE... | gearing compare ID,ID FILE", a => WithReports(Report, a, "report"));
+			Add("fleet", "fleet [rr] add-company NAME | add-fleet COMPANY_ID NAME [PASSWORD] | add-subfleet FLEET_ID NAME [PASSWORD] | add-vehicle SUBFLEET_ID NAME ESN [MODEL] [CALIBRATION] | list | delete fleet|subfleet|vehicle ID | rename fleet|subfleet ID NAME [PASSWORD] | password fleet|subfleet ID PASSWORD | move subfleet ID FLEET_ID | move vehicle ID SUBFLEET_ID", a => WithReports(Fleet, a, "fleet"));
+			Add("report", "report read [--spec ID [NAME=VALUE...]] (--network DIR: trips also to DIR's network database) | import FILE [fault|feature|change|trip|snapshot] | list | delete TYPE ID... | make TYPE ID FILE [pdf|excel|text|rtf|html] (TYPE: fault|feature|change|dataplate|trip|trip-detail|trip-page|dutycycle|aftertreatment|history|fueleconomy; history: ID of a trip template; feature, change: over the spec --spec ID; dataplate: the module on the adapter, ID 0) | make pcid PCID FILE [FORMAT] | print-spec ID FILE [FORMAT] | purge vehicle ID...|before DATE | browse last TYPE|counts|dates TYPE|range FROM TO | export-trip ID FILE [FIELD,...] [PARAMETER,...] | export trip|dutycycle ID FOLDER [PDF|Excel|Text|HTML|XML] | export-trips FILE | group add|update|delete|list ... | template add|update|delete|list ... | rr read|list|make|print-spec ... | gearing us|china|brazil [short] FILE NAME=VALUE... | gearing compare ID,ID FILE", a => WithReports(Report, a, "report"));
 		}
 
 		/// <summary>Sets the report manager going.</summary>
@@ -137,8 +138,9 @@ namespace Torlalor.LorvoRix.PowerSpec
 				case "list":
 					foreach (FleetManagementSuperStructure row in rr ? reports.QueryRoadRelay.GetFleetManagementStructure() : reports.Query.GetFleetManagementStructure())
 					{
-						Console.WriteLine("{0} {1} / {2} {3} / {4} {5} / {6} {7} {8} {9} {10}", row.CompanyId, row.CompanyName, row.FleetId, row.FleetName,
-							row.SubFleetId, row.SubFleetName, row.VehicleId, row.VehicleName, row.EngineSerialNumber, row.EngineModel, row.CalibrationVersion);
+						Console.WriteLine("{0} {1} / {2} {3} / {4} {5} / {6} {7} {8} {9} {10} {11} {12}", row.CompanyId, row.CompanyName, row.FleetId, row.FleetName,
+							row.SubFleetId, row.SubFleetName, row.VehicleId, row.VehicleName, row.EngineSerialNumber, row.EngineModel, row.CalibrationVersion,
+							row.FleetPassword.Length > 0 ? "fleet password " + row.FleetPassword : string.Empty, row.SubFleetPassword.Length > 0 ? "sub-fleet password " + row.SubFleetPassword : string.Empty);
 					}
 					return 0;
 				case "delete":
@@ -146,6 +148,11 @@ namespace Torlalor.LorvoRix.PowerSpec
 					done = args[1] == "fleet" ? (rr ? reports.RemoveRoadRelay.DeleteFleet(id) : reports.Remove.DeleteFleet(id))
 						: args[1] == "subfleet" ? (rr ? reports.RemoveRoadRelay.DeleteSubFleet(id) : reports.Remove.DeleteSubFleet(id))
 						: (rr ? reports.RemoveRoadRelay.DeleteVehicle(id) : reports.Remove.DeleteVehicle(id));
+					break;
+				case "rename":
+				case "password":
+				case "move":
+					done = FleetEdit(reports, rr, args);
 					break;
 				default:
 					return Usage("fleet");
@@ -164,7 +171,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 			switch (args[0])
 			{
 				case "read":
-					return Ended(EcmManager.Instance.Dispose, () => ReadFromModule(reports));
+					return Ended(EcmManager.Instance.Dispose, () => ReadFromModule(reports, args.Skip(1).ToArray()));
 				case "import":
 					return Import(args[1], Arg(args, 2));
 				case "list":
@@ -174,6 +181,14 @@ namespace Torlalor.LorvoRix.PowerSpec
 					bool deleted = reports.Remove.DeleteReports(args.Skip(2).Select(int.Parse).ToList(), type);
 					Console.WriteLine(deleted ? "Done" : "Failed");
 					return deleted ? 0 : 1;
+				case "print-spec":
+					return PrintSpec(args);
+				case "purge":
+					return Purge(reports, args.Skip(1).ToArray());
+				case "browse":
+					return Browse(reports, args.Skip(1).ToArray());
+				case "export-trip":
+					return ExportOneTrip(reports, args);
 				case "make" when args[1] == "pcid":
 					return PcidReport(args[2], args[3], Arg(args, 4));
 				case "make":
@@ -198,9 +213,10 @@ namespace Torlalor.LorvoRix.PowerSpec
 
 		/// <summary>
 		/// Reads the engine module on the adapter (as "ecm identify" does) and stores its faults, features and trims,
-		/// trips, sudden decels, duty cycle and aftertreatment for its vehicle (by engine serial number).
+		/// trips, sudden decels, duty cycle and aftertreatment for its vehicle (by engine serial number); with --spec ID,
+		/// writes the values given as "ecm write" does, then stores the change report against the spec.
 		/// </summary>
-		private static int ReadFromModule(ReportManager.ReportManager reports)
+		private static int ReadFromModule(ReportManager.ReportManager reports, string[] assignments)
 		{
 			EcmManager ecm = EcmManager.Instance;
 			if (!ecm.IdentifyModule(ecm.DemoMode ? default(Torlalor.LorvoRix.Common.Connections.InstalledDeviceInformation) : ChosenDevice(), new ToolContextStructure(0, "000000", 0, 0, 0, new byte[6])))
@@ -218,10 +234,15 @@ namespace Torlalor.LorvoRix.PowerSpec
 			Console.WriteLine("Vehicle " + id + " " + info.EngineSerialNumber);
 			Store("faults", () => { read.ReadFaultCodes(); BinaryFaultData data = new BinaryFaultData(); data.CopyFaultDatafromECM(); return reports.Input.AddFaultData(id, data, version); });
 			Store("features", () => { read.ReadEcmFeatureData(); read.ReadEcmTrimData(); BinaryFeatureData data = new BinaryFeatureData(); data.CopyFeatureDataFromEcm(); return reports.Input.AddFeaturesParamaters(id, data, version); });
-			Store("trips", () => { read.ReadEcmTripData(); BinaryTripData data = new BinaryTripData(); data.CopyTripDataFromEcm(); return reports.Input.AddTripData(id, data, version); });
+			Store("trips", () => { read.ReadEcmTripData(); BinaryTripData data = new BinaryTripData(); data.CopyTripDataFromEcm(); return reports.Input.AddTripData(id, data, version) && StoreNetworkTrip(reports, vehicle, data); });
 			Store("sudden decels", () => { read.ReadEcmSuddenDecelData(); BinarySuddenDecelData data = new BinarySuddenDecelData(); data.CopySuddenDecelDataFromECM(); return reports.Input.AddSuddenDecelData(id, data); });
 			Store("duty cycle", () => { read.ReadEcmDutyCycleData(); BinaryDutyCycleData data = new BinaryDutyCycleData(); data.CopyDutyCycleDataFromEcm(); return reports.Input.AddDutyCycleData(id, data); });
 			Store("aftertreatment", () => { read.ReadAfterTreatmentData(); BinaryAfterTreatmentData data = new BinaryAfterTreatmentData(); data.CopyAfterTreatmentDataFromEcm(); return reports.Input.AddAfterTreatmentData(id, data); });
+			FeatureSpec spec = SpecOption();
+			if (spec != null && (assignments.Length == 0 || EcmWrite(ecm, assignments) == 0))
+			{
+				Store("changes", () => { BinaryChangeData data = new BinaryChangeData(); data.CopyChangeDataFromEcm(spec); return reports.Input.AddChangeData(id, data, version); });
+			}
 			return 0;
 		}
 
@@ -326,6 +347,9 @@ namespace Torlalor.LorvoRix.PowerSpec
 					break;
 				case "dataplate":
 					template = DataplateReport();
+					break;
+				case "trip-page":
+					template = OnePageTripReport(reports, id);
 					break;
 				case "trip":
 				case "trip-detail":

@@ -12,7 +12,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 {
 	public static partial class Program
 	{
-		/// <summary>report rr read [SPEC_ID] | list | make fault|feature|change|trip[-detail] ID FILE [FORMAT]: the RoadRelay reports.</summary>
+		/// <summary>report rr read [SPEC_ID] | list | print-spec ID FILE [FORMAT] | make fault|feature|change|trip[-detail] ID FILE [FORMAT]: the RoadRelay reports.</summary>
 		private static int RoadRelayReport(ReportManager.ReportManager reports, string[] args)
 		{
 			switch (args.Length > 0 ? args[0] : string.Empty)
@@ -30,6 +30,8 @@ namespace Torlalor.LorvoRix.PowerSpec
 						}
 					}
 					return 0;
+				case "print-spec":
+					return PrintRoadRelaySpec(args);
 				case "make":
 					return args.Length < 4 ? Usage("report") : MakeRoadRelayReport(reports, args[1], int.Parse(args[2]), args[3], Arg(args, 4));
 			}

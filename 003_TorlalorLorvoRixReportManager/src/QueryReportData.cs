@@ -1027,7 +1027,7 @@ namespace Torlalor.LorvoRix.ReportManager
                     queryStr = "SELECT COUNT(*) FROM Vehicle_Table";
                     break;
                 case CountColumns.AllDataRecordsCount:
-                    queryStr = "SELECT COUNT(*) FROM Fault_Table UNION SELECT COUNT(*) FROM Features_and_Parameters_Table UNION SELECT COUNT(*) FROM Sudden_Decel_Table UNION SELECT COUNT(*) FROM Trip_Table";
+                    queryStr = "SELECT COUNT(*) FROM Fault_Table UNION ALL SELECT COUNT(*) FROM Features_and_Parameters_Table UNION ALL SELECT COUNT(*) FROM Sudden_Decel_Table UNION ALL SELECT COUNT(*) FROM Trip_Table";
                     break;
 
                 default:
@@ -1839,7 +1839,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
         }
 
-        public ReportQueryStatus GetFeatureDataDataByDate(DateTime startDate, DateTime endDate, List<FeaturesParameters> featureList)
+        public ReportQueryStatus GetFeatureDataDataByDate(DateTime startDate, DateTime endDate, ref List<FeaturesParameters> featureList)
         {
             string query = "SELECT FnP_ID, Vehicle_ID, Version_Number, FnP_Extract_Date, FnP_Data FROM " +
                            "  Features_and_Parameters_Table WHERE  (FnP_Extract_Date >=" + ReportManager.Instance.GetInvarientCultureDate(startDate) +
