@@ -72,7 +72,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 			QueryReportData query = reports.Query;
 			switch (args[0])
 			{
-				case "last":
+				case "last" when args.Length > 1:
 					object last = null;
 					query.GetLastTenReports(ReportType(args[1]), ref last);
 					Listed(ReportType(args[1]), (IEnumerable)last ?? new object[0]);
@@ -83,13 +83,13 @@ namespace Torlalor.LorvoRix.PowerSpec
 						Console.WriteLine(column + " " + query.GetCountByType(column));
 					}
 					return 0;
-				case "dates":
+				case "dates" when args.Length > 1:
 					foreach (string date in query.FetchReportExtractiondates(ReportType(args[1])))
 					{
 						Console.WriteLine(date);
 					}
 					return 0;
-				case "range":
+				case "range" when args.Length > 2:
 					DateTime from = DateTime.Parse(args[1], CultureInfo.InvariantCulture), to = DateTime.Parse(args[2], CultureInfo.InvariantCulture).AddDays(1);
 					List<Fault> faults = null;
 					List<FeaturesParameters> features = null;

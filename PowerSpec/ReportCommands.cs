@@ -152,6 +152,10 @@ namespace Torlalor.LorvoRix.PowerSpec
 				case "rename":
 				case "password":
 				case "move":
+					if (args.Length < 4)
+					{
+						return Usage("fleet");
+					}
 					done = FleetEdit(reports, rr, args);
 					break;
 				default:
@@ -181,13 +185,13 @@ namespace Torlalor.LorvoRix.PowerSpec
 					bool deleted = reports.Remove.DeleteReports(args.Skip(2).Select(int.Parse).ToList(), type);
 					Console.WriteLine(deleted ? "Done" : "Failed");
 					return deleted ? 0 : 1;
-				case "print-spec":
+				case "print-spec" when args.Length > 2:
 					return PrintSpec(args);
-				case "purge":
+				case "purge" when args.Length > 2:
 					return Purge(reports, args.Skip(1).ToArray());
-				case "browse":
+				case "browse" when args.Length > 1:
 					return Browse(reports, args.Skip(1).ToArray());
-				case "export-trip":
+				case "export-trip" when args.Length > 2:
 					return ExportOneTrip(reports, args);
 				case "make" when args[1] == "pcid":
 					return PcidReport(args[2], args[3], Arg(args, 4));

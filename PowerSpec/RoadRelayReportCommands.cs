@@ -30,7 +30,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 						}
 					}
 					return 0;
-				case "print-spec":
+				case "print-spec" when args.Length > 2:
 					return PrintRoadRelaySpec(args);
 				case "make":
 					return args.Length < 4 ? Usage("report") : MakeRoadRelayReport(reports, args[1], int.Parse(args[2]), args[3], Arg(args, 4));

@@ -39,14 +39,15 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 			return start;
 		}
 
-		/// <summary>Imports a fault report of the engine serial number and date given.</summary>
-		private static void Import(StartFixture start, string esn, string date)
+		/// <summary>Imports a fault report (or an empty feature report) of the engine serial number and date given.</summary>
+		private static void Import(StartFixture start, string esn, string date, bool feature = false)
 		{
 			string file = Path.Combine(start.DataPath, "Fault.xml");
 			File.WriteAllText(file, "<QuickCheckReport><EngineInfo ApplicationID=\"0\" BootPhase=\"1\" SoftwarePhase=\"1\" Location=\"Depot\" CustomerName=\"Fleet Co\" ECMCode=\"EC01\" "
 				+ "ModuleID=\"22616\" EngineBuildDate=\"2020-01-01\" EngineSerialNumber=\"" + esn + "\" ECMPartNumber=\"4321\" ECMSerialNumber=\"5678\" ProductId=\"4277059\" "
-				+ "UnitNumber=\"Truck" + esn + "\" VehicleNumber=\"VIN7\" ReportDate=\"" + date + " 03:04:05\" /><Active><Fault CFC=\"111\" Count=\"2\" FMI=\"3\" /></Active><Inactive /></QuickCheckReport>");
-			Assert.Equal(0, start.Run("report", "import", file).Code);
+				+ "UnitNumber=\"Truck" + esn + "\" VehicleNumber=\"VIN7\" ReportDate=\"" + date + " 03:04:05\" />"
+				+ (feature ? "<FeatureSettings />" : "<Active><Fault CFC=\"111\" Count=\"2\" FMI=\"3\" /></Active><Inactive />") + "</QuickCheckReport>");
+			Assert.Equal(0, start.Run("report", "import", file, feature ? "feature" : "fault").Code);
 		}
 
 		[Fact]
@@ -168,10 +169,14 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 			{
 				Import(start, "11111111", "2025-01-02");
 				Import(start, "22222222", "2026-01-02");
+				Import(start, "11111111", "2025-01-02", true);
+				Import(start, "22222222", "2026-01-02", true);
 				Assert.Equal("Fault 2 vehicle 2 2026-01-02 03:04:05\nFault 1 vehicle 1 2025-01-02 03:04:05", start.Run("report", "browse", "last", "fault").Output.Trim().Replace("\r", string.Empty));
-				Assert.Contains("AllDataRecordsCount 2", start.Run("report", "browse", "counts").Output);
+				// Two faults and two feature reports: four.
+				Assert.Contains("AllDataRecordsCount 4", start.Run("report", "browse", "counts").Output);
 				Assert.Contains("01/02/2025 03:04:05", start.Run("report", "browse", "dates", "fault").Output);
-				Assert.Equal("Fault 2 vehicle 2 2026-01-02 03:04:05", start.Run("report", "browse", "range", "2026-01-01", "2026-01-02").Output.Trim());
+				Assert.Equal("Fault 2 vehicle 2 2026-01-02 03:04:05\nFeatureParameter 2 vehicle 2 2026-01-02 03:04:05",
+					start.Run("report", "browse", "range", "2026-01-01", "2026-01-02").Output.Trim().Replace("\r", string.Empty));
 			}
 		}
 	}
