@@ -29,8 +29,8 @@ namespace Torlalor.LorvoRix.PowerSpec
 						return rr ? reports.RoadRelayInput.UpdateFleet(id, args[3], Arg(args, 4)) : reports.Input.UpdateFleet(id, args[3], Arg(args, 4));
 					}
 					// The sub-fleet stays in its fleet.
-					int fleetId = (rr ? reports.QueryRoadRelay.GetFleetManagementStructure() : reports.Query.GetFleetManagementStructure()).First(r => r.SubFleetId == id).FleetId;
-					return rr ? reports.RoadRelayInput.UpdateSubfleet(fleetId, id, args[3], Arg(args, 4)) : reports.Input.UpdateSubfleet(fleetId, id, args[3], Arg(args, 4));
+					FleetManagementSuperStructure row = (rr ? reports.QueryRoadRelay.GetFleetManagementStructure() : reports.Query.GetFleetManagementStructure()).FirstOrDefault(r => r.SubFleetId == id);
+					return row != null && (rr ? reports.RoadRelayInput.UpdateSubfleet(row.FleetId, id, args[3], Arg(args, 4)) : reports.Input.UpdateSubfleet(row.FleetId, id, args[3], Arg(args, 4)));
 				case "password":
 					return fleet ? (rr ? reports.RoadRelayInput.UpdateFleetPassword(id, args[3]) : reports.Input.UpdateFleetPassword(id, args[3]))
 						: (rr ? reports.RoadRelayInput.UpdateSubfleetPassword(id, args[3]) : reports.Input.UpdateSubfleetPassword(id, args[3]));
