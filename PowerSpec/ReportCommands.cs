@@ -377,10 +377,17 @@ namespace Torlalor.LorvoRix.PowerSpec
 		private static int ExportReport(ReportManager.ReportManager reports, string type, int id, string folder, string format)
 		{
 			string file = type == "trip"
-				? new FormatTripReport(Find<Trip>(reports, TypesOfEngineData.Trip, id)).ExportTripData(folder, format)
+				? ExportTripReport(new FormatTripReport(Find<Trip>(reports, TypesOfEngineData.Trip, id)), folder, format)
 				: ExportDutyCycle(new FormatDutyCycleReport(Find<DutyCycle>(reports, TypesOfEngineData.DutyCycle, id)), folder, format);
 			Console.WriteLine(file);
 			return string.IsNullOrEmpty(file) ? 1 : 0;
+		}
+
+		/// <summary>Lays out the trip (its trip-reset report) before exporting it, as the duty cycle's export is.</summary>
+		private static string ExportTripReport(FormatTripReport report, string folder, string format)
+		{
+			report.FormatAsAutoExportReport();
+			return report.ExportTripData(folder, format);
 		}
 
 		private static string ExportDutyCycle(FormatDutyCycleReport report, string folder, string format)
@@ -438,6 +445,14 @@ namespace Torlalor.LorvoRix.PowerSpec
 			{
 				bool isNew = args[0] == "add";
 				string[] rest = args.Skip(isNew ? 1 : 2).ToArray();
+				// Only trip parameters are kept: the template screen offered AllTripParametersList.
+				SystemName[] trip = templates.AllTripParametersList.Select(t => t.SystemId).ToArray();
+				string[] refused = rest.Skip(1).Where(p => { SystemName name; return !Enum.TryParse(p, out name) || !trip.Contains(name); }).ToArray();
+				if (refused.Length > 0)
+				{
+					Console.WriteLine("Not a trip parameter: " + string.Join(" ", refused));
+					return 1;
+				}
 				ObservableCollection<TripTemplateParameter> parameters = new ObservableCollection<TripTemplateParameter>(rest.Skip(1).Select(p =>
 					new TripTemplateParameter((SystemName)Enum.Parse(typeof(SystemName), p), p) { IsSelected = true }));
 				done = templates.UpdateTripTemplateData(new TripTemplate(isNew ? 0 : int.Parse(args[1]), rest[0], parameters), isNew);

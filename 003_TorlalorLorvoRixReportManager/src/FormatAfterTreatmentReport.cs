@@ -196,7 +196,7 @@ namespace Torlalor.LorvoRix.ReportManager
             pivotedIndicatorsDataTable.Columns.Add("AftValue8");
 
             IEnumerable<AfterTreatmentStructure> aftertreatmentValues = m_AfterTreatmentInfo.BinaryAfterTreatmentData.AfterTreatmentParameters.Where(afterTreatment =>
-            afterTreatment.SystemNameId == SystemName.AfterTreatment_AutoRegenerationHistory);
+            afterTreatment.SystemNameId == SystemName.Aftertreatment_History_Regeneration_Log);
             // The conversion is done on 0.0 only to fetch the unit label of the target system. The
             // value is discarded.
             if (!isEnglish)
@@ -348,7 +348,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             IEnumerable<AfterTreatmentStructure> aftertreatmentValues1 = m_AfterTreatmentInfo.BinaryAfterTreatmentData.AfterTreatmentParameters.Where(afterTreatment =>
-                afterTreatment.SystemNameId == SystemName.AfterTreatment_MaximumSootLoadConditionHistory);
+                afterTreatment.SystemNameId == SystemName.Aftertreatment_History_Max_Soot_Load_Record);
             foreach (AfterTreatmentStructure afterTreatment in aftertreatmentValues1)
             {
                 pivotedIndicatorsDataTable.Rows.Add(
@@ -426,7 +426,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             IEnumerable<AfterTreatmentStructure> aftertreatmentValues2 = m_AfterTreatmentInfo.BinaryAfterTreatmentData.AfterTreatmentParameters.Where(afterTreatment =>
-                afterTreatment.SystemNameId == SystemName.AfterTreatment_MaximumDpfOutletTemperatureConditionHistory);
+                afterTreatment.SystemNameId == SystemName.Aftertreatment_History_Max_DPF_Outlet_Tmptr_Record);
             foreach (AfterTreatmentStructure afterTreatment in aftertreatmentValues2)
             {
                 pivotedIndicatorsDataTable.Rows.Add(
@@ -503,7 +503,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
 
             IEnumerable<AfterTreatmentStructure> aftertreatmentValues3 = m_AfterTreatmentInfo.BinaryAfterTreatmentData.AfterTreatmentParameters.Where(afterTreatment =>
-                afterTreatment.SystemNameId == SystemName.AfterTreatment_MaintenanceResetHistory);
+                afterTreatment.SystemNameId == SystemName.AFT_Maintenance_Log);
             foreach (AfterTreatmentStructure afterTreatment in aftertreatmentValues3)
             {
                 pivotedIndicatorsDataTable.Rows.Add(

@@ -24,15 +24,17 @@ namespace Torlalor.LorvoRix.ReportManager
 
             string sql = "SELECT Subfleet_ID FROM Subfleet_Table WHERE Fleet_ID='" + fleetId + "'";
             SqlCeResultSet subFleets = m_DatabaseOperations.ExecuteQuery(sql);
+            // Deleting the last sub-fleet deletes the emptied fleet, so the DELETE below then finds no row.
+            bool deleted = false;
             while (subFleets.Read())
             {
-                DeleteSubFleet(subFleets.GetInt32(0));
+                deleted = DeleteSubFleet(subFleets.GetInt32(0));
             }
 
             sql = "DELETE FROM Fleet_Table " +
                   "WHERE Fleet_Id='" + fleetId + "'";
 
-            return (m_DatabaseOperations.ExecuteNonQuery(sql) > 0);
+            return (m_DatabaseOperations.ExecuteNonQuery(sql) > 0) || deleted;
         }
 
         public bool DeleteSubFleet(Int32 subfleetId)

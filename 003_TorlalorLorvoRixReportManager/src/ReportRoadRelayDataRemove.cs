@@ -38,15 +38,17 @@ namespace Torlalor.LorvoRix.ReportManager
 
             string command = "SELECT Subfleet_ID FROM RoadRelay_Subfleet_Table WHERE Fleet_ID='" + fleetId + "'";
             SqlCeResultSet results = m_DatabaseOperations.ExecuteQuery(command);
+            // Deleting the last sub-fleet deletes the emptied fleet, so the DELETE below then finds no row.
+            bool deleted = false;
 
             while (results.Read())
             {
-                DeleteSubFleet(results.GetInt32(0));
+                deleted = DeleteSubFleet(results.GetInt32(0));
             }
 
             command = "DELETE FROM RoadRelay_Fleet_Table WHERE Fleet_Id='" + fleetId + "'";
 
-            return m_DatabaseOperations.ExecuteNonQuery(command) > 0;
+            return m_DatabaseOperations.ExecuteNonQuery(command) > 0 || deleted;
 
         }
 
