@@ -17,7 +17,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 			+ "ModuleID=\"22616\" EngineBuildDate=\"2020-01-01\" EngineSerialNumber=\"12345678\" ECMPartNumber=\"4321\" ECMSerialNumber=\"5678\" ProductId=\"4277059\" "
 			+ "UnitNumber=\"Truck7\" VehicleNumber=\"VIN7\" ReportDate=\"2026-01-02 03:04:05\" />";
 
-		private static string Hex(params double[] values)
+		internal static string Hex(params double[] values)
 		{
 			return string.Concat(values.Select(v => BitConverter.ToString(BitConverter.GetBytes(v)).Replace("-", string.Empty)));
 		}
@@ -28,7 +28,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		}
 
 		/// <summary>A CORE2 module (as in EcmTests) with its customer fields and the lines and rows given (and the trim and passwords its reading looks up).</summary>
-		private static StartFixture Core2(string lines, params string[] rows)
+		internal static StartFixture Core2(string lines, params string[] rows)
 		{
 			return EcmTests.Module("module 5858\n_Product_ID 424258\n_Calibration_Version 0010000500000000\n_Interface_Level 00000500\n_Product_Structure_Options 0000\n"
 				+ "_ECM_Part_Number 60304C0000000000\n_Enabled_Password_Types 0100000004000000\n_Supported_TIS_IDs\n_PTP_Axle_Torque_Limit " + Hex(0) + "\n_ECM_Faults 6F0000000300000001000000DE0000000100000000000000\n_ECM_Code " + Text("EC01") + "\n_Customer_Name " + Text("Acme")
@@ -55,8 +55,9 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				Assert.Equal(0, start.Run("--spec", "1", "report", "make", "feature", "1", file, "text").Code);
 				string[] lines = File.ReadAllLines(file).Select(l => l.Trim()).ToArray();
 				Assert.Contains("Engine Feature Settings Report", lines);
-				// The spec's parameters in its order, with the values the module holds (spec: 1 and 65).
-				Assert.Equal(new[] { "1", "62" }, lines.Where(l => l == "1" || l == "62" || l == "65"));
+				// The spec's parameters in its order, each by its label, with the values the module holds (spec: 1 and 65).
+				Assert.Equal(new[] { "Idle Shutdown Enable 1", "Prog Shift Max Vehicle Speed 62" }, lines.Select(l => string.Join(" ", l.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)))
+					.Where(l => l.EndsWith(" 1") || l.EndsWith(" 62") || l.EndsWith(" 65")).Where(l => !l.StartsWith("PowerSpec v")));
 			}
 		}
 
