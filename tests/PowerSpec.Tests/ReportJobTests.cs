@@ -112,9 +112,10 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				string file = Path.Combine(start.DataPath, "spec.txt");
 				Assert.Equal(0, start.Run("report", "print-spec", "1", file, "text").Code);
 				// The spec's two parameters with its values (the module holds 1 and 62).
-				Assert.Equal(new[] { "1", "65" }, File.ReadAllLines(file).Select(l => l.Trim()).Where(l => l == "1" || l == "62" || l == "65"));
+				Assert.Equal(new[] { "Idle Shutdown Enable 1", "Prog Shift Max Vehicle Speed 65" }, File.ReadAllLines(file)
+					.Select(l => string.Join(" ", l.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))).Where(l => l.EndsWith(" 1") || l.EndsWith(" 65")).Where(l => !l.StartsWith("PowerSpec v")));
 				Assert.Equal(0, start.Run("report", "rr", "print-spec", "1", file, "text").Code);
-				Assert.Contains("26", File.ReadAllLines(file).Select(l => l.Trim()));
+				Assert.Contains("RTC Year 26", File.ReadAllLines(file).Select(l => string.Join(" ", l.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))));
 			}
 		}
 
@@ -156,7 +157,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				using (FileStream stream = File.OpenRead(file))
 				{
 					// The two chosen columns under their headings, the unit ID and the distance in miles.
-					Assert.Equal("Engine Information|Trip Information||System Name TDistance (mi)|Truck7|1",
+					Assert.Equal("Engine Information|Trip Information||Trip Distance (mi)|Truck7|1",
 						string.Join("|", new XSSFWorkbook(stream).GetSheetAt(0).Cast<NPOI.SS.UserModel.IRow>().SelectMany(r => r.Cells).Select(c => c.ToString())));
 				}
 			}

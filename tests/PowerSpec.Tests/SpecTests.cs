@@ -269,7 +269,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				Assert.Contains("  Prog_Shift_Max_Vehicle_Speed = 70\n", start.Run("spec", "set", "1", "Idle_Shutdown_Enable=1", "Prog_Shift_Max_Vehicle_Speed=70").Output);
 				var refused = start.Run("spec", "set", "1", "Prog_Shift_Max_Vehicle_Speed=90");
 				Assert.Equal(1, refused.Code);
-				Assert.Equal("Prog_Shift_Max_Vehicle_Speed: must be between 30 and 80.", refused.Output.Trim());
+				Assert.Equal("Prog_Shift_Max_Vehicle_Speed: Prog Shift Max Vehicle Speed must be between 30 and 80.", refused.Output.Trim());
 				Assert.Contains("  Prog_Shift_Max_Vehicle_Speed = 70 (hidden)", start.Run("spec", "show", "1").Output);
 
 				start.Run("rrspec", "new", "Relay", "4");
