@@ -98,8 +98,8 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				Assert.Contains("changes stored", read);
 				string file = Path.Combine(start.DataPath, "change.txt");
 				Assert.Equal(0, start.Run("--spec", "1", "report", "make", "change", "1", file, "text").Code);
-				// Previous, target (the spec's) and new value.
-				Assert.Matches(@"62\s+65\s+64", File.ReadAllText(file));
+				// The parameter by its label with its previous, target (the spec's) and new value.
+				Assert.Matches(@"Prog Shift Max Vehicle Speed\s+62\s+65\s+64", File.ReadAllText(file));
 			}
 		}
 
