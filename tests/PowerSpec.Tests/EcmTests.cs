@@ -164,7 +164,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				Assert.Contains("Nothing written.", high.Output);
 				Assert.Contains("_Max_Road_Speed " + Double(104.6), Image(start));
 
-				Assert.Contains("must be less than 110 if", start.Run("ecm", "write", "Cruise_Control_Enable=0", "Max_Road_Speed=70").Output);
+				Assert.Matches("must be less than 110 if +Cruise Control Enable", start.Run("ecm", "write", "Cruise_Control_Enable=0", "Max_Road_Speed=70").Output);
 				Assert.Contains("_Cruise_Control_Enable 01000000", Image(start));
 
 				Assert.Contains("Written.", start.Run("--metric", "ecm", "write", "Max_Road_Speed=100").Output);
