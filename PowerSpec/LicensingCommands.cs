@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 
 using Torlalor.LorvoRix.Common.Licensing;
 using Torlalor.LorvoRix.Common.Logging;
@@ -161,17 +162,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 		{
 			string licencePath = Path.Combine(DataPath, "Licence");
 			WebDataAccess web = new WebDataAccess(licencePath, licencePath, LicensingEnvironment());
-			UserInfo user = new UserInfo(true);
-			user.UserId = args[1];
-			user.FirstName = args[2];
-			user.LastName = args[3];
-			user.EmailId = args[4];
-			user.Company = args[5];
-			user.PhoneNumber = args[6];
-			user.Pcid = LicensedPcid();
-			user.PC_Identifiers = licensing.GetPC_IdentifiersID();
-			user.StartDate = DateTime.Today;
-			user.Version = typeof(Program).Assembly.GetName().Version.ToString();
+			UserInfo user = NewUser(licensing, args.Skip(1).ToArray());
 			string old = args.Length > 7 ? args[7] : string.Empty;
 			if (old.Length == 0 && !web.IsUserIdUniqe(user.UserId))
 			{
@@ -304,24 +295,30 @@ namespace Torlalor.LorvoRix.PowerSpec
 			return Options.TryGetValue("--environment", out environment) ? environment : "Prod";
 		}
 
+		/// <summary>The registration of this PC from USERID FIRST LAST EMAIL COMPANY PHONE, as the registration screen filled it.</summary>
+		private static UserInfo NewUser(LicenseManager licensing, string[] args)
+		{
+			UserInfo user = new UserInfo(true);
+			user.UserId = args[0];
+			user.FirstName = args[1];
+			user.LastName = args[2];
+			user.EmailId = args[3];
+			user.Company = args[4];
+			user.PhoneNumber = args[5];
+			user.Pcid = LicensedPcid();
+			user.PC_Identifiers = licensing.GetPC_IdentifiersID();
+			user.StartDate = DateTime.Today;
+			user.Version = typeof(Program).Assembly.GetName().Version.ToString();
+			return user;
+		}
+
 		/// <summary>register USERID FIRST LAST EMAIL COMPANY PHONE writes Registration.xml; then (or alone) reads it back.</summary>
 		private static int Register(string[] args)
 		{
 			LicenseManager licensing = LicenseManager.LicenseInstance;
 			if (args.Length >= 6)
 			{
-				UserInfo user = new UserInfo(true);
-				user.UserId = args[0];
-				user.FirstName = args[1];
-				user.LastName = args[2];
-				user.EmailId = args[3];
-				user.Company = args[4];
-				user.PhoneNumber = args[5];
-				user.Pcid = licensing.LicenseList.Count > 0 ? licensing.LicenseList[0].Pcid : string.Empty;
-				user.PC_Identifiers = licensing.GetPC_IdentifiersID();
-				user.StartDate = DateTime.Today;
-				user.Version = typeof(Program).Assembly.GetName().Version.ToString();
-				licensing.WriteUserInforamtionToXML(user, false);
+				licensing.WriteUserInforamtionToXML(NewUser(licensing, args), false);
 			}
 			else if (args.Length > 0)
 			{
