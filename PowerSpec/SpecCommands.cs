@@ -278,6 +278,35 @@ namespace Torlalor.LorvoRix.PowerSpec
 			}
 		}
 
+		/// <summary>A spec screen's check of one value: the refusal's message, empty where the value is allowed.</summary>
+		private delegate string EvaluateValue(TemplateStructure parameter, ref double value);
+
+		/// <summary>
+		/// Sets each NAME=VALUE on the spec's parameter of that ECM system name, each value through the spec screen's
+		/// EvaluateDependency; false (with the message) at an unknown name or a refused value.
+		/// </summary>
+		private static bool SetValues(IEnumerable<TemplateStructure> parameters, IEnumerable<string> values, string specName, EvaluateValue evaluate)
+		{
+			foreach (string[] pair in values.Select(v => v.Split(new[] { '=' }, 2)))
+			{
+				TemplateStructure parameter = parameters.FirstOrDefault(p => string.Equals(p.EcmSystemName.ToString(), pair[0], StringComparison.OrdinalIgnoreCase));
+				if (parameter == null || pair.Length < 2)
+				{
+					Console.WriteLine("No parameter " + pair[0] + " in " + specName + ".");
+					return false;
+				}
+				double value = double.Parse(pair[1], CultureInfo.InvariantCulture);
+				string refused = evaluate(parameter, ref value);
+				if (refused.Length > 0)
+				{
+					Console.WriteLine(parameter.EcmSystemName + ": " + refused.Trim());
+					return false;
+				}
+				parameter.Value = value;
+			}
+			return true;
+		}
+
 		/// <summary>
 		/// spec set: the spec screen's edit. Each value goes through EvaluateDependency (which shows or hides the
 		/// parameters depending on it); a value it refuses is answered with its message and nothing is stored.
@@ -286,22 +315,10 @@ namespace Torlalor.LorvoRix.PowerSpec
 		private static int SetSpec(ISpecManager specs, FeatureSpec spec, string[] values)
 		{
 			SetQuickCheck(spec.SpecInfo, values);
-			foreach (string[] pair in values.Where(v => !IsQuickCheck(v)).Select(v => v.Split(new[] { '=' }, 2)))
+			if (!SetValues(spec.Parameters, values.Where(v => !IsQuickCheck(v)), "spec " + spec.SpecInfo.Title,
+				(TemplateStructure parameter, ref double value) => specs.EvaluateDependency(ref spec, parameter, ref value)))
 			{
-				TemplateStructure parameter = spec.Parameters.FirstOrDefault(p => string.Equals(p.EcmSystemName.ToString(), pair[0], StringComparison.OrdinalIgnoreCase));
-				if (parameter == null || pair.Length < 2)
-				{
-					Console.WriteLine("No parameter " + pair[0] + " in spec " + spec.SpecInfo.Title + ".");
-					return 1;
-				}
-				double value = double.Parse(pair[1], CultureInfo.InvariantCulture);
-				string refused = specs.EvaluateDependency(ref spec, parameter, ref value);
-				if (refused.Length > 0)
-				{
-					Console.WriteLine(parameter.EcmSystemName + ": " + refused.Trim());
-					return 1;
-				}
-				parameter.Value = value;
+				return 1;
 			}
 			int id = spec.SpecInfo.SpecId;
 			if (!specs.SaveSpecToDatabase(spec, ref id))
@@ -563,22 +580,10 @@ namespace Torlalor.LorvoRix.PowerSpec
 		/// its message, nothing stored), then the spec stored under its id.</summary>
 		private static int SetRoadRelaySpec(RoadRelaySpecManager specs, RoadRelaySpec spec, string[] values)
 		{
-			foreach (string[] pair in values.Select(v => v.Split(new[] { '=' }, 2)))
+			if (!SetValues(spec.ParameterList, values, "RoadRelay spec " + spec.SpecInfo.Title,
+				(TemplateStructure parameter, ref double value) => specs.EvaluateDependency(ref spec, parameter, ref value)))
 			{
-				TemplateStructure parameter = spec.ParameterList.FirstOrDefault(p => string.Equals(p.EcmSystemName.ToString(), pair[0], StringComparison.OrdinalIgnoreCase));
-				if (parameter == null || pair.Length < 2)
-				{
-					Console.WriteLine("No parameter " + pair[0] + " in RoadRelay spec " + spec.SpecInfo.Title + ".");
-					return 1;
-				}
-				double value = double.Parse(pair[1], CultureInfo.InvariantCulture);
-				string refused = specs.EvaluateDependency(ref spec, parameter, ref value);
-				if (refused.Length > 0)
-				{
-					Console.WriteLine(parameter.EcmSystemName + ": " + refused.Trim());
-					return 1;
-				}
-				parameter.Value = value;
+				return 1;
 			}
 			int id = spec.SpecInfo.SpecId;
 			bool saved = specs.SaveSpecToDatabase(spec, ref id);
