@@ -181,7 +181,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 				Console.WriteLine(valid ? "CRC valid" : "CRC invalid");
 				return valid ? 0 : 1;
 			}
-			if (args.Length != 2)
+			if (args.Length != 2 || args[0] == "check")
 			{
 				return Usage("crc");
 			}

@@ -36,7 +36,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 
 			Add("licence", "licence [key KEY | online | verify | registration USERID EXPIRY | recover | default | unregister | hardware | oldpcid | user USERID | pcuser [PC_IDENTIFIERS] "
 				+ "| signup USERID FIRST LAST EMAIL COMPANY PHONE [OLDUSERID|OLD,PC,IDENTIFIERS] | confirm KEY | hotspec SOURCE TITLE TARGET DATE SEED | hotspec delete PCID TARGET | dooptions "
-				+ "| admin web|oracle CRITERIA TEXT | admin web|oracle list|count|contact ADMINID | insert ADMINID PCID EMAIL TYPE EXPIRY | update PCID TYPE NEWPCID | delete PCID TYPE "
+				+ "| admin web|oracle CRITERIA TEXT | admin web|oracle list|count|contact ADMINID | insert ADMINID PCID EMAIL TYPE EXPIRY | update ADMINID PCID USERID TYPE NEWPCID | delete ADMINID PCID TYPE "
 				+ "| transfer FROM TO | pcid NEWPCID OLDPCID | isadmin ADMINID PCID | info FIRST LAST [PCID] | region DISTRIBUTOR | global]: the licence list (PCID, type, status); "
 				+ "enters a key, fetches the licence or the registration's licence from the portal, recovers, rewrites or reads the licence files, registers online by a key sent by e-mail, "
 				+ "enters or removes a hot spec's PCID on the web, downloads the engine DO options, or runs the licence administration (CRITERIA: Pcid, UserId, Name, Region)", Licence);
@@ -129,7 +129,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 		private static readonly System.Collections.Generic.Dictionary<string, int> s_LicenceArguments = new System.Collections.Generic.Dictionary<string, int>
 		{
 			{ "key", 2 }, { "registration", 3 }, { "user", 2 }, { "signup", 7 }, { "confirm", 2 }, { "hotspec", 2 }, { "admin", 3 },
-			{ "list", 4 }, { "count", 4 }, { "contact", 4 }, { "insert", 8 }, { "update", 6 }, { "delete", 5 }, { "transfer", 5 }, { "pcid", 5 },
+			{ "list", 4 }, { "count", 4 }, { "contact", 4 }, { "insert", 8 }, { "update", 8 }, { "delete", 6 }, { "transfer", 5 }, { "pcid", 5 },
 			{ "isadmin", 5 }, { "info", 5 }, { "region", 4 }, { "global", 3 },
 		};
 
@@ -199,8 +199,9 @@ namespace Torlalor.LorvoRix.PowerSpec
 		/// </summary>
 		private static int Admin(string[] args)
 		{
-			int needed;
-			if (s_LicenceArguments.TryGetValue(args[2], out needed) && args.Length < needed)
+			SearchCriteria criteria = SearchCriteria.Pcid;
+			bool job = Array.IndexOf(s_AdminJobs, args[2]) >= 0;
+			if ((args[1] != "web" && args[1] != "oracle") || (job ? args.Length < s_LicenceArguments[args[2]] : args.Length < 4 || !Enum.TryParse(args[2], true, out criteria)))
 			{
 				return Usage("licence");
 			}
@@ -231,14 +232,14 @@ namespace Torlalor.LorvoRix.PowerSpec
 					done = dataAccess is WebDataAccess && ((WebDataAccess)dataAccess).UpdatePCID(args[3], args[4]) == 1;
 					break;
 				case "insert":
-					done = dataAccess.InsertNewLicense(args[3], AdminRecord(args[4], args[6], args[5], args[7]), ref found);
+					done = dataAccess.InsertNewLicense(args[3], AdminRecord(args[4], args[6], args[5], args[7], args[3]), ref found);
 					break;
 				case "update":
-					UserInfo changed = AdminRecord(args[5], args[4], null, null);
-					done = dataAccess.UpdateLicense(AdminRecord(args[3], args[4], null, null), changed, ref found);
+					UserInfo changed = AdminRecord(args[7], args[6], args[5], null, args[3]);
+					done = dataAccess.UpdateLicense(AdminRecord(args[4], args[6], args[5], null, args[3]), changed, ref found);
 					break;
 				case "delete":
-					done = dataAccess.DeleteLicense(AdminRecord(args[3], args[4], null, null));
+					done = dataAccess.DeleteLicense(AdminRecord(args[4], args[5], null, null, args[3]));
 					break;
 				case "isadmin":
 					done = dataAccess.IsUserAdmin(args[3], args[4], ref admin);
@@ -253,11 +254,6 @@ namespace Torlalor.LorvoRix.PowerSpec
 					done = dataAccess.GetLicensesUnderSameRegion(args[3], ref found, ref other);
 					break;
 				default:
-					SearchCriteria criteria;
-					if (args.Length < 4 || !Enum.TryParse(args[2], true, out criteria))
-					{
-						return Usage("licence");
-					}
 					return Licences(dataAccess.SearchLicense(criteria, args[3]));
 			}
 			Console.WriteLine((done ? "Done" : "Refused") + (admin.UserId == null ? string.Empty : "  " + admin.UserId + "  " + admin.FirstName + " " + admin.LastName + "  " + admin.EmailId)
@@ -265,10 +261,14 @@ namespace Torlalor.LorvoRix.PowerSpec
 			return done ? 0 : 1;
 		}
 
-		/// <summary>A licence record of the administration.</summary>
-		private static UserInfo AdminRecord(string pcid, string type, string email, string expiry)
+		/// <summary>The administration's jobs (any other word is a search criterion).</summary>
+		private static readonly string[] s_AdminJobs = { "list", "global", "count", "transfer", "pcid", "insert", "update", "delete", "isadmin", "info", "contact", "region" };
+
+		/// <summary>A licence record of the administration, under the admin ADMINID (its user id, the e-mail, where given).</summary>
+		private static UserInfo AdminRecord(string pcid, string type, string email, string expiry, string adminId)
 		{
 			UserInfo license = new UserInfo(true);
+			license.AdminId = adminId;
 			license.Pcid = pcid;
 			license.LicenseType = type;
 			license.EmailId = email;

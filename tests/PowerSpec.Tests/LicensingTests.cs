@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Threading.Tasks;
 
 using Xunit;
 
@@ -153,8 +156,39 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				Assert.Equal(1, web.Code);
 				Assert.Contains("ConnectFailure", web.Output);
 				Assert.Contains("ORA-12541", start.Run("licence", "admin", "oracle", "insert", "adm", "PS000000", "j@example.com", "2", "2030-01-01").Output);
-				Assert.Contains("ConnectFailure", start.Run("licence", "admin", "web", "delete", "PS000000", "2").Output);
+				Assert.Contains("ConnectFailure", start.Run("licence", "admin", "web", "delete", "adm", "PS000000", "2").Output);
 				Assert.Equal(1, start.Run("licence", "admin", "web", "list").Code);
+			}
+		}
+
+		[Fact]
+		public void WebDeleteAndUpdateSendTheAdminsIdThePcidsAndTheVersionEachUnderItsName()
+		{
+			using (StartFixture start = new StartFixture())
+			using (HttpListener listener = new HttpListener())
+			{
+				// The back end where the access point's configuration puts it: it records each request and answers the
+				// duplicate check with no content (no licences on the new PCID), the rest with an error, so no page is awaited.
+				listener.Prefixes.Add("http://127.0.0.1:8089/");
+				listener.Start();
+				List<string> requests = new List<string>();
+				Task.Run(() =>
+				{
+					while (listener.IsListening)
+					{
+						HttpListenerContext context = listener.GetContext();
+						requests.Add(context.Request.RawUrl);
+						context.Response.StatusCode = context.Request.RawUrl.Contains("pcid_information") ? 204 : 500;
+						context.Response.Close();
+					}
+				});
+				var delete = start.Run("licence", "admin", "web", "delete", "adm1", "PS000001", "2");
+				Assert.Equal(1, delete.Code);
+				Assert.Contains("(500)", delete.Output);
+				Assert.EndsWith("/admin_delete_license.jsp?adminid=adm1&pcid=PS000001", requests.Last());
+				Assert.Equal(1, start.Run("licence", "admin", "web", "update", "adm1", "PS000001", "jdoe@example.com", "2", "PS000002").Code);
+				Assert.Matches(@"/admin_update_license\.jsp\?uid=jdoe%40example\.com&pcid=PS000002&adminid=adm1&owner=&distributor=&lictype=2&expdate=[^&]+"
+					+ @"&version=[0-9]+\.[0-9.]+&oldadminid=adm1&oldpcid=PS000001$", requests.Last());
 			}
 		}
 	}

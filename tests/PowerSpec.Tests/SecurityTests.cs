@@ -51,8 +51,9 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		{
 			using (StartFixture start = new StartFixture())
 			{
-				foreach (string[] command in new[] { new[] { "keycrc" }, new[] { "encrypt" }, new[] { "decrypt" }, new[] { "crc", "/tmp/spec.xml" },
-					new[] { "convert", "60" }, new[] { "register", "a", "b", "c" }, new[] { "licence", "bogus" } })
+				foreach (string[] command in new[] { new[] { "keycrc" }, new[] { "encrypt" }, new[] { "decrypt" }, new[] { "crc", "/tmp/spec.xml" }, new[] { "crc", "check", "/tmp/spec.xml" },
+					new[] { "convert", "60" }, new[] { "register", "a", "b", "c" }, new[] { "licence", "bogus" },
+					new[] { "licence", "admin", "oracle", "Name" }, new[] { "licence", "admin", "web", "delete", "PS000001", "2" } })
 				{
 					var run = start.Run(command);
 					Assert.Equal(1, run.Code);
