@@ -3150,15 +3150,12 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
 
         /// <summary>
         /// The English GVW range is in thousands, matching GetGearingClass, which multiplies by
-        /// 1000. The metric bounds are 30, 110 and 200 converted to metric and rounded. Engines
-        /// outside these two groups keep their Maximum.
+        /// 1000. The metric bounds are kept in lb (30000, 110000 and 200000), which the Minimum
+        /// and Maximum getters convert through the GVW unit. Engines outside these two groups keep
+        /// their Maximum.
         /// </summary>
         private void SetWeightRange()
         {
-            ValueUnitStructure resultMinValue = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Weight, 30);
-            ValueUnitStructure resultMaxValue = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Weight, 110);
-            ValueUnitStructure resultMheDDValue = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Weight, 200);
-
             //de27255: GVW values for RXX
             FullProfileList[QuestionId.GVW].Minimum = 30;
             if ((m_EngineType == EngineType.Isx12) || (m_EngineType == EngineType.SmartAdvantage_ISX12) || (m_EngineType == EngineType.X12) || (m_EngineType == EngineType.SmartAdvantage_X12))
@@ -3166,8 +3163,8 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
                 FullProfileList[QuestionId.GVW].Maximum = 110;
                 if (!ProfileManager.DisplayEnglishUnits)
                 {
-                    FullProfileList[QuestionId.GVW].Minimum = Convert.ToInt32(resultMinValue.Value);
-                    FullProfileList[QuestionId.GVW].Maximum = Convert.ToInt32(resultMaxValue.Value);
+                    FullProfileList[QuestionId.GVW].Minimum = 30000;
+                    FullProfileList[QuestionId.GVW].Maximum = 110000;
                 }
             }
             if ((m_EngineType == EngineType.Isx15) || (m_EngineType == EngineType.SmartAdvantage_ISX15) || (m_EngineType == EngineType.X15) || (m_EngineType == EngineType.SmartAdvantage_X15) || (m_EngineType == EngineType.X15_Efficiency) || (m_EngineType == EngineType.X15_Performance) || (m_EngineType == EngineType.X15_Productivity))
@@ -3175,8 +3172,8 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
                 FullProfileList[QuestionId.GVW].Maximum = 200;
                 if (!ProfileManager.DisplayEnglishUnits)
                 {
-                    FullProfileList[QuestionId.GVW].Minimum = Convert.ToInt32(resultMinValue.Value);
-                    FullProfileList[QuestionId.GVW].Maximum = Convert.ToInt32(resultMheDDValue.Value);
+                    FullProfileList[QuestionId.GVW].Minimum = 30000;
+                    FullProfileList[QuestionId.GVW].Maximum = 200000;
                 }
             }
         }

@@ -143,9 +143,9 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
         }
 
         /// <summary>
-        /// A database value other than -1 wins; otherwise the per-engine default in the display
-        /// unit system is used, lb-ft in English units and N·m in metric. Engines missing from the
-        /// switch give -1.
+        /// A database value other than -1 wins; otherwise the per-engine default in lb-ft, the unit
+        /// of the answers Calculate works in (lb, revolutions per mile, the constant 10.7) whatever
+        /// the display. Engines missing from the switch give -1.
         /// </summary>
         public int GetStartingTorque(USEngines.USEnginesType engineType)
         {
@@ -167,107 +167,57 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                 }
             }
 
-            if (GearingManager.DisplayEnglishUnits)
+            switch (engineType)
             {
-                switch (engineType)
-                {
-                    case USEngines.USEnginesType.Isx15:
-                    case USEngines.USEnginesType.SmartAdvantage_ISX15:
-                    case USEngines.USEnginesType.X15:
-                    case USEngines.USEnginesType.X15_SmartAdvantage:
-                    case USEngines.USEnginesType.X15_Efficiency:
-                    case USEngines.USEnginesType.X15_Performace:
-                    case USEngines.USEnginesType.X12: //rms-x12new
-                        startingTorque = 1000;      // STARTING_TORQUE_1000LB_FT;
-                        break;
+                case USEngines.USEnginesType.Isx15:
+                case USEngines.USEnginesType.SmartAdvantage_ISX15:
+                case USEngines.USEnginesType.X15:
+                case USEngines.USEnginesType.X15_SmartAdvantage:
+                case USEngines.USEnginesType.X15_Efficiency:
+                case USEngines.USEnginesType.X15_Performace:
+                case USEngines.USEnginesType.X12: //rms-x12new
+                    startingTorque = 1000;      // STARTING_TORQUE_1000LB_FT;
+                    break;
 
-                    case USEngines.USEnginesType.Isx12:
-                    case USEngines.USEnginesType.SmartAdvantage_ISX12:
-                        startingTorque = 800;       // STARTING_TORQUE_800LB_FT;
-                        break;
+                case USEngines.USEnginesType.Isx12:
+                case USEngines.USEnginesType.SmartAdvantage_ISX12:
+                    startingTorque = 800;       // STARTING_TORQUE_800LB_FT;
+                    break;
 
-                    case USEngines.USEnginesType.Isx12G:
-                        startingTorque = 800;       // STARTING_TORQUE_800LB_FT;
-                        break;
+                case USEngines.USEnginesType.Isx12G:
+                    startingTorque = 800;       // STARTING_TORQUE_800LB_FT;
+                    break;
 
-                    case USEngines.USEnginesType.Isl10_13:
-                        startingTorque = 550;       // STARTING_TORQUE_550LB_FT;
-                        break;
-                    case USEngines.USEnginesType.IslG:
-                        startingTorque = 550;
-                        break;
+                case USEngines.USEnginesType.Isl10_13:
+                    startingTorque = 550;       // STARTING_TORQUE_550LB_FT;
+                    break;
+                case USEngines.USEnginesType.IslG:
+                    startingTorque = 550;
+                    break;
 
-                    case USEngines.USEnginesType.Isb10_13:
-                        startingTorque = 350;       // 350 lbft (mgpsdd-2071);	// DEF_STARTING_TORQUE_350LB_FT;
-                        break;
+                case USEngines.USEnginesType.Isb10_13:
+                    startingTorque = 350;       // 350 lbft (mgpsdd-2071);	// DEF_STARTING_TORQUE_350LB_FT;
+                    break;
 
-                    case USEngines.USEnginesType.Ism:
-                        startingTorque = 700;       // STARTING_TORQUE_700LB_FT;
-                        break;
+                case USEngines.USEnginesType.Ism:
+                    startingTorque = 700;       // STARTING_TORQUE_700LB_FT;
+                    break;
 
-                    case USEngines.USEnginesType.IsbG:
-                        startingTorque = 295;
-                        break;
+                case USEngines.USEnginesType.IsbG:
+                    startingTorque = 295;
+                    break;
 
-                    case USEngines.USEnginesType.Isv:       // mdrfe-658 Offical FE
-                        startingTorque = 200;
-                        break;
+                case USEngines.USEnginesType.Isv:       // mdrfe-658 Offical FE
+                    startingTorque = 200;
+                    break;
 
-                    case USEngines.USEnginesType.L9:
-                        startingTorque = 500;
-                        break;
+                case USEngines.USEnginesType.L9:
+                    startingTorque = 500;
+                    break;
 
-                    case USEngines.USEnginesType.B67:
-                        startingTorque = 400;
-                        break;
-                }
-            }
-            else
-            {
-                switch (engineType)
-                {
-                    case USEngines.USEnginesType.Isx15:
-                    case USEngines.USEnginesType.SmartAdvantage_ISX15:
-                    case USEngines.USEnginesType.X15:
-                    case USEngines.USEnginesType.X15_SmartAdvantage:
-                        startingTorque = 1356; //In NM      (MagicNumbers.STARTING_TORQUE_1000LB_FT)
-                        break;
-
-                    case USEngines.USEnginesType.Isx12:
-                    case USEngines.USEnginesType.SmartAdvantage_ISX12:
-                    case USEngines.USEnginesType.Isx12G:
-                        startingTorque = 1085; //In NM    (MagicNumbers.STARTING_TORQUE_800LB_FT)
-                        break;
-
-                    case USEngines.USEnginesType.Isl10_13:
-                    case USEngines.USEnginesType.IslG:
-                        startingTorque = 746; //In NM       (MagicNumbers.STARTING_TORQUE_550LB_FT)
-                        break;
-
-                    case USEngines.USEnginesType.Isb10_13:
-                        startingTorque = 475; //In NM        (MagicNumbers.STARTING_TORQUE_350LB_FT)
-                        break;
-
-                    case USEngines.USEnginesType.Ism:
-                        startingTorque = 949; //In NM        (MagicNumbers.STARTING_TORQUE_700LB_FT)
-                        break;
-
-                    case USEngines.USEnginesType.Isv:       // mdrfe-658 Offical FE
-                        startingTorque = 339; //In NM
-                        break;
-
-                    case USEngines.USEnginesType.IsbG:
-                        startingTorque = 400; //In NM
-                        break;
-
-                    case USEngines.USEnginesType.L9:
-                        startingTorque = 678;
-                        break;
-
-                    case USEngines.USEnginesType.B67:
-                        startingTorque = 542;
-                        break;
-                }
+                case USEngines.USEnginesType.B67:
+                    startingTorque = 400;
+                    break;
             }
 
             return startingTorque;

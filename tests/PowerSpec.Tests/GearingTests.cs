@@ -37,6 +37,12 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				"roads=80,10,10,0", "transmission=Eaton,FRO-16210C", "axle=2.64", "tire=502" };
 		}
 
+		/// <summary>The answers of Us in metric: 1650 lb-ft, 80000 lb, 65 mph and 502 revolutions per mile.</summary>
+		private static string[] Metric(string[] us)
+		{
+			return new[] { "--metric" }.Concat(us).Select(a => a == "torque=1650" ? "torque=2237" : a == "weight=80" ? "weight=36.287" : a == "speed=65" ? "speed=104.607" : a == "tire=502" ? "tire=311.93" : a).ToArray();
+		}
+
 		internal static readonly string[] Chassis = { "cab=FlatRoof", "topography=Plain", "surface=Highway", "engine=ISL8.9", "hp=375", "torque=1500", "speed=80", "gauge=Balanced", "ratios=0.78,1.0,1.2,1.5,1.9,2.4,3.0,4.0,5.5,7.5,10,12.5", "axle=3.7", "tire=0.5" };
 
 		[Fact]
@@ -63,9 +69,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 			using (StartFixture start = new StartFixture())
 			{
 				ProfileTests.Seed(start, Rows);
-				// 1650 lb-ft, 80000 lb, 65 mph and 502 revolutions per mile in metric.
-				var metric = new[] { "--metric" }.Concat(Us("36.287")).Select(a => a == "torque=1650" ? "torque=2237" : a == "speed=65" ? "speed=104.607" : a == "tire=502" ? "tire=311.93" : a).ToArray();
-				var run = start.Run(metric);
+				var run = start.Run(Metric(Us("80")));
 				Assert.Equal(0, run.Code);
 				Assert.Contains("RPM at 88 km/h: 1215", run.Output);
 				Assert.Contains("RPM at 104 km/h: 1436", run.Output);
@@ -73,6 +77,28 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				Assert.Contains("Grade at cruise speed: 1.33 %", run.Output);
 				Assert.Contains("Recommendation: MaxFuelEconomy: engine speed 1050 - 1250 rpm at cruise speed (km/h)", run.Output);
 				Assert.Contains("Top gear: Top gear: 1.48 % grade at 105 km/h.", run.Output);
+			}
+		}
+
+		[Fact]
+		public void MetricUsGearingTakesTheEnginesDefaultStartTorqueAsTheEnglishRunDoes()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				// L9 and X12 ratings whose Start_Torque is -1: the engine's default start torque (500 and 1000 lb-ft).
+				ProfileTests.Seed(start, Rows.Concat(new[] { "L9", "X12" }.SelectMany(e => new[]
+				{
+					"INSERT INTO Engine_Fuel_Rating VALUES('" + e + "-2017',450,NULL,1650,1800,'FR" + e + "',-1,'1000')",
+					"INSERT INTO Engine_RPM_Torque VALUES('FR" + e + "','1000,1650|1200,1650|1400,1600|1600,1500|1800,1300|')",
+					"INSERT INTO " + e + "_2017_Gearing VALUES(1,'" + e + "_2017','<,90000,','ANY','ANY','ANY','ANY','ANY','ANY','ANY','LNH','','INT','1000','1700','1100','1600','1050,1250','1150,1350','1250,1450','1350,1550','')",
+				})));
+				foreach (string[] engine in new[] { new[] { "L9", "11" }, new[] { "X12", "23" } })
+				{
+					string[] english = Us("80").Select(a => a == "engine=X15_Efficiency" ? "engine=" + engine[0] : a).ToArray();
+					string[] englishRun = start.Run(english).Output.Split('\n').Where(l => l.StartsWith("Startability") || l.StartsWith("Grade")).ToArray();
+					Assert.Contains("Startability: " + engine[1] + " %", englishRun[0]);
+					Assert.Equal(englishRun, start.Run(Metric(english)).Output.Split('\n').Where(l => l.StartsWith("Startability") || l.StartsWith("Grade")).ToArray());
+				}
 			}
 		}
 

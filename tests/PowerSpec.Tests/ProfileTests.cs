@@ -97,6 +97,23 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		}
 
 		[Fact]
+		public void MetricGvwOfAnX12Epa2017HasTheRange30000To110000LbInKg()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				Seed(start, EngineProfileRows());
+				string[] x12 = Answers.Select(a => a == "Engine=X15" ? "Engine=X12" : a == "Emission=EPA2021" ? "Emission=EPA2017" : a).ToArray();
+				Assert.Contains("Gearing class: HVH", start.Run(new[] { "--market", "US_Canada", "profile" }.Concat(x12).Concat(new[] { "GVW=88" }).ToArray()).Output);
+				// 40000 kg is 88185 lb (SetWeightRange's limits were converted to kg and then again by the getters: 6 to 23).
+				var run = start.Run(new[] { "--metric", "--market", "US_Canada", "profile" }.Concat(x12).Concat(new[] { "GVW=40000" }).ToArray());
+				Assert.Equal(0, run.Code);
+				Assert.Contains("Gearing class: HVH", run.Output);
+				run = start.Run(new[] { "--metric", "--market", "US_Canada", "profile" }.Concat(x12).Concat(new[] { "GVW=13607" }).ToArray());
+				Assert.Equal("GVW: Error_BelowMin (13608 to 49895)", run.Output.Trim());
+			}
+		}
+
+		[Fact]
 		public void AWrongNumberGivesTheInvalidInputError()
 		{
 			using (StartFixture start = new StartFixture())
