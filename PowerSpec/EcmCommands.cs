@@ -320,6 +320,12 @@ namespace Torlalor.LorvoRix.PowerSpec
 			return true;
 		}
 
+		/// <summary>A dataplate text's message: one longer than the row's maximum is refused, as the screen's field took no more.</summary>
+		private static string DataplateMessage(DataplateStructure record)
+		{
+			return record.NewValue.Length > record.MaximumLength ? "must be at most " + record.MaximumLength + " characters." : record.ErrorMessage;
+		}
+
 		/// <summary>
 		/// Reads the dataplate, trims and features, sets the values given, checks them as the
 		/// editor did (ValidateNewSettings) and, when none was refused, writes them as the spec
@@ -351,7 +357,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 			foreach (SystemName name in assignments.Select(a => a.Item1))
 			{
 				ParameterTypes type = library.GetTypeBySystemName(name);
-				string message = (type & ParameterTypes.Dataplate) != 0 ? library.DataplateData.RetrieveDataplateRecord(name).ErrorMessage
+				string message = (type & ParameterTypes.Dataplate) != 0 ? DataplateMessage(library.DataplateData.RetrieveDataplateRecord(name))
 					: (type & ParameterTypes.Feature) != 0 ? library.FeatureData.RetrieveFeatureRecord(name).ErrorMessage : library.TrimData.RetrieveTrimRecord(name).ErrorMessage;
 				if (!string.IsNullOrEmpty(message))
 				{
@@ -382,18 +388,27 @@ namespace Torlalor.LorvoRix.PowerSpec
 		/// <summary>
 		/// Prepares the module for a write. A protected module asks for a password
 		/// (OnPasswordRequired) and refuses the write: the start answers with --password as the
-		/// host's dialog did (validated as the master, else the adjustment password) and, when one
-		/// was given, prepares again, which the module now allows or refuses with its message.
+		/// host's dialog did (validated as the master, adjustment or reset password, of those the
+		/// module has set) and, when one was given, prepares again, which the module now allows or
+		/// refuses with its message.
 		/// </summary>
 		private static void PrepareForWrite(EcmManager ecm)
 		{
 			string password;
 			bool given = Options.TryGetValue("--password", out password);
+			// ValidatePassword grants a level the module has not set, so only the set ones are asked.
+			Tuple<PasswordSecurityLevels, SystemName>[] levels = {
+				Tuple.Create(PasswordSecurityLevels.MasterPassword, SystemName.Password_Master),
+				Tuple.Create(PasswordSecurityLevels.AdjustablePassword, SystemName.Password_Adjustment),
+				Tuple.Create(PasswordSecurityLevels.ResetPassword, SystemName.Password_Reset) };
 			EventHandler answer = (sender, e) =>
 			{
-				if (given && !ecm.ValidatePassword(SystemName.Password_Master, password))
+				foreach (Tuple<PasswordSecurityLevels, SystemName> level in levels)
 				{
-					ecm.ValidatePassword(SystemName.Password_Adjustment, password);
+					if (given && (ecm.PasswordSecurityLevels & level.Item1) != 0 && ecm.ValidatePassword(level.Item2, password))
+					{
+						break;
+					}
 				}
 			};
 			ecm.WriteEcmData.OnPasswordRequired += answer;
@@ -456,6 +471,10 @@ namespace Torlalor.LorvoRix.PowerSpec
 				Console.WriteLine("No RoadRelay identified (see the log).");
 				return 1;
 			}
+			// The audit record of a write names this tool as the engine module's does, and this PC by its PCID's hex digits.
+			relay.AuditTrail.ToolID = AuditTrail.Instance.ProgramVersion;
+			string digits = new string(LicensedPcid().Where(Uri.IsHexDigit).ToArray());
+			relay.AuditTrail.PCID = BitConverter.GetBytes(digits.Length > 0 ? uint.Parse(digits, NumberStyles.HexNumber) : 0).Reverse().ToArray();
 			if (args.Length > 0 && args[0] == "settime")
 			{
 				Console.WriteLine(RoadRelayManager.WriteRTC(IsLicensed()) ? "Clock set." : "Clock not set: PowerSpec is not licensed.");

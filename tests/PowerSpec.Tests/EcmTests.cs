@@ -285,6 +285,33 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		}
 
 		[Fact]
+		public void AModuleProtectedOnlyByItsAdjustmentPasswordRefusesAWrongOne()
+		{
+			using (StartFixture start = VirtualEcm())
+			{
+				// "GAR4GE" as the module keeps it; the master password is not set.
+				File.WriteAllText(Path.Combine(start.DataPath, "EcmImage.txt"), Image(start).Replace("Password_Adjustment 303030303030", "Password_Adjustment 8E82A4688E8A"));
+				Assert.Equal("Error: A password is needed to write to the engine module.", start.Run("--password", "WRONG1", "ecm", "write", "Max_Road_Speed=52").Output.Trim());
+				Assert.Contains("Max_Road_Speed " + Double(104.6), Image(start));
+				Assert.Contains("Written.", start.Run("--password", "GAR4GE", "ecm", "write", "Max_Road_Speed=52").Output);
+				Assert.Contains("Max_Road_Speed " + Double(52), Image(start));
+			}
+		}
+
+		[Fact]
+		public void ARoadRelayWriteLeavesThisToolAndThisPcsPcidAsTheLastTool()
+		{
+			using (StartFixture start = RoadRelay(string.Empty, "RoadRelay5ParameterConfig (Ecm_System_Name, System_Name_ID, Length, Scale, Type, Operation_Flags, NTN, Offset_Data) VALUES ('Max_Road_Speed', 560, 1, 1, 64, 40, 8193, 0)"))
+			{
+				// The module moves its record pointer on when the next record is written.
+				File.AppendAllText(Path.Combine(start.DataPath, "EcmImage.txt"), "ntn:8193 41\non ntn:5714 ntn:5712=0002\n");
+				string pcid = System.Text.RegularExpressions.Regex.Match(start.Run("licence").Output, "PS([0-9A-F]{6}) ").Groups[1].Value;
+				Assert.Contains("Written.", start.Run("roadrelay", "write", "Max_Road_Speed=68").Output);
+				Assert.Contains("Last tool: PowerSpec 00" + pcid, start.Run("roadrelay").Output);
+			}
+		}
+
+		[Fact]
 		public void TheProtocolGivenReachesARoadRelayOnJ1939AndAModuleOnJ1708()
 		{
 			using (StartFixture start = RoadRelay("|J1939"))
@@ -317,6 +344,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				File.AppendAllText(Path.Combine(start.DataPath, "EcmImage.txt"), "Customer_Name 4F4C44\nVehicle_Or_Equipment_Year 32303130\nAENBLFLG 00000000\nAVAILFLGS 00000000\nOCM_Enable 01000000\n"
 					+ "OCM_Percent_Interval_Used " + Double(42) + "\nOCM_Miles_Since_Last_Reset " + Double(1000) + "\nOCM_Hours_Since_Last_Reset " + Double(30) + "\nOCM_Fuel_Since_Last_Reset " + Double(100)
 					+ "\nOCM_Mode 01000000\nTotal_Distance_Table " + Hex(log) + "\nTotal_Fuel_Usage_Table " + Hex(log) + "\nTotal_Time_Table " + Hex(log) + "\nOCM_Error_Log_Table 0000000000000000\n");
+				Assert.Contains("Customer_Name: must be at most 20 characters.", start.Run("ecm", "write", "Customer_Name=ACME Haulage and Sons Ltd").Output);
 				Assert.Contains("Written.", start.Run("ecm", "write", "Customer_Name=ACME Haulage", "Vehicle_Or_Equipment_Year=2024").Output);
 				string output = start.Run("ecm", "read", "dataplate", "maintenance").Output;
 				Assert.Contains("Customer_Name = ACME Haulage", output);
