@@ -59,6 +59,13 @@ namespace Torlalor.LorvoRix.PowerSpec
 			{
 				Options["--market"] = "US_Canada";
 			}
+			// The parts parse the market as they start, outside the command's catch: a name none knows is the usage.
+			string[] markets = Enum.GetNames(typeof(SpecManagement.MarketingSetting));
+			if (!markets.Contains(Options["--market"], StringComparer.OrdinalIgnoreCase))
+			{
+				Console.WriteLine("Usage: PowerSpec [--data DIR] [--market " + string.Join("|", markets) + "] [options] COMMAND [ARGS]");
+				return 1;
+			}
 
 			string dataPath;
 			DataPath = Path.GetFullPath(Options.TryGetValue("--data", out dataPath) ? dataPath : "PowerSpecData");

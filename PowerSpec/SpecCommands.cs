@@ -111,8 +111,12 @@ namespace Torlalor.LorvoRix.PowerSpec
 						Console.WriteLine("No template for the engine profile.");
 						return 1;
 					}
-					SetQuickCheck(spec.SpecInfo, args);
+					if (!SetQuickCheck(spec.SpecInfo, args))
+					{
+						return 1;
+					}
 					spec.SpecInfo.Title = args[1];
+					spec.SpecInfo.Market = SpecManager.Instance.MarketSetting.ToString();
 					spec.SpecInfo.SpecVersion = SpecManager.CurrentVersion;
 					spec.SpecInfo.TimeStamp = DateTime.Now;
 					int id = 0;
@@ -260,8 +264,9 @@ namespace Torlalor.LorvoRix.PowerSpec
 		/// <summary>
 		/// qc= makes the spec a hot spec for QuickCheck (IsForQC) for the PCIDs given, from now; expires= is its end.
 		/// SaveSpecToDatabase exports such a spec as a hot spec for the handhelds, which sync takes to them.
+		/// False at a date that is not valid (with the message) and at qc= for a spec with no end (with the usage).
 		/// </summary>
-		private static void SetQuickCheck(SpecInformation info, IEnumerable<string> args)
+		private static bool SetQuickCheck(SpecInformation info, IEnumerable<string> args)
 		{
 			foreach (string[] pair in args.Where(IsQuickCheck).Select(a => a.Split(new[] { '=' }, 2)))
 			{
@@ -273,9 +278,21 @@ namespace Torlalor.LorvoRix.PowerSpec
 				}
 				else
 				{
-					info.Expiration = DateTime.Parse(pair[1], CultureInfo.InvariantCulture);
+					DateTime expiration;
+					if (!DateTime.TryParse(pair[1], CultureInfo.InvariantCulture, DateTimeStyles.None, out expiration))
+					{
+						Console.WriteLine("The date " + pair[1] + " is not valid.");
+						return false;
+					}
+					info.Expiration = expiration;
 				}
 			}
+			if (args.Any(a => a.StartsWith("qc=")) && info.Expiration == default(DateTime))
+			{
+				Usage("spec");
+				return false;
+			}
+			return true;
 		}
 
 		/// <summary>A spec screen's check of one value: the refusal's message, empty where the value is allowed.</summary>
@@ -314,8 +331,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 		/// </summary>
 		private static int SetSpec(ISpecManager specs, FeatureSpec spec, string[] values)
 		{
-			SetQuickCheck(spec.SpecInfo, values);
-			if (!SetValues(spec.Parameters, values.Where(v => !IsQuickCheck(v)), "spec " + spec.SpecInfo.Title,
+			if (!SetQuickCheck(spec.SpecInfo, values) || !SetValues(spec.Parameters, values.Where(v => !IsQuickCheck(v)), "spec " + spec.SpecInfo.Title,
 				(TemplateStructure parameter, ref double value) => specs.EvaluateDependency(ref spec, parameter, ref value)))
 			{
 				return 1;

@@ -392,7 +392,9 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                                 if (bupdateProfile)
                                 {
                                     retfSpec.SpecInfo.SpecVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
-                                    UpdateSpecInfoToDatabase(retfSpec.SpecInfo);
+                                    // The whole spec is saved, so its parameters too are in the layout of the version set.
+                                    retfSpec.Profile = profileList;
+                                    SaveSpecToDatabase(retfSpec, ref specId);
                                     UpdateSpecVersionToDatabase(retfSpec.SpecInfo.SpecVersion, retfSpec.SpecInfo.SpecId);
                                 }
 
@@ -405,7 +407,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                             retfSpec.SpecInfo.EngineId = EngineClass.X15_EF;
                             retfSpec.SpecInfo.SpecVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
 
-                            UpdateSpecInfoToDatabase(retfSpec.SpecInfo);
+                            SaveSpecToDatabase(retfSpec, ref specId);
                             UpdateSpecVersionToDatabase(retfSpec.SpecInfo.SpecVersion, retfSpec.SpecInfo.SpecId);
 
                             bRetVal = true;

@@ -90,6 +90,39 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 			}
 		}
 
+		/// <summary>A spec is stored under the run's market (--market, else US_Canada) and listed under it only.</summary>
+		[Fact]
+		public void ASpecIsListedUnderTheMarketItWasMadeIn()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				PutInTemplate(start);
+				start.Run(new[] { "--market", "South_America", "spec", "new", "Southbound" }.Concat(Answers).ToArray());
+				start.Run(new[] { "spec", "new", "Fleet" }.Concat(Answers).ToArray());
+				Assert.Equal("1\tSouthbound\tB67N_2018\t9.1.0.24", start.Run("--market", "South_America", "spec", "list").Output.Trim());
+				Assert.Equal("2\tFleet\tB67N_2018\t9.1.0.24", start.Run("spec", "list").Output.Trim());
+			}
+		}
+
+		/// <summary>A market no part knows, qc= without expires= and a date that is not valid are refused; nothing is stored.</summary>
+		[Fact]
+		public void AWrongMarketOrQuickCheckIsRefused()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				PutInTemplate(start);
+				var mars = start.Run(new[] { "--market", "Mars", "spec", "new", "Hot" }.Concat(Answers).ToArray());
+				Assert.Equal(1, mars.Code);
+				Assert.StartsWith("Usage: PowerSpec [--data DIR] [--market None|East_Asia|", mars.Output);
+				var noEnd = start.Run(new[] { "spec", "new", "Hot", "qc=12345678" }.Concat(Answers).ToArray());
+				Assert.Equal(1, noEnd.Code);
+				Assert.StartsWith("Usage: spec new", noEnd.Output);
+				var someday = start.Run(new[] { "spec", "new", "Hot", "qc=12345678", "expires=someday" }.Concat(Answers).ToArray());
+				Assert.Equal((1, "The date someday is not valid."), (someday.Code, someday.Output.Trim()));
+				Assert.Equal(string.Empty, start.Run("spec", "list").Output);
+			}
+		}
+
 		/// <summary>Switching a feature shows or hides the parameters that depend on it.</summary>
 		[Fact]
 		public void AParameterFollowsTheSwitchItDependsOn()

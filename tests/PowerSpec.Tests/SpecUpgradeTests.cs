@@ -72,24 +72,40 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 			}
 		}
 
-		/// <summary>Specs stored by 6.1.1.0 (in its layout: no parameter values, the spec information without the speed
-		/// and torque option) are updated: an X12 platform spec gets the X15_EF engine, an ISX15 (EPA 2013) gearing spec
-		/// its X15 series; both the program's version.</summary>
+		/// <summary>Specs stored by 6.1.1.0 (in its layout: the parameters without IsTransferrable, the spec information
+		/// without the speed and torque option) are updated: an X12 platform spec gets the X15_EF engine and its
+		/// parameters keep their values in the layout of the program's version; an ISX15 (EPA 2013) gearing spec its
+		/// X15 series; both the program's version.</summary>
 		[Fact]
 		public void SixOneSpecsAreUpdated()
 		{
 			using (StartFixture start = new StartFixture())
 			{
 				SpecTests.PutInTemplate(start);
+				SpecTests.Sql(start, "PowerSpec_Program_Data.sdf", "INSERT INTO SpecTemplateMapping VALUES ('X15_EF', '2018_B67N')");
 				start.Run(new[] { "spec", "new", "Old" }.Concat(SpecTests.Answers).ToArray());
 				string msg;
 				Specs.FeatureSpec spec = Specs.SpecManager.Instance.EngineSpecManager.GetSpecFromDatabase(1, out msg);
 				spec.SpecInfo.SpecVersion = "6.1.1.0";
 				spec.Profile[0].EnglishValue = 38;
 				BinaryFormatter formatter = new BinaryFormatter();
+				// The 6.1 layout of the parameters: each its id, value and AllowTransfer.
+				byte[] empty = formatter.ToByteArray(new List<Specs.TemplateStructure>());
+				MemoryStream parameters = new MemoryStream();
+				BinaryWriter writer = new BinaryWriter(parameters);
+				writer.Write(empty, 0, empty.Length - 4);
+				writer.Write(spec.Parameters.Count);
+				foreach (Specs.TemplateStructure parameter in spec.Parameters)
+				{
+					writer.Write(parameter.SystemNameId);
+					writer.Write(parameter.SystemNameId == 639 ? 70.0 : parameter.Value);
+					writer.Write(parameter.AllowTransfer);
+				}
 				Store(start, "UPDATE EngineSpecDatabase SET Spec_Info = @p0, Profile = @p1, Parameters = @p2, Version = '6.1.1.0'",
-					formatter.ToByteArray(spec.SpecInfo), formatter.ToByteArray(spec.Profile), formatter.ToByteArray(new List<Specs.TemplateStructure>()));
+					formatter.ToByteArray(spec.SpecInfo), formatter.ToByteArray(spec.Profile), parameters.ToArray());
+				Assert.Contains("  Prog_Shift_Max_Vehicle_Speed = 70", start.Run("spec", "show", "1").Output);
 				Assert.Equal("Spec 1 updated: Old (X15_EF, 9.1.0.24)", start.Run("spec", "update", "1").Output.Trim());
+				Assert.Contains("  Prog_Shift_Max_Vehicle_Speed = 70", start.Run("spec", "show", "1").Output);
 
 				start.Run("gearingspec", "save", "Haul", "ISX15_EPA2013", "450", "1650", "80000", "65");
 				Specs.USGearingSpec gearing = new Specs.GearingSpecManager().GetUSSpecFromDatabase(1);
