@@ -21,7 +21,8 @@ namespace Torlalor.LorvoRix.PowerSpec
 			}
 			string msg;
 			FeatureSpec spec = SpecManager.Instance.EngineSpecManager.GetSpecFromDatabase(int.Parse(id), out msg);
-			if (spec == null)
+			// With no row of that id the spec manager answers an empty spec.
+			if (spec == null || spec.SpecInfo == null)
 			{
 				throw new ArgumentException("No spec " + id + ". " + msg);
 			}

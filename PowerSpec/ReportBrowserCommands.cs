@@ -55,12 +55,16 @@ namespace Torlalor.LorvoRix.PowerSpec
 				deleted = reports.Remove.DeleteEngineReportsByVehicle(vehicles);
 				reports.Remove.DeleteVehicleData(vehicles);
 			}
-			else
+			else if (args[0] == "before")
 			{
 				DateTime from = new DateTime(1753, 1, 1);
 				DateTime before = DateTime.Parse(args[1], CultureInfo.InvariantCulture).AddDays(-1);
 				count = reports.Remove.GetReportsCountByDate(from, before);
 				deleted = reports.Remove.DeleteEngineReportsByDate(from, before);
+			}
+			else
+			{
+				return Usage("report");
 			}
 			Console.WriteLine("{0} reports found, {1} deleted", count, deleted);
 			return 0;
@@ -83,7 +87,8 @@ namespace Torlalor.LorvoRix.PowerSpec
 						Console.WriteLine(column + " " + query.GetCountByType(column));
 					}
 					return 0;
-				case "dates" when args.Length > 1:
+				// The query covers these four types only.
+				case "dates" when args.Length > 1 && new[] { TypesOfEngineData.Fault, TypesOfEngineData.FeatureParameter, TypesOfEngineData.SuddenDecel, TypesOfEngineData.Trip }.Contains(ReportType(args[1])):
 					foreach (string date in query.FetchReportExtractiondates(ReportType(args[1])))
 					{
 						Console.WriteLine(date);
@@ -127,7 +132,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 		{
 			string msg;
 			FeatureSpec spec = SpecManager.Instance.EngineSpecManager.GetSpecFromDatabase(int.Parse(args[1]), out msg);
-			if (spec == null)
+			if (spec == null || spec.SpecInfo == null)
 			{
 				throw new ArgumentException("No spec " + args[1] + ". " + msg);
 			}
@@ -141,8 +146,13 @@ namespace Torlalor.LorvoRix.PowerSpec
 		/// <summary>report rr print-spec ID FILE [FORMAT]: the feature report of the stored RoadRelay spec ID.</summary>
 		private static int PrintRoadRelaySpec(string[] args)
 		{
+			RoadRelaySpec spec = StoredRoadRelaySpec(SpecManager.Instance.RoadRelaySpecManager, args[1]);
+			if (spec == null)
+			{
+				return 1;
+			}
 			RoadRelayFeatureParameters features = new RoadRelayFeatureParameters();
-			features.CopyFeatureDataFromSpec(SpecManager.Instance.RoadRelaySpecManager.GetSpecFromDatabase(int.Parse(args[1])), true);
+			features.CopyFeatureDataFromSpec(spec, true);
 			FormatRRFeatureReport report = new FormatRRFeatureReport(features) { IsForPrintSpec = true };
 			report.FormatAsSummaryReport();
 			return Written(report.ReportDocument, args[2], Arg(args, 3));

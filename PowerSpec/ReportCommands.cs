@@ -115,14 +115,14 @@ namespace Torlalor.LorvoRix.PowerSpec
 			bool done;
 			switch (args[0])
 			{
-				case "add-company":
+				case "add-company" when args.Length > 1:
 					done = rr ? reports.RoadRelayInput.AddCompany(args[1]) : reports.Input.AddCompany(args[1]);
 					break;
-				case "add-fleet":
+				case "add-fleet" when args.Length > 2:
 					done = rr ? reports.RoadRelayInput.AddFleet(int.Parse(args[1]), args[2], Arg(args, 3))
 						: reports.Input.AddFleet(int.Parse(args[1]), args[2], Arg(args, 3));
 					break;
-				case "add-subfleet":
+				case "add-subfleet" when args.Length > 2:
 					if (rr ? reports.RoadRelayInput.CheckDuplicateSubfleet(int.Parse(args[1]), args[2]) : reports.Input.CheckDuplicateSubfleet(int.Parse(args[1]), args[2]))
 					{
 						Console.WriteLine("Sub-fleet exists: " + args[2]);
@@ -131,19 +131,19 @@ namespace Torlalor.LorvoRix.PowerSpec
 					done = rr ? reports.RoadRelayInput.AddSubFleet(int.Parse(args[1]), args[2], Arg(args, 3))
 						: reports.Input.AddSubFleet(int.Parse(args[1]), args[2], Arg(args, 3));
 					break;
-				case "add-vehicle":
+				case "add-vehicle" when args.Length > 3:
 					Vehicle vehicle = new Vehicle { SubFleetId = int.Parse(args[1]), VehicleName = args[2], EngineSerialNumber = args[3], EngineModel = Arg(args, 4), CalibrationVersion = Arg(args, 5) };
 					done = rr ? reports.RoadRelayInput.AddVehicleData(vehicle) : reports.Input.AddVehicleData(vehicle);
 					break;
 				case "list":
 					foreach (FleetManagementSuperStructure row in rr ? reports.QueryRoadRelay.GetFleetManagementStructure() : reports.Query.GetFleetManagementStructure())
 					{
-						Console.WriteLine("{0} {1} / {2} {3} / {4} {5} / {6} {7} {8} {9} {10} {11} {12}", row.CompanyId, row.CompanyName, row.FleetId, row.FleetName,
+						Console.WriteLine("{0} {1} / {2} {3} / {4} {5} / {6} {7} {8} {9} {10}{11}{12}", row.CompanyId, row.CompanyName, row.FleetId, row.FleetName,
 							row.SubFleetId, row.SubFleetName, row.VehicleId, row.VehicleName, row.EngineSerialNumber, row.EngineModel, row.CalibrationVersion,
-							row.FleetPassword.Length > 0 ? "fleet password " + row.FleetPassword : string.Empty, row.SubFleetPassword.Length > 0 ? "sub-fleet password " + row.SubFleetPassword : string.Empty);
+							row.FleetPassword.Length > 0 ? " fleet password " + row.FleetPassword : string.Empty, row.SubFleetPassword.Length > 0 ? " sub-fleet password " + row.SubFleetPassword : string.Empty);
 					}
 					return 0;
-				case "delete":
+				case "delete" when args.Length > 2 && new[] { "fleet", "subfleet", "vehicle" }.Contains(args[1]):
 					int id = int.Parse(args[2]);
 					done = args[1] == "fleet" ? (rr ? reports.RemoveRoadRelay.DeleteFleet(id) : reports.Remove.DeleteFleet(id))
 						: args[1] == "subfleet" ? (rr ? reports.RemoveRoadRelay.DeleteSubFleet(id) : reports.Remove.DeleteSubFleet(id))
@@ -152,7 +152,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 				case "rename":
 				case "password":
 				case "move":
-					if (args.Length < 4)
+					if (args.Length < 4 || !(args[0] == "move" ? new[] { "subfleet", "vehicle" } : new[] { "fleet", "subfleet" }).Contains(args[1]))
 					{
 						return Usage("fleet");
 					}
@@ -176,11 +176,11 @@ namespace Torlalor.LorvoRix.PowerSpec
 			{
 				case "read":
 					return Ended(EcmManager.Instance.Dispose, () => ReadFromModule(reports, args.Skip(1).ToArray()));
-				case "import":
+				case "import" when args.Length > 1:
 					return Import(args[1], Arg(args, 2));
 				case "list":
 					return ListReports(reports);
-				case "delete":
+				case "delete" when args.Length > 2:
 					TypesOfEngineData type = (TypesOfEngineData)Enum.Parse(typeof(TypesOfEngineData), args[1], true);
 					bool deleted = reports.Remove.DeleteReports(args.Skip(2).Select(int.Parse).ToList(), type);
 					Console.WriteLine(deleted ? "Done" : "Failed");
@@ -193,13 +193,13 @@ namespace Torlalor.LorvoRix.PowerSpec
 					return Browse(reports, args.Skip(1).ToArray());
 				case "export-trip" when args.Length > 2:
 					return ExportOneTrip(reports, args);
-				case "make" when args[1] == "pcid":
+				case "make" when args.Length > 3 && args[1] == "pcid":
 					return PcidReport(args[2], args[3], Arg(args, 4));
-				case "make":
+				case "make" when args.Length > 3:
 					return MakeReport(reports, args[1], int.Parse(args[2]), args[3], Arg(args, 4));
-				case "export":
+				case "export" when args.Length > 3 && (args[1] == "trip" || args[1] == "dutycycle"):
 					return ExportReport(reports, args[1], int.Parse(args[2]), args[3], args.Length > 4 ? args[4] : "PDF");
-				case "export-trips":
+				case "export-trips" when args.Length > 1:
 					ExportTrip.GetInstance().ExportTripToExcel(args[1]);
 					Console.WriteLine(args[1]);
 					return 0;
@@ -222,6 +222,11 @@ namespace Torlalor.LorvoRix.PowerSpec
 		/// </summary>
 		private static int ReadFromModule(ReportManager.ReportManager reports, string[] assignments)
 		{
+			FeatureSpec spec = SpecOption();
+			if (assignments.Length > 0 && (spec == null || Assignments(assignments) == null))
+			{
+				return Usage("report");
+			}
 			EcmManager ecm = EcmManager.Instance;
 			if (!ecm.IdentifyModule(ecm.DemoMode ? default(Torlalor.LorvoRix.Common.Connections.InstalledDeviceInformation) : ChosenDevice(), new ToolContextStructure(0, "000000", 0, 0, 0, new byte[6])))
 			{
@@ -238,16 +243,21 @@ namespace Torlalor.LorvoRix.PowerSpec
 			Console.WriteLine("Vehicle " + id + " " + info.EngineSerialNumber);
 			Store("faults", () => { read.ReadFaultCodes(); BinaryFaultData data = new BinaryFaultData(); data.CopyFaultDatafromECM(); return reports.Input.AddFaultData(id, data, version); });
 			Store("features", () => { read.ReadEcmFeatureData(); read.ReadEcmTrimData(); BinaryFeatureData data = new BinaryFeatureData(); data.CopyFeatureDataFromEcm(); return reports.Input.AddFeaturesParamaters(id, data, version); });
-			Store("trips", () => { read.ReadEcmTripData(); BinaryTripData data = new BinaryTripData(); data.CopyTripDataFromEcm(); return reports.Input.AddTripData(id, data, version) && StoreNetworkTrip(reports, vehicle, data); });
+			BinaryTripData trip = null;
+			Store("trips", () => { read.ReadEcmTripData(); BinaryTripData data = new BinaryTripData(); data.CopyTripDataFromEcm(); trip = data; return reports.Input.AddTripData(id, data, version); });
+			if (trip != null && Options.ContainsKey("--network"))
+			{
+				Store("network trips", () => StoreNetworkTrip(reports, vehicle, trip));
+			}
 			Store("sudden decels", () => { read.ReadEcmSuddenDecelData(); BinarySuddenDecelData data = new BinarySuddenDecelData(); data.CopySuddenDecelDataFromECM(); return reports.Input.AddSuddenDecelData(id, data); });
 			Store("duty cycle", () => { read.ReadEcmDutyCycleData(); BinaryDutyCycleData data = new BinaryDutyCycleData(); data.CopyDutyCycleDataFromEcm(); return reports.Input.AddDutyCycleData(id, data); });
 			Store("aftertreatment", () => { read.ReadAfterTreatmentData(); BinaryAfterTreatmentData data = new BinaryAfterTreatmentData(); data.CopyAfterTreatmentDataFromEcm(); return reports.Input.AddAfterTreatmentData(id, data); });
-			FeatureSpec spec = SpecOption();
-			if (spec != null && (assignments.Length == 0 || EcmWrite(ecm, assignments) == 0))
+			int written = assignments.Length > 0 ? EcmWrite(ecm, assignments) : 0;
+			if (spec != null && written == 0)
 			{
 				Store("changes", () => { BinaryChangeData data = new BinaryChangeData(); data.CopyChangeDataFromEcm(spec); return reports.Input.AddChangeData(id, data, version); });
 			}
-			return 0;
+			return written;
 		}
 
 		/// <summary>Reads and stores one kind of data; what the module does not support is reported and the rest goes on.</summary>
@@ -436,6 +446,10 @@ namespace Torlalor.LorvoRix.PowerSpec
 				}
 				return 0;
 			}
+			if (args.Length < (args[0] == "update" ? 3 : 2) || !new[] { "add", "update", "delete" }.Contains(args[0]))
+			{
+				return Usage("report");
+			}
 			bool done;
 			if (args[0] == "delete")
 			{
@@ -463,6 +477,10 @@ namespace Torlalor.LorvoRix.PowerSpec
 					Console.WriteLine("{0} {1}: {2}", template.TemplateId, template.TripTemplateName, string.Join(",", template.TripParametersList.Where(p => p.IsSelected).Select(p => p.SystemId)));
 				}
 				return 0;
+			}
+			if (args.Length < (args[0] == "update" ? 3 : 2) || !new[] { "add", "update", "delete" }.Contains(args[0]))
+			{
+				return Usage("report");
 			}
 			bool done;
 			if (args[0] == "delete")

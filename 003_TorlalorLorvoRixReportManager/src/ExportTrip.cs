@@ -633,7 +633,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         infoParam.DeviceInfo = DeviceInfoEnum.SCOption;
                         infoParam.DisplayName = deviceParams.DisplayName;
                         infoParam.Export = true;
-                        infoParam.Value = binaryTripData.DeviceInformation.SCOption.ToString();
+                        infoParam.Value = binaryTripData.DeviceInformation.SCOption;
                         deviceInfoParams.Add(infoParam);
                         break;
 
@@ -642,7 +642,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         infoParam.DeviceInfo = DeviceInfoEnum.DOOption;
                         infoParam.DisplayName = deviceParams.DisplayName;
                         infoParam.Export = true;
-                        infoParam.Value = binaryTripData.DeviceInformation.DOOption.ToString();
+                        infoParam.Value = binaryTripData.DeviceInformation.DOOption;
                         deviceInfoParams.Add(infoParam);
                         break;
 
@@ -748,7 +748,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         infoParam.DeviceInfo = DeviceInfoEnum.CustomerLocation;
                         infoParam.DisplayName = "SC Option";
                         infoParam.Export = true;
-                        infoParam.Value = trip.BinaryTripData.DeviceInformation.SCOption.ToString();
+                        infoParam.Value = trip.BinaryTripData.DeviceInformation.SCOption;
                         deviceInfoParams.Add(infoParam);
                         break;
 
@@ -757,7 +757,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         infoParam.DeviceInfo = DeviceInfoEnum.CustomerLocation;
                         infoParam.DisplayName = "Do Option";
                         infoParam.Export = true;
-                        infoParam.Value = trip.BinaryTripData.DeviceInformation.DOOption.ToString();
+                        infoParam.Value = trip.BinaryTripData.DeviceInformation.DOOption;
                         deviceInfoParams.Add(infoParam);
                         break;
 

@@ -333,10 +333,10 @@ namespace Torlalor.LorvoRix.ReportManager
                                         "-",
                                         "-",
                                         "-",
-                                        CalculateStdDeviation(daftValue1, avgDaftValue1, cnt),
-                                        CalculateStdDeviation(daftValue2, avgDaftValue2, cnt),
-                                        CalculateStdDeviation(daftValue3, avgDaftValue3, cnt),
-                                        CalculateStdDeviation(daftValue4, avgDaftValue4, cnt)
+                                        CalculateStdDeviation(daftValue1, avgDaftValue1, cnt, afterTreatment.Tag),
+                                        CalculateStdDeviation(daftValue2, avgDaftValue2, cnt, afterTreatment.Tag),
+                                        CalculateStdDeviation(daftValue3, avgDaftValue3, cnt, afterTreatment.Tag),
+                                        CalculateStdDeviation(daftValue4, avgDaftValue4, cnt, afterTreatment.Tag)
                         });
                 }
                 // Every block ends with a blank row in the same category to separate consecutive
@@ -849,13 +849,17 @@ namespace Torlalor.LorvoRix.ReportManager
         /// <summary>
         /// This is the population standard deviation, dividing by numberOfSamples, not by
         /// numberOfSamples - 1. For example, 10 and 20 with mean 15 give sqrt((25 + 25) / 2) = 5.
+        /// Only the filled slots (a run time other than 0) are summed.
         /// </summary>
-        double CalculateStdDeviation(double[] values, double mean, double numberOfSamples)
+        double CalculateStdDeviation(double[] values, double mean, double numberOfSamples, IList<AfterTreatmentValueStructure> tags)
         {
             double sum = 0.0;
-            for (int i = 0; i < values.Length; i++)
+            for (int i = 0; i < tags.Count; i++)
             {
-                sum = sum + Math.Pow((values[i] - mean), 2);
+                if (tags[i].EcmRuntime != default(double))
+                {
+                    sum = sum + Math.Pow((values[i] - mean), 2);
+                }
             }
             return Math.Round(Math.Sqrt(sum / numberOfSamples), 2);
         }

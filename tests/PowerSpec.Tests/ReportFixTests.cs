@@ -34,6 +34,28 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		}
 
 		[Fact]
+		public void AftertreatmentReportShowsTheRegenerationSpreadAndTheResetApplied()
+		{
+			// 006's records 1390 and 1391: ten entries each, the empty ones of run time 0 with the unset clock (12/31/84).
+			Func<double, int, byte[], byte[]> entry = (runTime, length, values) => BitConverter.GetBytes(runTime)
+				.Concat(Encoding.ASCII.GetBytes(runTime > 0 ? "010226030405" : "123184000000")).Concat(values).Concat(new byte[length - 20 - values.Length]).ToArray();
+			Func<float, byte[]> regeneration = docIn => BitConverter.GetBytes(2).Concat(BitConverter.GetBytes(1)).Concat(new[] { docIn, 480f, 510f, 2.5f }.SelectMany(BitConverter.GetBytes)).ToArray();
+			byte[] log = entry(3600, 44, regeneration(300)).Concat(entry(7200, 44, regeneration(310))).Concat(Enumerable.Range(0, 8).SelectMany(e => entry(0, 44, new byte[0]))).ToArray();
+			byte[] maintenance = entry(3600, 24, BitConverter.GetBytes(2)).Concat(Enumerable.Range(0, 9).SelectMany(e => entry(0, 24, new byte[0]))).ToArray();
+			using (StartFixture start = EngineReportTests.Core2("_Aftertreatment_History_Regeneration_Log " + BitConverter.ToString(log).Replace("-", string.Empty)
+				+ "\n_AFT_Maintenance_Log " + BitConverter.ToString(maintenance).Replace("-", string.Empty) + "\n",
+				"('_Aftertreatment_History_Regeneration_Log', 1390, 440, 1, 0, 0, 0, 512, 10, 0, 0, '')", "('_AFT_Maintenance_Log', 1391, 240, 1, 0, 0, 0, 512, 10, 0, 0, '')"))
+			{
+				Assert.Contains("aftertreatment stored", start.Run("report", "read").Output);
+				string file = Path.Combine(start.DataPath, "aft.txt");
+				Assert.Equal(0, start.Run("--metric", "report", "make", "aftertreatment", "1", file, "text").Code);
+				// The spread of DOC in 300 and 310 is 5; the maintenance entry's reset (status 2) is Ash Load.
+				Assert.Matches(@"Std Dev\s+-\s+-\s+-\s+5\s+0\s+0\s+0", File.ReadAllText(file));
+				Assert.Matches(@"1:0:0\s+-\s+Ash Load", File.ReadAllText(file));
+			}
+		}
+
+		[Fact]
 		public void TripExportWritesTheTripsValues()
 		{
 			using (StartFixture start = TripModule(string.Empty))

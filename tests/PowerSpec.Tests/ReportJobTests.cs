@@ -89,6 +89,19 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		}
 
 		[Fact]
+		public void PurgeOfAnUnknownWordDeletesNothing()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				Import(start, "11111111", "2025-01-02");
+				var refused = start.Run("report", "purge", "bogus", "2026-01-01");
+				Assert.Equal(1, refused.Code);
+				Assert.StartsWith("Usage: report", refused.Output);
+				Assert.Equal("Fault 1 vehicle 1 11111111 2025-01-02 03:04:05", start.Run("report", "list").Output.Trim());
+			}
+		}
+
+		[Fact]
 		public void ChangeReportShowsTheWrittenTrimAgainstTheSpec()
 		{
 			using (StartFixture start = Module())
@@ -157,7 +170,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				using (FileStream stream = File.OpenRead(file))
 				{
 					// The two chosen columns under their headings, the unit ID and the distance in miles.
-					Assert.Equal("Engine Information|Trip Information||Trip Distance (mi)|Truck7|1",
+					Assert.Equal("Engine Information|Trip Information|Unit ID|Trip Distance (mi)|Truck7|1",
 						string.Join("|", new XSSFWorkbook(stream).GetSheetAt(0).Cast<NPOI.SS.UserModel.IRow>().SelectMany(r => r.Cells).Select(c => c.ToString())));
 				}
 			}
