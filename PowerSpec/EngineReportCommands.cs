@@ -19,6 +19,12 @@ namespace Torlalor.LorvoRix.PowerSpec
 			{
 				return null;
 			}
+			return StoredSpec(id);
+		}
+
+		/// <summary>The stored engine spec ID (part 005); one that is not there is the start's error.</summary>
+		private static FeatureSpec StoredSpec(string id)
+		{
 			string msg;
 			FeatureSpec spec = SpecManager.Instance.EngineSpecManager.GetSpecFromDatabase(int.Parse(id), out msg);
 			// With no row of that id the spec manager answers an empty spec.

@@ -130,12 +130,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 		/// <summary>report print-spec ID FILE [FORMAT]: the feature report of the stored engine spec ID, each parameter with the spec's value.</summary>
 		private static int PrintSpec(string[] args)
 		{
-			string msg;
-			FeatureSpec spec = SpecManager.Instance.EngineSpecManager.GetSpecFromDatabase(int.Parse(args[1]), out msg);
-			if (spec == null || spec.SpecInfo == null)
-			{
-				throw new ArgumentException("No spec " + args[1] + ". " + msg);
-			}
+			FeatureSpec spec = StoredSpec(args[1]);
 			FeaturesParameters features = new FeaturesParameters();
 			features.CopyFeatureDataFromSpec(spec, true);
 			FormatFeatureReport report = new FormatFeatureReport(features, spec);

@@ -434,6 +434,12 @@ namespace Torlalor.LorvoRix.PowerSpec
 			return report.ExportDutyCycleData(folder, format);
 		}
 
+		/// <summary>An edit of a trip group or template: add NAME.., update ID NAME.. or delete ID, each with its arguments.</summary>
+		private static bool IsEdit(string[] args)
+		{
+			return args.Length >= (args[0] == "update" ? 3 : 2) && new[] { "add", "update", "delete" }.Contains(args[0]);
+		}
+
 		/// <summary>group list | add NAME VEHICLE_ID... | update GROUP_ID NAME VEHICLE_ID... | delete GROUP_ID</summary>
 		private static int TripGroups(ReportManager.ReportManager reports, string[] args)
 		{
@@ -446,7 +452,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 				}
 				return 0;
 			}
-			if (args.Length < (args[0] == "update" ? 3 : 2) || !new[] { "add", "update", "delete" }.Contains(args[0]))
+			if (!IsEdit(args))
 			{
 				return Usage("report");
 			}
@@ -478,7 +484,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 				}
 				return 0;
 			}
-			if (args.Length < (args[0] == "update" ? 3 : 2) || !new[] { "add", "update", "delete" }.Contains(args[0]))
+			if (!IsEdit(args))
 			{
 				return Usage("report");
 			}
