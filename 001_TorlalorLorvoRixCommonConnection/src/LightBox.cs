@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.IO.Ports;
 
@@ -82,8 +83,8 @@ namespace Torlalor.LorvoRix.Common.Connections
                 m_ComPort.Parity = Parity.None;
                 m_ComPort.StopBits = StopBits.One;
                 m_ComPort.DataBits = 8;
-                // -1 is SerialPort.InfiniteTimeout, so Read blocks until data arrives.
-                m_ComPort.ReadTimeout = -1;
+                // Reads give up after one second with a TimeoutException, which Test catches.
+                m_ComPort.ReadTimeout = 1000;
                 // Writes give up after one second with a TimeoutException, which Write does not
                 // catch.
                 m_ComPort.WriteTimeout = 1000;
@@ -288,16 +289,30 @@ namespace Torlalor.LorvoRix.Common.Connections
 
         /// <summary>
         /// Sends the test command and expects the three-byte reply 0xAC, 0x10, 0x00; any other
-        /// count or content gives false.
+        /// content, or no reply in time, gives false.
         /// </summary>
         public bool Test()
         {
             byte[] rxData = new byte[10];
             if (Write(LightBoxMessage.Test))
             {
-                // This blocks indefinitely if the box never answers, because ReadTimeout is
-                // infinite.
-                if (Read(ref rxData, rxData.Length) == 3)
+                // Gather at least three bytes; a missing reply ends in a read timeout.
+                byte[] chunk = new byte[rxData.Length];
+                int received = 0;
+                try
+                {
+                    while (received < 3)
+                    {
+                        int count = Read(ref chunk, chunk.Length - received);
+                        Array.Copy(chunk, 0, rxData, received, count);
+                        received += count;
+                    }
+                }
+                catch (System.TimeoutException)
+                {
+                    return false;
+                }
+                if (received >= 3)
                 {
                     if (rxData[0] == 0xAC && rxData[1] == 0x10 && rxData[2] == 0x00)
                     {
