@@ -224,8 +224,10 @@ namespace Torlalor.LorvoRix.Common
 						case "Torlalor.LorvoRix.Common.SecurityServices.SecurityResource":
 							Value = MultilingualFramework.ViewModels.CommonViewModel.GetLocalizedContent("Security_" + textId);
 							break;
-						// Any base name not listed, including SpecManagement.SpecResources, which
-						// only the other overload maps, is tried with the "SystemName_" prefix.
+						case "Torlalor.LorvoRix.PowerSpec.SpecManagement.SpecResources":
+							Value = MultilingualFramework.ViewModels.CommonViewModel.GetLocalizedContent("SpecResource_" + textId);
+							break;
+						// Any base name not listed is tried with the "SystemName_" prefix.
 						default:
 							Value = MultilingualFramework.ViewModels.CommonViewModel.GetLocalizedContent("SystemName_" + textId);
 							break;
@@ -324,8 +326,7 @@ namespace Torlalor.LorvoRix.Common
 						case "Torlalor.LorvoRix.Common.SecurityServices.SecurityResource":
 							Value = MultilingualFramework.ViewModels.CommonViewModel.GetLocalizedContent("Security_" + textId);
 							break;
-						// This mapping exists only in this overload. A caller that passes
-						// arguments with this manager falls through to the "SystemName_" prefix.
+						// This mapping is also present in the overload with arguments.
 						case "Torlalor.LorvoRix.PowerSpec.SpecManagement.SpecResources":
 							Value = MultilingualFramework.ViewModels.CommonViewModel.GetLocalizedContent("SpecResource_" + textId);
 							break;
