@@ -286,7 +286,7 @@ namespace Torlalor.LorvoRix.ReportManager
             if (m_Title.Length > 45)//Padding and font size changed for reports with longer titles
             {
                 hh = FONT_HEIGHT_90PT;
-                f1 = h.Fields.Add("FldTitle", m_Title, 0, 0, m_Report.Layout.Width, hh);
+                f1.Height = hh;
                 f1.Align = FieldAlignEnum.GeneralTop;
                 f1.WordWrap = true;
                 
@@ -445,11 +445,11 @@ namespace Torlalor.LorvoRix.ReportManager
             // The localized template receives the names "Page" and "Pages". The field is marked
             // Calculated, so C1Report evaluates the text as an expression at render time and
             // prints the current page and the total page count.
-            f1 = f.Fields.Add("FldFooterRight", String.Format(CommonViewModel.GetLocalizedContent("Report_TempLblPage"), pageNo, pageNoTotalPage), 0, 0, colSize, 260);
+            f1 = f.Fields.Add("FldFooterRight", String.Format(CommonViewModel.GetLocalizedContent("Report_TempLblPage"), pageNo, pageNoTotalPage), colSize, 0, colSize, 260);
             f1.Calculated = true;
-            f1.Align = FieldAlignEnum.GeneralBottom;
-            // The right footer field starts at the left edge and is stretched to the full page
-            // width. Its bottom alignment keeps it apart from the version text on the left.
+            f1.Align = FieldAlignEnum.RightBottom;
+            // The right footer field starts at the middle of the page and is stretched to the
+            // right edge. Its right alignment keeps it apart from the version text on the left.
             f1.Width = m_Report.Layout.Width - f1.Left;
 
             f1 = f.Fields.Add("FldLine", "", 0, 0, m_Report.Layout.Width, FOOTER_LINE_WIDTH);
