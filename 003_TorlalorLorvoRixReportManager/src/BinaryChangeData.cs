@@ -222,6 +222,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 parameter.Precision = spec.Parameters[index].Precision;
                 parameter.AllowTransfer = spec.Parameters[index].AllowTransfer;
                 parameter.IsTransferrable = spec.Parameters[index].IsTransferrable;
+                parameter.DependencyId = spec.Parameters[index].DependencyId;
 
                 TemplateStructure parameterTemplate = templateStructureList[0];
                 foreach (TemplateStructure parameterTempTemplate in templateStructureList)
