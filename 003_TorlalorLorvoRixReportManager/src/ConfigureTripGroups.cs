@@ -190,9 +190,14 @@ namespace Torlalor.LorvoRix.ReportManager
             for (int i = 0; i < groupIds.Length; i++)
             {
                 // Reading TripGroupData reloads from the database once for each requested group
-                // id; an id with no matching group makes FirstOrDefault return null and this line
-                // throw.
-                foreach (var vehicle in TripGroupData.Where(TripGroup => TripGroup.GroupId.ToString() == groupIds[i]).FirstOrDefault().GroupVehicleList)
+                // id; an id with no matching group is skipped.
+                var tripGroup = TripGroupData.Where(TripGroup => TripGroup.GroupId.ToString() == groupIds[i]).FirstOrDefault();
+                if (tripGroup == null)
+                {
+                    continue;
+                }
+
+                foreach (var vehicle in tripGroup.GroupVehicleList)
                 {
                     if(vehicle.IsChecked)
                     {
