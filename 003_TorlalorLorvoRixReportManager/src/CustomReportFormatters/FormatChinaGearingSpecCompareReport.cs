@@ -436,11 +436,13 @@ namespace Torlalor.LorvoRix.ReportManager.CustomReportFormatters
                     // The second chart is placed 1500 twips lower than its running position so
                     // that it clears the first chart.
                     chartField.Location = new PointF(0f, vertPos + 1500f);
-                    if (m_ChartImages[i, 1] != null)
+                    Image sizeImage = m_ChartImages[i, 1] ?? m_ChartImages[i, 0];
+                    if (sizeImage != null)
                     {
-                        chartField.Size = new SizeF(m_ChartImages[i, 1].Size.Width * 4.8f, m_ChartImages[i, 1].Size.Height * 4.8f);
-                        groupHdr.Fields.Add(chartField);
+                        chartField.Size = new SizeF(sizeImage.Size.Width * 4.8f, sizeImage.Size.Height * 4.8f);
                     }
+
+                    groupHdr.Fields.Add(chartField);
 
                     groupHdr.Fields.Add("Label" + i.ToString(), CommonViewModel.GetLocalizedContent("UIGear_China_Summary_RPM_out_of_Range"), 0, 4600, 3000, 260);
                 }
@@ -719,14 +721,12 @@ namespace Torlalor.LorvoRix.ReportManager.CustomReportFormatters
                             ReportDocument.Sections.Detail.Fields[2].Font.Bold = false;
                         }
 
-                        // Field 2 is placed by subtracting its width from field 1's X position,
-                        // and field 3 by adding it.
+                        // Field 1 starts where field 0 ends, and field 2 where field 1 ends.
                         ReportDocument.Sections.Detail.Fields[0].Width = ReportDocument.Layout.Width * 0.4;
                         ReportDocument.Sections.Detail.Fields[1].Width = ReportDocument.Layout.Width * 0.2;
                         ReportDocument.Sections.Detail.Fields[2].Width = ReportDocument.Layout.Width * 0.2;
-                        ReportDocument.Sections.Detail.Fields[3].Width = ReportDocument.Layout.Width * 0.1;
-                        ReportDocument.Sections.Detail.Fields[2].Location = new Point((int)(ReportDocument.Sections.Detail.Fields[1].Location.X - ReportDocument.Sections.Detail.Fields[2].Width), (int)ReportDocument.Sections.Detail.Fields[0].Location.Y);
-                        ReportDocument.Sections.Detail.Fields[3].Location = new Point((int)(ReportDocument.Sections.Detail.Fields[1].Location.X + ReportDocument.Sections.Detail.Fields[2].Width), (int)ReportDocument.Sections.Detail.Fields[0].Location.Y);
+                        ReportDocument.Sections.Detail.Fields[1].Location = new Point((int)ReportDocument.Sections.Detail.Fields[0].Width, (int)ReportDocument.Sections.Detail.Fields[0].Location.Y);
+                        ReportDocument.Sections.Detail.Fields[2].Location = new Point((int)(ReportDocument.Sections.Detail.Fields[1].Location.X + ReportDocument.Sections.Detail.Fields[1].Width), (int)ReportDocument.Sections.Detail.Fields[0].Location.Y);
                     }
                     else if (m_HeaderCount == 1)
                     {
@@ -743,7 +743,7 @@ namespace Torlalor.LorvoRix.ReportManager.CustomReportFormatters
                         ReportDocument.Sections.Detail.Fields[2].WordWrap = true;
                         ReportDocument.Sections.Detail.Fields[1].ForeColor = Colors.Black;
                         ReportDocument.Sections.Detail.Fields[2].ForeColor = Colors.Black;
-                        ReportDocument.Sections.Detail.Fields[3].ForeColor = Colors.Black;
+                        ReportDocument.Sections.Detail.Fields[0].ForeColor = Colors.Black;
                     }
                     else if (m_HeaderCount == 2)
                     {
@@ -770,7 +770,7 @@ namespace Torlalor.LorvoRix.ReportManager.CustomReportFormatters
                         ReportDocument.Sections.Detail.Fields[2].WordWrap = true;
                         ReportDocument.Sections.Detail.Fields[1].ForeColor = Colors.Black;
                         ReportDocument.Sections.Detail.Fields[2].ForeColor = Colors.Black;
-                        ReportDocument.Sections.Detail.Fields[3].ForeColor = Colors.Black;
+                        ReportDocument.Sections.Detail.Fields[0].ForeColor = Colors.Black;
                     }
                     else if (m_HeaderCount == 5)
                     {
@@ -785,7 +785,7 @@ namespace Torlalor.LorvoRix.ReportManager.CustomReportFormatters
                         ReportDocument.Sections.Detail.Fields[2].WordWrap = true;
                         ReportDocument.Sections.Detail.Fields[1].ForeColor = Colors.Black;
                         ReportDocument.Sections.Detail.Fields[2].ForeColor = Colors.Black;
-                        ReportDocument.Sections.Detail.Fields[3].ForeColor = Colors.Black;
+                        ReportDocument.Sections.Detail.Fields[0].ForeColor = Colors.Black;
                     }
                     else if (m_HeaderCount > 5)
                     {
