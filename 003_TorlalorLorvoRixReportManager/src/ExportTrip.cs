@@ -521,8 +521,8 @@ namespace Torlalor.LorvoRix.ReportManager
                         isCore2ECM = false;
                     }
                     
-                    // A failure on one trip is logged and the loop goes on. The lists from before
-                    // are still used for that row, so it can repeat values from the previous trip.
+                    // A failure on one trip is logged and that trip is skipped, so no row is
+                    // written for it and later rows stay under the right headers.
                     try
                     {
                         tripParameters = PrepareTripDataForWrite(isCore2ECM, m_ExportList[i]);
@@ -532,6 +532,7 @@ namespace Torlalor.LorvoRix.ReportManager
                     catch (Exception ex)
                     {
                         LoggingManager.Logger.Log(Torlalor.LorvoRix.Common.Logging.LoggingLevels.Error, ex, "Exception while exporting Trip ID" + m_ExportList[i].TripId.ToString());
+                        continue;
                      
                     }
 
@@ -1085,8 +1086,11 @@ namespace Torlalor.LorvoRix.ReportManager
 
 
             SqlCeConnection conn = new SqlCeConnection(connectionString);
-            conn.Open();
             SqlCeCommand cmd = new SqlCeCommand();
+            SqlCeResultSet r = null;
+            try
+            {
+            conn.Open();
             cmd.CommandType = CommandType.Text;
             // The query text is fixed, with no user input in it. Each SELECT keeps only rows whose
             // Type has bit 128 set. UNION merges the five parameter-config tables and drops
@@ -1097,7 +1101,6 @@ namespace Torlalor.LorvoRix.ReportManager
             // A new list replaces the old one on every call. Any filters that callers got from an
             // earlier GetExpoortableTripParamList are no longer used here after that.
             m_ExportableTripParameterList = new List<TripExportFilter>();
-            SqlCeResultSet r;
 
             // NOTE: No need to add exclude option to below queries as the parameters are saved through
             // local only
@@ -1124,9 +1127,18 @@ namespace Torlalor.LorvoRix.ReportManager
                 eachFilter.ParameterUnit = Unit.None;
                 m_ExportableTripParameterList.Add(eachFilter);
             }
-            r.Close();
-            r.Dispose();
-            cmd.Dispose();
+            }
+            finally
+            {
+                if (r != null)
+                {
+                    r.Close();
+                    r.Dispose();
+                }
+                cmd.Dispose();
+                conn.Close();
+                conn.Dispose();
+            }
 
             // This rebuilds the device-info list every time, with every Export flag false. Because
             // of that, every caller has to run an Extract step afterwards to choose columns.
