@@ -20,6 +20,8 @@ namespace Torlalor.LorvoRix.ReportManager
         private const int AfterTreatment_COLUMN_COUNT = 9;
         private AfterTreatment m_AfterTreatmentInfo;
         private int m_GroupHeaderSectionCount;
+        private List<int> m_GroupCategoryOrder = new List<int>();
+        private int m_GroupHeaderPosition;
         string totalRowsNumbers = string.Empty;
         #endregion
 
@@ -60,6 +62,17 @@ namespace Torlalor.LorvoRix.ReportManager
             this.GenerateFooter(m_AfterTreatmentInfo.ReportDate, m_AfterTreatmentInfo.VersionNumber);
 
             DataView pivotedData = CreateDataSource();
+            string[] categoryNames = new string[] { "Report_AfterTreatLblAftertreatmentRegenerationHistory", "Report_AfterTreatLblMaximumSootLoadCondition", "Report_AfterTreatLblMaximumDPFOutlet", "Report_AfterTreatLblAftertreamentMaintenance", "Report_AfterTreatLblDieselParticulateFilterParameters" }
+                .Select(key => MultilingualFramework.ViewModels.CommonViewModel.GetLocalizedContent(key)).ToArray();
+            m_GroupCategoryOrder.Clear();
+            foreach (DataRow row in pivotedData.Table.Rows)
+            {
+                int categoryIndex = Array.IndexOf(categoryNames, row["Category"] as string) + 1;
+                if (m_GroupCategoryOrder.Count == 0 || m_GroupCategoryOrder[m_GroupCategoryOrder.Count - 1] != categoryIndex)
+                {
+                    m_GroupCategoryOrder.Add(categoryIndex);
+                }
+            }
             this.ReportDocument.DataSource.Recordset = pivotedData;
             this.ReportDocument.Groups.Add("CategoryGroup", "Category", C1.C1Report.SortEnum.NoSort);
             Section header = this.ReportDocument.Sections[C1.C1Report.SectionTypeEnum.GroupHeader1];
@@ -213,6 +226,10 @@ namespace Torlalor.LorvoRix.ReportManager
             {
                 int cnt = 0;
                 string forEcmTime = string.Empty;
+                for (int k = 0; k < daftValue1.Length; k++)
+                {
+                    daftValue1[k] = daftValue2[k] = daftValue3[k] = daftValue4[k] = double.NaN;
+                }
                 // This is the caption row of each regeneration history block. Its columns line up
                 // with the data rows added below.
                 pivotedIndicatorsDataTable.Rows.Add(new object[9] {MultilingualFramework.ViewModels.CommonViewModel.GetLocalizedContent("Report_AfterTreatLblAftertreatmentRegenerationHistory"),
@@ -748,14 +765,13 @@ namespace Torlalor.LorvoRix.ReportManager
         {
             if (e.Section == C1.C1Report.SectionTypeEnum.GroupHeader1)
             {
-                // The counter cycles 1 to 5, one step per group header. The widths below assume
-                // the five categories above each produce a header in order. If a category has no
-                // rows, later groups get the wrong widths.
-                if (m_GroupHeaderSectionCount >= 5)
+                // The position cycles over the categories present, one step per group header, and
+                // the counter takes that category's fixed number from 1 to 5.
+                if (m_GroupHeaderPosition >= m_GroupCategoryOrder.Count)
                 {
-                    m_GroupHeaderSectionCount = 0;
+                    m_GroupHeaderPosition = 0;
                 }
-                m_GroupHeaderSectionCount++;
+                m_GroupHeaderSectionCount = m_GroupCategoryOrder.Count > 0 ? m_GroupCategoryOrder[m_GroupHeaderPosition++] : 0;
                 // Resetting to white here makes the first detail row of each group LightGray,
                 // because the toggle below flips it.
                 this.ReportDocument.Sections.Detail.BackColor = System.Windows.Media.Colors.White;
@@ -787,9 +803,9 @@ namespace Torlalor.LorvoRix.ReportManager
                         this.ReportDocument.Sections[C1.C1Report.SectionTypeEnum.Detail].Fields[j].Font.Bold = false;
                         this.ReportDocument.Sections[C1.C1Report.SectionTypeEnum.Detail].Fields[j].ForeColor = System.Windows.Media.Colors.Black;
                         this.ReportDocument.Sections[C1.C1Report.SectionTypeEnum.Detail].Fields[j].BorderStyle = BorderStyleEnum.Transparent;
-                        // Each field is placed at j times the first field's width, so later fields
-                        // are positioned on a uniform step rather than their own widths.
-                        this.ReportDocument.Sections.Detail.Fields[j].Location = new PointF((int)this.ReportDocument.Sections.Detail.Fields[0].Width * j, (int)this.ReportDocument.Sections.Detail.Fields[0].Location.Y);
+                        // Each field is placed right after the previous field, using that field's
+                        // own width.
+                        this.ReportDocument.Sections.Detail.Fields[j].Location = new PointF(j == 0 ? 0 : (int)(this.ReportDocument.Sections.Detail.Fields[j - 1].Location.X + this.ReportDocument.Sections.Detail.Fields[j - 1].Width), (int)this.ReportDocument.Sections.Detail.Fields[0].Location.Y);
                     }
                 }
 
@@ -841,7 +857,10 @@ namespace Torlalor.LorvoRix.ReportManager
             double sum = 0;
             for (int i = 0; i < values.Length; i++)
             {
-                sum = sum + values[i];
+                if (!double.IsNaN(values[i]))
+                {
+                    sum = sum + values[i];
+                }
             }
             return Math.Round(sum / numberOfSamples, 2);
         }
