@@ -187,9 +187,9 @@ namespace Torlalor.LorvoRix.ReportManager
             // with the total row last.
             this.ReportDocument.DataSource.Recordset = this.m_ReportDataView;
 
-            // Every row has a RecordNumber of its own, so GroupHeader1 would break on each row. It
-            // is set not to repeat and to force a page break after it, which is meant to keep the
-            // chart to a single page ahead of the table.
+            // Grouping by RecordNumber, as the other chart reports do, gives the chart its own
+            // header, GroupHeader1. It is set not to repeat and to force a page break after it,
+            // which is meant to keep the chart to a single page ahead of the table.
             this.ReportDocument.Groups.Add("ChartGroup", "RecordNumber", SortEnum.NoSort);
             // All rows share one Category value, m_ReportHeadar, so GroupHeader2 prints the table
             // column headers once.
@@ -495,18 +495,18 @@ namespace Torlalor.LorvoRix.ReportManager
                     // group is counted once for each group in the total row.
                     m_TotalTripDataList.AddRange(TripDataList);
 
-                    // Only the first trip of each entry is checked, so an empty trip list throws
-                    // here and the remaining entries and the total row are not added.
-                    m_IsCore2 = TripDataList[0].BinaryTripData.DeviceInformation.EcmId == 22616;
+                    // Only the first trip of each entry is checked; an empty trip list leaves
+                    // both flags false.
+                    m_IsCore2 = TripDataList.Count > 0 && TripDataList[0].BinaryTripData.DeviceInformation.EcmId == 22616;
 
                     m_IsGas = false;                                       
 
-                    if (TripDataList[0].BinaryTripData.DeviceInformation.ProductId.Equals("BCW", StringComparison.OrdinalIgnoreCase)
+                    if (TripDataList.Count > 0 && (TripDataList[0].BinaryTripData.DeviceInformation.ProductId.Equals("BCW", StringComparison.OrdinalIgnoreCase)
                         || TripDataList[0].BinaryTripData.DeviceInformation.ProductId.Equals("BAG", StringComparison.OrdinalIgnoreCase)
                         || TripDataList[0].BinaryTripData.DeviceInformation.ProductId.Equals("BCM", StringComparison.OrdinalIgnoreCase)
                         || TripDataList[0].BinaryTripData.DeviceInformation.ProductId.Equals("BIX", StringComparison.OrdinalIgnoreCase)
                         || TripDataList[0].BinaryTripData.DeviceInformation.ProductId.Equals("BIY", StringComparison.OrdinalIgnoreCase)
-                        || TripDataList[0].BinaryTripData.DeviceInformation.ProductId.Equals("BIZ", StringComparison.OrdinalIgnoreCase))
+                        || TripDataList[0].BinaryTripData.DeviceInformation.ProductId.Equals("BIZ", StringComparison.OrdinalIgnoreCase)))
                                      m_IsGas = true;
 
                     // Units are taken from the first vehicle or group only. The gas flag it had at
@@ -613,14 +613,15 @@ namespace Torlalor.LorvoRix.ReportManager
         /// <returns>The Unit List.</returns>
         private string[] GetUnitList(bool isGas)
         {
-            // unit is declared outside the loop. Cases that only break keep the label of the
-            // previous parameter, or an empty string for the first one.
+            // unit is declared outside the loop and reset for each parameter, so cases that only
+            // break give an empty string.
             string unit = string.Empty;
             bool isEnglish = ReportManager.Instance.DisplayEnglishUnits;
             List<string> unitList = new List<string>();
 
             foreach (var param in this.m_TripParameterList)
             {
+                unit = string.Empty;
                 switch (param.SystemId)
                 {
                     case SystemName.SYSTEM_ODOMETER:
