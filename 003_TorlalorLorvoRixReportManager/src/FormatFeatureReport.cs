@@ -409,7 +409,7 @@ namespace Torlalor.LorvoRix.ReportManager
                             }
                             _ = dt.Rows.Add(SpecManager.GetDisplayNameFromSystemName(dr.CategoryId), SpecManager.GetDisplayNameFromSystemName(dr.FeatureId), dr.DisplayText, eitherText,"");
                         }
-                        else if (dr.EcmSystemName.ToString().Contains("Password"))
+                        else if (dr.EcmSystemName.ToString().Contains("Password") || dr.EcmSystemName == SystemName.Vehicle_High_Speed_Secure_Level || dr.EcmSystemName == SystemName.Service_Default_Secure_Level)
                         {
                             // Passwords are stored in the old value and are a binary 0 for unlocked or 1 for locked
                             if (dr.EcmSystemName == SystemName.Vehicle_High_Speed_Secure_Level)
