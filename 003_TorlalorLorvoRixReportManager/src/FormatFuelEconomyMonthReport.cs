@@ -537,10 +537,10 @@ namespace Torlalor.LorvoRix.ReportManager
                             try
                             {
                                 // Dividing distance by fuel gives per-unit economy; 600 over 50
-                                // gives 12. A month with distance but no fuel yields infinity,
-                                // which is kept, while 0 over 0 gives NaN and is turned into 0.
+                                // gives 12. A month with distance but no fuel yields infinity
+                                // and 0 over 0 gives NaN; both are turned into 0.
                                 fuelEconomyData = item.Value/ item1.Value;
-                                if (Double.IsNaN(fuelEconomyData))
+                                if (Double.IsNaN(fuelEconomyData) || Double.IsInfinity(fuelEconomyData))
                                 {
                                     fuelEconomyData = 0;
                                }
