@@ -645,6 +645,10 @@ namespace Torlalor.LorvoRix.ReportManager
                     // performance validation (only when the slider is non-zero) and disclaimers.
                     // The branches below pick the detail layout by that position.
                     this.m_HeaderCount = this.m_HeaderCount + 1;
+                    if ((this.m_HeaderCount == 2) && ((m_Recommendation == null) || (m_Recommendation.Count == 0)))
+                    {
+                        this.m_HeaderCount = this.m_HeaderCount + 1;
+                    }
                     this.ReportDocument.Sections[m_sectionType].Visible = true;
                     this.ReportDocument.Sections[m_sectionType].Fields[0].BorderColor = System.Windows.Media.Colors.DarkRed;
                 }
