@@ -534,6 +534,7 @@ namespace Torlalor.LorvoRix.ReportManager
             bool isEngUnit = ReportManager.Instance.DisplayEnglishUnits;
             foreach (var systemName in this.m_TripParameterList)
             {
+                selectedUnit = string.Empty;
                 switch (systemName)
                 {
                     case SystemName.Speed:
