@@ -584,13 +584,16 @@ namespace Torlalor.LorvoRix.ReportManager
             StringBuilder BannerText = new StringBuilder();
 
             // The text must be at least 40 characters long, or Substring throws. A text of up to
-            // 60 characters gives 2 lines. A longer text gives 4 lines, with the last line holding
-            // everything from position 60 onward.
+            // 40 characters gives 2 lines, and one of up to 60 characters gives 3 lines. A longer
+            // text gives 4 lines, with the last line holding everything from position 60 onward.
             BannerText.AppendLine(temp.Substring(0, 20).TrimEnd());
             BannerText.AppendLine(temp.Substring(20, 20).TrimEnd());
+            if (temp.Length > 40)
+            {
+                BannerText.AppendLine(temp.Substring(40, Math.Min(20, temp.Length - 40)).TrimEnd());
+            }
             if (temp.Length > 60)
             {
-                BannerText.AppendLine(temp.Substring(40, 20).TrimEnd());
                 BannerText.AppendLine(temp.Substring(60, temp.Length - 60).TrimEnd());
             }
             return BannerText.ToString();
