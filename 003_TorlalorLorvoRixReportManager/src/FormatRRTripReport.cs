@@ -860,7 +860,7 @@ namespace Torlalor.LorvoRix.ReportManager
                     // / 1000). For example, 12 and 4000 give 12 / 4 = 3 per 1000. The values are
                     // inserted as text using the current culture, so the calculator has to parse
                     // them the same way. A distance of zero divides by zero.
-                    speedFuel = string.Format("{0} {1} 1000 / /", ((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.NoGearUsedNumber].Value, ((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.TripDistance].Value);
+                    speedFuel = string.Format("{0} {1} 1000 / /", ((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.NumberServiceBreakActuations].Value, ((Dictionary<SystemName, TripStructure>)m_DriversTrips[driver])[SystemName.TripDistance].Value);
                     description = m_ResourceManager.GetString("ServiceBrakeActuationsPer1000");
                     fuelApply = m_TripCalculator.ReversePolishNotationCalculator(speedFuel, 0, driver);
                     dt.Rows.Add(String.Format(m_ResourceManager.GetString("RRTripInfoSummary"), m_DriverArray[driver].ToString()), m_ResourceManager.GetString("DriverCounts"), description, string.Empty, string.Empty, fuelApply, string.Empty);
