@@ -993,10 +993,9 @@ namespace Torlalor.LorvoRix.ReportManager
             factoredDenominators.Add(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_1));
             literalDenominator.Add(CommonViewModel.GetLocalizedContent("Report_TripLblPTO_Moving"));
 
-            // Coast time is divided by total time * 3600, which scales total time up by a factor
-            // of 3600 before taking the percentage. For example, coast 1800 against total 1 gives
-            // 100 * 1800 / 3600 = 50.
-            postfix = string.Format("100 @{0} 3600 @{1} * / *", (int)SystemName.TTotalCoastTime, (int)SystemName.TotalTime);
+            // Coast time is taken against total time, as in the detail table. For example, coast
+            // 30 against total 60 gives 100 * 30 / 60 = 50.
+            postfix = string.Format("100 @{0} @{1} / *", (int)SystemName.TTotalCoastTime, (int)SystemName.TotalTime);
             factoredDenominators.Add(ReversePolishNotationCalculator(postfix, DECIMAL_POINT_1));
             literalDenominator.Add(CommonViewModel.GetLocalizedContent("Report_TripLblCoast"));
 
