@@ -171,8 +171,7 @@ namespace Torlalor.LorvoRix.ReportManager.Import
                 if( m_BinaryChangeData.DeviceInformation.EcmId == 22616)
                 {
                     value = Convert.ToDouble(element.Attribute("ValueMetric").Value);
-                    // Minutes are stored as seconds, e.g. 5 becomes 300; the target value is not
-                    // converted.
+                    // Minutes are stored as seconds, e.g. 5 becomes 300.
                     if (unitvalue == Unit.UT_MINUTES)
                     {
                         value = value * 60;
@@ -185,7 +184,7 @@ namespace Torlalor.LorvoRix.ReportManager.Import
                     }
                     changedTrimParameter.NewTrim = value;
                     value = Convert.ToDouble(element.Attribute("TargetValueMetric").Value);
-                    changedTrimParameter.TargetTrim = value;
+                    changedTrimParameter.TargetTrim = unitvalue == Unit.UT_MINUTES ? value * 60 : value;
                 }
                 else
                 {
@@ -202,7 +201,7 @@ namespace Torlalor.LorvoRix.ReportManager.Import
                     }
                     changedTrimParameter.NewTrim = value;
                     value = Convert.ToDouble(element.Attribute("TargetValue").Value);
-                    changedTrimParameter.TargetTrim = value;
+                    changedTrimParameter.TargetTrim = unitvalue == Unit.UT_MINUTES ? value * 60 : value;
                 }
             }
             catch
