@@ -126,6 +126,7 @@ namespace Torlalor.LorvoRix.ReportManager.Import
                     LoggingLevels.MINIMAL_LOGGING,
                     ex,
                     " ConstrutcTripParameter(XElement element) :Systemname =" + systemname);
+                throw;
             }
 
             unitvalue = (Unit)Enum.Parse(typeof(Unit), element.Attribute("Unit").Value);
