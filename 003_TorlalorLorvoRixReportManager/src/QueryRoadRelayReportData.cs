@@ -1271,7 +1271,7 @@ namespace Torlalor.LorvoRix.ReportManager
                     break;
 
                 case QueryReportData.CountColumns.AllDataRecordsCount:
-                    sqlString = "SELECT COUNT(*) FROM RoadRelay_Fault_Table UNION SELECT COUNT(*) FROM RoadRelay_Features_and_Parameters_Table UNION SELECT COUNT(*) FROM RoadRelay_Sudden_Decel_Table UNION SELECT COUNT(*) FROM RoadRelay_Trip_Table";
+                    sqlString = "SELECT COUNT(*) FROM RoadRelay_Fault_Table UNION ALL SELECT COUNT(*) FROM RoadRelay_Features_and_Parameters_Table UNION ALL SELECT COUNT(*) FROM RoadRelay_Sudden_Decel_Table UNION ALL SELECT COUNT(*) FROM RoadRelay_Trip_Table";
                     break;
 
                 default:
@@ -1680,7 +1680,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
             
             //build base Sql Query string
-            string query = "SELECT FnP_ID, Vehicle_ID, Version_Number, FnP_Extract_Date, FnP_Data FROM " + tableName + " WHERE Vehicle_ID IN (" + FormatSqlList(searchText) + ")";
+            string query = "SELECT FnP_ID, Vehicle_ID, Version_Number, FnP_Extract_Date, FnP_Data FROM " + tableName + " WHERE " + (searchColumns == QueryReportData.VehicleColumns.VehicleName ? "Vehicle_Name" : "Vehicle_ID") + " IN (" + FormatSqlList(searchText) + ")";
 
             //append date sql segment if needed
             if (startDate.HasValue && endDate.HasValue)
@@ -1872,7 +1872,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 //build base Sql Query string if search criteria is Vehicle Name
                 else if (searchColumns == QueryReportData.VehicleColumns.VehicleName)
                 {
-                    query = "SELECT Trip_ID, Vehicle_ID FROM " + tableName + " WHERE Vehicle_Name IN (" + FormatSqlList(searchText) + ")";
+                    query = "SELECT Trip_ID, Vehicle_ID, Version_Number, Trip_Extract_Date, Trip_Data FROM " + tableName + " WHERE Vehicle_Name IN (" + FormatSqlList(searchText) + ")";
                 }
                 else
                 {
@@ -2437,9 +2437,15 @@ namespace Torlalor.LorvoRix.ReportManager
             try
             {
                 // updateDevice is false, so payloads stay undeserialized.
-                GetFeatureReportList(query, false, ref featureList);
+                List<RoadRelayFeatureParameters> result = null;
+                GetFeatureReportList(query, false, ref result);
+                if (featureList != null)
+                {
+                    featureList.Clear();
+                    featureList.AddRange(result);
+                }
 
-                if (featureList.Count == 0)
+                if (result.Count == 0)
                 {
                     return ReportQueryStatus.No_Data;
                 }
@@ -2869,11 +2875,10 @@ namespace Torlalor.LorvoRix.ReportManager
                         while (resultSet.Read())
                         {
                             RoadRelayFeatureParameters feature = new RoadRelayFeatureParameters();
-                            // Convert.ToInt16 throws for vehicle or record ids above 32767. The
-                            // catch logs that and rethrows.
-                            feature.VehicleId = Convert.ToInt16(resultSet["Vehicle_ID"]);
+                            // Conversion errors are logged by the catch and rethrown.
+                            feature.VehicleId = Convert.ToInt32(resultSet["Vehicle_ID"]);
                             feature.VersionNumber = (string)resultSet["Version_Number"];
-                            feature.RoadRelayFeatureId = Convert.ToInt16(resultSet["FnP_ID"]);
+                            feature.RoadRelayFeatureId = Convert.ToInt32(resultSet["FnP_ID"]);
                             // The raw payload bytes are kept even when updateDevice is false, so a
                             // caller can deserialize them later.
                             feature.RoadRelayFeatureData = (byte[])resultSet["FnP_Data"];
@@ -3193,7 +3198,7 @@ namespace Torlalor.LorvoRix.ReportManager
             try
             {
                 // Vehicle_Ids holds a group's member ids as text. Membership is decided by
-                // searching for each vehicle id inside that text.
+                // looking up each vehicle id among its comma-separated ids.
                 string query = "SELECT Group_Id, Group_Name, Vehicle_Ids FROM Trip_Group_Table";
                 TripGroup tripGroup;
                 Vehicle vehicle;
@@ -3224,7 +3229,7 @@ namespace Torlalor.LorvoRix.ReportManager
                                 // marks it only for this group and leaves vehicleList unchanged
                                 // for the next group.
                                 vehicle = item;
-                                if (idCollection.Contains(item.VehicleId.ToString()))
+                                if (Array.IndexOf(idCollection.Split(','), item.VehicleId.ToString()) >= 0)
                                 {
                                 vehicle.IsChecked = true;
                                 }
@@ -3287,7 +3292,7 @@ namespace Torlalor.LorvoRix.ReportManager
                     {
                         tripTemplateCollection = new ObservableCollection<TripTemplateParameter>();
                         // Template_Trip_Parameters holds the selected parameter numbers as text,
-                        // and each SystemName's integer value is searched for in it.
+                        // and each SystemName's integer value is looked up among its comma-separated ids.
                         string idCollection = resultSet.GetString(2);
                         // A template with an empty parameter text gets an empty collection rather
                         // than a full list with nothing selected.
@@ -3296,7 +3301,7 @@ namespace Torlalor.LorvoRix.ReportManager
                             foreach (var item in tripParameterList)
                             {
                                 systemName = item;
-                                if (idCollection.Contains(((int)systemName).ToString()))
+                                if (Array.IndexOf(idCollection.Split(','), ((int)systemName).ToString()) >= 0)
                                 {
                                     // The display name is looked up in the resource file using the
                                     // enum member's name as the key.
