@@ -61,7 +61,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
             // The default name is the unit id, the report date with slashes replaced by
             // underscores, then the report type, e.g. "U123-3_4_2024 Faults" for unit "U123".
-            fileName = String.Format("{0}-{1}", m_RRDeviceInfo.UnitID.Trim(), ReportDate.ToShortDateString().Replace('/', '_')) + " " + RoadRelayReportType.ToString();
+            fileName = String.Format("{0}-{1}", (m_RRDeviceInfo.UnitID ?? string.Empty).Trim(), ReportDate.ToShortDateString().Replace('/', '_')) + " " + RoadRelayReportType.ToString();
 
             sfd.FileName = fileName;
 
