@@ -411,10 +411,10 @@ namespace Torlalor.LorvoRix.ReportManager
                         tripValue = new TripValue(m_ResourceManager.GetString(sysName.ToString()), result, unit);
                         break;
                     case SystemName.PercentFanOnTime:
-                        // This expression multiplies the trip time by 3600 before dividing: 100 *
-                        // fan / (trip * 3600). The fan-on time and the trip time are therefore
-                        // taken to be in units that differ by a factor of 3600.
-                        expression = string.Format("100 {0} {1} 3600 * / *", m_TotalFanOntime, totalTripTime);
+                        // This expression multiplies the fan-on time by 3600 before dividing: 100 *
+                        // (fan * 3600) / trip. The fan-on time is taken to be in hours and the trip
+                        // time in seconds.
+                        expression = string.Format("100 {0} 3600 * {1} / *", m_TotalFanOntime, totalTripTime);
                         result = ReversePolishNotationCalculator(expression, 1, index);
                         tripValue = new TripValue(m_ResourceManager.GetString(sysName.ToString()), result, unit);
                         break;
