@@ -775,9 +775,9 @@ namespace Torlalor.LorvoRix.ReportManager
             {
                 for (int i = 0; i < fleetList.Count; ++i)
                 {
-                    if (fleetList[i].FleetId == 1)
+                    if (fleetList[i].FleetId != 1)
                     {
-                        ReportManager.Instance.Remove.DeleteSubFleet(fleetList[i].FleetId);
+                        ReportManager.Instance.Remove.DeleteFleet(fleetList[i].FleetId);
                     }
                 }
             }
