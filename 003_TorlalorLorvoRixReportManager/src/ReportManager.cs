@@ -22,8 +22,6 @@ namespace Torlalor.LorvoRix.ReportManager
         static DatabaseOperations m_DatabaseOperations;
 
         #region Fields
-        private SqlCeConnection m_TempConnection = null;
-        private int m_TempVehicleId = 0;
         static string m_PowerSpecDataPath;
         static int m_DefaultCompanyId;
         static int m_DefaultFleetId;
@@ -389,13 +387,10 @@ namespace Torlalor.LorvoRix.ReportManager
         {
             if (connection != null && tripData != null)
             {
-                // The worker reads these two fields when it runs, not when it is queued. A second
-                // call made before the first worker starts therefore replaces the vehicle id and
-                // connection that the first trip will use.
-                m_TempConnection = connection;
-                m_TempVehicleId = vehicleId;
+                // The vehicle id and connection are handed to the worker together with the trip,
+                // so each queued save keeps its own values.
                 LoggingManager.Logger.Log(LoggingLevels.DEBUG, "From ReportManager.cs: StoreTripData started");
-                ThreadPool.QueueUserWorkItem(new WaitCallback(SaveTripData), tripData);
+                ThreadPool.QueueUserWorkItem(new WaitCallback(SaveTripData), new object[] { vehicleId, tripData, connection });
             }
         }
         /// <summary>
@@ -406,12 +401,13 @@ namespace Torlalor.LorvoRix.ReportManager
         {
             try
             {
-                BinaryTripData tripData = (BinaryTripData)data;
-                Instance.Input.AddTripData(m_TempVehicleId, tripData, m_TempConnection, false, "", null);
+                object[] args = (object[])data;
+                BinaryTripData tripData = (BinaryTripData)args[1];
+                SqlCeConnection connection = (SqlCeConnection)args[2];
+                Instance.Input.AddTripData((int)args[0], tripData, connection, false, "", null);
                 // The connection is closed only after a successful save. If AddTripData throws,
-                // the connection stays open and the field keeps it.
-                m_TempConnection.Close();
-                m_TempConnection = null;
+                // the connection stays open.
+                connection.Close();
                 LoggingManager.Logger.Log(LoggingLevels.DEBUG, "From ReportManager.cs: StoreTripData ended");
             }
             catch(Exception ex)
@@ -437,9 +433,16 @@ namespace Torlalor.LorvoRix.ReportManager
                     // true.
                     if (instanceMutex.WaitOne())
                     {
-                        if (uniqueInstance == null)
+                        try
                         {
-                            uniqueInstance = new ReportManager();
+                            if (uniqueInstance == null)
+                            {
+                                uniqueInstance = new ReportManager();
+                            }
+                        }
+                        finally
+                        {
+                            instanceMutex.ReleaseMutex();
                         }
                     }
                 }
@@ -1042,6 +1045,8 @@ namespace Torlalor.LorvoRix.ReportManager
             try
             {
                 // Prepare the faults
+                if (m_ProgramDBConnection != null)
+                    m_ProgramDBConnection.Dispose();
                 m_ProgramDBConnection = new SqlCeConnection(string.Format(Properties.Settings.Default.ReportDatabaseInDemoMode, m_PowerSpecDataPath + @"\"));
                 m_ProgramDBConnection.Open();
                 for (int i = 0; i < bfd.ActiveFaults.Count; i++)
