@@ -765,8 +765,8 @@ namespace Torlalor.LorvoRix.ReportManager
             {
                 for (int i = 0; i < fleetList.Count; i++)
                 {
-                    if (fleetList[i].FleetId == 1)
-                        ReportManager.Instance.Remove.DeleteSubFleet(fleetList[i].FleetId);
+                    if (fleetList[i].FleetId != 1)
+                        ReportManager.Instance.Remove.DeleteFleet(fleetList[i].FleetId);
                 }
             }
         }
