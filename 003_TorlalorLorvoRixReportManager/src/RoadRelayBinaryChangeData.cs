@@ -112,6 +112,10 @@ namespace Torlalor.LorvoRix.ReportManager
                 // so spec entries absent from the template are skipped. For example, spec A, X, B
                 // against template A, B matches A, skips X, then matches B. This relies on both
                 // lists sharing the same relative order.
+                if (j >= TemplateParams.Count)
+                {
+                    break;
+                }
                 TemplateParam = TemplateParams[j];
 
                 if (BinaryParam.EcmSystemName == TemplateParam.EcmSystemName)
