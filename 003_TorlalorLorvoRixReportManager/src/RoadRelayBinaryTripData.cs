@@ -102,9 +102,9 @@ namespace Torlalor.LorvoRix.ReportManager
 
             if (trip.SystemNameId == SystemName.KeyOnTime)
             {
-              // A driver is kept only when key on time is greater than 1; otherwise the scan of
+              // A driver is kept only when key on time is greater than 0; otherwise the scan of
               // that driver stops here.
-              if (trip.Value > 1) // don't add drivers who have new key on time = 0
+              if (trip.Value > 0) // don't add drivers who have new key on time = 0
               {
                 hasTrips = true;
               }
