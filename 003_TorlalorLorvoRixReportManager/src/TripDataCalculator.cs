@@ -752,6 +752,8 @@ namespace Torlalor.LorvoRix.ReportManager
                 case SystemName.T_PCT_DIST_GEAR_DOWN:
                 case SystemName.T_PCT_DIST_TOP_GEAR:
                 case SystemName.T_PCT_DIST_DRIVE:
+                case SystemName.T_PCT_DIST_COAST:
+                case SystemName.T_PCT_DIST_ECO:
                     {
                         //Percentage
                         millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent, 0).UnitLabel :
@@ -795,6 +797,10 @@ namespace Torlalor.LorvoRix.ReportManager
                 case SystemName.T_PCT_TIME_GEAR_DOWN:
                 case SystemName.T_PCT_TIME_TOP_GEAR:
                 case SystemName.T_PCT_TIME_PTO:
+                case SystemName.T_PCT_TIME_COAST:
+                case SystemName.T_PCT_TIME_ECO:
+                case SystemName.T_PCT_TIME_RPM_BAND_1:
+                case SystemName.T_PCT_TIME_RPM_BAND_2:
                     {
                         //Percentage
                         millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent, 0).UnitLabel :
@@ -1026,6 +1032,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 if (ReportManager.Instance.CalculatedTripParameterList.Contains(systemName))
                 {
                     // Check the type of Engine - BCW/BAG/BIX/BIY/BCM/BIZ
+                    m_IsGasEngine = false;
                     if (tripDataList[0].BinaryTripData.DeviceInformation.ProductId.Equals("BCW", StringComparison.OrdinalIgnoreCase) ||
                                            tripDataList[0].BinaryTripData.DeviceInformation.ProductId.Equals("BAG", StringComparison.OrdinalIgnoreCase) ||
                                            tripDataList[0].BinaryTripData.DeviceInformation.ProductId.Equals("BCM", StringComparison.OrdinalIgnoreCase) ||
@@ -1062,6 +1069,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                         foreach (Trip trip in tripDataList)
                         {
+                            actualParameter = childTripParameter;
                             // Gas and Core2 flags are worked out again for every trip, so a list
                             // mixing engine types has each trip read with its own parameter
                             // mapping.
@@ -1080,8 +1088,8 @@ namespace Torlalor.LorvoRix.ReportManager
 
                             if (m_IsGasEngine)
                             {
-                                // actualParameter is not reset between trips. Once a gas trip maps
-                                // it, later trips in the same loop look up the mapped name.
+                                // actualParameter is reset for every trip, so only gas trips
+                                // look up the mapped name.
                                 if (ReportManager.Instance.EngineToGasTripParameterMappingList.ContainsKey(actualParameter))
                                 {
                                     ReportManager.Instance.EngineToGasTripParameterMappingList.TryGetValue(actualParameter,
