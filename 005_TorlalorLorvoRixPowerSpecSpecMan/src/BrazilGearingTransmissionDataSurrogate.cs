@@ -57,9 +57,11 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                 if (BrazilTransmissionData.NumberOfGears == -1)
                     BrazilTransmissionData.NumberOfGears = null;
 
-                // TopGearRatio has no null marker, so a stored value always comes back as a
-                // number.
+                // As with GearDownRatio, a stored -1 marks a missing top gear ratio and maps back
+                // to null.
                 BrazilTransmissionData.TopGearRatio = (float?)reader.ReadDouble();
+                if (BrazilTransmissionData.TopGearRatio == -1.0f)
+                    BrazilTransmissionData.TopGearRatio = null;
                 BrazilTransmissionData.Torque = reader.ReadInt32();
                 // The nested struct is read through its own surrogate and must come last, matching
                 // Write.
@@ -118,9 +120,8 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                 if (BrazilTransmissionData.NumberOfGears == null)
                     BrazilTransmissionData.NumberOfGears = -1;//number of gears
                 writer.Write(BrazilTransmissionData.NumberOfGears.Value);
-                // TopGearRatio gets no null substitution, so .Value throws when it is null and the
-                // write fails after earlier fields are already written.
-                writer.Write(BrazilTransmissionData.TopGearRatio.Value);//Top gear ratio, max gear ratio
+                // Null top gear ratio is stored as -1, which Read maps back to null.
+                writer.Write(BrazilTransmissionData.TopGearRatio ?? -1f);//Top gear ratio, max gear ratio
                 writer.Write(BrazilTransmissionData.Torque);
                 // Written last, matching the position Read expects.
                 writer.WriteObjectAs(BrazilTransmissionData.TransmissionModel, typeof(BrazilTransmissionModelStruct));
