@@ -141,9 +141,8 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
 					// and aborts the whole check.
 					processedHP = int.Parse(EcmManager.Instance.DeviceInfo.EngineHorsePower.ToString());
 					// ecm is always a full "X15 ..." name or the three-character prefix at this
-					// point, so this comparison with the bare word never matches, and the override
-					// below never runs.
-					if (ecm == "Productivity")
+					// point, so this comparison uses the full name.
+					if (ecm == "X15 Productivity")
 					{
 						if ((efamily.Contains("2020") && (profileEmmissionType == EmissionType.EPA_2020 && processedHP <= 525))
 							|| (efamily.Contains("2021") && (profileEmmissionType == EmissionType.EPA_2021 && processedHP <= 525)))
