@@ -451,8 +451,8 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
 
             /// <summary>
             /// Builds the ISM SELECT from the ProductType label: "Euro" is checked first, then
-            /// "2007". When neither matches, nothing is added before " From", so the returned text
-            /// starts with " From " and has no Select clause. isFor2013 is not read.
+            /// "2007". When neither matches, only SystemName, [Template] and [GCE_Default_Values]
+            /// are selected. isFor2013 is not read.
             /// </summary>
             private string GetDefaultValueQueryForISM(string tableName, EngineProfile profile, bool isFor2013)
             {
@@ -480,6 +480,10 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                     {
                         selectDefValues.Append(" ,[2007_PS_Balance]");
                     }
+                }
+                else
+                {
+                    selectDefValues.Append("Select SystemName, [Template], [GCE_Default_Values]");
                 }
                 selectDefValues.Append(" From " + tableName);
                 return selectDefValues.ToString();
