@@ -438,11 +438,11 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
             else
             {
                 EngineType engineType = profile.EngineType;
-                // This assigns the same engine type it already holds, so the condition has no
-                // effect on the columns chosen.
+                // An EPA 2020 X15 Efficiency profile whose rated HP label contains "EX" is treated
+                // as ISX12EX, so it reads the EX columns.
                 if (profile.FullProfileList[QuestionId.EMISS_STANDARD].EnglishLabel == "EPA 2020" && profile.FullProfileList[QuestionId.MODEL].EnglishLabel == "X15 Efficiency" && profile.FullProfileList[QuestionId.RATEDHP].EnglishLabel.Contains("EX"))
                 {
-                    engineType = profile.EngineType;
+                    engineType = EngineType.ISX12EX;
                 }
                 if (profile.FullProfileList[QuestionId.PS_GAUGE].EnglishLabel == ProfileManager.ResourceManager.GetString(Gauge.FUEL.ToString()))
                 {
