@@ -379,7 +379,8 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                     {
                         isSmartAdvantage = true;
                         //SPECS - 514 ISX15 done for this.
-                        if (dictTemplateLableToValues[QuestionId.ECMType].EnglishLabel != CommonViewModel.GetLocalizedContent("Profile_SmartAdvantage_ISX12"))
+                        if (dictTemplateLableToValues[QuestionId.ECMType].EnglishLabel != CommonViewModel.GetLocalizedContent("Profile_SmartAdvantage_ISX12") &&
+                            dictTemplateLableToValues[QuestionId.ECMType].EnglishLabel != CommonViewModel.GetLocalizedContent("Profile_SmartAdvantage_X12"))
                         {
                             isISX15Smart = true;
                         }
