@@ -49,15 +49,16 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
             FileStream stream = new FileStream(fileName, FileMode.Create);
             XmlSerializer xmlSerializer = new XmlSerializer(typeof(SpecDB));
             SpecDB specDB = new SpecDB();
+            List<string[]> originalPasswords = new List<string[]>();
 
             try
             {
                 for (int multipleFileIndex = 0; multipleFileIndex < listFeatureSpec.Count; multipleFileIndex++)
                 {                    
-                    // The passwords are encrypted in place on the caller's specs, so the
-                    // FeatureSpec objects hold the encrypted text after this call; exporting the
-                    // same objects again would encrypt already encrypted text. Empty or null
+                    // The passwords are encrypted in place for writing and the original values are
+                    // put back on the caller's specs afterwards. Empty or null
                     // passwords are left as they are.
+                    originalPasswords.Add(new string[] { listFeatureSpec[multipleFileIndex].SpecInfo.MasterPassword, listFeatureSpec[multipleFileIndex].SpecInfo.NewMasterPassword, listFeatureSpec[multipleFileIndex].SpecInfo.NewResetPassword });
                     if (!string.IsNullOrEmpty(listFeatureSpec[multipleFileIndex].SpecInfo.MasterPassword))
                     {
                         listFeatureSpec[multipleFileIndex].SpecInfo.MasterPassword = EncryptPassword(listFeatureSpec[multipleFileIndex].SpecInfo.MasterPassword);
@@ -98,6 +99,12 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
             finally
             {
                 stream.Close();
+                for (int restoreIndex = 0; restoreIndex < originalPasswords.Count; restoreIndex++)
+                {
+                    listFeatureSpec[restoreIndex].SpecInfo.MasterPassword = originalPasswords[restoreIndex][0];
+                    listFeatureSpec[restoreIndex].SpecInfo.NewMasterPassword = originalPasswords[restoreIndex][1];
+                    listFeatureSpec[restoreIndex].SpecInfo.NewResetPassword = originalPasswords[restoreIndex][2];
+                }
             }
             return exitState;
         } // GenerateExportFile()
@@ -244,14 +251,16 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
         {
             ExportState exitState = new ExportState(new StringBuilder(), ExportStatus.ExportSpec_Success, fileName, SpecFileFormat.PAR);
             FileStream stream = new FileStream(fileName, FileMode.Create);
+            List<string> originalDriverPasswords = new List<string>();
             try
             {
                 XmlSerializer xmlSerializer = new XmlSerializer(typeof(RoadRelaySpecDB));
                 RoadRelaySpecDB specDB = new RoadRelaySpecDB();
                 for (int multipleFileIndex = 0; multipleFileIndex < specList.Count; multipleFileIndex++)
                 {
-                    // The driver password is encrypted in place on the caller's road relay spec,
-                    // with the same repeat-export effect as the feature passwords.
+                    // The driver password is encrypted in place for writing and the original value
+                    // is put back on the caller's road relay spec afterwards.
+                    originalDriverPasswords.Add(specList[multipleFileIndex].SpecInfo.DriverPassword);
                     if (!string.IsNullOrEmpty(specList[multipleFileIndex].SpecInfo.DriverPassword))
                     {
                         specList[multipleFileIndex].SpecInfo.DriverPassword = EncryptPassword(specList[multipleFileIndex].SpecInfo.DriverPassword);
@@ -276,6 +285,10 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
             finally
             {
                 stream.Close();
+                for (int restoreIndex = 0; restoreIndex < originalDriverPasswords.Count; restoreIndex++)
+                {
+                    specList[restoreIndex].SpecInfo.DriverPassword = originalDriverPasswords[restoreIndex];
+                }
             }
 
             return exitState;
