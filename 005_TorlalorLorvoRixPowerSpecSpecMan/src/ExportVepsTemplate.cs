@@ -55,6 +55,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                 {
                     errCount++;
                     exportStatus.Message.Append(string.Format(ResourceFileManager.GetString(this.ResourceFile, "ExportSpec_Had_Problem"), listFeatureSpec[multipleFileIndex].SpecInfo.Title));
+                    sbErrorMsg.Append(exportStatus.Message);
                 }
             }
             // Same rule as the CSV export: partial success only when some but not all specs
@@ -62,6 +63,11 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
             if (errCount != 0 && errCount != listFeatureSpec.Count)
             {
                 exportStatus.Status = ExportStatus.ExportSpec_Partially_Success;
+            }
+            if (errCount != 0)
+            {
+                exportStatus.Message.Length = 0;
+                exportStatus.Message.Append(sbErrorMsg);
             }
             return exportStatus;
         }
