@@ -136,7 +136,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                     //Reading South America spec file 6.0 properties
                     i = Read60(r, spec_Version);
                 }
-                else if (SpecManager.Instance.MarketSetting != MarketingSetting.East_Asia)
+                else
                 {
                     if (version < new Version("5.4.1.0"))
                     {
@@ -157,8 +157,8 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                 }
 
 
-                // When the market is East Asia and the C-Dr condition fails, no branch runs and
-                // null is returned.
+                // When the market is East Asia and the C-Dr condition fails, the layout is chosen
+                // by version as for other markets.
                 return i;
             }//	try
             catch (Exception e)
