@@ -27,7 +27,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
 
             // Guards the divisors used by the engine-speed steps below and returns before any
             // output value is set.
-            if (inputs.GearDownRatio == 0 || inputs.RoadGovernerSpeed == 0 || inputs.TireSize == 0 || inputs.RearAxleRatio == 0)
+            if (inputs.TopGearRatio == 0 || inputs.GearDownRatio == 0 || inputs.RoadGovernerSpeed == 0 || inputs.TireSize == 0 || inputs.RearAxleRatio == 0)
             {
                 return SpecManager.ResourceFile.GetString("Input_Invalid");
             }
