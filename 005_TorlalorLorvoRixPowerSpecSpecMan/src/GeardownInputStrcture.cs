@@ -202,9 +202,9 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
             m_QuestionId = qnid;
             m_IsFamily1 = isFamily1;
             m_TorquePeakRPM = 0;
-            // EngineYear and TorquePeakRPM stay zero here; SetTorquePeakRPM or
-            // SetTorquePeakRPM_FeatureSpec fills them later.
-            m_EngineYear = 0;
+            // TorquePeakRPM stays zero here; SetTorquePeakRPM or
+            // SetTorquePeakRPM_FeatureSpec fills it later.
+            m_EngineYear = engineYear;
         }
 
         /// <summary>
