@@ -332,6 +332,12 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                 string EAManuString = string.Empty;
 
                 code = FindSpecVersion(fileNames[i], out specVersion, out toolString, out EAManuString, out msg);
+                if (code != SpecManagerReturnCode.Success)
+                {
+                    bRet = false;
+                    errorList[code].Add(fileNames[i]);
+                    continue;
+                }
                 double dSpecVersion = Double.Parse(specVersion.ToString().Substring(0, 3));
 
                 if (specVersion < new Version("6.0.0.0"))
@@ -478,8 +484,13 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                             {
                                 upgradGearingSpecHelper.UpgradeTo6_0Spec(spec, ref newSpec);
                             }
-                            catch (Exception)
+                            catch (Exception exp)
                             {
+                                bRet = false;
+                                errorList[SpecManagerReturnCode.Failed_Upgrade_Old_GearingSpec].Add(fileNames[i] + ": " + spec.SpecInfo.Title);
+                                LoggingManager.Logger.Log(LoggingLevels.Error, "ImportGearingSpec:GenerateSpecList: upgrade old gearing spec caught an exception, exp =" + exp.Message + exp.StackTrace);
+                                LoggingManager.Logger.WriteLogToFile();
+                                continue;
                             }
 
                             specList.Add(newSpec);
@@ -600,6 +611,14 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                 string EAManuString = string.Empty;
 
                 code = FindSpecVersion(fileNames[i], out specVersion, out toolString, out EAManuString, out msg);
+                if (code != SpecManagerReturnCode.Success)
+                {
+                    bRet = false;
+                    if (!errorList.ContainsKey(code))
+                        errorList.Add(code, new List<string>());
+                    errorList[code].Add(fileNames[i]);
+                    continue;
+                }
                 double dSpecVersion = Double.Parse(specVersion.ToString().Substring(0, 3));
 
                 ChinaGearingSpecDB specDB = null;
@@ -713,6 +732,14 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                 string EAManuString = string.Empty;
 
                 code = FindSpecVersion(fileNames[i], out specVersion, out toolString, out EAManuString, out msg);
+                if (code != SpecManagerReturnCode.Success)
+                {
+                    bRet = false;
+                    if (!errorList.ContainsKey(code))
+                        errorList.Add(code, new List<string>());
+                    errorList[code].Add(fileNames[i]);
+                    continue;
+                }
                 double dSpecVersion = Double.Parse(specVersion.ToString().Substring(0, 3));
 
                 BrazilGearingSpecDB specDB = null;
