@@ -105,19 +105,26 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
             {
                 // Loading the whole file as XmlDocument here makes malformed XML land in the catch
                 // below as File_Corrupted_Or_NotExist rather than Invalid_XML.
-                content = new System.IO.StreamReader(fileName).ReadToEnd();
+                using (System.IO.StreamReader contentReader = new System.IO.StreamReader(fileName))
+                {
+                    content = contentReader.ReadToEnd();
+                }
 
-                XmlReader xmlreader = XmlReader.Create(fileName);
                 // create an XmlDocument object
                 XmlDocument doc = new XmlDocument();
-                // load the xml file
-                doc.Load(xmlreader);
+                using (XmlReader xmlreader = XmlReader.Create(fileName))
+                {
+                    // load the xml file
+                    doc.Load(xmlreader);
+                }
 
-                System.IO.StreamReader streamReader = new System.IO.StreamReader(fileName);
-                //first line should be xml header, we skip it
-                firstLine = streamReader.ReadLine();
-                //the second line should be information of PowerSpec version used to save the spec
-                firstLine = streamReader.ReadLine();
+                using (System.IO.StreamReader streamReader = new System.IO.StreamReader(fileName))
+                {
+                    //first line should be xml header, we skip it
+                    firstLine = streamReader.ReadLine();
+                    //the second line should be information of PowerSpec version used to save the spec
+                    firstLine = streamReader.ReadLine();
+                }
 
 
                 // The spelling of the root name on the second line decides the path: the exact
@@ -242,12 +249,14 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                 RoadRelaySpecDB roadRelaySpecDB = null;
                 try
                 {
-                    FileStream myFileStream = new System.IO.FileStream(fileNames[i],
-                        System.IO.FileMode.Open, System.IO.FileAccess.Read);
-                    //Create an instance of the XmlSerializer specifying type.
-                    XmlSerializer mySerializer = new XmlSerializer(typeof(RoadRelaySpecDB));
-                    //Here, we use a FileStream to read in an XML file containing an instance of the RoadRelaySpecDB class.
-                    roadRelaySpecDB = (RoadRelaySpecDB)mySerializer.Deserialize(myFileStream);
+                    using (FileStream myFileStream = new System.IO.FileStream(fileNames[i],
+                        System.IO.FileMode.Open, System.IO.FileAccess.Read))
+                    {
+                        //Create an instance of the XmlSerializer specifying type.
+                        XmlSerializer mySerializer = new XmlSerializer(typeof(RoadRelaySpecDB));
+                        //Here, we use a FileStream to read in an XML file containing an instance of the RoadRelaySpecDB class.
+                        roadRelaySpecDB = (RoadRelaySpecDB)mySerializer.Deserialize(myFileStream);
+                    }
                 }
 
                 catch (Exception ex)
