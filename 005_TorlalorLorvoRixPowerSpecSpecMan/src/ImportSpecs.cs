@@ -415,7 +415,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
             // the spec selected value 2, the value is reset to 0 and a message is returned for the
             // user.
             if (!labelString.Contains(CommonViewModel.GetLocalizedContent("UISpec_TorqueControlSmartTorque2")) 
-                && newTorqueControl.Value == 2)
+                && newTorqueControl != null && newTorqueControl.Value == 2)
             {
                 spec.Parameters[index].Value = 0;
                 msg = "UISpec_SmartTorque2Message";
@@ -564,7 +564,12 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                          CorrectIdleTimer(specDb);
                      }
                      else
-                         specDb = this.DeserializeVersion5_0Spec(path[i], pcid, out msg);
+                     {
+                         string fileMsg;
+                         specDb = this.DeserializeVersion5_0Spec(path[i], pcid, out fileMsg);
+                         if (fileMsg.Length > 0)
+                             msg = (msg.Length == 0) ? fileMsg : msg + fileMsg.Substring(fileMsg.IndexOf('|') + 1);
+                     }
 
                      if (specDb.GetRecordList().Count != 0)
                      {
