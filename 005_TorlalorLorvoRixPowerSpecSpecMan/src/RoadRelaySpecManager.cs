@@ -138,7 +138,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                     // This general limit check also runs for the time settings, with the limit
                     // shown unscaled. Going over a limit clamps newValue through the ref
                     // parameter, so the caller gets the clamped value back as well as the message.
-                    if (specElement.Maximum < newValue)
+                    if (specElement.Maximum < newValue && specElement.Maximum != -2)
                     {
                         newValue = specElement.Maximum;
                         return string.Format(Common.ResourceFileManager.GetString(ResourceManager, "UPPERLIMIT"), specElement.DisplayText, specElement.Maximum);
@@ -476,7 +476,8 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                 {
                     try
                     {
-                        if (!specResultSet.IsDBNull(3))
+                        version = string.Empty;
+                        if (!specResultSet.IsDBNull(1))
                         {
                             RoadRelaySpecInfo roadReplaySpecInof = new RoadRelaySpecInfo();
                             binSpecInfo = new byte[specMaxSize];
