@@ -83,8 +83,8 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeGearingS
                     spec.SpecInfo.Title = old_Spec.m_Title;
                     spec.SpecInfo.TimeStamp = DateTime.Now;
                     spec.SpecInfo.Version = Assembly.GetExecutingAssembly().GetName().Version.ToString();
-                    // LoadProfileData returns null on failure, and that null is stored here
-                    // without a check.
+                    // LoadProfileData rethrows on failure, and the catch below reports a failed
+                    // upgrade.
                     spec.Profile = LoadProfileData(old_Spec);
 
                     //Assign gearing spec calculation values
@@ -573,6 +573,8 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeGearingS
                         else
                             condMDS = condMDS + varAndStr + condVOC;
                     }
+                    if (condMDS == "")
+                        condMDS = fareal;
                 }
             else
             {
@@ -639,8 +641,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeGearingS
 
         /// <summary>
         /// Rebuilds m_EngineHorsePowerTorqueList and oldhpList from the Engine_Fuel_Rating_5_5
-        /// table for one engine key. Any failure is logged and swallowed, so either collection may
-        /// be left partly filled, or, for oldhpList, left over from an earlier call.
+        /// table for one engine key. Any failure is logged and rethrown to the caller.
         /// </summary>
         private void SetHorsePowerTorque(string engineKey, USApplication.USApplicationType appType, GearingCategory gearingClass)
         {
@@ -707,6 +708,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeGearingS
             {
                 LoggingManager.Logger.Log(LoggingLevels.Error, "From ProfileDatabase-SetHorsePowerTorque(): caught an exception. exp=" + exp.Message + exp.StackTrace);
                 LoggingManager.Logger.WriteLogToFile();
+                throw;
             }
         }
 
@@ -1284,9 +1286,9 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeGearingS
 
                     break;
 
-                // Takes the first entry above 450 that exceeds the start value, then scans from
-                // there to the end for smaller values. This yields the smallest value from that
-                // point on. With {400, 500, 475}, 500 is found at index 1, then 475 at index 2 is
+                // Takes the first entry above 450, then scans from there to the end for smaller
+                // values that are still above 450. This yields the smallest value above 450.
+                // With {400, 500, 475}, 500 is found at index 1, then 475 at index 2 is
                 // smaller, so the result is 2.
                 case 1:    //User last selection falls under "greater than 450 hp"
 
@@ -1296,7 +1298,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeGearingS
 
                         if (currentHorsePower > refHorsePower)
                         {
-                            if (targetHorsePower < currentHorsePower)
+                            if (i == 0 || targetHorsePower < currentHorsePower)
                             {
                                 targetHorsePower = currentHorsePower;
 
@@ -1306,7 +1308,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeGearingS
                                 {
                                     int currentHorsePower2 = Convert.ToInt32(new5_5HorsepPowerList[j]);
 
-                                    if (targetHorsePower > currentHorsePower2)
+                                    if (targetHorsePower > currentHorsePower2 && currentHorsePower2 > refHorsePower)
                                     {
                                         targetHorsePower = currentHorsePower2;
 
@@ -1575,7 +1577,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeGearingS
             {
                 LoggingManager.Logger.Log(LoggingLevels.Error, "Upgrade Gearing spec caught an excdeption, exp =" + exp.Message + exp.StackTrace);
                 LoggingManager.Logger.WriteLogToFile();
-                return null;
+                throw;
             }
         }
 
