@@ -13,8 +13,8 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeSpec
         [XmlElement("Info")]
         public FeatureSpecInfo m_Info;
         /// <summary>
-        /// Starts as an empty array in the parameterless constructor, so SetParameterCollection can
-        /// test Length without a null check. The three-argument constructor leaves it null when pts
+        /// Starts as an empty array in both constructors, so SetParameterCollection can
+        /// test Length without a null check. The three-argument constructor leaves it empty when pts
         /// is empty.
         /// </summary>
         private ProfileTemplateStructure[] m_ParameterCollection;
@@ -73,10 +73,12 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeSpec
         /// <summary>
         /// fsi may be null, which leaves m_Info null, and then IsHotSpec, EngineModel and ID throw.
         /// qac and pts must not be null because their Length is read, and an empty pts leaves the
-        /// collection and m_SpecData null.
+        /// collection empty and m_SpecData null.
         /// </summary>
         public FeatureSpec(FeatureSpecInfo fsi, QuestionAnswerStructure[] qac, ProfileTemplateStructure[] pts)
         {
+            this.m_ParameterCollection = new ProfileTemplateStructure[0];
+
             if (fsi != null)
             {
                 this.m_Info = fsi;
