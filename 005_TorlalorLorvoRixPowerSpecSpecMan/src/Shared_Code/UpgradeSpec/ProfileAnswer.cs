@@ -9,10 +9,9 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeSpec
     public class ProfileAnswer
     {
         /// <summary>
-        /// Stays null until items is set with a non-null array. Until then the items getter and
-        /// AddItem throw.
+        /// Starts empty and is replaced when items is set with a non-null array.
         /// </summary>
-        ArrayList m_Records;
+        ArrayList m_Records = new ArrayList();
 
         public ProfileAnswer()
         {
