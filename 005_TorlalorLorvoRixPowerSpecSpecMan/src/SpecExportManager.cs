@@ -258,6 +258,11 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                                 }
                                 else if (stateFile.Status == ExportStatus.ExportSpec_Success || stateFile.Status == ExportStatus.ExportSpec_Partially_Success)
                                 {
+                                    if (stateFile.Status == ExportStatus.ExportSpec_Partially_Success)
+                                    {
+                                        stateAll.Status = stateFile.Status;
+                                        stateAll.Message.AppendLine(stateFile.Message.ToString());
+                                    }
                                     // A non-empty message means some files were skipped, so the
                                     // partial status and the list of skipped titles are added to
                                     // the result.
