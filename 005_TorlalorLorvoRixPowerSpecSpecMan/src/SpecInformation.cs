@@ -462,12 +462,12 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
             m_SpecId = specID;
             m_SpecVersion = ver;
             m_TimeStamp = stamp;
-            // The pcid parameter is ignored, and PCID always starts empty here. Expiration is
+            // PCID is taken from pcid. Expiration is
             // taken from expire, but StartDate, IsForQC and TripPath keep their defaults.
-            m_PCID = string.Empty;
+            m_PCID = pcid;
             m_HotSpec = hot;
             m_ReadTrip = trip;
-            m_EngineId = engId;
+            EngineId = engId;
             m_Expiration = expire;
             m_MasterPassword = master;
             m_NewMasterPassword = newMaster;
