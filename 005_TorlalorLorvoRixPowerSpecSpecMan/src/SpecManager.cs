@@ -185,11 +185,18 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                     // cannot both construct and register the surrogates twice.
                     if (m_InstanceMutex.WaitOne())
                     {
-                        if (m_UniqueInstance == null)
+                        try
                         {
-                            // The constructor only registers surrogates; callers still have to
-                            // call Init before using the connections or spec managers.
-                            m_UniqueInstance = new SpecManager();
+                            if (m_UniqueInstance == null)
+                            {
+                                // The constructor only registers surrogates; callers still have to
+                                // call Init before using the connections or spec managers.
+                                m_UniqueInstance = new SpecManager();
+                            }
+                        }
+                        finally
+                        {
+                            m_InstanceMutex.ReleaseMutex();
                         }
                     }
                 }
