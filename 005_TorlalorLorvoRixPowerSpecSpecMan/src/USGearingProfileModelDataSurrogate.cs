@@ -73,9 +73,15 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
         {
             try
             {
-                if (version < new System.Version("6.0.3.0"))
+                if (version < new System.Version("5.4.0.0"))
                 {
                     return Read(reader);
+                }
+                else if (version < new System.Version("6.0.3.0"))
+                {
+                    USGearingProfileModel profile = (USGearingProfileModel)Read(reader);
+                    profile.USHorsePower.HPExtension = (HP.HPExtension)reader.ReadInt32();
+                    return profile;
                 }
                 else
                 {
