@@ -132,12 +132,12 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.ApexDelta
                 Library.FeatureData.SetFeatureRecord(TAS_ForceDisable_feature);
             }
 
-            // Each bit is set when its feature record exists; an ArgumentException from the lookup
-            // clears that bit.
+            // Each bit is set when its feature record exists and is enabled; a disabled feature or
+            // an ArgumentException from the lookup clears that bit.
             try
             {
                 TAS_ForceDisable_feature = Library.FeatureData.RetrieveFeatureRecord(SystemName.IS_TAS_Enable);
-                accumulator = accumulator | 128;
+                accumulator = TAS_ForceDisable_feature.NewValue ? (accumulator | 128) : (accumulator & ~128);
             }
             catch (ArgumentException e)
             {
@@ -146,8 +146,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.ApexDelta
 
             try
             {
-                Library.FeatureData.RetrieveFeatureRecord(SystemName.T2_Enable);
-                accumulator = accumulator | 1;
+                accumulator = Library.FeatureData.RetrieveFeatureRecord(SystemName.T2_Enable).NewValue ? (accumulator | 1) : (accumulator & ~1);
             }
             catch (ArgumentException e)
             {
@@ -156,8 +155,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.ApexDelta
 
             try
             {
-                Library.FeatureData.RetrieveFeatureRecord(SystemName.AC_Smart_Enable);
-                accumulator = accumulator | 8;
+                accumulator = Library.FeatureData.RetrieveFeatureRecord(SystemName.AC_Smart_Enable).NewValue ? (accumulator | 8) : (accumulator & ~8);
             }
             catch (ArgumentException e)
             {
@@ -166,8 +164,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.ApexDelta
 
             try
             {
-                Library.FeatureData.RetrieveFeatureRecord(SystemName.Water_In_Fuel_Enable);
-                accumulator = accumulator | 4;
+                accumulator = Library.FeatureData.RetrieveFeatureRecord(SystemName.Water_In_Fuel_Enable).NewValue ? (accumulator | 4) : (accumulator & ~4);
             }
             catch (ArgumentException e)
             {
