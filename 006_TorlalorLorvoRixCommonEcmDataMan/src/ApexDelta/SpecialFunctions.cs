@@ -28,7 +28,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.ApexDelta
 
         /// <summary>
         /// Bit masks tested against Library.SoftwarePhase; only the automotive mask of the first
-        /// family is checked here.
+        /// family and the industrial mask of the other family are checked here.
         /// </summary>
         private const long APEX_AUTOMOTIVE_MASK = 0x10;
         private const long DELTA_AUTOMOTIVE_MASK = 0x20;
@@ -307,8 +307,9 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.ApexDelta
         }
 
         /// <summary>
-        /// For software phases that have every bit of the automotive mask set, a three speed fan
-        /// setting is changed to two speed with error code 960. Other phases are not checked.
+        /// For software phases that have every bit of the automotive mask set, but not every bit of
+        /// the other family's industrial mask, a three speed fan setting is changed to two speed
+        /// with error code 960. Other phases are not checked.
         /// </summary>
         private bool SpecDepAPEX3SpeedFan(uint flags, ref string message)
         {
@@ -319,7 +320,8 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.ApexDelta
             }
             else
             {
-                if ((Library.SoftwarePhase & APEX_AUTOMOTIVE_MASK) == APEX_AUTOMOTIVE_MASK)
+                if ((Library.SoftwarePhase & APEX_AUTOMOTIVE_MASK) == APEX_AUTOMOTIVE_MASK
+                    && (Library.SoftwarePhase & DELTA_INDUSTRIAL_MASK) != DELTA_INDUSTRIAL_MASK)
                 {
                     TrimStructure fanSpeed = Library.TrimData.RetrieveTrimRecord(SystemName.Fan_Clutch_Type);
                     if (fanSpeed.NewValue == THREE_SPEED_FAN)
