@@ -51,7 +51,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.CelectPlus
                         // Calculate Teeth_Per_Interrupt
                         pulsesPerInterrupt = (uint)(rearAxleRatio * tireSize * teethPerRev) / 3000;
                         // Calculate GR_Constant
-                        grConstant = (2 * teethPerRev) / (24 * pulsesPerInterrupt);
+                        grConstant = (pulsesPerInterrupt != 0.0) ? (2 * teethPerRev) / (24 * pulsesPerInterrupt) : 0;
                         // Calculate Road_Speed_Constant
                         roadSpeedConstant = 3600000000.0 / (rearAxleRatio * tireSize * teethPerRev *  timer1Resolution);
                         // Scaled by 256 and then by the pulse count, so roadSpeedConstant grows in
