@@ -136,7 +136,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.DakotaEnforcerEcho2
             {
                 ptr = Library.DataplateData.RetrieveDataplateRecord(tags[i]);
 
-                if ((string.Compare(ptr.NewValue, ptr.OldValue)) == 0) // equal
+                if ((string.Compare(ptr.NewValue, ptr.OldValue)) != 0) // not equal
                 {
                     ptr.NewValue = ptr.OldValue;
                     ptr.ErrorCode = 959;
