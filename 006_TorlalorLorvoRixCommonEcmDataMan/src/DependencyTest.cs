@@ -11,7 +11,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
     {
         #region Private Members
         private ILibraryInterface iLibrary;
-        private ushort m_SessionNumber;
+        private short m_SessionNumber;
         private bool m_IsCore2; // Workaround for some code shared between Core1 and Core2
         private ResourceManager m_ResourceManager;
         private const int MAX_SELECTIONS = 10;
@@ -47,19 +47,22 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
             m_SessionNumber++;
 
             // The loop runs until the trim pass reports no change and the feature pass reports no
-            // change, since resetting one value can break a rule on another. Only feature-table
-            // changes add to count, so the 15-pass limit guards against features that keep
-            // resetting each other; a trim table that keeps changing alone is not bounded here.
+            // change, since resetting one value can break a rule on another. Every pass that
+            // changes either table adds to count, so the 15-pass limit guards against values
+            // that keep resetting each other.
             while (retVal)
             {
                 retVal = CheckTrimTable(true);
                 if(CheckFeatureTable(true))
                 {
                     retVal = true;
+                }
+                if (retVal)
+                {
                     count++;
                 }
 
-                // Reaching 15 feature-changing passes throws DependencyErrorException instead of
+                // Reaching 15 changing passes throws DependencyErrorException instead of
                 // returning, so callers never see a false result from this method.
                 if (count >= 15)
                 {
@@ -382,9 +385,9 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                     break;
                 case "@":
                     trimRecord.ErrorMessage += CommonViewModel.GetLocalizedContent("Ecm_MsgCannotBeProgrammed");
-                    // Raising the session number here marks an "@" rule on this copy of the
+                    // Setting the current session number here marks an "@" rule on this copy of the
                     // record; the change is stored with the record when the caller writes it back.
-                    trimRecord.Dependency[dependencyIndex].SessionNumber++;
+                    trimRecord.Dependency[dependencyIndex].SessionNumber = m_SessionNumber;
                     break;
             }
 
@@ -513,7 +516,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                     break;
                 case "@":
                     featureRecord.ErrorMessage += CommonViewModel.GetLocalizedContent("Ecm_MsgCannotBeProgrammed");
-                    featureRecord.Dependency[dependencyIndex].SessionNumber++;
+                    featureRecord.Dependency[dependencyIndex].SessionNumber = m_SessionNumber;
                     break;
             }
 
