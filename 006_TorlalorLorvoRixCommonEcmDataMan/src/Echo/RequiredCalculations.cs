@@ -49,7 +49,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.Echo
                     //Redefine Tailshaft Teeth Per Rev to never to be less then 30,000.0/(Tire Size*Rear Axle Ratio Low)
                     //to guarantee an artificial (adjusted) range
                     //Calculated Minimum Tailshaft Teeth Per Rev
-                    tailshaftTeethPerRev = 30000.0 / (Tire_Size.NewValue * Rear_Axle_Ratio_Low.NewValue);
+                    tailshaftTeethPerRev = System.Math.Max(tailshaftTeethPerRev, 30000.0 / (Tire_Size.NewValue * Rear_Axle_Ratio_Low.NewValue));
                     break;
                 case VSSType.vssTACHOGRAPH:
                     roadSpeedScalingFactor = 1.0;
