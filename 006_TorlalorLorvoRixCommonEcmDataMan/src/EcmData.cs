@@ -45,9 +45,8 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 
         public override int GetHashCode()
         {
-            // '+' binds tighter than '^', so this is FaultId ^ (FMI + CFC). For FaultId 5, FMI 3
-            // and CFC 4 the hash is 5 ^ 7 = 2.
-            return this.m_FaultId ^ this.m_FMI + this.m_CFC;
+            // Every kind compared by Equals includes FMI, so the hash uses FMI alone.
+            return this.m_FMI;
         }
 
         public override bool Equals(object obj)
@@ -160,8 +159,8 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 
         public override int GetHashCode()
         {
-            // This uses the same precedence as FaultData: FaultId ^ (FMI + CFC).
-            return this.m_FaultId ^ this.m_FMI + this.m_CFC;
+            // This uses the same rule as FaultData: FMI alone.
+            return this.m_FMI;
         }
 
         public override bool Equals(object obj)
@@ -668,9 +667,8 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
             // The layout is: first byte as two hex digits split by a dot, second byte as a
             // character, third byte as two hex digits, fourth byte as a character. For 0x12, 'A',
             // 0x05, 'B' the result is "1.2A05B".
-            string string1 = data[0].ToString("X");
-            // This needs data[0] to be 0x10 or more. A smaller byte gives a single hex digit, and
-            // string1[1] then throws IndexOutOfRangeException.
+            string string1 = data[0].ToString("X2");
+            // A byte below 0x10 is padded with a leading zero, so string1 always has two digits.
             string1 = string1[0] + "." + string1[1];
             char char1 = (char)data[1];
             string string2 = data[2].ToString("X");
@@ -959,10 +957,17 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 
         public bool Equals(ToolContextStructure other)
         {
-            // This compares array references. ToolContext builds a new array on each read.
-            if (this.ToolContext == other.ToolContext)
-                return true;
-            return false;
+            // This compares the bytes of the two context blocks.
+            byte[] mine = this.ToolContext;
+            byte[] theirs = other.ToolContext;
+            if (mine.Length != theirs.Length)
+                return false;
+            for (int i = 0; i < mine.Length; i++)
+            {
+                if (mine[i] != theirs[i])
+                    return false;
+            }
+            return true;
         }
 
         public static bool operator ==(ToolContextStructure obj1, ToolContextStructure obj2)
@@ -977,8 +982,11 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 
         public override int GetHashCode()
         {
-            // This hashes the array instance that ToolContext returns for this read.
-            return this.ToolContext.GetHashCode();
+            // This hashes the bytes of the context block that Equals compares.
+            int hash = 17;
+            foreach (byte b in this.ToolContext)
+                hash = unchecked(hash * 31 + b);
+            return hash;
         }
     }
 }
