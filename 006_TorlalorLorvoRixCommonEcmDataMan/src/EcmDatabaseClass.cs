@@ -167,8 +167,8 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 			set
 			{
 				m_Listener = value; //response listener location
-				NativeMethods.SetInstructionListener(m_Listener);
                 VerifyIpclIntegrity();
+				NativeMethods.SetInstructionListener(m_Listener);
             }
 		}
 
@@ -224,6 +224,13 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 									break;
 								//sleep for a bit
 								System.Threading.Thread.Sleep(20);
+								}
+							if (retVal == -1)
+								{
+								EcmManager.IpclErrorInformation error = new EcmManager.IpclErrorInformation();
+								NativeMethods.GetLastErrorInformation(ref error);
+								VerifyIpclIntegrity();
+								throw new IpclException(error.ErrorDescription);
 								}
 							//copy the data from the tempBuffer to the correct place in the dataBuffer
 							Array.Copy(tempBuffer, 0, dataBuffer, tempOffset, 250);
@@ -291,7 +298,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
         internal void WriteRRData(short ntn, short offset, short length, byte[] data)
 			{
 			sbyte roadRelayID = ConnectionManager.Instance.RoadRelayClientId;
-			bool retVal;
+			bool retVal = false;
 			int retrycount;
 			if (RoadRelayManager.IsJ1587Connected)
 				{
@@ -317,6 +324,13 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 					if (retVal == true)
 						break;
 					}
+				}
+			if (!retVal)
+				{
+				EcmManager.IpclErrorInformation error = new EcmManager.IpclErrorInformation();
+				NativeMethods.GetLastErrorInformation(ref error);
+				VerifyIpclIntegrity();
+				throw new IpclException(error.ErrorDescription);
 				}
 			}
 
