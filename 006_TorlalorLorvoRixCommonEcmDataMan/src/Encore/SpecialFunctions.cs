@@ -26,8 +26,12 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.Encore {
                 case "SpecialDepTailshaftTeeth":
                     return SpecialDependencyTailshaftTeeth(flags, ref message);
                 case "SpecialDepTwoSpeedRearAxle":
-                    // This rule takes neither flags nor message, so the 0xABBA text request only
-                    // runs the check and returns its result.
+                    // This rule takes neither flags nor message, so the 0xABBA text request is
+                    // answered here and only other requests run the check.
+                    if (flags == 0xABBA) {
+                        message = "If Rear Axle (22051) is not two speed then Rear Axle Ratio High (12800) = Rear Axle Ratio Low (10050).";
+                        return true;
+                    }
                     return SpecialDependencyTwoSpeedRearAxle();
                 default:
                     return false;
