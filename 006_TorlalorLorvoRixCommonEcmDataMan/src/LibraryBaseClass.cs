@@ -462,14 +462,14 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 		}
 
 		/// <summary>
-		/// This throws NullReferenceException if the constructor failed before it assigned the
+		/// The connection is skipped if the constructor failed before it assigned the
 		/// connection. DutyCycle and AfterTreatment tables are not released here.
 		/// </summary>
 		protected virtual void Dispose(bool disposing)
 		{
 			// The connection is closed before the tables are disposed. The tables only use it
 			// while they are being constructed, so this order does not affect them.
-			if (m_SqlConnection.State != ConnectionState.Closed)
+			if (m_SqlConnection != null && m_SqlConnection.State != ConnectionState.Closed)
 			{
 				m_SqlConnection.Close();
 			}
