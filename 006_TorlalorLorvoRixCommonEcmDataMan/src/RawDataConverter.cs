@@ -70,8 +70,12 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
             // take out sign bit
             double mantissa = (fpv > 0) ? fpv : fpv * -1;
 
-            // Zero is not greater than 0, so it takes the sign bit. Its magnitude also never
-            // reaches 1, so the halving loop below does not end for 0.0.
+            if (mantissa == 0)
+            {
+                return 0;
+            }
+
+            // Zero has already returned above, so only negative values take the sign bit.
             retVal += (UInt32)((fpv > 0) ? 0 : 0x80000000);
 
             if (mantissa >= 1)
@@ -88,7 +92,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
             else
             {
                 // number is less than 1 (e.g. 0.045)
-                while ((mantissa / step) < 1)
+                while ((mantissa / step) < 2)
                 {
                     step /= 2;
                     exponent--;
