@@ -22,8 +22,8 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.RoadRelay4
             uint major = (uint)(Library.SoftwarePhase & 0xFF000000) >> 24;
             uint minor = (uint)(Library.SoftwarePhase & 0x0000FF00) >> 8;
 
-            // Either byte below its threshold disables the trim, whatever the other byte holds.
-            if(major < 0x46 || minor < 0x02)
+            // The bytes compare as an ordered pair: a phase older than major 0x46, minor 0x02 disables the trim.
+            if(major < 0x46 || (major == 0x46 && minor < 0x02))
             {
                 DisableTrim(SystemName.Fuel_Adjustment_Factor);
             }
