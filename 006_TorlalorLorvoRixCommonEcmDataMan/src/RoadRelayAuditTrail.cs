@@ -439,9 +439,14 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
         /// version used/saved to the device, false otherwise</returns>
         public bool ProgramVersionMatch()
         {
-            // This needs a prior ReadFromECM or WriteToECM to set the index, and the index must be
-            // below NUMBER_OF_RECORDS or the lookup throws.
-            if (CompareArrays(m_AuditTrailRecords[m_LastRecordIndex].ToolID, m_ToolID))
+            // This needs a prior ReadFromECM or WriteToECM to set the index, and the slot it picks
+            // must be below NUMBER_OF_RECORDS or the lookup throws.
+            int recordPosition = m_LastRecordIndex;
+            if (RoadRelayManager.Instance.DeviceInfo.IsRoadRelay5 && recordPosition > 0)
+            {
+                recordPosition--;
+            }
+            if (CompareArrays(m_AuditTrailRecords[recordPosition].ToolID, m_ToolID))
             {
                 return true;
             }
