@@ -684,6 +684,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
             byte[] dataStream = new byte[30];
 
             currentRecord = iLibrary.DataplateData.RetrieveDataplateRecord(systemName);
+            Array.Resize(ref dataStream, currentRecord.MaximumLength);
 
             if (!iLibrary.IsTisSupported(iLibrary.TisIdDictionary[currentRecord.SystemNameId]) ||
                 (currentRecord.Operations & OperationTypes.WriteToEcm) == 0)
@@ -2269,7 +2270,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                         {
                             WriteRRData((short)dictSystemNameID[(int)currentRecord.SystemNameId].m_NTN,
                             (short)dictSystemNameID[(int)currentRecord.SystemNameId].m_Offset,
-                            currentRecord.Length, data);
+                            (short)data1.Length, data1);
                         }
                         catch
                         {
@@ -2282,8 +2283,8 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                         try
                         {
                             WriteRRData((short)dictSystemNameID[(int)currentRecord.SystemNameId].m_NTN,
-                            (short)dictSystemNameID[(int)currentRecord.SystemNameId].m_Offset,
-                            currentRecord.Length, data);
+                            (short)(dictSystemNameID[(int)currentRecord.SystemNameId].m_Offset + 1770),
+                            (short)data2.Length, data2);
                             CompleteEcmWriteRR();
                         }
                         catch
