@@ -40,9 +40,8 @@ namespace Torlalor.LorvoRix.Common.Licensing
         {
             for (int i = 0; i < Count; i++)
             {
-                // Case-sensitive ordinal match; a stored user with a null Pcid makes this throw a
-                // NullReferenceException.
-                if (this[i].Pcid.Equals(pcid))
+                // Case-sensitive ordinal match; a stored user with a null Pcid never matches.
+                if (this[i].Pcid != null && this[i].Pcid.Equals(pcid))
                     return (i);
             }
             return (-1);
