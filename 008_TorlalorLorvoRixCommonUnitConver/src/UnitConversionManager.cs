@@ -100,7 +100,7 @@ namespace Torlalor.LorvoRix.Common.UnitConversionManager
             this.m_UnitLookup.Add(Unit.Pressure, new UnitStructure("Pressure", 6.89476, SpecialConversion.None));
             this.m_UnitLookup.Add(Unit.PressureBar, new UnitStructure("PressureBar", 100, SpecialConversion.None));
             this.m_UnitLookup.Add(Unit.PressureMpa, new UnitStructure("PressureMpa", 10, SpecialConversion.None));
-            this.m_UnitLookup.Add(Unit.PulsesPerMile, new UnitStructure("PulsesPerMile", 1.609344, SpecialConversion.None));
+            this.m_UnitLookup.Add(Unit.PulsesPerMile, new UnitStructure("PulsesPerMile", 0.62137, SpecialConversion.None));
             this.m_UnitLookup.Add(Unit.Ratio, new UnitStructure("Ratio", 1, SpecialConversion.None));
             this.m_UnitLookup.Add(Unit.RpmPerSecond, new UnitStructure("RpmPerSecond", 1, SpecialConversion.None));
             this.m_UnitLookup.Add(Unit.Seconds, new UnitStructure("Seconds", 1, SpecialConversion.None));
