@@ -30,6 +30,7 @@ namespace Torlalor.LorvoRix.SyncManger
 
         public static void AddLogText(string text, ReportType reportType)
         {
+            var owned = false;
             try
             {
                 if (reportType != ReportType.GeneralInfo)
@@ -43,7 +44,7 @@ namespace Torlalor.LorvoRix.SyncManger
                     m_LogMutex = new Mutex();
                 }
 
-                m_LogMutex.WaitOne(3000, true);
+                owned = m_LogMutex.WaitOne(3000, true);
 
                 if (string.IsNullOrEmpty(m_LogFileName) || !File.Exists(m_LogFileName))
                 {
@@ -55,12 +56,16 @@ namespace Torlalor.LorvoRix.SyncManger
                     writer.WriteLine(text);
                     writer.Close();
                     m_RetryCounter = 0;
-                    m_LogMutex.ReleaseMutex();
+                    if (owned)
+                    {
+                        owned = false;
+                        m_LogMutex.ReleaseMutex();
+                    }
                 }
             }
             catch (Exception ex)
             {
-                if (m_LogMutex != null)
+                if (m_LogMutex != null && owned)
                 {
                     m_LogMutex.ReleaseMutex();
                 }
