@@ -356,7 +356,7 @@ namespace Torlalor.LorvoRix.SyncManger
         /// </summary>
         private void ReadPCRegistryKeys()
         {            
-            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(PC_QUICKREPORT_ENTRY, true))
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(PC_QUICKREPORT_ENTRY, false))
             {
                 // Without the QuickReport key, trip reports are still imported but not converted.
                 if (key == null)
