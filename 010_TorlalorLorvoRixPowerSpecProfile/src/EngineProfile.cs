@@ -3025,6 +3025,8 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
         /// </summary>
         private void UpdateGearingList(int id, ref Dictionary<QuestionId, Profile> dicProfileList, ref List<Profile> newProfileList)
         {
+            dicProfileList = new Dictionary<QuestionId, Profile>();
+            newProfileList = new List<Profile>();
             if (ProfileManager.IsDiesel)
             {
                 if (m_EngineType == EngineType.Isx15)
