@@ -90,8 +90,8 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
 			m_SelectionIds	= selectionIds;
 			m_EnglishValue	= englishValue;
 			m_EnglishLabel	= englishLabel;
-			// The metric label parameter is never stored, so MetricLabel is only set through its
-			// property.
+			// The metric label parameter is stored alongside the metric value.
+			m_MetricLabel	= metricLabel;
 			m_MetricValue	= metricValue;
 			m_Minimum		= minimum;
 			m_Maximum		= maximum;
