@@ -215,7 +215,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
                     }
                 }
 
-                else if (condition.Contains("VOC") || String.IsNullOrEmpty(condition))
+                else if ((condition.Contains("VOC") && !condition.Contains("NOT LIKE")) || String.IsNullOrEmpty(condition))
                 {
                     strGetHorsepowers = "SELECT DISTINCT Rated_HorsePower FROM Engine_Fuel_Rating WHERE Model_Name='" + engineKey + "'";
                 }
@@ -281,14 +281,12 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
                 }
 
                 // For the 2020 and 2021 levels the torque list is left null. Callers must accept a
-                // null value for these keys. Dictionary.Add throws on a repeated horsepower key.
-                // The catch below then leaves the list holding only the entries added before that
-                // point.
+                // null value for these keys. A repeated horsepower key is kept only once.
                 if (emission == EmissionType.EPA2020 || emission == EmissionType.EPA2021)
                 {
                     for (int i = 0; i < lstHorsePower.Count; i++)
                     {
-                        ProfileManager.EngineHorsePowerTorqueList.Add(lstHorsePower[i], null);
+                        ProfileManager.EngineHorsePowerTorqueList[lstHorsePower[i]] = null;
                     }
                 }
                 else
@@ -301,7 +299,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
                         // each torque belongs to a horsepower the user could see. Model and
                         // horsepower are bound as parameters, and the filter condition is appended
                         // as SQL text.
-                        if (condition.Contains("VOC") || String.IsNullOrEmpty(condition))
+                        if ((condition.Contains("VOC") && !condition.Contains("NOT LIKE")) || String.IsNullOrEmpty(condition))
                         {
                             dbCommand = new SqlCeCommand("SELECT distinct Peak_Torque FROM Engine_Fuel_Rating " +
                             "where (Model_Name=@modelName AND Rated_HorsePower=@horsePower)", m_Connection);
