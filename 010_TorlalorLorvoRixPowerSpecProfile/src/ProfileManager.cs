@@ -318,9 +318,17 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
             {
                 // The instance is checked again after waiting on the mutex, so only the first
                 // caller creates it.
-                if (m_UniqueInstance == null && m_InstanceMutex.WaitOne() && m_UniqueInstance == null)
+                if (m_UniqueInstance == null && m_InstanceMutex.WaitOne())
                 {
-                    m_UniqueInstance = new ProfileManager();
+                    try
+                    {
+                        if (m_UniqueInstance == null)
+                            m_UniqueInstance = new ProfileManager();
+                    }
+                    finally
+                    {
+                        m_InstanceMutex.ReleaseMutex();
+                    }
                 }
 
                 return m_UniqueInstance;
@@ -599,9 +607,8 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
                 //this is to make the condition false when one of the criteria is not provided
                 if (!containOperand1)
                 {
-                    // An unanswered question compares as -2. Then "==" and most comparisons fail,
-                    // while "!=" still passes.
-                    valueToCompare = -2;
+                    // An unanswered question makes every comparison fail.
+                    return false;
                 }
 
                 // The order matters: ">=" and "<=" must be tested before ">" and "<", because
