@@ -109,9 +109,9 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
                 try
                 {
                     _cmd.Connection = mCon;  //in the event _cmd.Connection is null, sets it to the active connection.
-                    // This overload always runs the command as a stored procedure, whatever type
+                    // This overload always runs the command as a text statement, whatever type
                     // the caller set.
-                    _cmd.CommandType = CommandType.StoredProcedure;
+                    _cmd.CommandType = CommandType.Text;
                     _cmd.CommandTimeout = mCmdTimeout;
 
                     //replace null values with DBNull
