@@ -178,25 +178,33 @@ catch(System.Exception)
                 StringBuilder sb = new StringBuilder();
                 StringBuilder newCrc = new StringBuilder(20);
                 StreamReader sr = new StreamReader(path);
-                StreamWriter sw = new StreamWriter(path);
+                StreamWriter sw;
+                string crcHeader = string.Empty;
                 sb = new StringBuilder();
                 originalCrc = sr.ReadLine();
                 if (originalCrc.IndexOf("CRC=", 0, StringComparison.Ordinal) > 0)
                 {
+                    crcHeader = originalCrc.Split('=')[0] + "=";
                     originalCrc = originalCrc.Split('=')[1];
                 }
                 else
                 {
-                    sb.Append(originalCrc);
+                    sb.AppendLine(originalCrc);
                 }
 
                 sb.Append(sr.ReadToEnd());
+                sr.Close();
                 NativeMethods.CRCString(sb.ToString(), newCrc);
 
 				CheckLibraryIntegrity();
 
-				sw.WriteLine(originalCrc);
-                sw.Write(path);
+				sw = new StreamWriter(path);
+				if (crcHeader.Length > 0)
+                {
+                    sw.WriteLine(crcHeader + newCrc.ToString());
+                }
+                sw.Write(sb.ToString());
+                sw.Close();
                 sb.Append(sb);
                 lResult = true;
             }
@@ -272,6 +280,7 @@ catch(System.Exception)
 
 				doc.SelectSingleNode("//" + node).Attributes["CRC"].Value = tempCrc.ToString();
                 doc.Save(path);
+                lResult = true;
             }
             else
             {
