@@ -37,14 +37,14 @@ namespace Torlalor.LorvoRix.Security
                 //Switch to C:
                 process.StandardInput.WriteLine("cd \\");
 				//Swich to the directory contains SN.exe.
-				process.StandardInput.WriteLine("cd " + AppDomain.CurrentDomain.BaseDirectory);
+				process.StandardInput.WriteLine("cd /d " + AppDomain.CurrentDomain.BaseDirectory);
                 //Execute command Match with strong name.
                 process.StandardInput.WriteLine("SN -v \"" + AppDomain.CurrentDomain.BaseDirectory + "\\" + sFileName);
                 process.StandardInput.Flush();
                 process.StandardInput.Close();
                 process.WaitForExit();
                 //To get output results, if output contains "Valid", signature verification pass.
-                if (process.StandardOutput.ReadToEnd().ToLower().Contains("valid"))
+                if (process.StandardOutput.ReadToEnd().ToLower().Contains("is valid"))
                 {
                     returnValue = true;
                     LoggingManager.Logger.Log(LoggingLevels.E_NONPRODUCTION_DATA, ("pass, " + sFileName + " for strong name checking."));
@@ -58,7 +58,7 @@ namespace Torlalor.LorvoRix.Security
             catch (Exception tExp)
             {
                 LoggingManager.Logger.Log(LoggingLevels.E_NORMAL, ("Failed to verify Signing for file  " + sFileName + tExp.Message + tExp.StackTrace));
-                return returnValue;
+                return false;
             }
             return returnValue;
         }
