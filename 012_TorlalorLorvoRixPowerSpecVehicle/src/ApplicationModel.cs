@@ -177,7 +177,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
         case ChinaApplication.LORVATROApplicationType.LORVATRO_StraightTruckStockadeWithCover:
           this.mStartability = 20f;
           this.mStartabilityInSecondGear = 20f;
-          this.mFirstGearGrades = "20,325,0";
+          this.mFirstGearGrades = "20,25,30";
           this.mRollingFactor = 0.006f;
           this.mDragCoefficient = 0.68f;
           this.mArea = 9.15f;
@@ -267,7 +267,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
           this.mStartability = 20f;
           this.mStartabilityInSecondGear = 20f;
           this.mFirstGearGrades = "25,27.5,30";
-          this.mRollingFactor = 0.9f;
+          this.mRollingFactor = 0.009f;
           this.mDragCoefficient = 0.9f;
           if (this.mCabStyle == null)
             break;
