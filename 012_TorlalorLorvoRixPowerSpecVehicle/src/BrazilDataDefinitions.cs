@@ -382,10 +382,10 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             mGradeGearDown = gradeGearDown;
             mGradeFirstGear = gradeFirst;
             mGradeRoadTerrain = gradeRoad;
-            // The four performance slots are filled from gradeCruise, perf1, perf3 and perf4 in
-            // that order; perf2 is not read.
-            mGradeAtPerformance_1 = gradeCruise;
-            mGradeAtPerformance_2 = perf1;
+            // The four performance slots are filled from perf1, perf2, perf3 and perf4 in
+            // that order.
+            mGradeAtPerformance_1 = perf1;
+            mGradeAtPerformance_2 = perf2;
             mGradeAtPerformance_3 = perf3;
             mGradeAtPerformance_4 = perf4;
         }
