@@ -136,12 +136,12 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             m_AxleRatio = gearingModel.GearingProfile.RearAxleRatio.Value;
         }
 
-        // The comparer will take two lists of integers, and compare each integer one by one.
-        //If one of the integers in the list is bigger the whole list is bigger.
+        // The comparer takes each ratio as a single number and compares the values.
+        //The bigger value is the bigger ratio.
         private static int VersionComparer(string s1, string s2)
         {
-            var version1 = s1.Split('.').Select(int.Parse).ToList();
-            var version2 = s2.Split('.').Select(int.Parse).ToList();
+            var version1 = new List<double> { double.Parse(s1, CultureInfo.InvariantCulture) };
+            var version2 = new List<double> { double.Parse(s2, CultureInfo.InvariantCulture) };
 
             //addding zeros to make version 1.0 to be comparable with 1.0.0.0
             while (version1.Count < version2.Count) version1.Add(0);
@@ -200,11 +200,11 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                 // Power in kW is turned into engine torque in N·m with P × 60000 / (2π rpm). For
                 // example, 100 kW at 1600 rpm gives 597 N·m.
                 torqueAtGear = torqueAtWheel * 60000 / (rpm * 2 * 3.14);
-                // The returned torque is interpolated from the ft-lb ratings, while torqueAtGear
-                // is in N·m.
+                // The returned torque is interpolated from the ft-lb ratings and is converted to
+                // N·m for the comparison, since torqueAtGear is in N·m.
                 FindTorqueForRPMs(rpm, out double torque);
                 // check if needed torque is less than peak torque
-                if (torque != 0 && torqueAtGear <= torque)
+                if (torque != 0 && torqueAtGear <= torque * 1.356)
                 {
                     calculatedGrade = CalculateGrade(rpm, speed, torqueAtGear);
                     return true;
@@ -236,8 +236,8 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             double rpm = (speed * ratio * m_AxleRatio * 60) / (m_TireSize_m * 3.14 * 2 * 3.6);
             torqueAtGear = torqueAtWheel * 60000 / (rpm * 2 * 3.14);
             calculatedGrade = CalculateGrade(rpm, speed, torqueAtGear);
-            // m_PeakTorque is in ft-lb and is compared with torqueAtGear in N·m.
-            if (torqueAtGear <= m_PeakTorque)
+            // m_PeakTorque is in ft-lb and is converted to N·m before it is compared with torqueAtGear.
+            if (torqueAtGear <= m_PeakTorque * 1.356)
             {
                 return true;
             }
@@ -864,7 +864,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             double calculatedGrade = 0;
             double rpm;
             bool result = false;
-            double speed = m_CruiseSpeed_kmh;
+            double speed = m_CruiseSpeed_kmh != 0 ? m_CruiseSpeed_kmh : m_NominalSpeed_kmh;
             rpm = Speed2Rpm(speed, m_AxleRatio, m_TireSize_m, gearRatio);
             calculatedGrade = CalculateGrade(rpm, speed, m_Torque_Nm);
             if (calculatedGrade >= requiredGrade)
