@@ -475,7 +475,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                     "INNER JOIN Brazil_Engine_RPM_Torque torque ON engine.Fuel_Rating_ID = torque.Fuel_Rating_ID " +
                      "WHERE engine.Model_Name = '" + EscapeSqlLiteral(mViewGearing.GearingProfile.Engine.Value) +
                     "' AND engine.Rated_HorsePower = " + mViewGearing.GearingProfile.HP +
-                    " AND engine.Peak_Torque = " + mViewGearing.GearingProfile.Torque + "");
+                    " AND ROUND(engine.Peak_Torque * 1.35, 0) = " + mViewGearing.GearingProfile.Torque + "");
                 if (dt != null && dt.Rows.Count > 0)
                 {
                     mTorqueMappingList.Clear();
@@ -660,7 +660,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 
         public void SetResultData(Dictionary<double, List<CalculationData>> inputData)
         {
-            mResultList = new ObservableCollection<ResultData>();
+            ResultList = new ObservableCollection<ResultData>();
             ResultData resultsData;
             foreach (double gear in inputData.Keys)
             {
