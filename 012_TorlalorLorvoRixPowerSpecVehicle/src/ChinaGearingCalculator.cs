@@ -307,8 +307,8 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 		}
 
 		/// <summary>
-		/// Each check runs only if the one before it passed; the last three assignments overwrite
-		/// each other, so only the second-gear startability decides the returned value.
+		/// Each check runs only if the one before it passed; the cruise check and both
+		/// startability checks must all pass for the returned value to be true.
 		/// </summary>
 		public bool FindCandidateEnginesI(string engine, double peakTorque_nm, Dictionary<double, double> ratings_nm)
 		{
@@ -317,8 +317,8 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 			m_RPMRatings_nm = ratings_nm;
 			SetRPMRange();
 			m_PeakTorque_nm = peakTorque_nm;
-			// int.Parse throws when peakTorque_nm has a fractional part.
-			m_Torque_Nm = int.Parse(peakTorque_nm.ToString());
+			// The peak torque is rounded to whole N·m.
+			m_Torque_Nm = (int)Math.Round(peakTorque_nm, 0);
 			double Val = Math.Round(peakTorque_nm / 1.356, 0);
 			m_Torque_ftlb = int.Parse(Val.ToString());
 			SetVelocity();
@@ -338,8 +338,8 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 					if (CheckGradeFirstGear().Result)
 					{
 						pass = CheckGradeCruise().Result;
-						pass = CheckStartability(m_FirstGearRatio, m_RequiredStartability).Result;
-						pass = CheckStartability(m_SecondGearRatio, m_RequiredStartabilityInSecondGear).Result;
+						pass = pass && CheckStartability(m_FirstGearRatio, m_RequiredStartability).Result;
+						pass = pass && CheckStartability(m_SecondGearRatio, m_RequiredStartabilityInSecondGear).Result;
 					}
 				}
 			}
@@ -575,14 +575,15 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 		}
 
 		/// <summary>
-		/// Grade power is not added here, so the grade argument has no effect.
+		/// Grade power from the grade argument is added to aero and rolling power.
 		/// </summary>
 		private double CalculatePower(double velocity_kmh, double grade)
 		{
 			double aeroPower = GetAeroPower(this.m_DragCoeficient, velocity_kmh, this.m_Area_m2);
 			double rollPower = GetRollPower(m_RollingFactor, m_RollingFactorOne, m_Weight_kg, grade, velocity_kmh);
+			double gradePower = m_Weight_kg * 9.81 * Math.Sin(Math.Atan(grade / 100)) * (velocity_kmh / 3.6) / 1000;
 
-			return aeroPower + rollPower;
+			return aeroPower + rollPower + gradePower;
 		}
 
 		/// <summary>
@@ -1101,16 +1102,15 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 				{
 					requiredSpeed = 35;
 					requiredGrdHWKph_pct = m_GradeData.RoadTerrainData.GradeForCity;
-					// Speed is passed in mph though the parameter is named km/h, and
-					// CheckGradeAtRatios divides by 1.6 again.
-					Result = CheckGradeAtRatios(requiredSpeed / 1.6, requiredGrdHWKph_pct, out Grade, out requiredGear);
+					// Speed is passed in km/h; CheckGradeAtRatios converts it to mph itself.
+					Result = CheckGradeAtRatios(requiredSpeed, requiredGrdHWKph_pct, out Grade, out requiredGear);
 				}
 			}
 			if (m_PercentageCityHighway < 20)
 			{
 				requiredSpeed = 35;
 				requiredGrdHWKph_pct = m_GradeData.RoadTerrainData.GradeForCity;
-				Result = CheckGradeAtRatios(requiredSpeed / 1.6, requiredGrdHWKph_pct, out Grade, out requiredGear);
+				Result = CheckGradeAtRatios(requiredSpeed, requiredGrdHWKph_pct, out Grade, out requiredGear);
 			}
 
 			return new CheckResultData(Result, requiredGrdHWKph_pct, 0, Grade, CheckPoint.Cruise);
