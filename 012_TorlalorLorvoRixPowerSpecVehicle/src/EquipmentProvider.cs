@@ -421,17 +421,17 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                         break;
                     case EquipmentType.Tire:
                         queryString = "SELECT DISTINCT  WheelSize + ' ' + Type AS TireModel FROM Tire_Sizes";
-                        conditionString = " WHERE (Manufacturers = '" + EscapeSql(manufacturer[0]) + "')";
+                        conditionString = " WHERE ((Manufacturers = '" + EscapeSql(manufacturer[0]) + "')";
                         for (int i = 1; i < manufacturer.Count; i++)
                         {
                             conditionString = conditionString + " OR (Manufacturers = '" + EscapeSql(manufacturer[i]) + "')";
                         }
+                        conditionString += ")";
 
                         if (GearingRecommendationProvider.CurrentProfile.CurrentEngine.ToString() == "ISX15")
                         {
-                            // The speed clause is joined with AND after the OR chain and has no
-                            // brackets around it. Since AND binds tighter in SQL, it applies only
-                            // to the last maker term.
+                            // The speed clause is joined with AND after the bracketed OR chain,
+                            // so it applies to every maker term.
                             conditionString = conditionString + " AND (RPM BETWEEN 500 AND 530)";
                         }
                         else if (GearingRecommendationProvider.CurrentProfile.CurrentEngine.ToString() == "ISX12")
@@ -574,11 +574,11 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             if (!string.IsNullOrEmpty(cond2.ToString()))
             {
                 // The range is joined with AND only when a selection clause exists. Otherwise it
-                // follows WHERE directly. There are no brackets, so AND binds only to the last OR
-                // term.
+                // follows WHERE directly. The selection clause is bracketed, so AND applies to
+                // every OR term.
                 if (conditionString.ToString() != "WHERE" && !string.IsNullOrEmpty(conditionString.ToString()))
                 {
-                    conditionString = conditionString.Append(" AND");
+                    conditionString = conditionString.Insert(5, " (").Append(" ) AND");
                 }
                 conditionString = conditionString.Append(cond2);
             }
@@ -800,15 +800,16 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             {
                 if (ProfileManager.CurrentPowerTrain == PowerTrainSetting.SmartAdvantage)
                 {
-                    // The speed window is appended with AND even when conditionString is empty or
-                    // ends in "WHERE", which leaves the SQL malformed in those cases.
+                    // The speed window is appended with AND after an existing condition, or with
+                    // WHERE when there is no condition.
+                    string joiner = string.IsNullOrEmpty(conditionString) ? "WHERE" : " AND";
                     if (GearingRecommendationProvider.CurrentProfile.CurrentEngine.ToString() == "ISX15")
                     {
-                        conditionString = conditionString + " AND (RPM BETWEEN 500 AND 530)";
+                        conditionString = conditionString + joiner + " (RPM BETWEEN 500 AND 530)";
                     }
                     else if (GearingRecommendationProvider.CurrentProfile.CurrentEngine.ToString() == "ISX12")
                     {
-                        conditionString += " AND (RPM BETWEEN 490 AND 560)";
+                        conditionString += joiner + " (RPM BETWEEN 490 AND 560)";
                     }
                     rs = m_DatabaseLoader.ExecuteQuery("SELECT Manufacturers,Model,RPM,WheelSize+' '+Type as WheelSizeTireType,TireSize,TyreID FROM Tire_Sizes " + conditionString);
                 }
