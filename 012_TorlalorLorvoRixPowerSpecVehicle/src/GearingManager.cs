@@ -172,13 +172,20 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             {
                 if (m_UniqueInstance == null)
                 {
-                    // The mutex is never released here, so only the first caller to reach this
-                    // branch gets through; a later one would wait.
+                    // The mutex is released after the inner check, so a later caller that reaches
+                    // this branch waits only until the instance exists.
                     if (m_InstanceMutex.WaitOne ())
                     {
-                        if (m_UniqueInstance == null)
+                        try
                         {
-                            m_UniqueInstance = new GearingManager ();
+                            if (m_UniqueInstance == null)
+                            {
+                                m_UniqueInstance = new GearingManager ();
+                            }
+                        }
+                        finally
+                        {
+                            m_InstanceMutex.ReleaseMutex ();
                         }
                     }
                 }
