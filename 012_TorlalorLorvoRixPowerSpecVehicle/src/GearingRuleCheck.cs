@@ -85,6 +85,16 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                 assessmentTextLocal = assessmentTextLocal.Replace("mph", "km/h");
             }
 
+            if (assessmentTextLocal.Contains("1650 lb-ft"))
+            {
+                assessmentTextLocal = assessmentTextLocal.Replace("1650 lb-ft", "2282 Nm");
+            }
+
+            if (assessmentTextLocal.Contains("65,000"))
+            {
+                assessmentTextLocal = assessmentTextLocal.Replace("65,000", "29,000");
+            }
+
             if (assessmentTextLocal.Contains("64"))
             {
                 assessmentTextLocal = assessmentTextLocal.Replace("64", "102");
@@ -115,11 +125,6 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                 assessmentTextLocal = assessmentTextLocal.Replace("lbs", "kg");
             }
 
-            if (assessmentTextLocal.Contains("1650 lb-ft"))
-            {
-                assessmentTextLocal = assessmentTextLocal.Replace("1650 lb-ft", "2282 Nm");
-            }
-
             if (assessmentTextLocal.Contains("80,000"))
             {
                 assessmentTextLocal = assessmentTextLocal.Replace("80,000", "36,000");
@@ -128,11 +133,6 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             if (assessmentTextLocal.Contains("50,000"))
             {
                 assessmentTextLocal = assessmentTextLocal.Replace("50,000", "23,000");
-            }
-
-            if (assessmentTextLocal.Contains("65,000"))
-            {
-                assessmentTextLocal = assessmentTextLocal.Replace("65,000", "29,000");
             }
 
             if (assessmentTextLocal.Contains("66,000"))
@@ -1990,7 +1990,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                 // LNH returns here, before the transmission startability figure is calculated.
                 if (m_CurrentProfile.GearingClass == ProfileManagement.GearingCategory.LNH.ToString())
                 {
-                    if (optimumVals.OptimumString != "")
+                    if (!string.IsNullOrEmpty(optimumVals.OptimumRange))
                     {
                         optimumVals.OptimumString = string.Format(GearingManager.ResourceManager.GetString("Optimum_MasterText1"), selectedEquipment, optimumVals.OptimumRange);
                         return true;
