@@ -1280,7 +1280,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 						// All three of Engine, HP and Torque must be set before the database is
 						// queried. Horsepower and torque go into the SQL as unquoted numbers taken
 						// from the nullable values.
-						DataTable result = SqlEngine.GetDataTable("SELECT DISTINCT torque.RPM_TTorque_Mapping AS TorqueMapping FROM China_Engine_Fuel_Rating engine INNER JOIN China_Engine_RPM_Torque torque ON engine.Fuel_Rating_ID = torque.Fuel_Rating_ID WHERE engine.Model_Name = '" + EscapeSqlValue(this.mViewGearing.GearingProfile.Engine.Value) + "' AND engine.Rated_HorsePower = " + this.mViewGearing.GearingProfile.HP + " AND engine.Peak_Torque = " + this.mViewGearing.GearingProfile.Torque);
+						DataTable result = SqlEngine.GetDataTable("SELECT DISTINCT torque.RPM_TTorque_Mapping AS TorqueMapping FROM China_Engine_Fuel_Rating engine INNER JOIN China_Engine_RPM_Torque torque ON engine.Fuel_Rating_ID = torque.Fuel_Rating_ID WHERE engine.Model_Name = '" + EscapeSqlValue(this.mViewGearing.GearingProfile.Engine.Value) + "' AND engine.Rated_HorsePower = " + this.mViewGearing.GearingProfile.HP + " AND ABS(engine.Peak_Torque * 1.356 - " + this.mViewGearing.GearingProfile.Torque + ") <= 0.5");
 						// An empty or null result leaves TorqueMappingList exactly as it was
 						// before the call.
 						if (result != null && result.Rows.Count > 0)
@@ -1310,7 +1310,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 			}
 
 			// This line is reached only when Engine, HP or Torque is unset.
-			mTorqueList.Clear();
+			mTorqueMappingList.Clear();
 		}
 
 
@@ -1431,7 +1431,8 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 				{
 					foreach (DataRow row in result.Rows)
 					{
-						// fr keeps the ID of the last row read. The cast throws if the column
+						// fr keeps the ID of the first row that fits the application, or of the
+						// last row read if none fits. The cast throws if the column
 						// holds a database null. When several ratings match, the rows' order
 						// decides which ID is returned.
 						fr = (string)row.ItemArray[0];
@@ -1462,6 +1463,8 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 								}
 							}
 						}
+
+						break;
 					}
 				}
 
@@ -1572,14 +1575,14 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 			}
 		}
 
-		/// <summary> The SetResultData methode. This will recreate ResultList/> </summary>
+		/// <summary> The SetResultData methode. This will refill ResultList/> </summary>
 		public void SetResultData(Dictionary<double, List<CalculationData>> inputData)
 		{
-			// The collection is replaced rather than cleared, so views still bound to the previous
-			// ResultList instance keep showing the old rows. One row is added per CalculationData
+			// The collection is cleared rather than replaced, so views bound to the ResultList
+			// instance show the new rows. One row is added per CalculationData
 			// in each dictionary entry. Rows follow the enumeration order of the keys, then the
 			// order inside each list.
-			this.mResultList = new ObservableCollection<ResultData>();
+			this.mResultList.Clear();
 			foreach (var dictItem in inputData.Keys)
 			{
 				foreach (var item in inputData[dictItem])
