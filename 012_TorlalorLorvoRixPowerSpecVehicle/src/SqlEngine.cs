@@ -77,7 +77,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
         }
 
         /// <summary>
-        /// Runs the given command as a stored procedure with a 30-second timeout. Null parameter
+        /// Runs the given command as text with no timeout. Null parameter
         /// values become DBNull so the provider accepts them.
         /// </summary>
         public static DataTable GetDataTable(SqlCeCommand _cmd)
@@ -95,8 +95,8 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                 try
                 {
                     _cmd.Connection = mCon;
-                    _cmd.CommandType = CommandType.StoredProcedure;
-                    _cmd.CommandTimeout = mCmdTimeout;
+                    _cmd.CommandType = CommandType.Text;
+                    _cmd.CommandTimeout = 0;
 
                     foreach (SqlCeParameter _item in _cmd.Parameters)
                     {
