@@ -89,6 +89,8 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             get
             {
                 m_NeedVehicleConfigData = true;
+                if (Application == null)
+                    return m_NeedVehicleConfigData;
                 // This list matches the types that fall to the default branch of Area and
                 // DragCoefficient, where cab, sleeper and trailer are not read. Keep the three in
                 // step when a type is added.
@@ -136,8 +138,8 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 
         USCabStyle m_CabStyle;
         /// <summary>
-        /// Changing the cab, sleeper or trailer raises only its own name, not Area or
-        /// DragCoefficient, so bound views showing those values are not refreshed by these setters.
+        /// Changing the cab, sleeper or trailer raises its own name along with Area and
+        /// DragCoefficient, so bound views showing those values are refreshed by these setters.
         /// </summary>
         public USCabStyle CabStyle
         {
@@ -146,6 +148,8 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             {
                 m_CabStyle = value;
                 OnPropertyChanged("CabStyle");
+                OnPropertyChanged("Area");
+                OnPropertyChanged("DragCoefficient");
             }
         }
 
@@ -157,6 +161,8 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             {
                 m_USSleeper = value;
                 OnPropertyChanged("Sleeper");
+                OnPropertyChanged("Area");
+                OnPropertyChanged("DragCoefficient");
             }
         }
 
@@ -168,6 +174,8 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             {
                 m_USTrailer = value;
                 OnPropertyChanged("Trailer");
+                OnPropertyChanged("Area");
+                OnPropertyChanged("DragCoefficient");
             }
         }
 
