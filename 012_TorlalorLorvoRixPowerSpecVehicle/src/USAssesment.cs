@@ -251,9 +251,11 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             MinimumGradeabilityOnTop = GetGradeRuleInTopGear().ToString();
             
             // These are cleared before the recommendation lookup, so an early return does not
-            // leave the previous run's list or geardown flag in place.
+            // leave the previous run's list or flags in place.
             m_AssessmentList = null;
             IsGeardownGradeBig = false;
+            MeetRecommendation = false;
+            m_ShowD6ForAutomaticTransmission = false;
 
             #region Recommendation
 
