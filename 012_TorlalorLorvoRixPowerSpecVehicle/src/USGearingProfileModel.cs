@@ -1025,9 +1025,9 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             {
                 // Reached when weight is over 85000, or over 80000 with an Integrated or Endurant
                 // driveline. For example, MaxWeight 82 with Endurant gives 82000 and lands here.
-                // In this branch mEngine and mEmission are dereferenced, so both must be set.
+                // A missing engine or emission is handled like any other engine or emission.
                 selectedGearingClass = GearingCategory.LNH_H;
-                if ((mEngine.Type == USEngines.USEnginesType.X15_Efficiency || mEngine.Type == USEngines.USEnginesType.X15_Efficiency_EX ||
+                if (mEngine != null && mEmission != null && (mEngine.Type == USEngines.USEnginesType.X15_Efficiency || mEngine.Type == USEngines.USEnginesType.X15_Efficiency_EX ||
                     mEngine.Type == USEngines.USEnginesType.X12 || mEngine.Type == USEngines.USEnginesType.X15_Productivity_Efficiency_Hardware ||
                     mEngine.Type == USEngines.USEnginesType.X15_Productivity_Performance_Hardware || mEngine.Type == USEngines.USEnginesType.X15_Performace ||
                     mEngine.Type == USEngines.USEnginesType.X15_Productivity)
