@@ -253,7 +253,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                 conditionStr = conditionStr == string.Empty ? " AND Rated_Speed > '1800'" : conditionStr + " AND Rated_Speed > '1800'";
             
             if (profileModel.Engine.Type == USEngines.USEnginesType.X12 && profileModel.Emission.Type != USEmission.USEmissionType.EPA2020)
-                conditionStr = conditionStr == string.Empty ? " AND HP_Extension != 'SA'" : conditionStr + " AND HP_Extension != 'SA'";
+                conditionStr = conditionStr == string.Empty ? " AND (HP_Extension IS NULL OR HP_Extension != 'SA')" : conditionStr + " AND (HP_Extension IS NULL OR HP_Extension != 'SA')";
 
             // Application filters match substrings of Fuel_Rating_ID. For example, '%SB%' matches
             // any ID that contains SB.
@@ -314,16 +314,16 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                     {
                         advantageEngine = "X15-2020-Prod-Perf";
                         engineType = "X15-2020-Prod-Eff";
-                        // The condition string follows the OR without brackets, and AND binds
-                        // tighter. The filters therefore apply only to the second Model_Name.
-                        query = "SELECT DISTINCT Rated_HorsePower as HP_Value, HP_Extension, CAST(Rated_HorsePower AS nvarchar) + CASE WHEN HP_Extension IS NULL THEN '' ELSE HP_Extension END as HP_Display FROM Engine_Fuel_Rating WHERE Model_Name='" + engineType + "' or Model_Name = '" + advantageEngine + "'" + conditionStr;
+                        // The OR is bracketed, so the condition string that follows applies
+                        // to both Model_Names.
+                        query = "SELECT DISTINCT Rated_HorsePower as HP_Value, HP_Extension, CAST(Rated_HorsePower AS nvarchar) + CASE WHEN HP_Extension IS NULL THEN '' ELSE HP_Extension END as HP_Display FROM Engine_Fuel_Rating WHERE (Model_Name='" + engineType + "' or Model_Name = '" + advantageEngine + "')" + conditionStr;
                     }
 
                 }
                 else if (model.Engine.Type == USEngines.USEnginesType.X15_Efficiency && model.Emission.Type == USEmission.USEmissionType.EPA2020)
                 {
                     advantageEngine = "X15-2020-Eff-EX";
-                    query = "SELECT DISTINCT Rated_HorsePower as HP_Value, HP_Extension, CAST(Rated_HorsePower AS nvarchar) + CASE WHEN HP_Extension IS NULL THEN '' ELSE HP_Extension END as HP_Display FROM Engine_Fuel_Rating WHERE Model_Name='" + engineType + "' or Model_Name = '" + advantageEngine + "'" + conditionStr;
+                    query = "SELECT DISTINCT Rated_HorsePower as HP_Value, HP_Extension, CAST(Rated_HorsePower AS nvarchar) + CASE WHEN HP_Extension IS NULL THEN '' ELSE HP_Extension END as HP_Display FROM Engine_Fuel_Rating WHERE (Model_Name='" + engineType + "' or Model_Name = '" + advantageEngine + "')" + conditionStr;
                 }
                 else
                     query = "SELECT DISTINCT Rated_HorsePower as HP_Value, HP_Extension, CAST(Rated_HorsePower AS nvarchar) + CASE WHEN HP_Extension IS NULL THEN '' ELSE HP_Extension END as HP_Display FROM Engine_Fuel_Rating WHERE Model_Name='" + engineType + "'" + conditionStr;
@@ -353,13 +353,13 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                     {
                         advantageEngine = "X15-2020-Prod-Perf";
                         engineType = "X15-2020-Prod-Eff";
-                        query = "SELECT DISTINCT Peak_Torque, CAST(Rated_HorsePower AS nvarchar) + CASE WHEN HP_Extension IS NULL THEN '' ELSE HP_Extension END AS HP_Display FROM Engine_Fuel_Rating WHERE Model_Name='" + engineType + "' or Model_Name = '" + advantageEngine + "'" + conditionStr;
+                        query = "SELECT DISTINCT Peak_Torque, CAST(Rated_HorsePower AS nvarchar) + CASE WHEN HP_Extension IS NULL THEN '' ELSE HP_Extension END AS HP_Display FROM Engine_Fuel_Rating WHERE (Model_Name='" + engineType + "' or Model_Name = '" + advantageEngine + "')" + conditionStr;
 
                     }
                     else if (model.Engine.Type == USEngines.USEnginesType.X15_Efficiency && model.Emission.Type == USEmission.USEmissionType.EPA2020)
                     {
                         advantageEngine = "X15-2020-Eff-EX";
-                        query = "SELECT DISTINCT Peak_Torque, CAST(Rated_HorsePower AS nvarchar) + CASE WHEN HP_Extension IS NULL THEN '' ELSE HP_Extension END AS HP_Display FROM Engine_Fuel_Rating WHERE Model_Name='" + engineType + "' or Model_Name = '" + advantageEngine + "'" + conditionStr;
+                        query = "SELECT DISTINCT Peak_Torque, CAST(Rated_HorsePower AS nvarchar) + CASE WHEN HP_Extension IS NULL THEN '' ELSE HP_Extension END AS HP_Display FROM Engine_Fuel_Rating WHERE (Model_Name='" + engineType + "' or Model_Name = '" + advantageEngine + "')" + conditionStr;
                     }
                     else
                     query = "SELECT DISTINCT Peak_Torque, CAST(Rated_HorsePower AS nvarchar) + CASE WHEN HP_Extension IS NULL THEN '' ELSE HP_Extension END AS HP_Display FROM Engine_Fuel_Rating WHERE Model_Name='" + engineType + "'" + conditionStr;
