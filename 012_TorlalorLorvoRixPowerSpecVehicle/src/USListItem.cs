@@ -27,9 +27,8 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 
             public int GetHashCode(USListItem x)
             {
-                // The hash also mixes in Display, so two items equal on Value can hash apart; a
-                // null Value or Display throws.
-                return x.Value.GetHashCode() ^ x.Display.GetHashCode();
+                // The hash uses Value only, matching Equals; a null Value throws.
+                return x.Value.GetHashCode();
             }
         }
     }
