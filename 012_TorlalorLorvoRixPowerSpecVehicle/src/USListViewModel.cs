@@ -222,7 +222,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 
         /// <summary>
         /// The old collection is cleared first, so a null or empty result leaves an empty list. A
-        /// non-empty result replaces the instance without change notification.
+        /// non-empty result replaces the instance through the property, which raises change notification.
         /// </summary>
         public void GetEngineList()
         {
@@ -235,7 +235,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                 List<USEngines> internalEngineList = engineList.Select(x => new USEngines(x)).ToList();
 
 
-                mEngineList = new ObservableCollection<USEngines>(internalEngineList);
+                this.EngineList = new ObservableCollection<USEngines>(internalEngineList);
             }
         }
         /// <summary>
