@@ -98,6 +98,8 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				string file = Path.Combine(start.DataPath, "history.txt");
 				Assert.Equal(0, start.Run("report", "make", "history", "1", file, "text").Code);
 				Assert.Contains("PowerSpec v9.1.0.24", File.ReadAllText(file));
+				// The page number sits on the right half of the footer, apart from the version.
+				Assert.Matches(@"PowerSpec v9\.1\.0\.24 {2,}Page 1 of 1", File.ReadAllText(file));
 			}
 		}
 
