@@ -344,12 +344,15 @@ namespace Torlalor.LorvoRix.ReportManager
                                 // The device banner is cut into 20-character lines, so it must
                                 // hold at least 40 characters or Substring throws and the row is
                                 // skipped. For example, 70 characters split into 20, 20, 20 and
-                                // 10.
+                                // 10, and 50 into 20, 20 and 10.
                                 powerUpBanner.AppendLine(value.Substring(0, 20));
                                 powerUpBanner.AppendLine(value.Substring(20, 20));
+                                if (value.Length > 40)
+                                {
+                                    powerUpBanner.AppendLine(value.Substring(40, Math.Min(20, value.Length - 40)));
+                                }
                                 if (value.Length > 60)
                                 {
-                                    powerUpBanner.AppendLine(value.Substring(40, 20));
                                     powerUpBanner.AppendLine(value.Substring(60, value.Length - 60));
                                 }
                             }
