@@ -798,6 +798,10 @@ namespace Torlalor.LorvoRix.ReportManager
                 if (e.Section == m_sectionType)
                 {
                     m_HeaderCount++;
+                    if ((m_HeaderCount == 3) && ((m_Recommendation == null) || (m_Recommendation.Count == 0)) && ((m_Recommendation2 == null) || (m_Recommendation2.Count == 0)))
+                    {
+                        m_HeaderCount++;
+                    }
                     ReportDocument.Sections[m_sectionType].Visible = true;
                     ReportDocument.Sections[m_sectionType].Fields[0].BorderColor = Colors.DarkRed;
                 }
@@ -808,8 +812,8 @@ namespace Torlalor.LorvoRix.ReportManager
                     // Categories arrive in the row order of the data source. When every category
                     // has rows, the order is: 1 is the title row (empty category), 2 is the
                     // vehicle profile, 3 is the recommendations, 4 is the inputs, 5 is the
-                    // outputs, and 6 is the assessment. If the recommendations are empty, the
-                    // later numbers shift down by one.
+                    // outputs, and 6 is the assessment. Without recommendations the count skips 3,
+                    // so the later numbers stay.
                     if (m_HeaderCount == 1)
                     {
                         // 0.50 + 0.25 + 0.25 fills the full layout width. Each column starts where
