@@ -216,7 +216,7 @@ namespace Torlalor.LorvoRix.ReportManager
             Section graphHeaderSection = ReportDocument.Sections[SectionTypeEnum.GroupHeader1];
             if (m_ShowGraph)
             {
-                // Bug 223510: Reduced the chart size 
+                // The chart header is 5616 twips (3.9 inches) tall.
                 graphHeaderSection.Height = 5616;
                 graphHeaderSection.Visible = true;
                 graphHeaderSection.Repeat = false;
@@ -474,7 +474,6 @@ namespace Torlalor.LorvoRix.ReportManager
                     m_HeaderCount++;
                     ReportDocument.Sections[m_sectionType].Visible = true;
 
-                    // Bug 223220
                     ReportDocument.Sections[m_sectionType].Fields[0].BorderColor = System.Windows.Media.Colors.DarkRed;
                 }
                 if (e.Section == SectionTypeEnum.Detail)
