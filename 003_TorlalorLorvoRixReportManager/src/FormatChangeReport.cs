@@ -246,7 +246,6 @@ namespace Torlalor.LorvoRix.ReportManager
                 try
                 {
                     SpecManager.Instance.EngineSpecManager.GetSpecTemplateFromProductId(m_FeatureInfo.BinaryChangeData.DeviceInformation.ProductId);
-                    Dictionary<string, TemplateStructure> cololMap = new Dictionary<string, TemplateStructure>();
                     Dictionary<SystemName, AdeptMatrix> matrixData = null;
                     EngineProfile profile = new EngineProfile();
                     EngineProfile.CreateProfile(ProfileType.Engine);
