@@ -1313,7 +1313,7 @@ namespace Torlalor.LorvoRix.ReportManager
             }
             string query;
             query = "SELECT FnP_ID, Vehicle_ID, Version_Number, FnP_Extract_Date, FnP_Data FROM "
-                     + tableName + " WHERE Vehicle_ID IN (" + searchText + ")";
+                     + tableName + " WHERE " + (searchColumns == VehicleColumns.VehicleName ? "Vehicle_Name" : "Vehicle_ID") + " IN (" + searchText + ")";
 
             if (startDate.HasValue && endDate.HasValue)
             {
@@ -1449,7 +1449,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         break;
 
                     case VehicleColumns.VehicleName:
-                        query = "SELECT Trip_ID, Vehicle_ID FROM " + tableName + " WHERE Vehicle_Name IN (" + searchText + ")";
+                        query = "SELECT Trip_ID, Vehicle_ID, Version_Number, Trip_Extract_Date, Trip_Data FROM " + tableName + " WHERE Vehicle_Name IN (" + searchText + ")";
                         break;
 
                     default:
@@ -2269,9 +2269,9 @@ namespace Torlalor.LorvoRix.ReportManager
                         while (resultSet.Read())
                         {
                             FeaturesParameters tmpFeatureData = new FeaturesParameters();
-                            tmpFeatureData.VehicleId = Convert.ToInt16(resultSet["Vehicle_ID"]);
+                            tmpFeatureData.VehicleId = Convert.ToInt32(resultSet["Vehicle_ID"]);
                             tmpFeatureData.VersionNumber = (string)resultSet["Version_Number"];
-                            tmpFeatureData.FeatureParameterId = Convert.ToInt16(resultSet["FnP_ID"]);
+                            tmpFeatureData.FeatureParameterId = Convert.ToInt32(resultSet["FnP_ID"]);
                             tmpFeatureData.FeatureData = (byte[])resultSet["FnP_Data"];
                             tmpFeatureData.ExtractDate = (DateTime)resultSet["FnP_Extract_Date"];
                             if (updateDevice)
