@@ -70,7 +70,7 @@ namespace Torlalor.LorvoRix.PowerSpec
 			return 0;
 		}
 
-		/// <summary>report browse last TYPE | counts | dates TYPE | range FROM TO: the report browser's queries.</summary>
+		/// <summary>report browse last TYPE | counts [rr] | dates TYPE | range FROM TO: the report browser's queries.</summary>
 		private static int Browse(ReportManager.ReportManager reports, string[] args)
 		{
 			QueryReportData query = reports.Query;
@@ -81,10 +81,10 @@ namespace Torlalor.LorvoRix.PowerSpec
 					query.GetLastTenReports(ReportType(args[1]), ref last);
 					Listed(ReportType(args[1]), (IEnumerable)last ?? new object[0]);
 					return 0;
-				case "counts":
+				case "counts" when args.Length == 1 || args[1] == "rr":
 					foreach (QueryReportData.CountColumns column in Enum.GetValues(typeof(QueryReportData.CountColumns)))
 					{
-						Console.WriteLine(column + " " + query.GetCountByType(column));
+						Console.WriteLine(column + " " + (args.Length > 1 ? reports.QueryRoadRelay.GetCountByType(column) : query.GetCountByType(column)));
 					}
 					return 0;
 				// The query covers these four types only.
