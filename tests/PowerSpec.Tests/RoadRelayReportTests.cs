@@ -57,6 +57,8 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				{
 					Assert.Contains(type + " 1 vehicle 1 ", list);
 				}
+				// A fault, a feature report, a trip and a sudden decel: four records, though each table counts one.
+				Assert.Contains("AllDataRecordsCount 4", start.Run("report", "browse", "counts", "rr").Output);
 			}
 		}
 
