@@ -1052,13 +1052,11 @@ namespace Torlalor.LorvoRix.ReportManager
                 for (int i = 0; i < bfd.ActiveFaults.Count; i++)
                 {
                     FaultData fd = bfd.ActiveFaults.ElementAt(i);
-                    string temp = bfd.ActiveFaults[i].TorlalorFaultCode.ToString().PadLeft(4, '0');
                     // Only faults with a count above zero get a lookup. The rest are labelled
                     // "Unknown description".
                     if (fd.Count > 0)    // ageing
                     {
                         fd.Description = GetFaultDescription(bfd.DeviceInformation.FaultLookupId, fd.TorlalorFaultCode);
-                        fd.FaultModeIdentifier = Convert.ToByte(fd.FaultModeIdentifier);
                     }
                     else
                     {
@@ -1074,11 +1072,9 @@ namespace Torlalor.LorvoRix.ReportManager
                 for (int i = 0; i < bfd.InActiveFaults.Count; i++)
                 {
                     FaultData fd = bfd.InActiveFaults.ElementAt(i);
-                    string temp = bfd.InActiveFaults[i].TorlalorFaultCode.ToString().PadLeft(4, '0');
                     if (fd.Count > 0)    // ageing
                     {
                         fd.Description = GetFaultDescription(bfd.DeviceInformation.FaultLookupId, fd.TorlalorFaultCode);
-                        fd.FaultModeIdentifier = Convert.ToByte(fd.FaultModeIdentifier);
                     }
                     else
                     {
