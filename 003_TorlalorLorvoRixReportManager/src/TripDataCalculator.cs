@@ -276,7 +276,7 @@ namespace Torlalor.LorvoRix.ReportManager
             string calculatedUnit = string.Empty;
             string calculatedValue;
             // storing the trip values for converting from metric to English or English to metric 
-            string millage = string.Empty;
+            string unitLabel = string.Empty;
             tripValue = new TripValue();
 
             switch (sysName)
@@ -291,7 +291,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 case SystemName.T_PCT_DIST_ECO:
                     {
                         //Percentage
-                        millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent, 0).UnitLabel :
+                        unitLabel = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent, 0).UnitLabel :
                                         UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Percent, 0).UnitLabel;
 
                         switch (sysName)
@@ -302,49 +302,49 @@ namespace Torlalor.LorvoRix.ReportManager
                                 formula = string.Format("100 @{0} @{1} / *", (int)SystemName.L_DIST_CRUISE, (int)SystemName.L_DIST_TRIP);
                                 calculatedValue = ReversePolishNotationCalculator(formula, 1);
                                 tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                                 break;
                             case SystemName.T_PCT_DIST_RSG:
                                 formula = string.Format("100 @{0} @{1} / *", (int)SystemName.L_DIST_RSG, (int)SystemName.L_DIST_TRIP);
                                 calculatedValue = ReversePolishNotationCalculator(formula, 1);
                                 tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                                 break;
                             case SystemName.T_PCT_DIST_OVERSPEED:
                                 formula = string.Format("100 @{0} @{1} / *", (int)SystemName.L_DIST_OVERSPEED, (int)SystemName.L_DIST_TRIP);
                                 calculatedValue = ReversePolishNotationCalculator(formula, 1);
                                 tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                                 break;
                             case SystemName.T_PCT_DIST_GEAR_DOWN:
                                 formula = string.Format("100 @{0} @{1} / *", (int)SystemName.L_DIST_GEAR_DOWN, (int)SystemName.L_DIST_TRIP);
                                 calculatedValue = ReversePolishNotationCalculator(formula, 1);
                                 tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                                 break;
                             case SystemName.T_PCT_DIST_TOP_GEAR:
                                 formula = string.Format("100 @{0} @{1} / *", (int)SystemName.L_DIST_TOP_GEAR, (int)SystemName.L_DIST_TRIP);
                                 calculatedValue = ReversePolishNotationCalculator(formula, 1);
                                 tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                                 break;
                             case SystemName.T_PCT_DIST_DRIVE:
                                 formula = string.Format("100 @{0} @{1} / *", (int)SystemName.L_DIST_DRIVE, (int)SystemName.L_DIST_TRIP);
                                 calculatedValue = ReversePolishNotationCalculator(formula, 1);
                                 tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                                 break;
                             case SystemName.T_PCT_DIST_COAST:
                                 formula = string.Format("100 @{0} @{1} / *", (int)SystemName.L_DIST_COAST, (int)SystemName.L_DIST_TRIP);
                                 calculatedValue = ReversePolishNotationCalculator(formula, 1);
                                 tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                                 break;
                             case SystemName.T_PCT_DIST_ECO:
                                 formula = string.Format("100 @{0} @{1} / *", (int)SystemName.L_DIST_ECO, (int)SystemName.L_DIST_TRIP);
                                 calculatedValue = ReversePolishNotationCalculator(formula, 1);
                                 tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                                 break;
                         }
 
@@ -365,7 +365,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 case SystemName.T_PCT_TIME_RPM_BAND_2:
                     {
                         //Percentage
-                        millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent, 0).UnitLabel :
+                        unitLabel = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent, 0).UnitLabel :
                                         UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Percent, 0).UnitLabel;
 
                         switch (sysName)
@@ -376,55 +376,55 @@ namespace Torlalor.LorvoRix.ReportManager
                                 formula = string.Format("100 @{0} @{1} / *", (int)SystemName.L_TIME_OVER_RPM, (int)SystemName.L_TIME_ENG_RUN);
                                 calculatedValue = ReversePolishNotationCalculator(formula, 1);
                                 tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                                 break;
                             case SystemName.T_PCT_TIME_IDLE:
                                 formula = string.Format("100 @{0} @{1} / *", (int)SystemName.L_TIME_IDLE, (int)SystemName.L_TIME_ENG_RUN);
                                 calculatedValue = ReversePolishNotationCalculator(formula, 1);
                                 tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                                 break;
                             case SystemName.T_PCT_TIME_GEAR_DOWN:
                                 formula = string.Format("100 @{0} @{1} / *", (int)SystemName.L_TIME_GEAR_DOWN, (int)SystemName.L_TIME_DRIVE);
                                 calculatedValue = ReversePolishNotationCalculator(formula, 1);
                                 tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                                 break;
                             case SystemName.T_PCT_TIME_TOP_GEAR:
                                 formula = string.Format("100 @{0} @{1} / *", (int)SystemName.L_TIME_TOP_GEAR, (int)SystemName.L_TIME_DRIVE);
                                 calculatedValue = ReversePolishNotationCalculator(formula, 1);
                                 tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                                 break;
                             case SystemName.T_PCT_TIME_PTO:
                                 formula = string.Format("100 @{0} @{1} / *", (int)SystemName.L_TIME_PTO, (int)SystemName.L_TIME_ENG_RUN);
                                 calculatedValue = ReversePolishNotationCalculator(formula, 1);
                                 tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                                 break;
                             case SystemName.T_PCT_TIME_COAST:
                                 formula = string.Format("100 @{0} @{1} / *", (int)SystemName.L_TIME_COAST, (int)SystemName.L_TIME_ENG_RUN);
                                 calculatedValue = ReversePolishNotationCalculator(formula, 1);
                                 tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                                 break;
                             case SystemName.T_PCT_TIME_ECO:
                                 formula = string.Format("100 @{0} @{1} / *", (int)SystemName.L_TIME_ECO, (int)SystemName.L_TIME_ENG_RUN);
                                 calculatedValue = ReversePolishNotationCalculator(formula, 1);
                                 tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                                 break;
                             case SystemName.T_PCT_TIME_RPM_BAND_1:
                                 formula = string.Format("100 @{0} @{1} / *", (int)SystemName.L_TIME_RPM_BAND_1, (int)SystemName.L_TIME_ENG_RUN);
                                 calculatedValue = ReversePolishNotationCalculator(formula, 1);
                                 tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                                 break;
                             case SystemName.T_PCT_TIME_RPM_BAND_2:
                                 formula = string.Format("100 @{0} @{1} / *", (int)SystemName.L_TIME_RPM_BAND_2, (int)SystemName.L_TIME_ENG_RUN);
                                 calculatedValue = ReversePolishNotationCalculator(formula, 1);
                                 tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                                 break;
                         }
 
@@ -437,21 +437,21 @@ namespace Torlalor.LorvoRix.ReportManager
             {
                 // The speed unit label is set for the whole group. The horsepower case overrides
                 // it with its own label.
-                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0).UnitLabel :
+                unitLabel = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0).UnitLabel :
                         UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeed, 0).UnitLabel;
 
                 switch (sysName)
                 {
                     case SystemName.T_ENG_HP_AVG:
                         {
-                            millage = CommonViewModel.GetLocalizedContent("UnitConversion_HorsePower").ToLower();
+                            unitLabel = CommonViewModel.GetLocalizedContent("UnitConversion_HorsePower").ToLower();
                             // Average power is divided by 0.746 to give horsepower. For example,
                             // 149.2 / 0.746 = 200, shown with no decimals.
                             formula = string.Format("@{0} 0.746 /", (int)SystemName.L_ENG_POWER_AVG);
 
                             calculatedValue = ReversePolishNotationCalculator(formula, 0);
                             tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                             break;
                         }
                     case SystemName.T_SPD_AVG:
@@ -461,7 +461,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                             calculatedValue = ReversePolishNotationCalculator(formula, 0);
                             tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                             break;
                         }
                     case SystemName.T_SPD_AVG_NON_PTO:
@@ -474,7 +474,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                             calculatedValue = ReversePolishNotationCalculator(formula, 0);
                             tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                             break;
                         }
                     case SystemName.T_SPD_AVG_DRIVE:
@@ -483,7 +483,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                             calculatedValue = ReversePolishNotationCalculator(formula, 0);
                             tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                             break;
                         }
                 }
@@ -494,14 +494,14 @@ namespace Torlalor.LorvoRix.ReportManager
                 sysName == SystemName.T_FUEL_RATE_PTO || sysName == SystemName.T_MPG_TOTAL || sysName == SystemName.T_MPG_DRIVE || sysName == SystemName.T_MPG_GEAR_DOWN ||
                 sysName == SystemName.T_MPG_TOP_GEAR)
             {
-                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mpg, 0).UnitLabel :
+                unitLabel = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mpg, 0).UnitLabel :
                         UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mpg, 0).UnitLabel;
 
                 // Gas engines show economy as mpge, and their formulas read the "_E" fuel
                 // parameters.
                 if (m_IsGasEngine)
                 {
-                    millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.FuelEconomyGas, 0).UnitLabel :
+                    unitLabel = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.FuelEconomyGas, 0).UnitLabel :
                             UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.FuelEconomyGas, 0).UnitLabel;
                 }
 
@@ -522,7 +522,7 @@ namespace Torlalor.LorvoRix.ReportManager
                             // gives "7.50". Zero fuel shows "0.00".
                             calculatedValue = ReversePolishNotationCalculator(formula, 2);
                             tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                             break;
                         }
                     case SystemName.T_MPG_TRIP:
@@ -538,7 +538,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                             calculatedValue = ReversePolishNotationCalculator(formula, 2);
                             tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                             break;
                         }
                     case SystemName.T_MPG_RSG:
@@ -554,19 +554,19 @@ namespace Torlalor.LorvoRix.ReportManager
 
                             calculatedValue = ReversePolishNotationCalculator(formula, 2);
                             tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                             break;
                         }
                     case SystemName.T_FUEL_RATE_IDLE:
                         {
                             // Fuel rates are fuel / time, labeled in litres, or in cubic metres
                             // for gas engines, per hour.
-                            millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Volume, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr") :
+                            unitLabel = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Volume, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr") :
                                         UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Volume, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr");
 
                             if (m_IsGasEngine)
                             {
-                                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.m3, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr") :
+                                unitLabel = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.m3, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr") :
                                             UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.m3, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr");
 
                                 formula = string.Format("@{0} @{1} /", (int)SystemName.L_FUEL_IDLE_E, (int)SystemName.L_TIME_IDLE);
@@ -578,17 +578,17 @@ namespace Torlalor.LorvoRix.ReportManager
 
                             calculatedValue = ReversePolishNotationCalculator(formula, 2);
                             tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                             break;
                         }
                     case SystemName.T_FUEL_RATE_PTO:
                         {
-                            millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Volume, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr") :
+                            unitLabel = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Volume, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr") :
                                         UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Volume, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr");
 
                             if (m_IsGasEngine)
                             {
-                                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.m3, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr") :
+                                unitLabel = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.m3, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr") :
                                             UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.m3, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr");
 
                                 formula = string.Format("@{0} @{1} /", (int)SystemName.L_FUEL_PTO_E, (int)SystemName.L_TIME_PTO);
@@ -600,14 +600,14 @@ namespace Torlalor.LorvoRix.ReportManager
 
                             calculatedValue = ReversePolishNotationCalculator(formula, 2);
                             tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                             break;
                         }
                     case SystemName.T_MPG_TOTAL:
                         {
                             if (m_IsGasEngine)
                             {
-                                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.FuelEconomyGas, 0).UnitLabel :
+                                unitLabel = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.FuelEconomyGas, 0).UnitLabel :
                                             UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.FuelEconomyGas, 0).UnitLabel;
 
                                 formula = string.Format("@{0}", (int)SystemName.L_FUEL_ECON_TOTAL_E);
@@ -619,7 +619,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                             calculatedValue = ReversePolishNotationCalculator(formula, 2);
                             tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                             break;
                         }
                     case SystemName.T_MPG_DRIVE:
@@ -635,14 +635,14 @@ namespace Torlalor.LorvoRix.ReportManager
 
                             calculatedValue = ReversePolishNotationCalculator(formula, 2);
                             tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                             break;
                         }
                     case SystemName.T_MPG_GEAR_DOWN:
                         {
                             if (m_IsGasEngine)
                             {
-                                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.FuelEconomyGas, 0).UnitLabel :
+                                unitLabel = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.FuelEconomyGas, 0).UnitLabel :
                                             UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.FuelEconomyGas, 0).UnitLabel;
 
                                 formula = string.Format("@{0} @{1} /", (int)SystemName.L_DIST_GEAR_DOWN, (int)SystemName.L_FUEL_GEAR_DOWN_E);
@@ -654,14 +654,14 @@ namespace Torlalor.LorvoRix.ReportManager
 
                             calculatedValue = ReversePolishNotationCalculator(formula, 2);
                             tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                             break;
                         }
                     case SystemName.T_MPG_TOP_GEAR:
                         {
                             if (m_IsGasEngine)
                             {
-                                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.FuelEconomyGas, 0).UnitLabel :
+                                unitLabel = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.FuelEconomyGas, 0).UnitLabel :
                                             UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.FuelEconomyGas, 0).UnitLabel;
 
                                 formula = string.Format("@{0} @{1} /", (int)SystemName.L_DIST_TOP_GEAR, (int)SystemName.L_FUEL_TOP_GEAR_E);
@@ -673,7 +673,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                             calculatedValue = ReversePolishNotationCalculator(formula, 2);
                             tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                             break;
                         }
                 }
@@ -683,8 +683,8 @@ namespace Torlalor.LorvoRix.ReportManager
             {
                 calculatedUnit = "";
                 // Add unit for event parameters
-                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0).UnitLabel
-                                : millage + UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeed, 0).UnitLabel;
+                unitLabel = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0).UnitLabel
+                                : unitLabel + UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeed, 0).UnitLabel;
 
                 switch (sysName)
                 {
@@ -699,11 +699,11 @@ namespace Torlalor.LorvoRix.ReportManager
                             // For braking counters the localized parameter name and the speed unit
                             // label are joined into the label slot, and the unit slot is left
                             // empty.
-                            millage = CommonViewModel.GetLocalizedContent("SystemName_" + SystemName.L_CTR_BRAKING_PTO.ToString()) + millage;
+                            unitLabel = CommonViewModel.GetLocalizedContent("SystemName_" + SystemName.L_CTR_BRAKING_PTO.ToString()) + unitLabel;
 
                             calculatedValue = ReversePolishNotationCalculator(formula, 0);
 
-                            tripValue = new TripValue(millage
+                            tripValue = new TripValue(unitLabel
                                                     , calculatedValue, calculatedUnit);
 
                             break;
@@ -713,11 +713,11 @@ namespace Torlalor.LorvoRix.ReportManager
 
                             formula = string.Format("@{0} @{1} 1000 / /", (int)SystemName.L_CTR_BRAKING, (int)SystemName.L_DIST_TRIP);
 
-                            millage = CommonViewModel.GetLocalizedContent("SystemName_" + SystemName.L_CTR_BRAKING.ToString()) + millage;
+                            unitLabel = CommonViewModel.GetLocalizedContent("SystemName_" + SystemName.L_CTR_BRAKING.ToString()) + unitLabel;
 
                             calculatedValue = ReversePolishNotationCalculator(formula, 0);
 
-                            tripValue = new TripValue(millage
+                            tripValue = new TripValue(unitLabel
                                                     , calculatedValue, calculatedUnit);
 
                             break;
@@ -741,7 +741,7 @@ namespace Torlalor.LorvoRix.ReportManager
             string calculatedUnit = string.Empty;
             string calculatedValue;
             // storing the trip values for converting from metric to English or English to metric 
-            string millage = string.Empty;
+            string unitLabel = string.Empty;
             tripValue = new TripValue();
 
             switch (sysName)
@@ -756,7 +756,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 case SystemName.T_PCT_DIST_ECO:
                     {
                         //Percentage
-                        millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent, 0).UnitLabel :
+                        unitLabel = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent, 0).UnitLabel :
                                         UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Percent, 0).UnitLabel;
 
 
@@ -768,7 +768,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                         calculatedValue = ReversePolishNotationCalculator(formula, 1);
                         tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                , calculatedValue, millage);
+                                                , calculatedValue, unitLabel);
                         
                         break;
                     }
@@ -780,7 +780,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 case SystemName.T_PCT_TIME_OVER_RPM:
                     {
                         //Percentage
-                        millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent, 0).UnitLabel :
+                        unitLabel = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent, 0).UnitLabel :
                                         UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Percent, 0).UnitLabel;
 
                         // Here the second sum is multiplied by 3600 before dividing. For example,
@@ -789,7 +789,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                         calculatedValue = ReversePolishNotationCalculator(formula, 1);
                         tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                , calculatedValue, millage);
+                                                , calculatedValue, unitLabel);
 
                         break;
                     }
@@ -803,7 +803,7 @@ namespace Torlalor.LorvoRix.ReportManager
                 case SystemName.T_PCT_TIME_RPM_BAND_2:
                     {
                         //Percentage
-                        millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent, 0).UnitLabel :
+                        unitLabel = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Percent, 0).UnitLabel :
                                         UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Percent, 0).UnitLabel;
 
                         formula = string.Format("100 {0} {1} / *", calculatedParametersValues[0], calculatedParametersValues[1]);
@@ -812,7 +812,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         calculatedValue = ReversePolishNotationCalculator(formula, 1);
 
                         tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                , calculatedValue, millage);
+                                                , calculatedValue, unitLabel);
 
                         break;
                     }
@@ -822,19 +822,19 @@ namespace Torlalor.LorvoRix.ReportManager
             // Power and speed summary parameters.
             if (sysName == SystemName.T_ENG_HP_AVG || sysName == SystemName.T_SPD_AVG || sysName == SystemName.T_SPD_AVG_NON_PTO || sysName == SystemName.T_SPD_AVG_DRIVE)
             {
-                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0).UnitLabel :
+                unitLabel = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0).UnitLabel :
                         UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeed, 0).UnitLabel;
 
                 switch (sysName)
                 {
                     case SystemName.T_ENG_HP_AVG:
                         {
-                            millage = CommonViewModel.GetLocalizedContent("UnitConversion_HorsePower").ToLower();
+                            unitLabel = CommonViewModel.GetLocalizedContent("UnitConversion_HorsePower").ToLower();
                             formula = string.Format("{0} 0.746 /", calculatedParametersValues[0]);
 
                             calculatedValue = ReversePolishNotationCalculator(formula, 0);
                             tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                             break;
                         }
                     case SystemName.T_SPD_AVG:
@@ -846,7 +846,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                             calculatedValue = ReversePolishNotationCalculator(formula, 0);
                             tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                             break;
                         }
                     case SystemName.T_SPD_AVG_NON_PTO:
@@ -858,7 +858,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                             calculatedValue = ReversePolishNotationCalculator(formula, 0);
                             tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                             break;
                         }
                     case SystemName.T_SPD_AVG_DRIVE:
@@ -867,7 +867,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                             calculatedValue = ReversePolishNotationCalculator(formula, 0);
                             tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                             break;
                         }
                 }
@@ -878,12 +878,12 @@ namespace Torlalor.LorvoRix.ReportManager
                 sysName == SystemName.T_FUEL_RATE_PTO || sysName == SystemName.T_MPG_ALL || sysName == SystemName.T_MPG_TOTAL || sysName == SystemName.T_MPG_DRIVE ||
                 sysName == SystemName.T_MPG_GEAR_DOWN || sysName == SystemName.T_MPG_TOP_GEAR)
             {
-                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mpg, 0).UnitLabel :
+                unitLabel = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Mpg, 0).UnitLabel :
                         UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Mpg, 0).UnitLabel;
 
                 if (m_IsGasEngine)
                 {
-                    millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.FuelEconomyGas, 0).UnitLabel :
+                    unitLabel = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.FuelEconomyGas, 0).UnitLabel :
                             UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.FuelEconomyGas, 0).UnitLabel;
                 }
 
@@ -895,7 +895,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                             calculatedValue = ReversePolishNotationCalculator(formula, 2);
                             tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                             break;
                         }
                     case SystemName.T_MPG_TRIP:
@@ -904,7 +904,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                             calculatedValue = ReversePolishNotationCalculator(formula, 2);
                             tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                             break;
                         }
                     case SystemName.T_MPG_RSG:
@@ -913,18 +913,18 @@ namespace Torlalor.LorvoRix.ReportManager
 
                             calculatedValue = ReversePolishNotationCalculator(formula, 2);
                             tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                             break;
                         }
                     case SystemName.T_FUEL_RATE_IDLE:
                     case SystemName.T_FUEL_RATE_PTO:
                         {
-                            millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Volume, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr") :
+                            unitLabel = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.Volume, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr") :
                                         UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Volume, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr");
 
                             if (m_IsGasEngine)
                             {
-                                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.m3, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr") :
+                                unitLabel = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.m3, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr") :
                                             UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.m3, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr");
                             }
 
@@ -932,7 +932,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                             calculatedValue = ReversePolishNotationCalculator(formula, 2);
                             tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                             break;
                         }
                     case SystemName.T_MPG_ALL:
@@ -941,7 +941,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                             calculatedValue = ReversePolishNotationCalculator(formula, 2);
                             tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                             break;
                         }
                     case SystemName.T_MPG_TOTAL:
@@ -950,7 +950,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         {
                             if (m_IsGasEngine)
                             {
-                                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.FuelEconomyGas, 0).UnitLabel :
+                                unitLabel = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.FuelEconomyGas, 0).UnitLabel :
                                             UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.FuelEconomyGas, 0).UnitLabel;
                             }
 
@@ -958,7 +958,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                             calculatedValue = ReversePolishNotationCalculator(formula, 2);
                             tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                             break;
                         }
                     case SystemName.T_MPG_DRIVE:
@@ -967,7 +967,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                             calculatedValue = ReversePolishNotationCalculator(formula, 2);
                             tripValue = new TripValue(CommonViewModel.GetLocalizedContent("SystemName_" + sysName.ToString())
-                                                        , calculatedValue, millage);
+                                                        , calculatedValue, unitLabel);
                             break;
                         }
                 }
@@ -978,8 +978,8 @@ namespace Torlalor.LorvoRix.ReportManager
             {
                 calculatedUnit = "";
                 // Add unit for event parameters
-                millage = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0).UnitLabel
-                                : millage + UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeed, 0).UnitLabel;
+                unitLabel = m_IsEnglish ? UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.VehicleSpeed, 0).UnitLabel
+                                : unitLabel + UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.VehicleSpeed, 0).UnitLabel;
 
                 switch (sysName)
                 {
@@ -988,11 +988,11 @@ namespace Torlalor.LorvoRix.ReportManager
 
                             formula = string.Format("{0} {1} 1000 / /", calculatedParametersValues[0], calculatedParametersValues[1]);
 
-                            millage = CommonViewModel.GetLocalizedContent("SystemName_" + SystemName.L_CTR_BRAKING_PTO.ToString()) + millage;
+                            unitLabel = CommonViewModel.GetLocalizedContent("SystemName_" + SystemName.L_CTR_BRAKING_PTO.ToString()) + unitLabel;
 
                             calculatedValue = ReversePolishNotationCalculator(formula, 0);
 
-                            tripValue = new TripValue( millage
+                            tripValue = new TripValue( unitLabel
                                                     , calculatedValue, calculatedUnit);
                             
                             break;
@@ -1002,11 +1002,11 @@ namespace Torlalor.LorvoRix.ReportManager
 
                             formula = string.Format("{0} {1} 1000 / /", calculatedParametersValues[0], calculatedParametersValues[1]);
 
-                            millage = CommonViewModel.GetLocalizedContent("SystemName_" + SystemName.L_CTR_BRAKING.ToString()) + millage;
+                            unitLabel = CommonViewModel.GetLocalizedContent("SystemName_" + SystemName.L_CTR_BRAKING.ToString()) + unitLabel;
 
                             calculatedValue = ReversePolishNotationCalculator(formula, 0);
 
-                            tripValue = new TripValue(millage
+                            tripValue = new TripValue(unitLabel
                                                     , calculatedValue, calculatedUnit);
                            
                             break;
