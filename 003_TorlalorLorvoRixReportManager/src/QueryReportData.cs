@@ -1992,7 +1992,7 @@ namespace Torlalor.LorvoRix.ReportManager
             return 0;
         }
 
-        public ReportQueryStatus GetAllReports(TypesOfEngineData reportType, ref object obj1)
+        public ReportQueryStatus GetAllReports(TypesOfEngineData reportType, ref object reportList)
         {
             string tableName = "";
             string idColumn = "";
@@ -2010,7 +2010,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         status = GetChangeReportList(query, true, ref changeList);
                         if (status == ReportQueryStatus.Success)
                         {
-                            obj1 = changeList;
+                            reportList = changeList;
                         }
                         break;
 
@@ -2022,7 +2022,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         status = GetFaultReportList(query, true, ref faultList);
                         if (status == ReportQueryStatus.Success)
                         {
-                            obj1 = faultList;
+                            reportList = faultList;
                         }
                         break;
 
@@ -2034,7 +2034,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         status = GetFeatureReportList(query, true, ref featureList);
                         if (status == ReportQueryStatus.Success)
                         {
-                            obj1 = featureList;
+                            reportList = featureList;
                         }
                         break;
 
@@ -2046,7 +2046,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         status = GetSuddenDecelReportList(query, true, ref suddenList);
                         if (status == ReportQueryStatus.Success)
                         {
-                            obj1 = suddenList;
+                            reportList = suddenList;
                         }
                         break;
 
@@ -2058,7 +2058,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         status = GetTripReportList(query, true, ref tripList);
                         if (status == ReportQueryStatus.Success)
                         {
-                            obj1 = tripList;
+                            reportList = tripList;
                         }
                         break;
 
@@ -2070,7 +2070,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         status = GetTripReportList(query, true, ref snapShotTripList);
                         if (status == ReportQueryStatus.Success)
                         {
-                            obj1 = snapShotTripList;
+                            reportList = snapShotTripList;
                         }
                         break;
 
@@ -2082,7 +2082,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         status = GetTripReportList(query, true, ref fuelEconomyList);
                         if (status == ReportQueryStatus.Success)
                         {
-                            obj1 = fuelEconomyList;
+                            reportList = fuelEconomyList;
                         }
                         break;
 
@@ -2094,7 +2094,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         status = GetDutyCycleReportList(query, true, ref dutyCycleList);
                         if (status == ReportQueryStatus.Success)
                         {
-                            obj1 = dutyCycleList;
+                            reportList = dutyCycleList;
                         }
                         break;
 
@@ -2106,7 +2106,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         status = GetAftertreatmentReportList(query, true, ref afterTreatmentList);
                         if (status == ReportQueryStatus.Success)
                         {
-                            obj1 = afterTreatmentList;
+                            reportList = afterTreatmentList;
                         }
                         break;
 
@@ -2123,7 +2123,7 @@ namespace Torlalor.LorvoRix.ReportManager
             return status;
         }
 
-        public ReportQueryStatus GetLastTenReports(TypesOfEngineData reportType, ref object obj1)
+        public ReportQueryStatus GetLastTenReports(TypesOfEngineData reportType, ref object reportList)
         {
             string tableName = "";
             string idColumn = "";
@@ -2141,7 +2141,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         status = GetChangeReportList(query, true, ref changeList);
                         if (status == ReportQueryStatus.Success)
                         {
-                            obj1 = changeList;
+                            reportList = changeList;
                         }
                         break;
 
@@ -2153,7 +2153,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         status = GetFaultReportList(query, true, ref faultList);
                         if (status == ReportQueryStatus.Success)
                         {
-                            obj1 = faultList;
+                            reportList = faultList;
                         }
                         break;
 
@@ -2165,7 +2165,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         status = GetFeatureReportList(query, true, ref featureList);
                         if (status == ReportQueryStatus.Success)
                         {
-                            obj1 = featureList;
+                            reportList = featureList;
                         }
                         break;
 
@@ -2177,7 +2177,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         status = GetSuddenDecelReportList(query, true, ref suddenList);
                         if (status == ReportQueryStatus.Success)
                         {
-                            obj1 = suddenList;
+                            reportList = suddenList;
                         }
                         break;
 
@@ -2189,7 +2189,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         status = GetTripReportList(query, true, ref tripList);
                         if (status == ReportQueryStatus.Success)
                         {
-                            obj1 = tripList;
+                            reportList = tripList;
                         }
                         break;
 
@@ -2201,7 +2201,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         status = GetTripReportList(query, true, ref snapShotTripList);
                         if (status == ReportQueryStatus.Success)
                         {
-                            obj1 = snapShotTripList;
+                            reportList = snapShotTripList;
                         }
                         break;
 
@@ -2213,7 +2213,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         status = GetTripReportList(query, true, ref fuelEconomyList);
                         if (status == ReportQueryStatus.Success)
                         {
-                            obj1 = fuelEconomyList;
+                            reportList = fuelEconomyList;
                         }
                         break;
 
@@ -2225,7 +2225,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         status = GetDutyCycleReportList(query, true, ref dutyCycleList);
                         if (status == ReportQueryStatus.Success)
                         {
-                            obj1 = dutyCycleList;
+                            reportList = dutyCycleList;
                         }
                         break;
 
@@ -2237,7 +2237,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         status = GetAftertreatmentReportList(query, true, ref afterTreatmentList);
                         if (status == ReportQueryStatus.Success)
                         {
-                            obj1 = afterTreatmentList;
+                            reportList = afterTreatmentList;
                         }
                         break;
 

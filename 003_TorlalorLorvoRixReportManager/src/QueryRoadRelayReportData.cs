@@ -2728,9 +2728,9 @@ namespace Torlalor.LorvoRix.ReportManager
         /// on the report type passed as a parameters.
         /// </summary>
         /// <param name="reportType">Type of report data</param>
-        /// <param name="obj1">List of elements with 10 reports saved</param>
+        /// <param name="reportList">List of elements with 10 reports saved</param>
         /// <returns>Report Query Status</returns>
-        public ReportQueryStatus GetLastTenReports(TypesOfRoadRelayData reportType, ref object obj1)
+        public ReportQueryStatus GetLastTenReports(TypesOfRoadRelayData reportType, ref object reportList)
         {
             // The TOP 10 query orders by the record id in descending order, so the ten records
             // with the highest ids are returned.
@@ -2755,9 +2755,9 @@ namespace Torlalor.LorvoRix.ReportManager
                         status = GetChangeReportList(query, ref changeList);
                         if (status == ReportQueryStatus.Success)
                         {
-                            // obj1 is set only on Success. On No_Data, the caller's object is left
+                            // reportList is set only on Success. On No_Data, the caller's object is left
                             // unchanged.
-                            obj1 = changeList;
+                            reportList = changeList;
                         }
 
                         break;
@@ -2774,7 +2774,7 @@ namespace Torlalor.LorvoRix.ReportManager
 
                         if (status == ReportQueryStatus.Success)
                         {
-                            obj1 = faultList;
+                            reportList = faultList;
                         }
                         break;
 
@@ -2790,7 +2790,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         status = GetFeatureReportList(query, true, ref featureList);
                         if (status == ReportQueryStatus.Success)
                         {
-                            obj1 = featureList;
+                            reportList = featureList;
                         }
                         break;
 
@@ -2803,7 +2803,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         status = GetSuddenDecelReportList(query, true, ref suddenList);
                         if (status == ReportQueryStatus.Success)
                         {
-                            obj1 = suddenList;
+                            reportList = suddenList;
                         }
                         break;
 
@@ -2816,7 +2816,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         status = GetTripReportList(query, true, ref tripList);
                         if (status == ReportQueryStatus.Success)
                         {
-                            obj1 = tripList;
+                            reportList = tripList;
                         }
                         break;
                     // Snapshot trip report
@@ -2828,7 +2828,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         status = GetTripReportList(query, true, ref shapTripList);
                         if (status == ReportQueryStatus.Success)
                         {
-                            obj1 = shapTripList;
+                            reportList = shapTripList;
                         }
                         break;
                     default:
