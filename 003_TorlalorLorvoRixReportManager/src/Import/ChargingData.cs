@@ -1,3 +1,0 @@
-namespace Torlalor.LorvoRix.ReportManager.Import
-{
-}
