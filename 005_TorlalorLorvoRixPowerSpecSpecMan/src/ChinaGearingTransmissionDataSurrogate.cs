@@ -38,8 +38,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                 // ratio that really is -1 cannot round-trip.
                 if (oData.GearDownRatio == -1) // Note: -1 marks a missing value
                     oData.GearDownRatio = null;
-                // LowGearRatio, TopGearRatio and Torque have no sentinel, so a stored -1 comes
-                // back as -1.
+                // LowGearRatio and Torque have no sentinel, so a stored -1 comes back as -1.
                 oData.LowGearRatio = (float)reader.ReadDouble();
                 oData.Manufacturer = reader.ReadString();
                 oData.Model = reader.ReadString();
@@ -47,6 +46,8 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                 if(oData.NumberOfGears == -1) // Note: -1 marks a missing value
                     oData.NumberOfGears = null;
                 oData.TopGearRatio = (float)reader.ReadDouble();
+                if (oData.TopGearRatio == -1) // Note: -1 marks a missing value
+                    oData.TopGearRatio = null;
                 oData.Torque = reader.ReadInt32();
                 oData.TransmissionModel = (TransmissionModelStruct)reader.ReadObjectAs(typeof(TransmissionModelStruct));
 
@@ -85,9 +86,8 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                 // back as null.
                 if (variable.NumberOfGears == null) variable.NumberOfGears = -1; // Note: -1 marks a missing value.
                     writer.Write((int)variable.NumberOfGears);
-                    writer.Write((double)variable.TopGearRatio);
-                    // Torque and the two plain ratios are cast straight from the property, so a
-                    // null there throws and is logged below.
+                    writer.Write((double)(variable.TopGearRatio ?? -1)); // Note: -1 marks a missing value.
+                    // Torque and the low gear ratio are not nullable and need no marker.
                     writer.Write((int)variable.Torque);
                     // The nested model is delegated to the TransmissionModelStruct surrogate,
                     // which writes two strings.
