@@ -78,8 +78,9 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
         public ExportState GenerateExportFile(List<FeatureSpec> listFeatureSpec, List<string> fileNames)
         {
             // The loop reuses one status object per spec, so the returned state is the last
-            // spec's, carrying only that spec's problem message; an earlier failure followed by a
-            // final success still ends as partial success through the count check below.
+            // spec's; the problem messages of all failed specs are collected and replace its
+            // message. An earlier failure followed by a final success still ends as partial
+            // success through the count check below.
             StringBuilder sbErrorMsg = new StringBuilder(); //'IR 88496
             ExportState exportStatus = new ExportState();
             int errCount = 0;
@@ -92,6 +93,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                 {
                     errCount++;
                     exportStatus.Message.Append(string.Format(ResourceFileManager.GetString(this.ResourceFile, "ExportSpec_Had_Problem"), listFeatureSpec[multipleFileIndex].SpecInfo.Title));
+                    sbErrorMsg.Append(exportStatus.Message);
                 }
             }
             // Status is only overwritten when some but not all specs failed; if every spec failed,
@@ -100,6 +102,11 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
             if (errCount != 0 && errCount != listFeatureSpec.Count)
             {
                 exportStatus.Status = ExportStatus.ExportSpec_Partially_Success;
+            }
+            if (errCount != 0)
+            {
+                exportStatus.Message.Length = 0;
+                exportStatus.Message.Append(sbErrorMsg);
             }
             return exportStatus;
         }
