@@ -330,6 +330,11 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                                 }
                                 else if (stateFile.Status == ExportStatus.ExportSpec_Success || stateFile.Status == ExportStatus.ExportSpec_Partially_Success)
                                 {
+                                    if (stateFile.Status == ExportStatus.ExportSpec_Partially_Success)
+                                    {
+                                        stateAll.Status = stateFile.Status;
+                                        stateAll.Message.AppendLine(stateFile.Message.ToString());
+                                    }
                                     if (stateCSVVeps.Message.ToString().Length > 0)
                                     {
                                         stateAll.Status = stateCSVVeps.Status;
