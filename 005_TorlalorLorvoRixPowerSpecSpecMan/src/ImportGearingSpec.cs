@@ -140,8 +140,10 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
             try
             {
                 //check whether file is normal
-                System.IO.StreamReader reader_spec = new System.IO.StreamReader(fileName);
-                content = reader_spec.ReadToEnd();
+                using (System.IO.StreamReader reader_spec = new System.IO.StreamReader(fileName))
+                {
+                    content = reader_spec.ReadToEnd();
+                }
                 // A plain text search for "Gearing" anywhere in the file is the first filter,
                 // before any XML parsing.
                 if (!content.Contains("Gearing"))
@@ -152,12 +154,14 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                 }
 
                 //check if file was created in current market          
-                System.IO.StreamReader reader = new System.IO.StreamReader(fileName);
-                // The second line is read twice on purpose, so head holds line two. Line one is
-                // expected to be the XML declaration, and line two the root element naming the
-                // market's DB type.
-                head = reader.ReadLine();
-                head = reader.ReadLine();
+                using (System.IO.StreamReader reader = new System.IO.StreamReader(fileName))
+                {
+                    // The second line is read twice on purpose, so head holds line two. Line one is
+                    // expected to be the XML declaration, and line two the root element naming the
+                    // market's DB type.
+                    head = reader.ReadLine();
+                    head = reader.ReadLine();
+                }
             }
             catch (Exception e)
             {
@@ -171,9 +175,11 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
 
             try
             {
-                System.Xml.XmlReader reader = System.Xml.XmlReader.Create(fileName);
                 System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
-                doc.Load(reader);
+                using (System.Xml.XmlReader reader = System.Xml.XmlReader.Create(fileName))
+                {
+                    doc.Load(reader);
+                }
 
                 if (ProfileManager.Instance.MarketSetting == ProfileManager.MarketingSetting.East_Asia)
                 {
