@@ -101,6 +101,8 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				start.Run(new[] { "spec", "new", "Fleet" }.Concat(Answers).ToArray());
 				Assert.Equal("1\tSouthbound\tB67N_2018\t9.1.0.24", start.Run("--market", "South_America", "spec", "list").Output.Trim());
 				Assert.Equal("2\tFleet\tB67N_2018\t9.1.0.24", start.Run("spec", "list").Output.Trim());
+				start.Run(new[] { "--market", "East_Asia", "spec", "new", "Eastbound" }.Concat(Answers).ToArray());
+				Assert.Equal("3\tEastbound\tB67N_2018\t9.1.0.24", start.Run("--market", "East_Asia", "spec", "list").Output.Trim());
 			}
 		}
 
