@@ -311,6 +311,12 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				Assert.Contains("  Sweet_Spot_Minimum_RPM = 1500", start.Run("rrspec", "set", "1", "Sweet_Spot_Minimum_RPM=1500").Output);
 				Assert.Equal(1, start.Run("rrspec", "set", "1", "Sweet_Spot_Minimum_RPM=4000").Code);
 				Assert.Contains("  Sweet_Spot_Minimum_RPM = 1500", start.Run("rrspec", "show", "1").Output);
+				// A time setting whose maximum is the no-limit marker -2 takes any value.
+				Sql(start, "PowerSpec_Program_Data.sdf", "INSERT INTO RoadRelaySpecTemplates VALUES ('Short_Stop_Time', 928, 'Text_Field', 'Power_Up_Banner', 3, 'TRUE', 'TRUE', '60', '60', 0)");
+				Sql(start, "EcmConfig.sdf", "INSERT INTO SystemNameMap (System_Name, System_Name_ID, Token_Number) VALUES ('Short_Stop_Time', 928, 15)",
+					"INSERT INTO RoadRelay4ParameterConfig (Ecm_System_Name, System_Name_ID, Min, Max, Type, Unit_Name) VALUES ('Short_Stop_Time', 928, 0, -2, 64, 0)");
+				start.Run("rrspec", "new", "Timed", "4");
+				Assert.Contains("  Short_Stop_Time = 600", start.Run("rrspec", "set", "2", "Short_Stop_Time=600").Output);
 			}
 		}
 
