@@ -319,7 +319,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
             try
             {
 
-                //SPECS-514 SP2018 Advantage Difference
+                // Advantage Difference
                 if (engineProfile.IsChangeReportFor_2013)
                 {
                     //Change answer for Advantage Shaft
@@ -378,7 +378,6 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                         dictTemplateLableToValues[QuestionId.ECMType].EnglishLabel == CommonViewModel.GetLocalizedContent("Profile_SmartAdvantage_X12"))
                     {
                         isSmartAdvantage = true;
-                        //SPECS - 514 ISX15 done for this.
                         if (dictTemplateLableToValues[QuestionId.ECMType].EnglishLabel != CommonViewModel.GetLocalizedContent("Profile_SmartAdvantage_ISX12") &&
                             dictTemplateLableToValues[QuestionId.ECMType].EnglishLabel != CommonViewModel.GetLocalizedContent("Profile_SmartAdvantage_X12"))
                         {
@@ -392,7 +391,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                 }
 
                 bool isAdvantageShaft = false;
-                //SPECS-514 SP18 Advantage Shaft
+                // Advantage Shaft
                 if (dictTemplateLableToValues.ContainsKey(QuestionId.AdvantageShaft))
                 {
                     if (dictTemplateLableToValues[QuestionId.AdvantageShaft].EnglishLabel == CommonViewModel.GetLocalizedContent("Profile_" + Torlalor.LorvoRix.PowerSpec.ProfileManagement.Selection.Sec))
@@ -402,7 +401,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                 }
 
                 bool isSP2017 = false;
-                //SPECS-514 SP18 Advantage Difference
+                // Advantage Difference
                 if (dictTemplateLableToValues.ContainsKey(QuestionId.SP2017))
                 {
                     if (dictTemplateLableToValues[QuestionId.SP2017].EnglishLabel == CommonViewModel.GetLocalizedContent("Profile_" + Torlalor.LorvoRix.PowerSpec.ProfileManagement.Selection.Sec))
@@ -576,7 +575,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                         {
                             continue;
                         }
-                        //SPECS-577 RLDS, Update SPEC to include +-25 and above platforms.
+                        // RLDS, Update SPEC to include +-25 and above platforms.
                         if (engType != EngineType.X15Clean500EA &&
                             engType != EngineType.X11Bar450E &&
                             engType != EngineType.X15Bar500E &&
@@ -597,7 +596,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                     // Configure_Smart_Acceleration entries without defaults still pass this check.
                     if ((int)val != Convert.ToInt32("-9999"))
                     {
-                        //SPECS-514 Exclude 2021 Advanded Parameters
+                        // Exclude 2021 Advanced Parameters
                         if (emType == EmissionType.PCC2017 && isForDEE == false && ShouldExcludeParameter2021(tempEngineProfile, adeptData, param.EcmSystemName))
                         {
                             if (param.SystemNameId == (int)SystemName.AdvanSpeed)
@@ -650,7 +649,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                             {
                                 param.Maximum = 6.0;
                             }
-                            //SPECS-514 SP2018 Advantage Difference
+                            // Advantage Difference
                             if (!(emType == EmissionType.PCC2017) && isForAdept)
                             {
                                 if ((int)param.EcmSystemName == (int)SystemName.MaxDerate)
@@ -739,7 +738,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
             bool exclude = false;
             if (isSmartAdvantage)
             {
-                //SPECS 514 ISX15 done equivalent condition for ECM Check.
+                // ISX15: the equivalent condition for the ECM check.
                 if (isForAdept)
                 {
                     // For Adept on X15Clean500EA the speed-limit parameters are also excluded;
@@ -752,7 +751,6 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                             exclude = true;
                         }
                     }
-                    //SPECS 514 ISX15
                     if ((int)parameter.EcmSystemName == (int)SystemName.MaxGov)
                     {
                         exclude = true;

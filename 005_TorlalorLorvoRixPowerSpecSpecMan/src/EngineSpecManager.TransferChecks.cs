@@ -63,7 +63,6 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
 			// below may replace either side with a longer or shorter form before the final
 			// comparison.
 			strSpec = strSpec.Substring(0, 3).ToUpper();
-			/// Fix for JIRA BGV-1092 - Start
 			/// Cert engine. Spec name/id is LX, ecm model is LTE.
 			#region Product id mapping
 			if (sProductId == "BGV")
@@ -87,7 +86,6 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
 			{
 				ecm = EngineType.Cert.ToString();
 			}
-			/// Fix for JIRA BGV-1092 - End
 			else if (sProductId == "NGG")
 			{
 				ecm = EngineType.L10.ToString().ToUpper();
@@ -312,7 +310,6 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
 			string strEcmSpec = string.Empty;
 			strSpec = strSpec.Substring(0, 3).ToUpper();
 
-			/// Fix for JIRA BGV-1092 - Start
 			/// Cert engine. Spec name/id is LX, ecm model is LTE.
 			if (sProductId == "BGV")
 			{
@@ -323,7 +320,6 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
 			{
 				ecm = EngineType.Cert.ToString();
 			}
-			/// Fix for JIRA BGV-1092 - End
 			else if (sProductId == "NGG")
 			{
 				ecm = EngineType.L10.ToString().ToUpper();

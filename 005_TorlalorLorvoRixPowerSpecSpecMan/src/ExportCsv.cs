@@ -81,7 +81,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
             // spec's; the problem messages of all failed specs are collected and replace its
             // message. An earlier failure followed by a final success still ends as partial
             // success through the count check below.
-            StringBuilder sbErrorMsg = new StringBuilder(); //'IR 88496
+            StringBuilder sbErrorMsg = new StringBuilder();
             ExportState exportStatus = new ExportState();
             int errCount = 0;
             // fileNames must hold at least as many entries as listFeatureSpec, one path per spec

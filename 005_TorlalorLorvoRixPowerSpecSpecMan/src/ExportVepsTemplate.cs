@@ -43,7 +43,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
         /// <returns>Exit staus</returns>
         public ExportState GenerateExportFile(List<FeatureSpec> listFeatureSpec, List<string> fileNames)
         {
-            StringBuilder sbErrorMsg = new StringBuilder(); //'IR 88496
+            StringBuilder sbErrorMsg = new StringBuilder();
             // fileNames[0] is read before the loop, so an empty file name list throws even when
             // the spec list is empty.
             ExportState exportStatus = new ExportState(new StringBuilder(""), ExportStatus.ExportSpec_Success, fileNames[0], SpecFileFormat.VEPS);

@@ -72,7 +72,6 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
 
         /// <summary>
         /// Gets the parameters that should apear in the lookup box and pdf report
-        /// Fix the Bug 10379
         /// </summary>
         /// <param name="template">IsFrom Spec</param>
         /// <param name="fromReadReport">IsRead Trip</param>
