@@ -103,7 +103,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                 if (specElement.UiType == UiTypes.Text_Field)
                 {
                     // Convert from Value to % value
-                    if ((int)specElement.EcmSystemName == 920)
+                    if (specElement.EcmSystemName == SystemName.Fuel_Adjustment_Factor)
                     {
                         // Value and both limits are rescaled together so that the comparison below
                         // uses one scale. FuelAdjustmentRange only changes values of 80 or more,
@@ -113,7 +113,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                         specElement.Minimum = m_RoadRelayUtility.FuelAdjustmentRange(specElement.Minimum);
                     }
 
-                    if ((int)specElement.EcmSystemName == 1030)
+                    if (specElement.EcmSystemName == SystemName.Driver_ID_With_Antitheft_Password)
                     {
                         // Stops the scan for this element: no later badge or enable/disable check
                         // is made for it, and the empty string is returned.
@@ -121,7 +121,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                     }
 
                     //For Date & Time's settings
-                    if ((int)specElement.EcmSystemName == 928 || (int)specElement.EcmSystemName == 1031 || (int)specElement.EcmSystemName == 912 || (int)specElement.EcmSystemName == 937)
+                    if (specElement.EcmSystemName == SystemName.Short_Stop_Time || specElement.EcmSystemName == SystemName.Extended_Idle_Threshold || specElement.EcmSystemName == SystemName.Antitheft_Lockout_Time || specElement.EcmSystemName == SystemName.Vehicle_Stop_Definition)
                     {
                         // The value incooming by seconds from Seconds to Minutes conversion
                         if (specElement.Maximum < newValue && specElement.Maximum != -2)
@@ -281,18 +281,18 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                         ts.FeatureId = (SystemName)Enum.Parse(typeof(SystemName), queryResult.GetString(3));
                         ts.DependencyId = queryResult.GetInt32(8);
                         // These parameters are loaded but marked hidden.
-                        if ((int)ts.EcmSystemName == 1033 || (int)ts.EcmSystemName == 1034 || (int)ts.EcmSystemName == 1035 || (int)ts.EcmSystemName == 1244 || (int)ts.EcmSystemName == 1030)
+                        if (ts.EcmSystemName == SystemName.UART1_Baud_Rate || ts.EcmSystemName == SystemName.UART1_Data_Bits || ts.EcmSystemName == SystemName.UART1_Stop_Bits || ts.EcmSystemName == SystemName.UART1_Flow_Control_RR || ts.EcmSystemName == SystemName.Driver_ID_With_Antitheft_Password)
                             ts.Show = false;
                         else
                             ts.Show = true;
 
-                        if ((int)ts.EcmSystemName == 925) // powerup banner
+                        if (ts.EcmSystemName == SystemName.Power_Up_Banner) // powerup banner
                         {
                             // The power-up banner keeps its default as raw text in EnglishValue,
                             // and every other default is parsed as a number into Value.
                             ts.EnglishValue = queryResult.GetString(7);
                         }
-                        else if ((int)ts.EcmSystemName == 920)
+                        else if (ts.EcmSystemName == SystemName.Fuel_Adjustment_Factor)
                         {
                             double temp = Double.Parse(queryResult.GetString(7));
                             ts.Value = m_RoadRelayUtility.FuelAdjustmentRange(temp);
@@ -350,11 +350,11 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
 
                                 // These two replace the first three entries with localized labels,
                                 // so their Selections string must split into at least three items.
-                                if ((int)parameter.EcmSystemName == 916)
+                                if (parameter.EcmSystemName == SystemName.Driver_ID_Display_Behavior)
                                 {
                                     items = m_RoadRelayUtility.GetDriverDisplayValue(items);
                                 }
-                                if ((int)parameter.EcmSystemName == 917)
+                                if (parameter.EcmSystemName == SystemName.Driver_ID_Reset_Behavior)
                                 {
                                     items = m_RoadRelayUtility.GetDriverResetValue(items);
                                 }
