@@ -624,25 +624,17 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                                                 }
                                             }
 
-                                            SelectionFormat[] tempSelectionFormat = new SelectionFormat[SelectionFormat_List.Count];
-                                            tempSelectionFormat = SelectionFormat_List.ToArray();
-
-                                            mparam.Selections = new SelectionFormat[tempSelectionFormat.Length];
-                                            mparam.Selections = tempSelectionFormat;
+                                            mparam.Selections = SelectionFormat_List.ToArray();
 
                                         }
                                         else
                                         {
-                                            SelectionFormat[] tempSelectionFormat = SetTorqueSelections(mparam, profileDic, excludeDynamicPower, emissionType, selections, Selection_Seperator);
-                                            mparam.Selections = new SelectionFormat[tempSelectionFormat.Length];
-                                            mparam.Selections = tempSelectionFormat;
+                                            mparam.Selections = SetTorqueSelections(mparam, profileDic, excludeDynamicPower, emissionType, selections, Selection_Seperator);
                                         }
                                     }
                                     else
                                     {
-                                        SelectionFormat[] tempSelectionFormat = SetTorqueSelections(mparam, profileDic, excludeDynamicPower, emissionType, selections, Selection_Seperator);
-                                        mparam.Selections = new SelectionFormat[tempSelectionFormat.Length];
-                                        mparam.Selections = tempSelectionFormat;
+                                        mparam.Selections = SetTorqueSelections(mparam, profileDic, excludeDynamicPower, emissionType, selections, Selection_Seperator);
                                     }
                                 }
                                 else

@@ -58,9 +58,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeSpec
             //only save the first time
             if (this.m_ParameterCollection.Length == 0 && parameterCollection.Length != 0)
             {
-                // This new array is replaced at once by the next line, so the stored collection is
-                // the caller's own array.
-                this.m_ParameterCollection = new ProfileTemplateStructure[parameterCollection.Length];
+                // The stored collection is the caller's own array.
                 this.m_ParameterCollection = parameterCollection;
             }
         }
@@ -91,7 +89,6 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeSpec
 
             if (pts.Length != 0)
             {
-                this.m_ParameterCollection = new ProfileTemplateStructure[pts.Length];
                 this.m_ParameterCollection = pts;
                 this.SetSpecValueStructure();
             }

@@ -15,12 +15,10 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeSpec
         }
 
         /// <summary>
-        /// Stores the caller's array itself; the array created on the line before it is thrown
-        /// away.
+        /// Stores the caller's array itself.
         /// </summary>
         public SpecData(SpecValueStructure[] records)
         {
-            this.m_Records = new SpecValueStructure[records.Length];
             this.m_Records = records;
         }
     }
