@@ -127,10 +127,10 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
 					ecm = "X15 Performance";
 				}
 				strSpec = spec.SpecInfo.EngineId.ToString().Replace('_', ' ');
-				Profile emmissionType = spec.GetProfileData((int)ProfileType.Emissions_Level);
+				Profile emissionProfile = spec.GetProfileData((int)ProfileType.Emissions_Level);
 				// The emissions level profile is read up front for both X15 branches below;
 				// GetProfileData must return a profile here, or the cast line fails.
-				EmissionType profileEmmissionType = (EmissionType)emmissionType.EnglishValue;
+				EmissionType profileEmissionType = (EmissionType)emissionProfile.EnglishValue;
 				int processedHP = 0;
 				if (strSpec.Contains("Efficiency"))
 				{
@@ -142,8 +142,8 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
 					// point, so this comparison uses the full name.
 					if (ecm == "X15 Productivity")
 					{
-						if ((efamily.Contains("2020") && (profileEmmissionType == EmissionType.EPA_2020 && processedHP <= 525))
-							|| (efamily.Contains("2021") && (profileEmmissionType == EmissionType.EPA_2021 && processedHP <= 525)))
+						if ((efamily.Contains("2020") && (profileEmissionType == EmissionType.EPA_2020 && processedHP <= 525))
+							|| (efamily.Contains("2021") && (profileEmissionType == EmissionType.EPA_2021 && processedHP <= 525)))
 						{
 							ecm = "X15 Efficiency";
 						}
@@ -159,8 +159,8 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
 					strSpec = "X15 Productivity";
 					if (ecm == "Efficiency")
 					{
-						if ((efamily.Contains("2020") && (profileEmmissionType == EmissionType.EPA_2020 && processedHP <= 525))
-							|| (efamily.Contains("2021") && (profileEmmissionType == EmissionType.EPA_2021 && processedHP <= 525)))
+						if ((efamily.Contains("2020") && (profileEmissionType == EmissionType.EPA_2020 && processedHP <= 525))
+							|| (efamily.Contains("2021") && (profileEmissionType == EmissionType.EPA_2021 && processedHP <= 525)))
 						{
 							ecm = "X15 Efficiency";
 						}

@@ -479,7 +479,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                         version = string.Empty;
                         if (!specResultSet.IsDBNull(1))
                         {
-                            RoadRelaySpecInfo roadReplaySpecInof = new RoadRelaySpecInfo();
+                            RoadRelaySpecInfo roadRelaySpecInfo = new RoadRelaySpecInfo();
                             binSpecInfo = new byte[specMaxSize];
                             specResultSet.GetBytes(1, 0, binSpecInfo, 0, binSpecInfo.Length);
                             BinaryFormatter formatter = new BinaryFormatter();
@@ -492,12 +492,12 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                             {
                                 version = "5.0.0.0";
                             }
-                            roadReplaySpecInof = (RoadRelaySpecInfo)formatter.FromByteArray(binSpecInfo, new Version(version));
-                            roadReplaySpecInof.SpecId = specResultSet.GetInt32(0);
+                            roadRelaySpecInfo = (RoadRelaySpecInfo)formatter.FromByteArray(binSpecInfo, new Version(version));
+                            roadRelaySpecInfo.SpecId = specResultSet.GetInt32(0);
                             // Specs whose stored version fails the compatibility check are left
                             // out of the list without any log entry.
-                            if (ImportSpecs.CheckVersionCompatibility(roadReplaySpecInof.Version))
-                                m_RoadRelaySpecList.Add(roadReplaySpecInof);
+                            if (ImportSpecs.CheckVersionCompatibility(roadRelaySpecInfo.Version))
+                                m_RoadRelaySpecList.Add(roadRelaySpecInfo);
                         }
                     }
                     catch (GetSpecListFromDatabseFailedException)
