@@ -88,7 +88,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                     writer.Write((int)variable.NumberOfGears);
                     writer.Write((double)(variable.TopGearRatio ?? -1)); // Note: -1 marks a missing value.
                     // Torque and the low gear ratio are not nullable and need no marker.
-                    writer.Write((int)variable.Torque);
+                    writer.Write(variable.Torque);
                     // The nested model is delegated to the TransmissionModelStruct surrogate,
                     // which writes two strings.
                     writer.WriteObjectAs(variable.TransmissionModel, typeof(TransmissionModelStruct));

@@ -147,10 +147,10 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                 writer.WriteObjectAs(profile.Transmission, typeof(Transmission));
                 writer.Write((double)profile.RearAxleRatio);
                 writer.Write((int)profile.MaxWeight);
-                writer.Write((int)profile.RoadClassA);
-                writer.Write((int)profile.RoadClassB);
-                writer.Write((int)profile.RoadClassC);
-                writer.Write((int)profile.RoadClassD);
+                writer.Write(profile.RoadClassA);
+                writer.Write(profile.RoadClassB);
+                writer.Write(profile.RoadClassC);
+                writer.Write(profile.RoadClassD);
                 writer.Write((int)profile.USHorsePower.HPValue);
                 writer.Write((int)profile.USTorque.TorqueValue);
                 writer.Write(profile.SliderValue);
