@@ -113,5 +113,71 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void LightBoxTestTakesTheRepeatedAnswerAndReportsNoAnswerInsteadOfWaiting()
+		{
+			if (!File.Exists("/usr/bin/socat"))
+			{
+				return;
+			}
+			using (StartFixture start = new StartFixture())
+			{
+				string port = Path.Combine(start.DataPath, "port"), box = Path.Combine(start.DataPath, "box");
+				using (Process socat = Process.Start("socat", "pty,raw,echo=0,link=" + port + " pty,raw,echo=0,link=" + box))
+				{
+					try
+					{
+						for (int i = 0; i < 50 && !File.Exists(box); i++)
+						{
+							Thread.Sleep(100);
+						}
+						using (FileStream end = new FileStream(box, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+						{
+							foreach (bool answer in new[] { true, false })
+							{
+								ProcessStartInfo info = new ProcessStartInfo("mono", "PowerSpec.exe --data \"" + start.DataPath + "\" lightbox \"" + port + "\" Test")
+								{
+									UseShellExecute = false,
+									RedirectStandardOutput = true,
+									WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory,
+								};
+								info.EnvironmentVariables["LD_PRELOAD"] = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PtySerial.so");
+								using (Process run = Process.Start(info))
+								{
+									if (answer)
+									{
+										// The test command goes out three times; the box answers each one, all at once.
+										byte[] sent = new byte[9];
+										for (int read = 0; read < sent.Length;)
+										{
+											Task<int> next = end.ReadAsync(sent, read, sent.Length - read);
+											Assert.True(next.Wait(5000));
+											read += next.Result;
+										}
+										using (FileStream reply = new FileStream(box, FileMode.Open, FileAccess.Write, FileShare.ReadWrite))
+										{
+											reply.Write(new byte[] { 0xAC, 0x10, 0x00, 0xAC, 0x10, 0x00, 0xAC, 0x10, 0x00 }, 0, 9);
+										}
+									}
+									Task<string> output = run.StandardOutput.ReadToEndAsync();
+									bool ended = run.WaitForExit(20000);
+									if (!ended)
+									{
+										run.Kill();
+									}
+									Assert.True(ended);
+									Assert.Equal(answer ? "Light box answered" : "Light box did not answer", output.Result.Trim());
+								}
+							}
+						}
+					}
+					finally
+					{
+						socat.Kill();
+					}
+				}
+			}
+		}
 	}
 }
