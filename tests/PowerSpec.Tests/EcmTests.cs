@@ -173,6 +173,23 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		}
 
 		[Fact]
+		public void ATrimRuleStillBrokenByItsFailValueEndsTheWriteInsteadOfLooping()
+		{
+			using (StartFixture start = Core2())
+			{
+				using (SqlCeConnection connection = new SqlCeConnection("Data Source=" + Path.Combine(start.DataPath, "EcmConfig.sdf")))
+				{
+					connection.Open();
+					new SqlCeCommand("UPDATE Core2ParameterConfig SET Dependencies = '> 50 31 = 1 60' WHERE Ecm_System_Name = '_Max_Road_Speed'", connection).ExecuteNonQuery();
+				}
+				var write = System.Threading.Tasks.Task.Run(() => start.Run("ecm", "write", "Max_Road_Speed=70"));
+				Assert.True(write.Wait(60000));
+				Assert.Equal("Error: A value breaks a dependency rule.", write.Result.Output.Trim());
+				Assert.Contains("_Max_Road_Speed " + Double(104.6), Image(start));
+			}
+		}
+
+		[Fact]
 		public void ResetsPasswordsAndFaultGroupAct()
 		{
 			using (StartFixture start = Core2())
