@@ -137,38 +137,38 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.ApexDelta
             try
             {
                 TAS_ForceDisable_feature = Library.FeatureData.RetrieveFeatureRecord(SystemName.IS_TAS_Enable);
-                accumulator = TAS_ForceDisable_feature.NewValue ? (accumulator | 128) : (accumulator & ~128);
+                accumulator = TAS_ForceDisable_feature.NewValue ? (accumulator | IS_TAS_ENABLE_MASK) : (accumulator & ~IS_TAS_ENABLE_MASK);
             }
             catch (ArgumentException e)
             {
-                accumulator = accumulator & ~128;
+                accumulator = accumulator & ~IS_TAS_ENABLE_MASK;
             }
 
             try
             {
-                accumulator = Library.FeatureData.RetrieveFeatureRecord(SystemName.T2_Enable).NewValue ? (accumulator | 1) : (accumulator & ~1);
+                accumulator = Library.FeatureData.RetrieveFeatureRecord(SystemName.T2_Enable).NewValue ? (accumulator | TOP2_ENABLE_MASK) : (accumulator & ~TOP2_ENABLE_MASK);
             }
             catch (ArgumentException e)
             {
-                accumulator = accumulator & ~1;
+                accumulator = accumulator & ~TOP2_ENABLE_MASK;
             }
 
             try
             {
-                accumulator = Library.FeatureData.RetrieveFeatureRecord(SystemName.AC_Smart_Enable).NewValue ? (accumulator | 8) : (accumulator & ~8);
+                accumulator = Library.FeatureData.RetrieveFeatureRecord(SystemName.AC_Smart_Enable).NewValue ? (accumulator | SAC_ENABLE_MASK) : (accumulator & ~SAC_ENABLE_MASK);
             }
             catch (ArgumentException e)
             {
-                accumulator = accumulator & ~8;
+                accumulator = accumulator & ~SAC_ENABLE_MASK;
             }
 
             try
             {
-                accumulator = Library.FeatureData.RetrieveFeatureRecord(SystemName.Water_In_Fuel_Enable).NewValue ? (accumulator | 4) : (accumulator & ~4);
+                accumulator = Library.FeatureData.RetrieveFeatureRecord(SystemName.Water_In_Fuel_Enable).NewValue ? (accumulator | WIF_ENABLE_MASK) : (accumulator & ~WIF_ENABLE_MASK);
             }
             catch (ArgumentException e)
             {
-                accumulator = accumulator & ~4;
+                accumulator = accumulator & ~WIF_ENABLE_MASK;
             }
 
             // Casting to ushort keeps only the low 16 bits.
