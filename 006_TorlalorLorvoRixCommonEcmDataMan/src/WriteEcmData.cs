@@ -2264,8 +2264,8 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                 {
                     if (currentRecord.SystemNameId == SystemName.Antitheft_DriverID_Array)
                     {
-                        byte[] data1 = new byte[(int)1770];
-                        Array.Copy(data, data1, (int)1770);
+                        byte[] data1 = new byte[1770];
+                        Array.Copy(data, data1, 1770);
                         try
                         {
                             WriteRRData((short)dictSystemNameID[(int)currentRecord.SystemNameId].m_NTN,
@@ -2278,7 +2278,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                             GetLastErrorInformation(ref errorInfo);
                             throw new IpclException(errorInfo.ErrorDescription);
                         }
-                        byte[] data2 = new byte[(int)(data.Length - 1770)];
+                        byte[] data2 = new byte[data.Length - 1770];
                         Array.Copy(data, 1770, data2, 0, data2.Length);
                         try
                         {
