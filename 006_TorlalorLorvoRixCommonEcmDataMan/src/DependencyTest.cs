@@ -32,7 +32,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
         public DependencyTest()
         {
             iLibrary = EcmManager.Instance.LibraryInterface;
-            m_IsCore2 = EcmManager.Instance.DeviceInfo.EcmId == 22616 ? true : false;
+            m_IsCore2 = EcmManager.Instance.DeviceInfo.EcmId == (short)EcmId.CORE2;
         }
         #endregion
 

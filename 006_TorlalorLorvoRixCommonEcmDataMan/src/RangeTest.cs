@@ -521,7 +521,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                         //English to Metric handling
                         if (DeviceManager.DisplayEnglishUnits)
                         {
-                            if (EcmManager.Instance.DeviceInfo.EcmId == 22616)
+                            if (EcmManager.Instance.DeviceInfo.EcmId == (short)EcmId.CORE2)
                             {
                                 ValueUnitStructure res = UnitConversionManager.UnitConversionManager.Instance.ConvertFromMetricToEnglish(
                                 trimRecord.Units, trimRecord.Minimum);

@@ -1808,7 +1808,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                 /// </summary>
                 if (currentRecord.SystemNameId == SystemName.Fleet_Mode)
                 {
-                    if (RoadRelayManager.Instance.DeviceInfo.EcmId == 0x5234) //RR4
+                    if (RoadRelayManager.Instance.DeviceInfo.EcmId == (short)EcmId.RoadRelay4)
                     {
                         if (currentRecord.OldValue == true)
                             currentRecord.OldValue = false;
