@@ -931,7 +931,7 @@ namespace Torlalor.LorvoRix.Common.Connections
                     }
                     else if (!isConnected && OnDatalinkAdapterRemoved != null)
                     {
-                        //Added for Issue 385704 Issue 2: RR5 is not getting removed from Hardware section when device is disconnected.
+                        // A disconnected RoadRelay 5 is removed from the hardware section too.
                         if (device.Contains("TORLALOR RoadRelay5"))
                         {
                             // Clearing the relay client id first means RemoveDetectedDevices below
@@ -1422,7 +1422,7 @@ namespace Torlalor.LorvoRix.Common.Connections
                         // present is left out.
                         if (foundDevice == false &&
                             !installedDevice.DeviceName.Contains(@"COM") && !installedDevice.DeviceDescription.Contains(@"COM") &&
-                            !string.IsNullOrEmpty(installedDevice.DeviceName) && !string.IsNullOrEmpty(installedDevice.DeviceDescription))//issue fix #438994
+                            !string.IsNullOrEmpty(installedDevice.DeviceName) && !string.IsNullOrEmpty(installedDevice.DeviceDescription))
                         {
                             m_AvailableDevices.Add(installedDevice);
                         }
