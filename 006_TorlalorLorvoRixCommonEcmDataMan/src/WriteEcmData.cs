@@ -748,7 +748,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
             int record;
             int ctr = iLibrary.FeatureData.Count;
             byte[] data = new byte[8];
-            List<int> systemNara = new  List<int>();
+            List<int> systemNameIds = new  List<int>();
             List<bool> featureValue = new List<bool>();
             List<int> recordArr = new List<int>();
 
@@ -778,7 +778,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                         valueString.AddRange(data);
                         lengthString.Add(8);
                         featureValue.Add(currentRecord.NewValue);
-                        systemNara.Add((int)currentRecord.SystemNameId);
+                        systemNameIds.Add((int)currentRecord.SystemNameId);
                         recordArr.Add(record);
                     }
                 }
@@ -789,7 +789,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                 }
             }
             // Cleared only on an IpclException from the bulk write. It triggers a record-by-record
-            // retry using the parallel lists systemNara, featureValue and recordArr.
+            // retry using the parallel lists systemNameIds, featureValue and recordArr.
             bool bWriteMultipleW = true;
             byte[] empty = new byte[0];
             if (recordCommaString.Length>0)
@@ -832,7 +832,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                             // The retry does not save to flash and runs PrepareForEcmWrite again
                             // for each feature. It also runs only if the bulk lock request itself
                             // succeeded.
-                            WriteEcmFeatureDataClip((SystemName)systemNara[i], featureValue[i], false);
+                            WriteEcmFeatureDataClip((SystemName)systemNameIds[i], featureValue[i], false);
                         }
                         catch (Exception)
                         {
@@ -915,7 +915,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
             uint tempValue;
 
             int ctr = iLibrary.TrimData.Count;
-            List<int> systemNara = new List<int>();
+            List<int> systemNameIds = new List<int>();
             List<double> trimValue = new List<double>();
             List<int> recordArr = new List<int>();
 
@@ -977,7 +977,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                         lengthString.Add((short)data.Length);
 
                         trimValue.Add(currentRecord.NewValue);
-                        systemNara.Add((int)currentRecord.SystemNameId);
+                        systemNameIds.Add((int)currentRecord.SystemNameId);
                         recordArr.Add(record);
                     }
                 }
@@ -1029,7 +1029,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                         {
                             // The retry uses saveSettings false, so values that succeed singly are
                             // not saved to flash by this path.
-                            WriteEcmTrimDataClip((SystemName)systemNara[i], trimValue[i], false);
+                            WriteEcmTrimDataClip((SystemName)systemNameIds[i], trimValue[i], false);
                         }
                         catch (Exception)
                         {
