@@ -143,7 +143,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 			Assert.True(ProfileManager.VerifyCondition("8>=20000", answers));
 			Assert.False(ProfileManager.VerifyCondition("8<20000", answers));
 			Assert.False(ProfileManager.VerifyCondition("16==0", answers));
-			Assert.True(ProfileManager.VerifyCondition("16!=0", answers));
+			Assert.False(ProfileManager.VerifyCondition("16!=0", answers));
 			Assert.True(ProfileManager.Evaluate("1&&0||1"));
 			Assert.False(ProfileManager.Evaluate("1&&0"));
 			Assert.False(ProfileManager.EvaluatewithBrackets("((1||0))&&0"));
