@@ -791,7 +791,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             {
                 if (conditionString != "WHERE" && !string.IsNullOrEmpty(conditionString))
                 {
-                    conditionString = conditionString + " AND";
+                    conditionString = conditionString.Insert(5, " (") + " ) AND";
                 }
                 conditionString = conditionString + cond2;
             }
@@ -926,7 +926,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             {
                 if (conditionString != "WHERE" && !string.IsNullOrEmpty(conditionString))
                 {
-                    conditionString = conditionString + " AND";
+                    conditionString = conditionString.Insert(5, " (") + " ) AND";
                 }
                 conditionString = conditionString + cond2;
             }
