@@ -359,7 +359,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 			outputs = new List<CheckResultData>();
             
 			m_PeakTorque_nm = peakTorque_nm;
-			m_Torque_Nm = int.Parse(peakTorque_nm.ToString());
+			m_Torque_Nm = (int)Math.Round(peakTorque_nm, 0);
 			double dVal = m_Torque_Nm / 1.356;
 			m_Torque_ftlb = int.Parse(Math.Round(dVal,0).ToString());
 			m_SelectedEngine = engine;
