@@ -125,6 +125,9 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				Assert.Contains("RPM at cruise: 1234 (1400 - 1800 rpm): False", run.Output);
 				Assert.Contains("Grade in first gear: 25.63 % (20%): True", run.Output);
 				Assert.Contains("60 | 0.5 | 1178 | 1492 | 1 | 1.27 | Pass | Pass", run.Output);
+				// A stockade with cover climbs its balanced first-gear grade, the second of 20, 25 and 30 %.
+				run = start.Run(new[] { "--market", "East_Asia", "gearing", "china", "application=LORVATRO_StraightTruckStockadeWithCover", "emission=NS5", "weight=49", "maxspeed=100" }.Concat(Chassis).ToArray());
+				Assert.Contains("Grade in first gear: 25.63 % (20%): True", run.Output);
 			}
 		}
 

@@ -64,6 +64,11 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				Assert.Contains("Gearing class: LNH", run.Output);
 				Assert.Contains("HP/torque: 450, 500", run.Output);
 				Assert.Contains("Operational objective: FuelEconomy", run.Output);
+
+				// An X12 EPA2021 rating that both horsepower queries return is listed once, and the ratings after it stay.
+				Seed(start, new[] { "INSERT INTO Engine_Fuel_Rating VALUES('X12-2021-Prod',400,NULL,1450,1800,'FR20003',1000,'1000')", "INSERT INTO Engine_Fuel_Rating VALUES('X12-2021',430,NULL,1550,1800,'FR20004',1000,'1000')" });
+				run = start.Run(new[] { "--market", "US_Canada", "profile" }.Concat(Answers.Select(a => a == "Engine=X15" ? "Engine=X12" : a)).Concat(new[] { "GVW=80" }).ToArray());
+				Assert.Contains("HP/torque: 400, 430", run.Output);
 			}
 		}
 

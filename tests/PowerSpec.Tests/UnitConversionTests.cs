@@ -12,6 +12,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 			using (StartFixture start = new StartFixture())
 			{
 				Assert.Equal("96.56 km/h", start.Run("convert", "60", "VehicleSpeed", "english").Output.Trim());
+				Assert.Equal("621.37 pulses/km", start.Run("convert", "1000", "PulsesPerMile", "english").Output.Trim());
 				Assert.Equal("01:02:05 hh:mm:ss", start.Run("convert", "3725", "seconds").Output.Trim());
 			}
 		}
