@@ -1805,7 +1805,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
             if ((questionId == (int)QuestionId.Adept_Usage) && IsFromDirectEngineEdit && EcmManager.Instance.IsAdeptCal())
             {
                 newQuestionList.Add(QuestionId.Emission);
-                //de49409: Add Adept_Usage when engine is not smart engine and has Adept usage. Copied from de41670 fix click Emission
+                //Add Adept_Usage when engine is not smart engine and has Adept usage.
                 newQuestionList.Add(QuestionId.Adept_Usage);
                 newQuestionList.Add(QuestionId.EngineGauge);
                 SetGaugeSelections();
@@ -1819,7 +1819,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
                 {
                     newQuestionList.Add(QuestionId.Emission);
                     newQuestionList.Add(QuestionId.HoursePower);
-                    //evoPCC - de39447 - Add X15_2020 and X15 check logic
+                    //Add X15_2020 and X15 check logic
                     if ((m_EngineType == EngineType.X15_Efficiency) || (m_EngineType == EngineType.Isx15) || (m_EngineType == EngineType.X12) || (m_EngineType == EngineType.SmartAdvantage_X12) || (m_EngineType == EngineType.X15_Productivity) || (m_EngineType == EngineType.X15_Efficiency_EX) || (m_EngineType == EngineType.X15_Performance))
                     {
                         if ((m_EngineType == EngineType.X15_Efficiency) || (m_EngineType == EngineType.X12) || (m_EngineType == EngineType.SmartAdvantage_X12) || (m_EngineType == EngineType.X15_Productivity) || (m_EngineType == EngineType.X15_Efficiency_EX) || (m_EngineType == EngineType.X15_Performance))
@@ -3158,7 +3158,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
         /// </summary>
         private void SetWeightRange()
         {
-            //de27255: GVW values for RXX
+            //GVW values for RXX
             FullProfileList[QuestionId.GVW].Minimum = 30;
             if ((m_EngineType == EngineType.Isx12) || (m_EngineType == EngineType.SmartAdvantage_ISX12) || (m_EngineType == EngineType.X12) || (m_EngineType == EngineType.SmartAdvantage_X12))
             {

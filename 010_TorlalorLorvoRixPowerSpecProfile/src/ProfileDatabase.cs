@@ -25,7 +25,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
         private SqlCeConnection m_Connection = null;
         private string m_ConnectionString = null;
 
-        // Plan B Added for GearingClass
+        // Added for GearingClass
         private EngineType m_EngineType;			// Hold Engine_Type_ID
         private string m_ApplicationSelection = null;	// Hold Application_Type_ID
         private string m_WeightSelection = null;		// Hold Application_Weight_ID
@@ -468,7 +468,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
                         }
                     }
                 }
-                // Plan B - Handle G special cases
+                // Handle G special cases
                 if ((engineKey == "ISX11.9 G") || engineKey == "ISL G")
                 {
                     if (engineKey == "ISX11.9 G")
@@ -482,7 +482,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
                     }
                 }
 
-                // Plan B - Handle special cases
+                // Handle special cases
                 if ((gearingClass == GearingCategory.LNH) || (gearingClass == GearingCategory.HVH))
                 {
                     // Any key containing "G" qualifies here. The transit bus case is then decided
@@ -649,7 +649,6 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
                         }
                     }
 
-                    // Plan B
                     if ((((engineKey == "ISX15-2013") || (engineKey == "ISL8.9-2013") || (engineKey == "ISL G")) && (appType == ProfileManager.ResourceManager.GetString(ApplicationType.Refuse.ToString())))
                         || ((engineKey == "ISX11.9 G") && (appType == ProfileManager.ResourceManager.GetString(ApplicationType.Refuse.ToString()))))
                     {

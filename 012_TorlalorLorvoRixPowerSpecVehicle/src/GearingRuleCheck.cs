@@ -619,7 +619,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                     // skipped.
                     if (m_CurrentProfile.CheckPoint == GearingManager.GearingCheckPoint.Start)
                     {
-                        if (m_CurrentProfile.GearingClass == "HVH" || m_CurrentProfile.GearingClass == "RH")//For 421100
+                        if (m_CurrentProfile.GearingClass == "HVH" || m_CurrentProfile.GearingClass == "RH")
                         {
                             recommendationColorList.Add(AssessmentColorCode.Red);
                             recommendation = CommonViewModel.GetLocalizedContent("Gearing_GearingRecommendation_HVH");
@@ -1735,7 +1735,6 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                             m_CurrentProfile.CheckPoint = GearingManager.GearingCheckPoint.Start;
                         }
 
-                        //Added for 312952
                         if (flagReturn)
                         {
                             // tempId gets a real dbid only here, after every filter has passed.
@@ -2000,7 +1999,6 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                     return false;
                 }
 
-                //For 449143
                 if (equipmentType == EquipmentType.Trans)
                 {
                     // Weight is scaled by 1000 before use. Startability[1] must be numeric, or

@@ -441,7 +441,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             // is taken from it.
             normalKW = (rpm * torque / 5252.0) - m_accesoryLost;
 
-            dDragLoss = (m_Area * m_DragCoeficient * speed * speed * speed / 147000);   //mdrferel-44 (changed area calculation to match XXL Drag Area)
+            dDragLoss = (m_Area * m_DragCoeficient * speed * speed * speed / 147000);   //changed area calculation to match XXL Drag Area
             // The 0.0832 share is taken from available power after the accessory loss.
             pto = efficiency * normalKW;
 
