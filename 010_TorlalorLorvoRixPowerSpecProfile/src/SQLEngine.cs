@@ -19,10 +19,6 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
         /// ProfileManager.ProfileDatabase rather than created here.
         /// </summary>
         private static SqlCeConnection mCon = null;
-        /// <summary>
-        /// Timeout in seconds. Only the SqlCeCommand overload applies it.
-        /// </summary>
-        private static Int32 mCmdTimeout = 30;
 
         #endregion
 
@@ -112,7 +108,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
                     // This overload always runs the command as a text statement, whatever type
                     // the caller set.
                     _cmd.CommandType = CommandType.Text;
-                    _cmd.CommandTimeout = mCmdTimeout;
+                    _cmd.CommandTimeout = 0;
 
                     //replace null values with DBNull
                     foreach (SqlCeParameter prm in _cmd.Parameters)
