@@ -14,7 +14,6 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
         #region Fields
 
         private static SqlCeConnection mCon;
-        static int mCmdTimeout = 30;
 
         #endregion
 
