@@ -1425,22 +1425,22 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
             {
                 if (m_EngineType == EngineType.Isx15)
                 {
-                    FullProfileList[QuestionId.Engine].EnglishValue = (int)31;
+                    FullProfileList[QuestionId.Engine].EnglishValue = (int)EngineType.SmartAdvantage_ISX15;
                     FullProfileList[QuestionId.Engine].EnglishLabel = CommonViewModel.GetLocalizedContent("Profile_" + EngineType.SmartAdvantage_ISX15.ToString());
                 }
                 if (m_EngineType == EngineType.Isx12)
                 {
-                    FullProfileList[QuestionId.Engine].EnglishValue = (int)30;
+                    FullProfileList[QuestionId.Engine].EnglishValue = (int)EngineType.SmartAdvantage_ISX12;
                     FullProfileList[QuestionId.Engine].EnglishLabel = CommonViewModel.GetLocalizedContent("Profile_" + EngineType.SmartAdvantage_ISX12.ToString());
                 }
                 if (m_EngineType == EngineType.SmartAdvantage_X15)
                 {
-                    FullProfileList[QuestionId.Engine].EnglishValue = (int)38;
+                    FullProfileList[QuestionId.Engine].EnglishValue = (int)EngineType.SmartAdvantage_X15;
                     FullProfileList[QuestionId.Engine].EnglishLabel = CommonViewModel.GetLocalizedContent("Profile_" + EngineType.SmartAdvantage_X15.ToString());
                 }
                 if (m_EngineType == EngineType.X12)
                 {
-                    FullProfileList[QuestionId.Engine].EnglishValue = (int)49;
+                    FullProfileList[QuestionId.Engine].EnglishValue = (int)EngineType.SmartAdvantage_X12;
                     FullProfileList[QuestionId.Engine].EnglishLabel = CommonViewModel.GetLocalizedContent("Profile_" + EngineType.SmartAdvantage_X12.ToString());
                 }
             }
