@@ -207,9 +207,9 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             get
             {
                 if (GearingManager.DisplayEnglishUnits)
-                    return (String) "55 mph";
+                    return "55 mph";
                 else
-                    return (String) "88 km/h";
+                    return "88 km/h";
             }
         }
 
@@ -221,9 +221,9 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             get
             {
                 if (GearingManager.DisplayEnglishUnits)
-                    return (String)"65 mph";
+                    return "65 mph";
                 else
-                    return (String)"104 km/h";
+                    return "104 km/h";
             }
         }
 
@@ -235,9 +235,9 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             get
             {
                 if (GearingManager.DisplayEnglishUnits)
-                    return (String) "1650 ft-lb";
+                    return "1650 ft-lb";
                 else
-                    return (String) "2237 nm";
+                    return "2237 nm";
             }
         }
 
@@ -249,9 +249,9 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             get
             {
                 if (GearingManager.DisplayEnglishUnits)
-                    return (String) "1750 ft-lb";
+                    return "1750 ft-lb";
                 else
-                    return (String) "2372 nm";
+                    return "2372 nm";
             }
         }
 
@@ -260,9 +260,9 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             get
             {
                 if (GearingManager.DisplayEnglishUnits)
-                    return (String) "ft-lb";
+                    return "ft-lb";
                 else
-                    return (String) "nm";
+                    return "nm";
             }
         }
 
