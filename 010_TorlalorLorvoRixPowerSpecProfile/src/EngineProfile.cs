@@ -650,11 +650,11 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
                         var label = FindLabel(p, p.EnglishValue, ProfileUOM.English);
                         if (label == CommonViewModel.GetLocalizedContent("Profile_" + EmissionType.NS4.ToString()) || label == CommonViewModel.GetLocalizedContent("Profile_" + EmissionType.E4.ToString()))
                         {
-                            p.EnglishValue = 11;
+                            p.EnglishValue = (int)EmissionType.Euro4_NS4;
                         }
                         if ((label == CommonViewModel.GetLocalizedContent("Profile_" + EmissionType.NS5.ToString())) || label == CommonViewModel.GetLocalizedContent("Profile_" + EmissionType.E5.ToString()) || label == CommonViewModel.GetLocalizedContent("Profile_" + EmissionType.E6.ToString()))
                         {
-                            p.EnglishValue = 12;
+                            p.EnglishValue = (int)EmissionType.Euro5_NS5;
                         }
                     }
                     else if (p.QuestionId == (int)QuestionId.Emission)
@@ -1829,19 +1829,19 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
                             // changes.
                             if (EcmManager.Instance.DeviceInfo.ProductId == "BKR")
                             {
-                                FullProfileList[QuestionId.Emission].EnglishValue = 17;
+                                FullProfileList[QuestionId.Emission].EnglishValue = (int)EmissionType.EPA2020;
                                 FullProfileList[QuestionId.Emission].EnglishLabel = CommonViewModel.GetLocalizedContent("Profile_" + EmissionType.EPA2020.ToString());
                             }
                             else
                             {
-                                FullProfileList[QuestionId.Emission].EnglishValue = 16;
+                                FullProfileList[QuestionId.Emission].EnglishValue = (int)EmissionType.EPA2017;
                                 FullProfileList[QuestionId.Emission].EnglishLabel = CommonViewModel.GetLocalizedContent("Profile_" + EmissionType.EPA2017.ToString());
                             }
                         }
                         else
                         {
                             FullProfileList[QuestionId.Emission].EnglishLabel = CommonViewModel.GetLocalizedContent("Profile_" + EmissionType.EPA2013.ToString());
-                            FullProfileList[QuestionId.Emission].EnglishValue = 8;
+                            FullProfileList[QuestionId.Emission].EnglishValue = (int)EmissionType.EPA2013;
                         }
 
                         if (IsFromDirectEngineEdit && EcmManager.Instance.IsAdeptCal())
@@ -1860,7 +1860,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
                 if (m_EngineType == EngineType.X15)
                 {
                     FullProfileList[QuestionId.Emission].EnglishLabel = CommonViewModel.GetLocalizedContent("Profile_" + EmissionType.E6.ToString());
-                    FullProfileList[QuestionId.Emission].EnglishValue = 5;
+                    FullProfileList[QuestionId.Emission].EnglishValue = (int)EmissionType.E6;
                     newQuestionList.Add(QuestionId.Predictive_Cruise_Control);
                     newQuestionList.Add(QuestionId.EngineGauge);
                     SetGaugeSelections();
