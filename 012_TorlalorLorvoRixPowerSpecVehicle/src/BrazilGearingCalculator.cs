@@ -887,11 +887,11 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
             int gear;
             double[] rpmList = new double[m_RpmTorques_Nm.Keys.Count];
             rpmList = m_RpmTorques_Nm.Keys.ToArray();
-            double[] ftlbList = new double[m_RpmTorques_Nm.Count];
+            double[] torquesNm = new double[m_RpmTorques_Nm.Count];
             int count = 0;
             foreach (double key in m_RpmTorques_Nm.Keys)
             {
-                ftlbList[count] = m_RpmTorques_Nm[key];
+                torquesNm[count] = m_RpmTorques_Nm[key];
                 count++;
             }
             for (gear = 0; gear < m_TransmissionRatioList.Length; gear++)
@@ -904,12 +904,9 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                 if (rpm > rpmList[rpmList.Length - 1])
                     break;
 
-                double[] array1 = rpmList;
-                double[] array2 = ftlbList;
-                double resRPM = rpm;
                 // InterP1 returns 0 outside the rating range, and a zero torque never passes the
                 // check below.
-                torqueAtGear = InterP1(resRPM, array1, array2);
+                torqueAtGear = InterP1(rpm, rpmList, torquesNm);
 
                 calculatedGrade = CalculateGrade(rpm, speed_kmh, torqueAtGear, gear);
                 if (torqueAtGear != 0 && calculatedGrade >= requiredGrade)
