@@ -128,13 +128,14 @@ namespace Torlalor.LorvoRix.SyncManger
 
             if (!File.Exists(m_LogFileName))
             {
+                var owned = false;
                 try
                 {
                     if (m_LogMutex == null)
                     {
                         m_LogMutex = new Mutex();
                     }
-                    m_LogMutex.WaitOne(3000, true);
+                    owned = m_LogMutex.WaitOne(3000, true);
                     using (var writer = File.AppendText(m_LogFileName))
                     {
                         AddStartEndText(new[]
@@ -145,14 +146,18 @@ namespace Torlalor.LorvoRix.SyncManger
                             "--------------------------------------------"
                         });
                         writer.Close();
-                        m_LogMutex.ReleaseMutex();
+                        if (owned)
+                        {
+                            owned = false;
+                            m_LogMutex.ReleaseMutex();
+                        }
                         var info = new FileInfo(m_LogFileName);
                         info.Attributes = FileAttributes.Normal;
                     }
                 }
                 catch
                 {
-                    if (m_LogMutex != null)
+                    if (m_LogMutex != null && owned)
                     {
                         m_LogMutex.ReleaseMutex();
                     }
@@ -162,13 +167,14 @@ namespace Torlalor.LorvoRix.SyncManger
 
         private static void AddStartEndText(string[] texts)
         {
+            var owned = false;
             try
             {
                 if (m_LogMutex == null)
                 {
                     m_LogMutex = new Mutex();
                 }
-                m_LogMutex.WaitOne(3000, true);
+                owned = m_LogMutex.WaitOne(3000, true);
                 using (var writer = File.AppendText(m_LogFileName))
                 {
                     foreach (var s in texts)
@@ -180,12 +186,16 @@ namespace Torlalor.LorvoRix.SyncManger
                     File.Delete(m_LogFileName);
 
                     writer.Close();
-                    m_LogMutex.ReleaseMutex();
+                    if (owned)
+                    {
+                        owned = false;
+                        m_LogMutex.ReleaseMutex();
+                    }
                 }
             }
             catch
             {
-                if (m_LogMutex != null)
+                if (m_LogMutex != null && owned)
                 {
                     m_LogMutex.ReleaseMutex();
                 }
