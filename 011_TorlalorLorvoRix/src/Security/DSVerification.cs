@@ -85,6 +85,7 @@ namespace Torlalor.LorvoRix.Security
             catch (Exception tExp)
             {
                 LoggingManager.Logger.Log(LoggingLevels.E_NORMAL, ("Failed to verify Signing for file  " + sFileName + tExp.Message + tExp.StackTrace));
+                returnValue = false;
             }
             return returnValue;
         }
