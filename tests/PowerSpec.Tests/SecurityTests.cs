@@ -75,6 +75,13 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				Assert.True(security.ValidateFileCrc(file, "FeatureSpecDB"));
 				File.WriteAllText(file, File.ReadAllText(file).Replace("400", "450"));
 				Assert.False(security.ValidateFileCrc(file, "FeatureSpecDB"));
+				Assert.True(security.CrcFile(file, "FeatureSpecDB"));
+				Assert.True(security.ValidateFileCrc(file, "FeatureSpecDB"));
+				string plain = Path.Combine(start.DataPath, "Spec.txt");
+				File.WriteAllText(plain, "#CRC=0\nRating 400\n");
+				Assert.True(security.CrcFile(plain));
+				Assert.True(security.ValidateFileCrc(plain));
+				Assert.EndsWith("\nRating 400\n", File.ReadAllText(plain));
 				File.WriteAllText(file, "<Root><FeatureSpecDB><Rating>400</Rating></FeatureSpecDB></Root>");
 				Assert.False(security.ValidateFileCrc(file, "FeatureSpecDB"));
 
