@@ -38,8 +38,7 @@ namespace MultilingualFramework.Models
 
 		private void LoadLanguageList()
 		{
-			const string sListPath = Constants.LangListPath;
-			Stream xmlDoc = Assembly.GetExecutingAssembly().GetManifestResourceStream(sListPath);
+			Stream xmlDoc = Assembly.GetExecutingAssembly().GetManifestResourceStream(Constants.LangListPath);
 			XmlDocument langXml = new XmlDocument();
 			langXml.Load(xmlDoc);
 
@@ -76,8 +75,7 @@ namespace MultilingualFramework.Models
 		/// <returns>True when the content was loaded.</returns>
 		public bool LoadLocalizedContent(Language _currentLanguage)
 		{
-			Language currentLanguage = _currentLanguage;
-			if (currentLanguage == null)
+			if (_currentLanguage == null)
 			{
 				return false;
 			}
@@ -85,7 +83,7 @@ namespace MultilingualFramework.Models
 			try
 			{
 				/**
-				 * no.025 load localized content file
+				 * load localized content file
 				 */
 				Stream xmlDoc = null;
 				string path;
@@ -94,11 +92,11 @@ namespace MultilingualFramework.Models
 				{
 					// Resource names are case-sensitive, so the code is upper-cased to match the
 					// embedded file names.
-					path = string.Format(Constants.LangComponentContentPathTemplate, m_ComponentName, currentLanguage.Code.ToUpper());
+					path = string.Format(Constants.LangComponentContentPathTemplate, m_ComponentName, _currentLanguage.Code.ToUpper());
 				}
 				else
 				{
-					path = string.Format(Constants.LangContentPathTemplate, currentLanguage.Code.ToUpper());
+					path = string.Format(Constants.LangContentPathTemplate, _currentLanguage.Code.ToUpper());
 				}
 
 				xmlDoc = Assembly.GetExecutingAssembly().GetManifestResourceStream(path);
