@@ -1090,7 +1090,6 @@ namespace Torlalor.LorvoRix.Common.Connections
 
         public ConnectedDeviceType DeviceConnectionSetting
         {
-            //Added for Requirement 384760
             get { return m_DeviceConnectionSetting; }
             set { m_DeviceConnectionSetting = value; }
         }

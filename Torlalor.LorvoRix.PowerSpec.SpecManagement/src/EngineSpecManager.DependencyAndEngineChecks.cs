@@ -158,7 +158,6 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
 
         /// <summary>
         /// This function will ensure that for any parameter which is fetched from DLL has its dependent id prsent in the template
-        /// Added as a part of fixing SpecT 27 issue
         /// </summary>
         public static bool IsDependentParamaterAvailable(TemplateStructure parameter, Dictionary<int, TemplateStructure> temp)
         {
@@ -339,7 +338,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                                 // descendant switch.
                                 spec.Show = false;
 
-                                //SPECT-24 issue Usecase: spec parameter disabled with its dependent parameter(P) that has Values 0,1.
+                                //Usecase: spec parameter disabled with its dependent parameter(P) that has Values 0,1.
                                 //On disabling spec parameter first enabled dependent parameter(P) group is disabled and group containg Value 0 is made visible.
                                 //then parameter P group is disabled and group containg Value 1 is made visible.
                                 //flow:EvaluateDependency is being called on on spec parameter and on P..
@@ -603,7 +602,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                 return TransferReturnCode.Engine_Not_Supported;
         }
 
-        //Fix for MR 691190: When trying to download spec without calibrating the controller the error message shows Transfer to device rather than Read from device         
+        //When trying to download spec without calibrating the controller the error message shows Transfer to device rather than Read from device         
         private TransferReturnCode CheckSupportedNAEngine(string id)
         {
             //ISB engine with Chassis application id(17742) needs to be allowed.
@@ -657,7 +656,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                 (id == ProductId.DEL.ToString()) ||
                 (id == ProductId.EC2.ToString()) ||
                 (id == ProductId.ENF.ToString())
-                //Added the below engine and appid 17716 for fixing SPEC10108
+                //Added the below engine and appid 17716
                 || (EcmManager.Instance.DeviceInfo.EngineModel.Contains("ISC") && (int)EcmManager.Instance.DeviceInfo.ApplicationId == 17716)
                 || (id == ProductId.IS2.ToString())
                 || (id == ProductId.NGG.ToString())

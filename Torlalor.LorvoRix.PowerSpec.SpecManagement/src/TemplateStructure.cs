@@ -382,7 +382,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
         /// <param name="record"></param>
         /// <param name="getNewValue"></param>
         /// <returns></returns>
-        /// Functional Requirement 508605: In [OFFICIAL] Spec Management screen, display Unknown for broken settings Allowed Selection values
+        /// In [OFFICIAL] Spec Management screen, display Unknown for broken settings Allowed Selection values
         ///         
         public static string GetTrimSelectionText(TrimStructure record, bool getNewValue)
         {

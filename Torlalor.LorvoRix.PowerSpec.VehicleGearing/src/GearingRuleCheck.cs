@@ -291,7 +291,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                 if (CurrentProfile.CheckPoint == GearingManager.GearingCheckPoint.Start &&
                     ((!GearingProfile.IsAutomaticTransmission && startability < intendedMinimum) ||
                     ((CurrentProfile.CurrentEngine == "ISL" || CurrentProfile.CurrentEngine == "ISB" || CurrentProfile.CurrentEngine == "ISL G") &&
-                    m_CurrentProfile.RoadClassA <= 20 && startability < intendedMinimum))) // Fix for 1225651
+                    m_CurrentProfile.RoadClassA <= 20 && startability < intendedMinimum)))
                 {
                     msg = ExtractMessageKeys(m_CurrentProfile.Startability);
                 }
