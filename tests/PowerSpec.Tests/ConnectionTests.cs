@@ -63,7 +63,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		}
 
 		[Fact]
-		public void LightBoxCommandWritesTheReadyCommandsToTheSerialPort()
+		public void LightBoxCommandWritesTheReadyCommandsAndTestTakesTheRepeatedAnswerOrReportsNone()
 		{
 			if (!File.Exists("/usr/bin/socat"))
 			{
@@ -80,81 +80,48 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 						{
 							Thread.Sleep(100);
 						}
-						using (FileStream reader = new FileStream(box, FileMode.Open, FileAccess.Read))
+						using (FileStream reader = new FileStream(box, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
 						{
-							// Linux ptys have no modem lines: PtySerial.so answers for them (see stubs/native/ptyserial.c).
-							ProcessStartInfo info = new ProcessStartInfo("mono", "PowerSpec.exe --data \"" + start.DataPath + "\" lightbox \"" + port + "\" Ready")
+							Process LightBox(string word)
 							{
-								UseShellExecute = false,
-								RedirectStandardOutput = true,
-								WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory,
-							};
-							info.EnvironmentVariables["LD_PRELOAD"] = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PtySerial.so");
-							using (Process run = Process.Start(info))
-							{
-								Assert.Equal("Sent Ready to " + port, run.StandardOutput.ReadToEnd().Trim());
-								run.WaitForExit();
-							}
-							byte[] sent = new byte[36];
-							for (int read = 0; read < sent.Length;)
-							{
-								Task<int> next = reader.ReadAsync(sent, read, sent.Length - read);
-								Assert.True(next.Wait(5000));
-								read += next.Result;
-							}
-							Assert.Equal(new byte[] { 0xAC, 0x0E, 0x0C, 0xAC, 0x0E, 0x0C, 0xAC, 0x0E, 0x0C, 0xAC, 0x0C, 0x00, 0xAC, 0x0C, 0x00, 0xAC, 0x0C, 0x00,
-								0xAC, 0x0D, 0x00, 0xAC, 0x0D, 0x00, 0xAC, 0x0D, 0x00, 0xAC, 0x0B, 0x01, 0xAC, 0x0B, 0x01, 0xAC, 0x0B, 0x01 }, sent);
-						}
-					}
-					finally
-					{
-						socat.Kill();
-					}
-				}
-			}
-		}
-
-		[Fact]
-		public void LightBoxTestTakesTheRepeatedAnswerAndReportsNoAnswerInsteadOfWaiting()
-		{
-			if (!File.Exists("/usr/bin/socat"))
-			{
-				return;
-			}
-			using (StartFixture start = new StartFixture())
-			{
-				string port = Path.Combine(start.DataPath, "port"), box = Path.Combine(start.DataPath, "box");
-				using (Process socat = Process.Start("socat", "pty,raw,echo=0,link=" + port + " pty,raw,echo=0,link=" + box))
-				{
-					try
-					{
-						for (int i = 0; i < 50 && !File.Exists(box); i++)
-						{
-							Thread.Sleep(100);
-						}
-						using (FileStream end = new FileStream(box, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-						{
-							foreach (bool answer in new[] { true, false })
-							{
-								ProcessStartInfo info = new ProcessStartInfo("mono", "PowerSpec.exe --data \"" + start.DataPath + "\" lightbox \"" + port + "\" Test")
+								// Linux ptys have no modem lines: PtySerial.so answers for them (see stubs/native/ptyserial.c).
+								ProcessStartInfo info = new ProcessStartInfo("mono", "PowerSpec.exe --data \"" + start.DataPath + "\" lightbox \"" + port + "\" " + word)
 								{
 									UseShellExecute = false,
 									RedirectStandardOutput = true,
 									WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory,
 								};
 								info.EnvironmentVariables["LD_PRELOAD"] = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PtySerial.so");
-								using (Process run = Process.Start(info))
+								return Process.Start(info);
+							}
+							byte[] Sent(int count)
+							{
+								byte[] sent = new byte[count];
+								for (int read = 0; read < sent.Length;)
+								{
+									Task<int> next = reader.ReadAsync(sent, read, sent.Length - read);
+									Assert.True(next.Wait(5000));
+									read += next.Result;
+								}
+								return sent;
+							}
+							using (Process run = LightBox("Ready"))
+							{
+								Assert.Equal("Sent Ready to " + port, run.StandardOutput.ReadToEnd().Trim());
+								run.WaitForExit();
+							}
+							Assert.Equal(new byte[] { 0xAC, 0x0E, 0x0C, 0xAC, 0x0E, 0x0C, 0xAC, 0x0E, 0x0C, 0xAC, 0x0C, 0x00, 0xAC, 0x0C, 0x00, 0xAC, 0x0C, 0x00,
+								0xAC, 0x0D, 0x00, 0xAC, 0x0D, 0x00, 0xAC, 0x0D, 0x00, 0xAC, 0x0B, 0x01, 0xAC, 0x0B, 0x01, 0xAC, 0x0B, 0x01 }, Sent(36));
+							// The run's end sends the clear signal.
+							Sent(9);
+							foreach (bool answer in new[] { true, false })
+							{
+								using (Process run = LightBox("Test"))
 								{
 									if (answer)
 									{
 										// The test command goes out three times; the box answers each one, all at once.
-										byte[] sent = new byte[9];
-										for (int read = 0; read < sent.Length;)
-										{
-											Task<int> next = end.ReadAsync(sent, read, sent.Length - read);
-											Assert.True(next.Wait(5000));
-											read += next.Result;
-										}
+										Sent(9);
 										using (FileStream reply = new FileStream(box, FileMode.Open, FileAccess.Write, FileShare.ReadWrite))
 										{
 											reply.Write(new byte[] { 0xAC, 0x10, 0x00, 0xAC, 0x10, 0x00, 0xAC, 0x10, 0x00 }, 0, 9);
