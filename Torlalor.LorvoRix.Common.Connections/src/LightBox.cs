@@ -312,12 +312,9 @@ namespace Torlalor.LorvoRix.Common.Connections
                 {
                     return false;
                 }
-                if (received >= 3)
+                if (rxData[0] == 0xAC && rxData[1] == 0x10 && rxData[2] == 0x00)
                 {
-                    if (rxData[0] == 0xAC && rxData[1] == 0x10 && rxData[2] == 0x00)
-                    {
-                        return true;
-                    }
+                    return true;
                 }
             }
             return false;
