@@ -667,7 +667,7 @@ namespace Torlalor.LorvoRix.ReportManager
                         break;
                     case SystemName.FuelFlowRateInstantaneousBarometric:
                     case SystemName.FuelFlowRateInstantaneousAbsolute:
-                        selectedUnit = isEngUnit ? CommonViewModel.GetLocalizedContent("Report_FormatHistoryLblGalPerHr") : CommonViewModel.GetLocalizedContent("Report_FormatHistoryLblLbPerHr");
+                        selectedUnit = isEngUnit ? CommonViewModel.GetLocalizedContent("Report_FormatHistoryLblGalPerHr") : UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.Volume, 0).UnitLabel + "/" + CommonViewModel.GetLocalizedContent("UnitConversion_hr");
                         // Gas engines use the mass rate labels, lb/hr or kg/hr, in place of the
                         // liquid ones.
                         if (isGas)
