@@ -778,6 +778,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
             // A null spec returns before any state changes, so the previous m_FeatureSpec is kept.
             if (spec == null)
             {
+                returnCode = TransferReturnCode.Invalid_Spec;
                 return GetErrorText(TransferReturnCode.Invalid_Spec);
             }
             m_FeatureSpec = spec;

@@ -202,6 +202,12 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				var refused = start.Run("spec", "transfer", "1");
 				Assert.Equal(1, refused.Code);
 				Assert.Equal("This spec may not be transferred without a licence.", refused.Output.Trim());
+				// A spec that is missing or cannot be read is no transfer: its code says so.
+				TransferReturnCode code;
+				SpecManager.Instance.EngineSpecManager.TransferFeatureSpec(null, out code);
+				Assert.Equal(TransferReturnCode.Invalid_Spec, code);
+				SpecManager.Instance.EngineSpecManager.TransferFeatureSpec(9, out code);
+				Assert.Equal(TransferReturnCode.Invalid_Spec, code);
 
 				// A hot spec for this PC (an ISB spec) passes the licence check and goes on to the engine check and the master password.
 				string file = Path.Combine(start.DataPath, "plain.par");
