@@ -241,7 +241,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                 }
 
                 // Only import specs 5.3 or above
-                if (Double.Parse(version.ToString().Substring(0, 3), CultureInfo.InvariantCulture) < 5.3)
+                if (version < new Version(5, 3))
                 {
                     return SpecManagerReturnCode.Version_Not_Support;
                 }

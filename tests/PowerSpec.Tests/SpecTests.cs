@@ -271,6 +271,12 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				Assert.Equal("Fleet\tRoadRelay4\t9.1.0.24\n  Unit_Of_Measure_Region = 1\n  Sweet_Spot_Minimum_RPM = 1200",
 					start.Run("rrspec", "show", "1").Output.Trim().Replace("\r", string.Empty));
 				Assert.Equal("RoadRelay spec 1 deleted.", start.Run("rrspec", "delete", "1").Output.Trim());
+				// A file of version 5.10 (a two-digit minor) is newer than 5.3 and is imported.
+				string file = Path.Combine(start.DataPath, "relay510.par");
+				File.WriteAllText(file, "<?xml version=\"1.0\"?>\n<RoadRelaySpecDB CRC=\"\" Version=\"5.10.0.0\">\n<Spec><Info SpecID=\"1\" Title=\"Old\" Version=\"5.10.0.0\" AppId=\"RoadRelay4\" DriverIdAntiTheftPassword=\"\" />"
+					+ "<ParameterList><TemplateStructure SystemID=\"930\" SystemName=\"Sweet_Spot_Minimum_RPM\" Value=\"1500\" /></ParameterList></Spec>\n</RoadRelaySpecDB>");
+				new SecurityService().CrcFile(file, "RoadRelaySpecDB");
+				Assert.Equal("Old: Success", start.Run("rrspec", "import", file).Output.Trim());
 			}
 		}
 
