@@ -616,8 +616,8 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
             }
         }
         /// <summary>
-        /// Object overload for enum inputs. Top_Gear_Ratio sets the transmission type here, and
-        /// value must be unboxable to the target enum or the cast throws.
+        /// Object overload for enum inputs: the engine type and the transmission type. The value
+        /// must be unboxable to the target enum or the cast throws.
         /// </summary>
         public void SetValue(Geardown_Input_Type input, Object value)
         {
@@ -626,7 +626,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                 case Geardown_Input_Type.Engine_Type:
                     EngineType = ((EngineType)value);
                     break;
-                case Geardown_Input_Type.Top_Gear_Ratio:
+                case Geardown_Input_Type.Transmission_Type:
                     TransmissionType = ((Transmission_Type)value);
                     break;
             }

@@ -380,6 +380,9 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				var refused = start.Run("geardown", "1", "1.35", "1", "500", "65", "1200");
 				Assert.Equal(1, refused.Code);
 				Assert.Equal("Rear_Axle_Ratio: The value must be between 2 - 16", refused.Output.Trim());
+				GeardownInputStrcture input = new GeardownInputStrcture(string.Empty);
+				input.SetValue(Geardown_Input_Type.Transmission_Type, (object)Transmission_Type.Automatic);
+				Assert.Equal(Transmission_Type.Automatic, input.TransmissionType);
 			}
 		}
 	}
