@@ -200,8 +200,8 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
             Int32 torquePeakSpeed, Int32 horsePower, Int32 onHighway, Int32 offRoad,
             Int32 intendedCruiseSpeed, Int32 governedSpeed, string gearingDesired, Boolean isAutomatic)
         {
-            // EngineType is not derived from the engine name here. Only the Engine setter does
-            // that, so a constructed value always starts as Isb.
+            // EngineType starts as Isb and the Engine setter, called once every field is
+            // assigned, derives it from the engine name; a name it does not list keeps Isb.
             m_EngineType = EngineType.Isb;
             m_Engine = engine;
             m_Application = application;
@@ -215,6 +215,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
             m_GovernedSpeed = governedSpeed;
             m_GearingDesired = gearingDesired;
             m_IsAutomaticTransmission = isAutomatic;
+            Engine = engine;
         }
 
         //Used by TraceWriter for Unit Testing

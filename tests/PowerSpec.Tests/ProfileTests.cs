@@ -167,5 +167,12 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 			answers[QuestionId.Application] = new Profile { QuestionId = (int)QuestionId.Application, EnglishLabel = "Dump" };
 			Assert.Equal(GearingCategory.HVH, GearingProfile.GetGearingClass(answers));
 		}
+
+		[Fact]
+		public void AProfileStructureTakesItsEngineTypeFromTheEngineName()
+		{
+			Assert.Equal(EngineType.Isx15, new ProfileStructure("ISX15", false, 80000, 1650, 1200, 450, 80, 0, 65, 68, "", false).EngineType);
+			Assert.Equal(EngineType.Isb, new ProfileStructure("X15", false, 80000, 1650, 1200, 450, 80, 0, 65, 68, "", false).EngineType);
+		}
 	}
 }
