@@ -202,6 +202,12 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				var refused = start.Run("spec", "transfer", "1");
 				Assert.Equal(1, refused.Code);
 				Assert.Equal("This spec may not be transferred without a licence.", refused.Output.Trim());
+				// A spec that is missing or cannot be read is no transfer: its code says so.
+				TransferReturnCode code;
+				SpecManager.Instance.EngineSpecManager.TransferFeatureSpec(null, out code);
+				Assert.Equal(TransferReturnCode.Invalid_Spec, code);
+				SpecManager.Instance.EngineSpecManager.TransferFeatureSpec(9, out code);
+				Assert.Equal(TransferReturnCode.Invalid_Spec, code);
 
 				// A hot spec for this PC (an ISB spec) passes the licence check and goes on to the engine check and the master password.
 				string file = Path.Combine(start.DataPath, "plain.par");
@@ -271,6 +277,12 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				Assert.Equal("Fleet\tRoadRelay4\t9.1.0.24\n  Unit_Of_Measure_Region = 1\n  Sweet_Spot_Minimum_RPM = 1200",
 					start.Run("rrspec", "show", "1").Output.Trim().Replace("\r", string.Empty));
 				Assert.Equal("RoadRelay spec 1 deleted.", start.Run("rrspec", "delete", "1").Output.Trim());
+				// A file of version 5.10 (a two-digit minor) is newer than 5.3 and is imported.
+				string file = Path.Combine(start.DataPath, "relay510.par");
+				File.WriteAllText(file, "<?xml version=\"1.0\"?>\n<RoadRelaySpecDB CRC=\"\" Version=\"5.10.0.0\">\n<Spec><Info SpecID=\"1\" Title=\"Old\" Version=\"5.10.0.0\" AppId=\"RoadRelay4\" DriverIdAntiTheftPassword=\"\" />"
+					+ "<ParameterList><TemplateStructure SystemID=\"930\" SystemName=\"Sweet_Spot_Minimum_RPM\" Value=\"1500\" /></ParameterList></Spec>\n</RoadRelaySpecDB>");
+				new SecurityService().CrcFile(file, "RoadRelaySpecDB");
+				Assert.Equal("Old: Success", start.Run("rrspec", "import", file).Output.Trim());
 			}
 		}
 
@@ -374,6 +386,9 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				var refused = start.Run("geardown", "1", "1.35", "1", "500", "65", "1200");
 				Assert.Equal(1, refused.Code);
 				Assert.Equal("Rear_Axle_Ratio: The value must be between 2 - 16", refused.Output.Trim());
+				GeardownInputStrcture input = new GeardownInputStrcture(string.Empty);
+				input.SetValue(Geardown_Input_Type.Transmission_Type, (object)Transmission_Type.Automatic);
+				Assert.Equal(Transmission_Type.Automatic, input.TransmissionType);
 			}
 		}
 	}
