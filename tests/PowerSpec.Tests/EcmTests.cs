@@ -380,5 +380,23 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				Assert.Contains("ntn:13056 00100000", Image(start));
 			}
 		}
+
+		[Fact]
+		public void TheCruiseSetAddressCheckComparesTheSetAndResumeSwitchAddresses()
+		{
+			const string row = " (Ecm_System_Name, System_Name_ID, Length, Type, Operation_Flags, Special_Function) VALUES ";
+			using (StartFixture start = VirtualEcm("303030303030", row + "('Cruise_Control_On_Switch_Configuration', 143, 8, 64, 40, ''), ('Cruise_Control_Resume_Switch_Configuration', 145, 8, 64, 40, ''), "
+				+ "('Cruise_Control_Resume_Switch_Mux_Address', 146, 8, 64, 40, ''), ('Cruise_Control_Set_Switch_Mux_Address', 148, 8, 64, 552, 'Cruise_Set_Addr_MustEqual_Resume')"))
+			{
+				File.AppendAllText(Path.Combine(start.DataPath, "EcmImage.txt"), "Cruise_Control_On_Switch_Configuration " + Double(1) + "\nCruise_Control_Resume_Switch_Configuration " + Double(2)
+					+ "\nCruise_Control_Resume_Switch_Mux_Address " + Double(3) + "\nCruise_Control_Set_Switch_Mux_Address " + Double(3) + "\n");
+				string output = start.Run("ecm", "write", "Cruise_Control_Set_Switch_Mux_Address=5").Output;
+				Assert.Contains("Cruise_Control_Set_Switch_Mux_Address: Multiplexed Cruise Control Set Switch Multiplexed Address (30114) must be equal", output);
+				Assert.Contains("Nothing written.", output);
+				Assert.Contains("Written.", start.Run("ecm", "write", "Cruise_Control_Set_Switch_Mux_Address=3", "Max_Road_Speed=68").Output);
+				Assert.Contains("Cruise_Control_On_Switch_Configuration " + Double(1), Image(start));
+			}
+		}
+
 	}
 }

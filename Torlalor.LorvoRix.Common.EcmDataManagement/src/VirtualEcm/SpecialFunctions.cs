@@ -186,10 +186,10 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.VirtualEcm
             TrimStructure onTrim, resumeTrim;
             bool returnStatus = true;
 
-            // Compares the On switch record with the Resume switch record, and the On record is
-            // the one overwritten.
-            resumeTrim = this.Library.TrimData.RetrieveTrimRecord(SystemName.Cruise_Control_Resume_Switch_Configuration);
-            onTrim = this.Library.TrimData.RetrieveTrimRecord(SystemName.Cruise_Control_On_Switch_Configuration);
+            // Compares the Set switch address with the Resume switch address, and the Set address
+            // is the one overwritten.
+            resumeTrim = this.Library.TrimData.RetrieveTrimRecord(SystemName.Cruise_Control_Resume_Switch_Mux_Address);
+            onTrim = this.Library.TrimData.RetrieveTrimRecord(SystemName.Cruise_Control_Set_Switch_Mux_Address);
 
             if (flags == (uint)OperationTypes.OP_CHECK)
                 msg = "Multiplexed Cruise Control Set Switch Multiplexed Address (30114) must be equal to Multiplexed Cruise Control Resume Switch Multiplexed Address (30116)";
@@ -252,10 +252,10 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.VirtualEcm
             TrimStructure theResumeTrim, resumeTrim;
             bool returnStatus = true;
 
-            resumeTrim = this.Library.TrimData.RetrieveTrimRecord(SystemName.Cruise_Control_Resume_Switch_Configuration);
-            // The variable named theResumeTrim holds the On switch record and serves as the
-            // reference. The Resume record is the one overwritten.
-            theResumeTrim = this.Library.TrimData.RetrieveTrimRecord(SystemName.Cruise_Control_On_Switch_Configuration);
+            resumeTrim = this.Library.TrimData.RetrieveTrimRecord(SystemName.Cruise_Control_Resume_Switch_Mux_Address);
+            // The variable named theResumeTrim holds the Set switch address and serves as the
+            // reference. The Resume address is the one overwritten.
+            theResumeTrim = this.Library.TrimData.RetrieveTrimRecord(SystemName.Cruise_Control_Set_Switch_Mux_Address);
 
             if (flags == (uint)OperationTypes.OP_CHECK)
                 msg = "Multiplexed Cruise Control Resume Switch Multiplexed Address (30116) must be equal to Multiplexed Cruise Control Set Switch Multiplexed Address (30114)";
