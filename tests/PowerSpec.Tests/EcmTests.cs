@@ -398,5 +398,26 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 			}
 		}
 
+		[Fact]
+		public void ACelectKeepsHighwayApplicationInBitZeroOfToolStorageAndTransmissionTypeInBitOne()
+		{
+			// The rows the module's required calculations read and set, none read or written here.
+			string calculated = string.Concat(("Rear_Axle_Ratio Tire_Size RSC_Sensor_Type Teeth_Per_Rev Prog_Shift_Curve_Max_Vss_RPM Prog_Shift_Curve_Zero_Vss_RPM Prog_Shift_Max_Vehicle_Speed Cruise_RSG_Gain_Mult "
+				+ "VSS_High_Error_Limit Timer1_Resolution Cruise_RSG_Gain Engine_VSS_Ratio Teeth_Per_Interrupt GR_Constant Road_Speed_Constant VSS_Max_Time").Split(' ')
+				.Select(name => ", ('" + name + "', " + (int)Enum.Parse(typeof(SystemName), name) + ", 8, 64, 0, '')"));
+			using (StartFixture start = VirtualEcm("303030303030", " (Ecm_System_Name, System_Name_ID, Length, Type, Operation_Flags, Special_Function) VALUES ('Tool_Storage', 647, 8, 64, 40, ''), "
+				+ "('Highway_Application', 625, 8, 64, 552, 'SpecFunCelectSetINSITEBits'), ('Transmission_Type', 648, 8, 64, 40, '')" + calculated))
+			{
+				File.WriteAllText(Path.Combine(start.DataPath, "EcmImage.txt"), Image(start).Replace("module 7999\nECM_Identifier 7999", "module 3934\nECM_Identifier 3934")
+					+ "Tool_Storage " + Double(16) + "\nHighway_Application " + Double(0) + "\nTransmission_Type " + Double(0) + "\n");
+				using (SqlCeConnection connection = new SqlCeConnection("Data Source=" + Path.Combine(start.DataPath, "EcmConfig.sdf")))
+				{
+					connection.Open();
+					new SqlCeCommand("INSERT INTO CelectPlusParameterConfig SELECT * FROM VirtualEcmParameterConfig", connection).ExecuteNonQuery();
+				}
+				Assert.Contains("Written.", start.Run("ecm", "write", "Highway_Application=1").Output);
+				Assert.Contains("Tool_Storage " + Double(17), Image(start));
+			}
+		}
 	}
 }

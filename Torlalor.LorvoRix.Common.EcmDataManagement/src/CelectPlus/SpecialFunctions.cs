@@ -54,17 +54,8 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.CelectPlus
 
             if (highwayApplicationRec.NewValue == 1)
             {
-                // Highway_Application goes into bit 1 and Transmission_Type into bit 0, the
-                // reverse of the bit order that AuxiliaryFunction2 reads back.
-                toolStorage |= 2;
-            }
-            else
-            {
-                toolStorage &= unchecked((ushort)~2);
-            }
-
-            if (transmissionTypeRec.NewValue == 1)
-            {
+                // Highway_Application goes into bit 0 and Transmission_Type into bit 1, the
+                // bit order that AuxiliaryFunction2 reads back.
                 toolStorage |= 1;
             }
             else
@@ -72,7 +63,16 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement.CelectPlus
                 toolStorage &= unchecked((ushort)~1);
             }
 
-            // For example, Tool_Storage 0x10 with highway 1 and transmission 0 becomes 0x12.
+            if (transmissionTypeRec.NewValue == 1)
+            {
+                toolStorage |= 2;
+            }
+            else
+            {
+                toolStorage &= unchecked((ushort)~2);
+            }
+
+            // For example, Tool_Storage 0x10 with highway 1 and transmission 0 becomes 0x11.
             toolStorageNWRec.NewValue = toolStorage;
             Library.TrimData.SetTrimRecord(toolStorageNWRec);
 
