@@ -64,6 +64,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                         {
                             uniqueInstance = new EcmManager();
                         }
+                        instanceMutex.ReleaseMutex();
                     }
                 }
 
