@@ -346,9 +346,8 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                 LoggingManager.Logger.Log(LoggingLevels.ERROR, connectionString);
 			}
 
-			// A failure here is logged and swallowed, so the object is still constructed. Every
-			// table created after the failing step stays null, and the ids may stay at their
-			// defaults.
+			// A failure here is logged and thrown on, so no half-built object with null tables
+			// reaches the caller.
 			try
 			{
 				m_SqlConnection = new SqlCeConnection(connectionString);
@@ -374,10 +373,9 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 			catch (System.Exception ex)
 			{
 				LoggingManager.Logger.Log(LoggingLevels.ERROR, ex);
+				throw;
 			}
 
-			// This runs even when the try block above failed, so on CORE2 it can throw here if the
-			// connection was never opened.
 			if (module == EcmId.CORE2)
 			{
 				m_TisIdDictionary = new Dictionary<SystemName, short>();

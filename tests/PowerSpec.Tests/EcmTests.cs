@@ -124,6 +124,20 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		}
 
 		[Fact]
+		public void IdentifyNamesTheParameterTableMissingFromTheDatabase()
+		{
+			using (StartFixture start = VirtualEcm())
+			{
+				using (SqlCeConnection connection = new SqlCeConnection("Data Source=" + Path.Combine(start.DataPath, "EcmConfig.sdf")))
+				{
+					connection.Open();
+					new SqlCeCommand("DROP TABLE VirtualEcmParameterConfig", connection).ExecuteNonQuery();
+				}
+				Assert.Contains("no such table: VirtualEcmParameterConfig", start.Run("ecm", "identify").Output);
+			}
+		}
+
+		[Fact]
 		public void IdentifyRefusesAnUnsupportedModuleAProductOutsideTheMarketAndADownDatalink()
 		{
 			using (StartFixture start = Module("module 1234\nECM_Identifier 1234\nSSPH 0000000000000000\n"))
