@@ -684,9 +684,12 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
             {
                 // Closes the event of every request still waiting; ones already removed were never
                 // closed here.
-                foreach (KeyValuePair<int, RequestInformation> kvp in m_RequestReturnStatus)
+                lock (m_RequestReturnStatus)
                 {
-                    kvp.Value.ready.Close();
+                    foreach (KeyValuePair<int, RequestInformation> kvp in m_RequestReturnStatus)
+                    {
+                        kvp.Value.ready.Close();
+                    }
                 }
             }
         }
@@ -711,11 +714,14 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
             }
             else
             {
-                if (m_RequestReturnStatus.ContainsKey(handle))
+                lock (m_RequestReturnStatus)
                 {
-                    // Only handles already registered by a waiting caller can be signalled; a
-                    // callback that arrives before registration is dropped.
-                    m_RequestReturnStatus[handle].ready.Set();
+                    if (m_RequestReturnStatus.ContainsKey(handle))
+                    {
+                        // Only handles already registered by a waiting caller can be signalled; a
+                        // callback that arrives before registration is dropped.
+                        m_RequestReturnStatus[handle].ready.Set();
+                    }
                 }
             }
         }
@@ -729,53 +735,57 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
             // The work item state is the boxed int handle queued by InstructionListener.
             int currHandle = Convert.ToInt32(handle, ResourceFileManager.FormatProvider);
 
-            // RequestInformation is a struct, so the copy taken here must be written back to the
-            // dictionary before waiters read it.
-            if (m_RequestReturnStatus.TryGetValue(currHandle,out RequestInformation request))
+            // The callback runs on a pool thread, so the dictionary is only used under its lock.
+            lock (m_RequestReturnStatus)
             {
-                // The buffer allows 20 bytes per requested parameter; for a request of 13 names
-                // that is 260 bytes.
-                byte[] dataBuffer = new byte[request.count * 20];
-                short[] lengthBuffer = new short[request.count];
-                short numParamsReturned = 0;
-                int[] idReturnBuffer = new int[request.count];
-                int currBytePos = 0;
-
-                // A non-zero result from GetDataEx leaves ParameterData null and returns without
-                // signalling, so the waiter runs into its timeout.
-                if (GetDataEx(currHandle, ref numParamsReturned, idReturnBuffer, lengthBuffer, dataBuffer) != 0)
+                // RequestInformation is a struct, so the copy taken here must be written back to the
+                // dictionary before waiters read it.
+                if (m_RequestReturnStatus.TryGetValue(currHandle,out RequestInformation request))
                 {
-                    return;
-                }
+                    // The buffer allows 20 bytes per requested parameter; for a request of 13 names
+                    // that is 260 bytes.
+                    byte[] dataBuffer = new byte[request.count * 20];
+                    short[] lengthBuffer = new short[request.count];
+                    short numParamsReturned = 0;
+                    int[] idReturnBuffer = new int[request.count];
+                    int currBytePos = 0;
 
-                // A fresh dictionary replaces any earlier data for this handle, so a repeated
-                // callback overwrites rather than merges.
-                request.ParameterData = new Dictionary<int, byte[]>();
-                // Values sit back to back in dataBuffer, each lengthBuffer[i] bytes long, in the
-                // same order as idReturnBuffer.
-                for (int i = 0; i < numParamsReturned; i++)
-                {
-                    // If the same id comes back twice, only the first value is kept, but its bytes
-                    // are still skipped so later offsets stay aligned.
-                    if (!request.ParameterData.ContainsKey(idReturnBuffer[i]))
+                    // A non-zero result from GetDataEx leaves ParameterData null and returns without
+                    // signalling, so the waiter runs into its timeout.
+                    if (GetDataEx(currHandle, ref numParamsReturned, idReturnBuffer, lengthBuffer, dataBuffer) != 0)
                     {
-                        byte[] data = new byte[lengthBuffer[i]];
-                        Array.Copy(dataBuffer, currBytePos, data, 0, lengthBuffer[i]);
-                        request.ParameterData.Add(idReturnBuffer[i], data);
+                        return;
                     }
-                    // With lengths 4, 8 and 4, values start at offsets 0, 4 and 12.
-                    currBytePos += lengthBuffer[i];
-                }
-            }
 
-            // Writes the updated struct copy back so the waiter sees ParameterData; when the
-            // handle was not found this stores a default entry under it.
-            m_RequestReturnStatus[currHandle] = request;
-            // A default entry has a null event, so this check stops a callback for an unknown
-            // handle from throwing.
-            if (m_RequestReturnStatus[currHandle].ready != null)
-            {
-                m_RequestReturnStatus[currHandle].ready.Set();
+                    // A fresh dictionary replaces any earlier data for this handle, so a repeated
+                    // callback overwrites rather than merges.
+                    request.ParameterData = new Dictionary<int, byte[]>();
+                    // Values sit back to back in dataBuffer, each lengthBuffer[i] bytes long, in the
+                    // same order as idReturnBuffer.
+                    for (int i = 0; i < numParamsReturned; i++)
+                    {
+                        // If the same id comes back twice, only the first value is kept, but its bytes
+                        // are still skipped so later offsets stay aligned.
+                        if (!request.ParameterData.ContainsKey(idReturnBuffer[i]))
+                        {
+                            byte[] data = new byte[lengthBuffer[i]];
+                            Array.Copy(dataBuffer, currBytePos, data, 0, lengthBuffer[i]);
+                            request.ParameterData.Add(idReturnBuffer[i], data);
+                        }
+                        // With lengths 4, 8 and 4, values start at offsets 0, 4 and 12.
+                        currBytePos += lengthBuffer[i];
+                    }
+
+                    // Writes the updated struct copy back so the waiter sees ParameterData; a handle
+                    // not found stores nothing, so its later registration is not blocked.
+                    m_RequestReturnStatus[currHandle] = request;
+                    // Every registered entry carries its event; the check keeps an entry without one
+                    // from throwing.
+                    if (m_RequestReturnStatus[currHandle].ready != null)
+                    {
+                        m_RequestReturnStatus[currHandle].ready.Set();
+                    }
+                }
             }
         }
 
@@ -2675,7 +2685,10 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
             requestInfo.count = ids.Length;
             // Add throws if the handle is already registered, unlike the other paths, which check
             // first.
-            m_RequestReturnStatus.Add(handle, requestInfo);
+            lock (m_RequestReturnStatus)
+            {
+                m_RequestReturnStatus.Add(handle, requestInfo);
+            }
 
             // Module information gets 50 seconds before a timeout.
             if (!requestInfo.ready.WaitOne(50000))
@@ -2686,8 +2699,11 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
             /* Create map of return ids to description */
             Thread.Sleep(10);
             // The entry is read again because the callback stored an updated struct copy.
-            requestInfo = m_RequestReturnStatus[handle];
-            m_RequestReturnStatus.Remove(handle);
+            lock (m_RequestReturnStatus)
+            {
+                requestInfo = m_RequestReturnStatus[handle];
+                m_RequestReturnStatus.Remove(handle);
+            }
 
             for (i = 0; i < ids.Length; i++)
             {
@@ -3215,9 +3231,12 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                         currentRequestInfo.ParameterHandleMap = parameterIdMap;
                         // The entry must exist before the wait, because the callback can only
                         // signal handles it finds in m_RequestReturnStatus.
-                        if (!m_RequestReturnStatus.ContainsKey(handle))
+                        lock (m_RequestReturnStatus)
                         {
-                            m_RequestReturnStatus.Add(handle, currentRequestInfo);
+                            if (!m_RequestReturnStatus.ContainsKey(handle))
+                            {
+                                m_RequestReturnStatus.Add(handle, currentRequestInfo);
+                            }
                         }
 
                         // Waits up to 5 seconds for the callback; a timeout is caught by the outer
@@ -3229,12 +3248,15 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 
                         // Reads the entry again because the callback stored an updated struct
                         // copy; the local copy still has null ParameterData.
-                        currentRequestInfo = m_RequestReturnStatus[handle];
-
-                        /* Remove handle from dict so we know all request was handled...*/
-                        if (m_RequestReturnStatus.ContainsKey(handle))
+                        lock (m_RequestReturnStatus)
                         {
-                            m_RequestReturnStatus.Remove(handle);
+                            currentRequestInfo = m_RequestReturnStatus[handle];
+
+                            /* Remove handle from dict so we know all request was handled...*/
+                            if (m_RequestReturnStatus.ContainsKey(handle))
+                            {
+                                m_RequestReturnStatus.Remove(handle);
+                            }
                         }
 
                         // Null ParameterData means GetDataEx failed; the last error then lists the
@@ -3354,9 +3376,12 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 
             requestInfo.count = ids.Length;
             // This is checked first, so a handle already registered is not added twice.
-            if (!m_RequestReturnStatus.ContainsKey(handle))
+            lock (m_RequestReturnStatus)
             {
-                m_RequestReturnStatus.Add(handle, requestInfo);
+                if (!m_RequestReturnStatus.ContainsKey(handle))
+                {
+                    m_RequestReturnStatus.Add(handle, requestInfo);
+                }
             }
 
             /* No response return error... */
@@ -3370,8 +3395,11 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 
                 /* Create map of return ids to description */
                 Thread.Sleep(10);
-                requestInfo = m_RequestReturnStatus[handle];
-                m_RequestReturnStatus.Remove(handle);
+                lock (m_RequestReturnStatus)
+                {
+                    requestInfo = m_RequestReturnStatus[handle];
+                    m_RequestReturnStatus.Remove(handle);
+                }
 
                 if (requestInfo.ParameterData != null)
                 {
