@@ -684,6 +684,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                         {
                             uniqueInstance = new AuditTrail();
                         }
+                        instanceMutex.ReleaseMutex();
                     }
                 }
                 return uniqueInstance;
