@@ -104,6 +104,15 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 			return File.ReadAllText(Path.Combine(start.DataPath, "EcmImage.txt"));
 		}
 
+		private static void Config(StartFixture start, string sql)
+		{
+			using (SqlCeConnection connection = new SqlCeConnection("Data Source=" + Path.Combine(start.DataPath, "EcmConfig.sdf")))
+			{
+				connection.Open();
+				new SqlCeCommand(sql, connection).ExecuteNonQuery();
+			}
+		}
+
 		[Fact]
 		public void IdentifyShowsTheModuleOnTheClipAndTheCppPath()
 		{
@@ -128,11 +137,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		{
 			using (StartFixture start = VirtualEcm())
 			{
-				using (SqlCeConnection connection = new SqlCeConnection("Data Source=" + Path.Combine(start.DataPath, "EcmConfig.sdf")))
-				{
-					connection.Open();
-					new SqlCeCommand("DROP TABLE VirtualEcmParameterConfig", connection).ExecuteNonQuery();
-				}
+				Config(start, "DROP TABLE VirtualEcmParameterConfig");
 				Assert.Contains("no such table: VirtualEcmParameterConfig", start.Run("ecm", "identify").Output);
 			}
 		}
@@ -191,11 +196,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		{
 			using (StartFixture start = Core2())
 			{
-				using (SqlCeConnection connection = new SqlCeConnection("Data Source=" + Path.Combine(start.DataPath, "EcmConfig.sdf")))
-				{
-					connection.Open();
-					new SqlCeCommand("UPDATE Core2ParameterConfig SET Dependencies = '> 50 31 = 1 60' WHERE Ecm_System_Name = '_Max_Road_Speed'", connection).ExecuteNonQuery();
-				}
+				Config(start, "UPDATE Core2ParameterConfig SET Dependencies = '> 50 31 = 1 60' WHERE Ecm_System_Name = '_Max_Road_Speed'");
 				var write = System.Threading.Tasks.Task.Run(() => start.Run("ecm", "write", "Max_Road_Speed=70"));
 				Assert.True(write.Wait(60000));
 				Assert.Equal("Error: A value breaks a dependency rule.", write.Result.Output.Trim());
@@ -424,11 +425,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 			{
 				File.WriteAllText(Path.Combine(start.DataPath, "EcmImage.txt"), Image(start).Replace("module 7999\nECM_Identifier 7999", "module 3934\nECM_Identifier 3934")
 					+ "Tool_Storage " + Double(16) + "\nHighway_Application " + Double(0) + "\nTransmission_Type " + Double(0) + "\n");
-				using (SqlCeConnection connection = new SqlCeConnection("Data Source=" + Path.Combine(start.DataPath, "EcmConfig.sdf")))
-				{
-					connection.Open();
-					new SqlCeCommand("INSERT INTO CelectPlusParameterConfig SELECT * FROM VirtualEcmParameterConfig", connection).ExecuteNonQuery();
-				}
+				Config(start, "INSERT INTO CelectPlusParameterConfig SELECT * FROM VirtualEcmParameterConfig");
 				Assert.Contains("Written.", start.Run("ecm", "write", "Highway_Application=1").Output);
 				Assert.Contains("Tool_Storage " + Double(17), Image(start));
 			}
