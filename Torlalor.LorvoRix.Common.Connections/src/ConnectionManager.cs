@@ -1857,17 +1857,25 @@ namespace Torlalor.LorvoRix.Common.Connections
         {
             try
             {
-                // The array is not pinned here, so its address is only valid while the garbage
-                // collector does not move it during the native call. The copy afterwards copies
-                // the buffer onto itself.
-                IntPtr msg = Marshal.UnsafeAddrOfPinnedArrayElement(buffer, 0);
-                int retVal = NativeMethods.RP1210ReadMessage(clientId, msg, (short)buffer.Length, blockOnRead);
-                VerifyIpclIntegrity();
-                if (retVal > 0)
+                // The array is pinned for the native call, so the garbage collector cannot move it
+                // while the native code writes to its address. The copy afterwards copies the
+                // buffer onto itself.
+                GCHandle pin = GCHandle.Alloc(buffer, GCHandleType.Pinned);
+                try
                 {
-                    Marshal.Copy(msg, buffer, 0, retVal);
+                    IntPtr msg = pin.AddrOfPinnedObject();
+                    int retVal = NativeMethods.RP1210ReadMessage(clientId, msg, (short)buffer.Length, blockOnRead);
+                    VerifyIpclIntegrity();
+                    if (retVal > 0)
+                    {
+                        Marshal.Copy(msg, buffer, 0, retVal);
+                    }
+                    return retVal;
                 }
-                return retVal;
+                finally
+                {
+                    pin.Free();
+                }
             }
             catch (Exception e)
             {
@@ -1951,12 +1959,22 @@ namespace Torlalor.LorvoRix.Common.Connections
                 // dataLength is updated by the native call to the actual size.
                 if (code == 1)
                 {
-                    IntPtr dt = Marshal.UnsafeAddrOfPinnedArrayElement(data, 0);
-                    sbyte result = NativeMethods.GetData(handle, dt, ref dataLength);
-                    VerifyIpclIntegrity();
-                    // Copies the managed buffer back to the address taken from that same buffer,
-                    // so the data does not change.
-                    Marshal.Copy(data, 0, dt, dataLength);
+                    // The array is pinned while the native call writes to its address.
+                    GCHandle pin = GCHandle.Alloc(data, GCHandleType.Pinned);
+                    sbyte result;
+                    try
+                    {
+                        IntPtr dt = pin.AddrOfPinnedObject();
+                        result = NativeMethods.GetData(handle, dt, ref dataLength);
+                        VerifyIpclIntegrity();
+                        // Copies the managed buffer back to the address taken from that same buffer,
+                        // so the data does not change.
+                        Marshal.Copy(data, 0, dt, dataLength);
+                    }
+                    finally
+                    {
+                        pin.Free();
+                    }
 
                     if (OnDataReceived != null)
                     {
