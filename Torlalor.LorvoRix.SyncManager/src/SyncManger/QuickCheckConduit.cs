@@ -246,11 +246,16 @@ namespace Torlalor.LorvoRix.SyncManger
                             }
                         }
                     }
+                    else
+                    {
+                        // Without the schema nothing is merged: the local report and the device
+                        // file stay as they are.
+                        File.Delete(m_PCFileStorage + @"\temp.xml");
+                        continue;
+                    }
 
                     // Commits the added rows before they are written to the file.
                     pcDataset.AcceptChanges();
-                    // Runs even when the schema resource is missing, rewriting the file from an
-                    // empty dataset.
                     WriteDatabase(m_PCFileStorage + @"\" + file.Name, pcDataset);
 
                     txt = "QuickCheck report file appended with new records: " + file.Name;
