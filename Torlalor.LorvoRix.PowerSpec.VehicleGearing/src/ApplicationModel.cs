@@ -193,7 +193,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
         case ChinaApplication.LORVATROApplicationType.LORVATRO_Van:
           this.mStartability = 20f;
           this.mStartabilityInSecondGear = 20f;
-          this.mFirstGearGrades = "25,22.5,35";
+          this.mFirstGearGrades = "25,30,35";
           this.mRollingFactor = 0.008f;
           this.mDragCoefficient = 0.5f;
           this.mArea = 5f;
