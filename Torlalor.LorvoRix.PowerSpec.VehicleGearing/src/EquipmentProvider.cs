@@ -98,13 +98,13 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                                     {
                                         // A maker stays in the list only if at least one of its
                                         // axle ratios falls inside the inclusive window for the
-                                        // current engine. Here ISX12 uses the same window as
-                                        // ISX15, 2.64 to 2.93.
+                                        // current engine: 2.64 to 2.93 for ISX15, 2.85 to 3.61
+                                        // for ISX12.
                                         foundRows = dt.Select("Ratio >=2.64 and Ratio <=2.93");
                                     }
                                     else if (GearingRecommendationProvider.CurrentProfile.CurrentEngine.ToString() == "ISX12")
                                     {
-                                        foundRows = dt.Select("Ratio >=2.64 and Ratio <=2.93");
+                                        foundRows = dt.Select("Ratio >=2.85 and Ratio <=3.61");
                                     }
                                     if (foundRows != null && foundRows.Count() > 0)
                                     {
@@ -272,8 +272,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                                         else if (GearingRecommendationProvider.CurrentProfile.CurrentEngine.ToString() == "ISX12")
                                         {
                                             // For axle model filters, ISX12 uses the wider window
-                                            // 2.85 to 3.61, which differs from the window used for
-                                            // the manufacturer list.
+                                            // 2.85 to 3.61, as the manufacturer list does.
                                             foundRows = dt.Select("Ratio >=2.85 and Ratio <=3.61");
                                         }
                                         if (foundRows != null && foundRows.Count() > 0)
