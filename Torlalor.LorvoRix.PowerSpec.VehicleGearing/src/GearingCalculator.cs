@@ -664,8 +664,8 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                 if (questionInfo.SelectedValue == "")
                     continue;
                 
-                // A parse or conversion failure for one field is swallowed. That field keeps its
-                // previous calculation value and its text is not rewritten.
+                // A parse or conversion failure for one field fails the validation, so no
+                // calculation runs on that field's previous value.
                 try
                 {
                 if (questionInfo.SelectedValue != null)
@@ -828,7 +828,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                         break;
                     case CalculationId.Tire_Size:
                         // Convert.ToInt16 throws for a value that is not a whole number, or one
-                        // outside the short range, and the field is skipped.
+                        // outside the short range, and the validation fails.
                         int selectedTireSize = Convert.ToInt16(questionInfo.SelectedValue);
 
                         m_CalculationData.TireSize = short.Parse(selectedTireSize.ToString());
@@ -960,11 +960,10 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                 }
                 }
                 }
-                catch(Exception){}
+                catch(Exception){ return CalculatorErrorCode.CalculationFailed; }
             }
 
-            // Only questions with non-empty text count; a field whose parse failed keeps its text
-            // and still counts.
+            // Only questions with non-empty text count.
             int count = 0;
             for (int counter = 0; counter < questionsList.Count; counter++)
             {

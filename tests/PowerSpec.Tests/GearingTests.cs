@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Linq;
 
+using Torlalor.LorvoRix.PowerSpec.VehicleGearing;
 using Xunit;
 
 namespace Torlalor.LorvoRix.PowerSpec.Tests
@@ -128,6 +130,9 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				// A stockade with cover climbs its balanced first-gear grade, the second of 20, 25 and 30 %.
 				run = start.Run(new[] { "--market", "East_Asia", "gearing", "china", "application=LORVATRO_StraightTruckStockadeWithCover", "emission=NS5", "weight=49", "maxspeed=100" }.Concat(Chassis).ToArray());
 				Assert.Contains("Grade in first gear: 25.63 % (20%): True", run.Output);
+				// A van's balanced first-gear grade, 30 %, lies between its fuel-economy 25 % and performance 35 %.
+				run = start.Run(new[] { "--market", "East_Asia", "gearing", "china", "application=LORVATRO_Van", "emission=NS5", "weight=49", "maxspeed=100" }.Concat(Chassis).ToArray());
+				Assert.Contains("Grade in first gear: 25.64 % (25%): False", run.Output);
 			}
 		}
 
@@ -174,6 +179,17 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				Assert.Contains("Meritor | RT-40-145 | 40/Tandem | 3.36-3.73 | 3.36,3.55,3.73", start.Run("equipment", "axle").Output);
 				Assert.Contains("Michelin | XDA | 502 | 22.5 STD | 11R22.5 | 1", start.Run("equipment", "tire").Output);
 				Assert.Contains("Eaton | FRO-16210C | 1.00 | 14.8 | 10 | 0.74", start.Run("equipment", "transmission", "Eaton").Output);
+			}
+		}
+
+		[Fact]
+		public void CalculatorInputThatIsNotAWholeNumberFailsTheCalculation()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				start.Run("help");
+				List<QuestionInfo> questions = new List<QuestionInfo> { new QuestionInfo(CalculationId.Tire_Size, "Tire", "rev/mi", typeof(string), "502.5", 0, 0, false, true, string.Empty) };
+				Assert.Equal(CalculatorErrorCode.CalculationFailed, new GearingCalculator().ValidateInputs(questions, new List<AnswerInfo>()));
 			}
 		}
 
