@@ -2508,8 +2508,9 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
             // Count table part 1 fills from offset 0; part 2 is placed right after it, at the
             // length part 1 returned.
             Array.Copy(intFaultBuffer, arrFaultCountTablePart1, bytesRead);
+            int part1Length = bytesRead;
             bytesRead = ReadDataSync("Fault_Count_Table_Part2", ref intFaultBuffer, 10000);
-            Array.Copy(intFaultBuffer, 0, arrFaultCountTablePart1, bytesRead, bytesRead);
+            Array.Copy(intFaultBuffer, 0, arrFaultCountTablePart1, part1Length, bytesRead);
 
             for (int i = 0; i < numberOfActiveRecords; i++)
             {

@@ -414,6 +414,24 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		}
 
 		[Fact]
+		public void AFaultCountInPartTwoOfTheCountTableIsReadAfterAShorterPartOne()
+		{
+			// Active fault 111 at count-table entry 1 (bytes 10 to 19): its count is the last byte, part 2's tenth.
+			byte[] buffer = new byte[132];
+			buffer[1] = 1;
+			buffer[65] = 1;
+			buffer[67] = 111;
+			byte[] part2 = new byte[20];
+			part2[9] = 5;
+			using (StartFixture start = VirtualEcm())
+			{
+				File.AppendAllText(Path.Combine(start.DataPath, "EcmImage.txt"), "Fault_Data_Length " + Double(500) + "\nFault_Data_500 00\nFault_Buffer " + Hex(buffer)
+					+ "\nFault_Count_Table_Part1 " + Hex(new byte[10]) + "\nFault_Count_Table_Part2 " + Hex(part2) + "\n");
+				Assert.Contains("active fault 111 count 5", start.Run("ecm", "read", "faults").Output);
+			}
+		}
+
+		[Fact]
 		public void ACelectKeepsHighwayApplicationInBitZeroOfToolStorageAndTransmissionTypeInBitOne()
 		{
 			// The rows the module's required calculations read and set, none read or written here.
