@@ -1481,9 +1481,8 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                 }
 
                 theValue = BitConverter.ToDouble(data, 0);
-                // The value is written through the trim table by the trip's SystemNameId, not
-                // through the trip table.
-                iLibrary.TrimData.SetTrimRecord(trip.SystemNameId, theValue);
+                trip.Value = theValue;
+                iLibrary.TripData.SetTripRecord(trip);
             }
             return true;
         }
