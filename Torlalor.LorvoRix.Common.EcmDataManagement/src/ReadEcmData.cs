@@ -3274,9 +3274,11 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                         {
                             if (currentBatch.TryGetValue(invalidId, out systemNameId))
                             {
-                                // This pattern matches only names that have a comma before them,
-                                // so the first name in the list is not removed by this step.
+                                // A comma is put in front first so the first name in the list
+                                // also matches ",name"; the extra leading comma is removed afterwards.
+                                parameterIdentifiers.Insert(0, ",");
                                 parameterIdentifiers.Replace("," + invalidId, "");
+                                parameterIdentifiers.Remove(0, Math.Min(1, parameterIdentifiers.Length));
                                 // count drops once for every reported name that belongs to this
                                 // batch, whether or not the text was found in the builder.
                                 count -= 1;
