@@ -1481,9 +1481,8 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                 }
 
                 theValue = BitConverter.ToDouble(data, 0);
-                // The value is written through the trim table by the trip's SystemNameId, not
-                // through the trip table.
-                iLibrary.TrimData.SetTrimRecord(trip.SystemNameId, theValue);
+                trip.Value = theValue;
+                iLibrary.TripData.SetTripRecord(trip);
             }
             return true;
         }
@@ -2508,8 +2507,9 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
             // Count table part 1 fills from offset 0; part 2 is placed right after it, at the
             // length part 1 returned.
             Array.Copy(intFaultBuffer, arrFaultCountTablePart1, bytesRead);
+            int part1Length = bytesRead;
             bytesRead = ReadDataSync("Fault_Count_Table_Part2", ref intFaultBuffer, 10000);
-            Array.Copy(intFaultBuffer, 0, arrFaultCountTablePart1, bytesRead, bytesRead);
+            Array.Copy(intFaultBuffer, 0, arrFaultCountTablePart1, part1Length, bytesRead);
 
             for (int i = 0; i < numberOfActiveRecords; i++)
             {
@@ -3274,9 +3274,11 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                         {
                             if (currentBatch.TryGetValue(invalidId, out systemNameId))
                             {
-                                // This pattern matches only names that have a comma before them,
-                                // so the first name in the list is not removed by this step.
+                                // A comma is put in front first so the first name in the list
+                                // also matches ",name"; the extra leading comma is removed afterwards.
+                                parameterIdentifiers.Insert(0, ",");
                                 parameterIdentifiers.Replace("," + invalidId, "");
+                                parameterIdentifiers.Remove(0, Math.Min(1, parameterIdentifiers.Length));
                                 // count drops once for every reported name that belongs to this
                                 // batch, whether or not the text was found in the builder.
                                 count -= 1;
