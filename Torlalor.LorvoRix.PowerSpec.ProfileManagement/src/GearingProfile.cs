@@ -457,68 +457,39 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
 
             if (this.EngineType == EngineType.Isx12)
             {
-                // This holds a single choice. If horsepower is neither 370 nor 425, the array
-                // keeps one null entry.
-                list = new string[1];
+                // The torque choices are the ones SetProfileDataForST offers for the horsepower
+                // (none before one is chosen); in metric each one is converted.
+                list = new string[0];
                 if (FullProfileList[QuestionId.HoursePower].EnglishLabel == "370")
                 {
-                    if (uomSetting == ProfileUOM.English)
-                    {
-                        list[0] = "1450";
-                    }
-                    else
-                    {
-                        convertedValue = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.TorqueMetric, 1450);
-                        value = Math.Round(convertedValue.Value, 0);
-                        list[0] = value.ToString();
-                    }
+                    list = new string[] { "1450" };
                 }
 
-                if (FullProfileList[QuestionId.HoursePower].EnglishLabel == "425")
+                if (FullProfileList[QuestionId.HoursePower].EnglishLabel == "400")
                 {
-                    if (uomSetting == ProfileUOM.English)
-                    {
-                        list[0] = "1650";
-                    }
-                    else
-                    {
-                        convertedValue = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.TorqueMetric, 1650);
-                        value = Math.Round(convertedValue.Value, 0);
-                        list[0] = value.ToString();
-                    }
+                    list = new string[] { "1650", "1750" };
+                }
+
+                if (FullProfileList[QuestionId.HoursePower].EnglishLabel == "420" || FullProfileList[QuestionId.HoursePower].EnglishLabel == "450")
+                {
+                    list = new string[] { "1750" };
+                }
+
+                for (int i = 0; uomSetting == ProfileUOM.Metric && i < list.Length; i++)
+                {
+                    convertedValue = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.TorqueMetric, Convert.ToInt16(list[i]));
+                    value = Math.Round(convertedValue.Value, 0);
+                    list[i] = value.ToString();
                 }
 
                 FullProfileList[QuestionId.MaxPeakTorque].SelectionIds = new string[list.Length];
                 FullProfileList[QuestionId.MaxPeakTorque].SelectionIds = list;
                 FullProfileList[QuestionId.MaxPeakTorque].SelectionsText = ProfileManager.GetSelectionsText(QuestionId.MaxPeakTorque, list);
-
-                // Update selected values
-                value = 0;
-                // This selected-torque conversion is repeated after the if/else at the end of the
-                // method, so for Isx12 the selected torque is converted twice.
-                if (FullProfileList[QuestionId.MaxPeakTorque].EnglishLabel != string.Empty)
-                {
-                    value = double.Parse(FullProfileList[QuestionId.MaxPeakTorque].EnglishLabel);
-                    if (uomSetting == ProfileUOM.English)
-                    {
-                        convertedValue = UnitConversionManager.Instance.ConvertFromMetricToEnglish(Unit.TorqueMetric, value);
-                    }
-                    else
-                    {
-                        convertedValue = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.TorqueMetric, value);
-                    }
-
-                    value = Math.Round(convertedValue.Value, 0);
-
-                    int valueT = Int32.Parse(value.ToString());
-                    FullProfileList[QuestionId.MaxPeakTorque].EnglishLabel = valueT.ToString();
-                    FullProfileList[QuestionId.MaxPeakTorque].EnglishValue = valueT;
-                }
             }
             else
             {
                 // Only horsepower 415 sets a maximum and only 450 sets a minimum. The slot that is
-                // not set stays empty.
+                // not set stays empty, in metric as well.
                 string isxMin = "", isxMax = "";
                 if (FullProfileList[QuestionId.HoursePower].EnglishLabel == "415")
                 {
@@ -539,12 +510,21 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
                 }
                 else
                 {
-                    convertedValue = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.TorqueMetric, Convert.ToInt16(isxMin));
-                    convertedValueMax = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.TorqueMetric, Convert.ToInt16(isxMax));
-                    value = Math.Round(convertedValue.Value, 0);
-                    list[0] = value.ToString();
-                    value = Math.Round(convertedValueMax.Value, 0);
-                    list[1] = value.ToString();
+                    list[0] = isxMin;
+                    list[1] = isxMax;
+                    if (isxMin != string.Empty)
+                    {
+                        convertedValue = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.TorqueMetric, Convert.ToInt16(isxMin));
+                        value = Math.Round(convertedValue.Value, 0);
+                        list[0] = value.ToString();
+                    }
+
+                    if (isxMax != string.Empty)
+                    {
+                        convertedValueMax = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.TorqueMetric, Convert.ToInt16(isxMax));
+                        value = Math.Round(convertedValueMax.Value, 0);
+                        list[1] = value.ToString();
+                    }
                 }
 
                 FullProfileList[QuestionId.MaxPeakTorque].SelectionIds = new string[list.Length];

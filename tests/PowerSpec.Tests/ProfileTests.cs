@@ -142,6 +142,33 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		}
 
 		[Fact]
+		public void AnIntegratedPowerTrainKeepsItsTorqueChoicesAcrossAUnitChange()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				Seed(start, EngineProfileRows().Concat(new[] { "UPDATE ProfileConfiguration SET Gearing_Sequence = Question_Id" }));
+				GearingProfile.CreateProfile();
+				GearingProfile gearing = GearingProfile.GetGearingProfile();
+				ProfileManager.CurrentPowerTrain = ProfileManager.PowerTrainSetting.Integrated;
+				// Another engine at 415 hp has a maximum only; the empty minimum stays empty in metric.
+				gearing.EngineType = EngineType.Isx15;
+				gearing.FullProfileList[QuestionId.HoursePower].EnglishLabel = "415";
+				gearing.ChangeDataToCurrentUOM(ProfileUOM.Metric);
+				Assert.Equal(new[] { "", "2237" }, gearing.FullProfileList[QuestionId.MaxPeakTorque].SelectionIds);
+				// ISX12 at 400 hp offers 1650 and 1750 lb-ft; 1650 lb-ft is 2237 N-m, converted once (last: the
+				// gearing profile stays for later starts, which convert its choices).
+				gearing.EngineType = EngineType.Isx12;
+				gearing.FullProfileList[QuestionId.HoursePower].EnglishLabel = "400";
+				GearingProfile.SetProfileDataForST(EngineType.Isx12, (int)QuestionId.HoursePower, gearing.FullProfileList);
+				gearing.FullProfileList[QuestionId.MaxPeakTorque].EnglishLabel = "1650";
+				gearing.ChangeDataToCurrentUOM(ProfileUOM.Metric);
+				Assert.Equal(new[] { "2237", "2373" }, gearing.FullProfileList[QuestionId.MaxPeakTorque].SelectionIds);
+				Assert.Equal("2237", gearing.FullProfileList[QuestionId.MaxPeakTorque].EnglishLabel);
+				ProfileManager.CurrentPowerTrain = ProfileManager.PowerTrainSetting.Conventional;
+			}
+		}
+
+		[Fact]
 		public void DependencyRulesCompareAnswersAndFoldLogic()
 		{
 			List<Profile> answers = new List<Profile> { new Profile { QuestionId = (int)QuestionId.GVW, EnglishValue = 30000 } };
