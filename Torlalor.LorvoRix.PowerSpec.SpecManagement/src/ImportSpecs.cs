@@ -743,11 +743,10 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                          if (spec.SpecInfo.HotSpec)
                          {
                              String[] hotSpecPcids = spec.SpecInfo.PCID.Split('|');
-                             // A multi-PCID hot spec is narrowed to the importing PCID only when
-                             // that PCID occurs after the start of the list. IndexOf returning 0,
-                             // for the first entry, leaves the list unchanged.
+                             // A multi-PCID hot spec is narrowed to the importing PCID when that
+                             // PCID occurs anywhere in the list, the first entry included.
                              if (!(spec.SpecInfo.IsForQC)
-                                 && hotSpecPcids.Length > 1 && spec.SpecInfo.PCID.IndexOf(pcid) > 0)
+                                 && hotSpecPcids.Length > 1 && spec.SpecInfo.PCID.IndexOf(pcid) >= 0)
                                  spec.SpecInfo.PCID = pcid;
                          }
 

@@ -213,10 +213,12 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				string file = Path.Combine(start.DataPath, "plain.par");
 				UnderXvfb(start, "spec export 1 par \"" + file + "\"");
 				string hot = Path.Combine(start.DataPath, "hot.par");
-				File.WriteAllText(hot, File.ReadAllText(file).Replace("HotSpec=\"false\"", "HotSpec=\"true\"").Replace("PCID=\"\"", "PCID=\"" + LicenseManager.LicenseInstance.LicenseList[0].Pcid + "\"")
+				File.WriteAllText(hot, File.ReadAllText(file).Replace("HotSpec=\"false\"", "HotSpec=\"true\"").Replace("PCID=\"\"", "PCID=\"" + LicenseManager.LicenseInstance.LicenseList[0].Pcid + "|PC2\"")
 					.Replace("StartDate=\"0001-01-01T00:00:00\"", "StartDate=\"2020-01-01T00:00:00\"").Replace("Expiration=\"0001-01-01T00:00:00\"", "Expiration=\"2099-01-01T00:00:00\"").Replace("EngineId=\"B67N_2018\"", "EngineId=\"Isb67\""));
 				new SecurityService().CrcFile(hot, "FeatureSpecDB");
 				Assert.Equal("Imported: Plain_copy1", start.Run("spec", "import", hot).Output.Trim());
+				// Listed for this PC and another, this PC first: the import keeps this PC only.
+				Assert.Contains("2\tPlain_copy1\tIsb67\t9.1.0.24\thot\t" + LicenseManager.LicenseInstance.LicenseList[0].Pcid + "\n", start.Run("spec", "list").Output.Replace("\r", string.Empty));
 				Sql(start, "PowerSpec_Program_Data.sdf", "INSERT INTO SpecTemplateMapping VALUES ('Isb67', '2018_B67N')");
 				// --demo: the code's demo module (an ISX) is the connected engine.
 				Assert.Equal("The spec does not match the connected engine.", start.Run("--demo", "spec", "transfer", "2").Output.Trim());

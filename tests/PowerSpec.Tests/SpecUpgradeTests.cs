@@ -37,10 +37,13 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				// The emission type is a choice, as the 4.2 answer is (the first: NS3).
 				SpecTests.Sql(start, "PowerSpec_Program_Data.sdf", "UPDATE ProfileConfiguration SET Data_Type = 1, Selections = 'NS3' WHERE Question_Id = " + (int)QuestionId.EmissionType);
 				SpecTests.Sql(start, "EcmConfig.sdf", "UPDATE SystemNameMap SET SystemNameId_42 = " + (int)SystemName42.Idle_Shutdown_Enable + " WHERE System_Name_ID = 70");
+				string pcid = Torlalor.LorvoRix.Common.Licensing.LicenseManager.LicenseInstance.LicenseList[0].Pcid;
 				FeatureSpecDB file42 = new FeatureSpecDB { m_Version = "4.2.0.0" };
 				file42.AddItem(new FeatureSpec42
 				{
-					m_Info = new FeatureSpecInfo { m_SpecTitle = "Old", m_SpecID = "PC000001-1", m_PSVersion = "4.2.0.0" },
+					// A hot spec for this PC and another, this PC first; the passwords, encrypted, in the slots CEHotSpecExporter writes.
+					m_Info = new FeatureSpecInfo { m_SpecTitle = "Old", m_SpecID = "PC000001-1", m_PSVersion = "4.2.0.0", IsHotSpec = true, m_PCID = pcid + "|PC2",
+						m_ExpirationDate = "01/01/2000 00:00:00|12/31/2099 00:00:00", Passwords = new[] { "Master", "NewMaster", "NewReset" }.Select(text => { System.Text.StringBuilder encrypted; new SecurityService().EncryptString(text, out encrypted); return encrypted.ToString(); }).ToArray() },
 					m_ProfileAnswer = new ProfileAnswer(answers),
 					m_SpecData = new SpecData(new[] { new SpecValueStructure(SystemName42.Idle_Shutdown_Enable.ToString(), ((int)SystemName42.Idle_Shutdown_Enable).ToString(), "0", "0") }),
 				});
@@ -52,8 +55,11 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				new SecurityService().CrcFile(file, "FeatureSpecDB");
 
 				Assert.Equal("Imported: Old", start.Run("spec", "import", file).Output.Trim());
-				Assert.StartsWith("1\tOld\tB67N_2018\t9.1.0.24", start.Run("spec", "list").Output);
+				Assert.StartsWith("1\tOld\tB67N_2018\t9.1.0.24\thot\t" + pcid + "\n", start.Run("spec", "list").Output.Replace("\r", string.Empty));
 				Assert.Contains("  Idle_Shutdown_Enable = 0", start.Run("spec", "show", "1").Output);
+				string msg;
+				Specs.SpecInformation info = Specs.SpecManager.Instance.EngineSpecManager.GetSpecFromDatabase(1, out msg).SpecInfo;
+				Assert.Equal(new[] { "Master", "NewMaster", "NewReset" }, new[] { info.MasterPassword, info.NewMasterPassword, info.NewResetPassword });
 			}
 		}
 

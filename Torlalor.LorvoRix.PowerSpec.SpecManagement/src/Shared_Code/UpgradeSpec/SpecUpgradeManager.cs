@@ -105,9 +105,8 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeSpec
                         else
                         {
                             // A hot spec whose PCID holds several '|' separated ids and contains
-                            // pcid after the first character is narrowed to just pcid; a match at
-                            // position 0 is not narrowed.
-                            if (featureSpec5x.SpecInfo.HotSpec && featureSpec5x.SpecInfo.PCID.Split('|').Length>1 && featureSpec5x.SpecInfo.PCID.IndexOf(pcid) > 0)
+                            // pcid, at any position, is narrowed to just pcid.
+                            if (featureSpec5x.SpecInfo.HotSpec && featureSpec5x.SpecInfo.PCID.Split('|').Length>1 && featureSpec5x.SpecInfo.PCID.IndexOf(pcid) >= 0)
                             {
                                 featureSpec5x.SpecInfo.PCID = pcid;
 
@@ -226,11 +225,11 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeSpec
             newSpecInfo.SpecVersion = featureSpec_4x.m_Info.m_PSVersion;
             newSpecInfo.TripPath = featureSpec_4x.m_Info.m_TripPath;
 
-            // The slots are read in a different order than the exporter writes them: the exporter
-            // puts master in 0, new master in 1 and new reset in 2.
-            newSpecInfo.MasterPassword = featureSpec_4x.m_Info.Passwords[2];
-            newSpecInfo.NewMasterPassword = featureSpec_4x.m_Info.Passwords[0];
-            newSpecInfo.NewResetPassword = featureSpec_4x.m_Info.Passwords[1];
+            // The slots are read as the exporter writes them: master in 0, new master in 1 and
+            // new reset in 2.
+            newSpecInfo.MasterPassword = featureSpec_4x.m_Info.Passwords[0];
+            newSpecInfo.NewMasterPassword = featureSpec_4x.m_Info.Passwords[1];
+            newSpecInfo.NewResetPassword = featureSpec_4x.m_Info.Passwords[2];
 
             return newSpecInfo;
         }
