@@ -63,8 +63,10 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                                 if (emissionType == null)
                                 {
                                     // If the engine profile has no emission value, the answer to
-                                    // the emission profile question in the spec is used instead.
-                                    emissionType = GetEmissionData(m_FeatureSpec.Profile).EnglishLabel;
+                                    // the emission profile question in the spec is used instead;
+                                    // without one, the non-2010 dependencies below are applied.
+                                    Profile emissionData = GetEmissionData(m_FeatureSpec.Profile);
+                                    emissionType = emissionData != null ? emissionData.EnglishLabel : string.Empty;
                                 }
                             }
                             if ((engineType != EngineType.QSX15) && (engineType != EngineType.QSM11) && (engineType != EngineType.ISM) &&
