@@ -37,8 +37,9 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                         var adeptMatrix = adeptDataList[key];
 
                         // With neutral noise mitigation answered "Yes", the transmission flags
-                        // always decide, and the GPS flag is never read.
-                        if (engineProfile.FullProfileList[QuestionId.Transmission_Has_Neutral_Noise_Mitigation].EnglishLabel == "Yes")
+                        // always decide, and the GPS flag is never read. The labels are the
+                        // localized selection texts, so each is compared with its localized text.
+                        if (engineProfile.FullProfileList[QuestionId.Transmission_Has_Neutral_Noise_Mitigation].EnglishLabel == CommonViewModel.GetLocalizedContent("Profile_Yes"))
                         {
                             // We are showing/Hiding the parameter based on 'Transmission_Has_Neutral_Noise_Mitigation' as 'Yes'
 
