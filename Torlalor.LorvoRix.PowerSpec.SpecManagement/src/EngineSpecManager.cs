@@ -570,7 +570,7 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement
                             }
 
                             if (emission == EmissionType.EPA17_GHG17 && questionIDList.ContainsKey(QuestionId.ECMUpgrade) && questionIDList[QuestionId.ECMUpgrade].EnglishValue == 0
-                                && questionIDList[QuestionId.ECMUpgrade].EnglishLabel == "No")
+                                && questionIDList[QuestionId.ECMUpgrade].EnglishLabel == CommonViewModel.GetLocalizedContent("Profile_No"))
                             {
                                 Dictionary<SystemName, TemplateStructure> parameterNameList = new Dictionary<SystemName, TemplateStructure>();
                                 foreach (TemplateStructure tempData in retSpec.Parameters)
