@@ -475,11 +475,14 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
                     list = new string[] { "1750" };
                 }
 
-                for (int i = 0; uomSetting == ProfileUOM.Metric && i < list.Length; i++)
+                if (uomSetting == ProfileUOM.Metric)
                 {
-                    convertedValue = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.TorqueMetric, Convert.ToInt16(list[i]));
-                    value = Math.Round(convertedValue.Value, 0);
-                    list[i] = value.ToString();
+                    for (int i = 0; i < list.Length; i++)
+                    {
+                        convertedValue = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.TorqueMetric, Convert.ToInt16(list[i]));
+                        value = Math.Round(convertedValue.Value, 0);
+                        list[i] = value.ToString();
+                    }
                 }
 
                 FullProfileList[QuestionId.MaxPeakTorque].SelectionIds = new string[list.Length];
