@@ -1757,17 +1757,15 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                         /* LookupAll data reads when readFromEcm has been called will result in not found exception 'Not found: 'Chrtstc_Number_Of_Ctct_Engine_Speed''.  Ignore them...*/
                         LoggingManager.Logger.Log(LoggingLevels.Debugging, "Read feature (name=" + systemName + ") caught exception. Exp=" + ex.Message + ex.StackTrace);
                         string strNotFoundError = "Not found: '";
-                        // IndexOf's result of -1 plus the prefix length is still positive, so this
-                        // check cannot reach the rethrow.
                         int startIndex = ex.Message.IndexOf(strNotFoundError, StringComparison.Ordinal) + strNotFoundError.Length;
-                        if (startIndex < 0)
+                        if (startIndex < strNotFoundError.Length)
                         {
                             throw new IpclException("Error occurred during feature parameter read", ex);
                         }
                     }
 
-                    // When the read failed and was swallowed, the buffer is still zero and the
-                    // feature reads as disabled.
+                    // When the parameter was not found and the read was swallowed, the buffer is
+                    // still zero and the feature reads as disabled.
                     theValue = BitConverter.ToUInt32(data, 0) != 0;
                     feature.OldValue = theValue;
                     feature.NewValue = theValue;
@@ -1849,7 +1847,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                     LoggingManager.Logger.Log(LoggingLevels.Debugging, "Read dataplate (name=" + systemName + ") caught exception. Exp =" + ex.Message + ex.StackTrace);
                     string strNotFoundError = "Not found: '";
                     int startIndex = ex.Message.IndexOf(strNotFoundError, StringComparison.Ordinal) + strNotFoundError.Length;
-                    if (startIndex < 0)
+                    if (startIndex < strNotFoundError.Length)
                     {
                         throw new IpclException("Error occurred during dataplate parameter read", ex);
                     }
@@ -2015,7 +2013,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                     LoggingManager.Logger.Log(LoggingLevels.Debugging, "Read monitor data (name=" + systemName + ") caught exception. Exp=" + ex.Message + ex.StackTrace);
                     string strNotFoundError = "Not found: '";
                     int startIndex = ex.Message.IndexOf(strNotFoundError, StringComparison.Ordinal) + strNotFoundError.Length;
-                    if (startIndex < 0)
+                    if (startIndex < strNotFoundError.Length)
                     {
                         throw new IpclException("Error occurred during monitor parameter read", ex);
                     }
@@ -2185,14 +2183,14 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                     LoggingManager.Logger.Log(LoggingLevels.Debugging, "Read trim (name=" + systemName + ") caught exception. Exp = " + ex.Message + ex.StackTrace);
                     string strNotFoundError = "Not found: '";
                     int startIndex = ex.Message.IndexOf(strNotFoundError, StringComparison.Ordinal) + strNotFoundError.Length;
-                    if (startIndex < 0)
+                    if (startIndex < strNotFoundError.Length)
                     {
                         throw new IpclException("Error occurred during trim parameter read", ex);
                     }
                 }
 
-                // When the read failed and was swallowed, the zeroed buffer stores 0.0 as the trim
-                // value.
+                // When the parameter was not found and the read was swallowed, the zeroed buffer
+                // stores 0.0 as the trim value.
                 theValue = BitConverter.ToDouble(data, 0);
                 trim.OldValue = theValue;
                 trim.NewValue = theValue;
@@ -2261,7 +2259,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                     LoggingManager.Logger.Log(LoggingLevels.Debugging, "Read trip (name=" + systemName + ") caught exception. Exp = " + ex.Message + ex.StackTrace);
                     string strNotFoundError = "Not found: '";
                     int startIndex = ex.Message.IndexOf(strNotFoundError, StringComparison.Ordinal) + strNotFoundError.Length;
-                    if (startIndex < 0)
+                    if (startIndex < strNotFoundError.Length)
                     {
                         throw new IpclException("Error occurred during trip parameter read", ex);
                     }
