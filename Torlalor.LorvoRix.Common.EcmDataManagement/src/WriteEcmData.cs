@@ -1982,8 +1982,8 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                         }
                         try
                         {
-                            // A failure here is not rethrown. The error information is fetched and
-                            // dropped, and the loop goes on to the next record.
+                            // A failure ends the write with the last transport error, as the single
+                            // trim write does.
                             WriteRRData((short)dictSystemNameID[(int)currentRecord.SystemNameId].m_NTN,
                                 (short)dictSystemNameID[(int)currentRecord.SystemNameId].m_Offset,
                                 currentRecord.Length, data);
@@ -1992,12 +1992,13 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                         {
                             EcmManager.IpclErrorInformation errorInfo = new EcmManager.IpclErrorInformation();
                             GetLastErrorInformation(ref errorInfo);
+                            throw new IpclException(errorInfo.ErrorDescription);
                         }
                     }
                 }
             }
-            // The audit trail is written once after all records, even if some writes failed. It is
-            // then read back so the tool holds the module's latest state.
+            // The audit trail is written once after all records were written. It is then read back
+            // so the tool holds the module's latest state.
             CompleteEcmWriteRR();
             RoadRelayManager.Instance.ReadLatestAudittrailInformation(RoadRelayManager.Instance.DeviceInfo);
         }
