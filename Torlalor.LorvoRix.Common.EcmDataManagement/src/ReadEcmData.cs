@@ -3844,9 +3844,8 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
 
                 if (((trim.Operations & OperationTypes.ReadFromEcm) > 0) && (ParameterInfo.ContainsKey((int)trim.SystemNameId) && (ntnReadData.ContainsKey(ParameterInfo[(int)trim.SystemNameId].m_NTN))))
                 {
-                    byte[] readBuffer = ntnReadData[ParameterInfo[(int)trim.SystemNameId].m_NTN];
-                    // Every trim is decoded from the start of its NTN's buffer; the offset from
-                    // the table is not applied here.
+                    // Each trim is decoded from its own offset in its NTN's buffer.
+                    byte[] readBuffer = ntnReadData[ParameterInfo[(int)trim.SystemNameId].m_NTN].Skip(ParameterInfo[(int)trim.SystemNameId].m_Offset).ToArray();
                     switch (trim.Length)
                     {
                         case 4:

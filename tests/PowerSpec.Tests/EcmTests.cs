@@ -383,12 +383,17 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				Assert.Contains("Vehicle_Or_Equipment_Year = 2024", output);
 				Assert.Contains("interval used 42 %, since reset 1000 mi, 100 gal, 30 h", output);
 				Assert.Contains("Reset log 3: distance 3000 mi (since reset 100 mi)", output);
+				Assert.Contains("Maintenance monitor: mode 1,", output);
 			}
-			using (StartFixture start = RoadRelay(string.Empty, "RoadRelay5ParameterConfig (Ecm_System_Name, System_Name_ID, Length, Scale, Type, Operation_Flags, NTN, Offset_Data) VALUES ('Max_Road_Speed', 560, 1, 1, 64, 40, 8193, 0)"))
+			using (StartFixture start = RoadRelay(string.Empty, "RoadRelay5ParameterConfig (Ecm_System_Name, System_Name_ID, Length, Scale, Type, Operation_Flags, NTN, Offset_Data) VALUES ('Max_Road_Speed', 560, 1, 1, 64, 40, 8193, 0), "
+				+ "('Tool_Max_Road_Speed_Low_Lim', 561, 1, 1, 64, 40, 8193, 1)"))
 			{
-				File.AppendAllText(Path.Combine(start.DataPath, "EcmImage.txt"), "ntn:8193 41\n");
+				File.AppendAllText(Path.Combine(start.DataPath, "EcmImage.txt"), "ntn:8193 4142\n");
 				Assert.Contains("Written.", start.Run("roadrelay", "write", "Max_Road_Speed=68").Output);
 				Assert.Contains("ntn:8193 44", Image(start));
+				// The trim at offset 1 reads its own byte (66), not byte 0 (68), so 68 is a change and is written.
+				start.Run("roadrelay", "write", "Tool_Max_Road_Speed_Low_Lim=68");
+				Assert.Contains("ntn:8193 4444", Image(start));
 				start.Run("roadrelay", "reset", "trip");
 				Assert.Contains("ntn:13056 00004000", Image(start));
 				start.Run("roadrelay", "reset", "faults");
