@@ -2078,9 +2078,9 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
             count = ReadDataSync(iLibrary.MaintenanceMonitorData.RetrieveMaintenanceMonitorRecord(SystemName.OCM_Fuel_Since_Last_Reset).EcmSystemName, ref dataBytes);
             maintenanceMonitorData.FuelUsed = BitConverter.ToDouble(dataBytes, 0);
             count = ReadDataSync(iLibrary.MaintenanceMonitorData.RetrieveMaintenanceMonitorRecord(SystemName.OCM_Mode).EcmSystemName, ref dataBytes);
-            // This is the hex-dash form of the whole buffer, such as "01-00-00-00-…", not a
-            // decoded mode name.
-            maintenanceMonitorData.OperatingMode = BitConverter.ToString(dataBytes, 0);
+            // The mode is the 4-byte selection value; this record carries no selection texts, so
+            // it is shown as its number, as a trim selection without a text is.
+            maintenanceMonitorData.OperatingMode = BitConverter.ToUInt32(dataBytes, 0).ToString(ResourceFileManager.FormatProvider);
             // Each table read reuses a 1000-byte buffer and is copied out at its returned length,
             // so later reads do not alter earlier tables.
             byte[] tempArrayBytes = new byte[1000];
