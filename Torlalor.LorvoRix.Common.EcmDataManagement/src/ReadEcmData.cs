@@ -331,7 +331,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                 bool canRead = false;
                 if (iLibrary.ModuleId == EcmId.CORE2)
                 {
-                    ReadEcmPasswordDataClip(systemName, ref theValue);
+                    canRead = ReadEcmPasswordDataClip(systemName, ref theValue);
                 }
                 else if (iLibrary.ModuleId == EcmId.RoadRelay4 || iLibrary.ModuleId == EcmId.RoadRelay5)
                 {
@@ -339,9 +339,8 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                 }
                 else
                 {
-                    ReadEcmPasswordDataCpp(systemName, ref theValue);
+                    canRead = ReadEcmPasswordDataCpp(systemName, ref theValue);
                 }
-                // On this branch only the RoadRelay case sets canRead, and it sets false.
                 return canRead;
             }
             return true;
@@ -357,7 +356,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
             {
                 if (iLibrary.ModuleId == EcmId.CORE2)
                 {
-                    ReadEcmMonitorDataClip();
+                    canRead = ReadEcmMonitorDataClip();
                 }
                 else if (iLibrary.ModuleId == EcmId.RoadRelay4 || iLibrary.ModuleId == EcmId.RoadRelay5)
                 {
@@ -365,7 +364,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                 }
                 else
                 {
-                    ReadEcmMonitorDataCpp();
+                    canRead = ReadEcmMonitorDataCpp();
                 }
                 return canRead;
             }
@@ -385,7 +384,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                 bool canRead = false;
                 if (iLibrary.ModuleId == EcmId.CORE2)
                 {
-                    ReadEcmMonitorDataClip(systemName, ref theValue);
+                    canRead = ReadEcmMonitorDataClip(systemName, ref theValue);
                 }
                 else if (iLibrary.ModuleId == EcmId.RoadRelay4 || iLibrary.ModuleId == EcmId.RoadRelay5)
                 {
@@ -393,7 +392,7 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                 }
                 else
                 {
-                    ReadEcmMonitorDataCpp(systemName, ref theValue);
+                    canRead = ReadEcmMonitorDataCpp(systemName, ref theValue);
                 }
                 return canRead;
             }
