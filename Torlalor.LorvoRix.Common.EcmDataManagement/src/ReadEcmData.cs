@@ -1466,8 +1466,8 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
             }
             else if ((trip.Operations & OperationTypes.ReadFromEcm) == OperationTypes.ReadFromEcm)
             {
-                // The buffer is trip.Length bytes, and the value is read as an 8-byte double,
-                // which needs a length of at least 8.
+                // The buffer is trip.Length bytes, decoded by flags and length as the bulk read
+                // does.
                 byte[] data = new byte[trip.Length];
 
                 try
@@ -1479,7 +1479,18 @@ namespace Torlalor.LorvoRix.Common.EcmDataManagement
                     throw new IpclException("Error occurred during trip parameter read", ex);
                 }
 
-                theValue = BitConverter.ToDouble(data, 0);
+                if ((trip.Operations & OperationTypes.Float) == OperationTypes.Float)
+                {
+                    theValue = BitConverter.ToSingle(data, 0);
+                }
+                else if (data.Length == 4)
+                {
+                    theValue = BitConverter.ToUInt32(data, 0);
+                }
+                else if (data.Length == 8)
+                {
+                    theValue = BitConverter.ToDouble(data, 0);
+                }
                 trip.Value = theValue;
                 iLibrary.TripData.SetTripRecord(trip);
             }
