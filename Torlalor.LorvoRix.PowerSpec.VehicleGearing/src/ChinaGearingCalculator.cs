@@ -113,9 +113,10 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 			this.m_SelectedRoadSurface = gearingModel.GearingProfile.ApplicationModel.RoadSurface.Type.ToString();
 			this.m_GradeData = gearingModel.GearingProfile.GradeData;
 			
-			// Engines whose name holds neither "ISG" nor "ISF" keep rolling factors of zero, so
-			// their rolling power is zero.
+			// The application's rolling factor holds for every engine but ISG and ISF, which set
+			// their own factors below.
 			dVal = 0;
+			this.m_RollingFactor = gearingModel.GearingProfile.ApplicationModel.RollingFactor;
 			if (gearingModel.GearingProfile.Engine != null && gearingModel.GearingProfile.Engine.Value.Contains("ISG"))
 			{
 				dVal = 0.0041;
@@ -126,7 +127,6 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
 			if (gearingModel.GearingProfile.Engine != null && gearingModel.GearingProfile.Engine.Value.Contains("ISF"))
 			{
 				dVal = 0.0076;
-				this.m_RollingFactor = gearingModel.GearingProfile.ApplicationModel.RollingFactor;
 				this.m_RollingFactor = float.Parse(dVal.ToString());
 				dVal = 0.000256;
 				this.m_RollingFactorOne = float.Parse(dVal.ToString());

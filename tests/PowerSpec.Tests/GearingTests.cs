@@ -162,7 +162,8 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				var vehicle = Chassis.Where(a => !a.StartsWith("engine=") && !a.StartsWith("hp=") && !a.StartsWith("torque=")).Select(a => a == "axle=3.7" ? "axle=5" : a);
 				var run = start.Run(new[] { "--market", "East_Asia", "gearing", "china", "match", "application=LORVATRO_TractorFlatbed", "emission=NS5", "weight=49", "maxspeed=100" }.Concat(vehicle).ToArray());
 				Assert.Equal(0, run.Code);
-				Assert.Contains("Required power: 204.4 kW", run.Output);
+				// With the application's rolling factor (0.006 for a flatbed tractor): 80.1 kW of rolling at 100 km/h.
+				Assert.Contains("Required power: 284.6 kW", run.Output);
 				Assert.Contains("Match: ISL8.9 NS5 375 hp 1500 N-m", run.Output);
 				Assert.DoesNotContain("150 hp", run.Output);
 				run = start.Run(new[] { "--market", "South_America", "gearing", "brazil", "match", "application=BrazilApp_GeneralCargo", "weight=45", "nominalspeed=90" }.Concat(vehicle).ToArray());
