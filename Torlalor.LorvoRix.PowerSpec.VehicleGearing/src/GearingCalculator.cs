@@ -627,7 +627,7 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                 case "Over 23,000":			min =  23; max =  36; break;
                 case "Over 29,000":			min =  29; max =  50; break;
                 case "29,001 - 36,000":		min = 29; max =  36; break;
-                case "Over 36,000":			min =  36; max =  49895; break;
+                case "Over 36,000":			min =  36; max =  50; break;
                 case "36,001 - 50,000":		min =  36; max =  50; break;
                 case "50,001 - 64,000":		min =  50; max =  64; break;
                 case "Over 64,000":			min = 64; max = 136; break;
@@ -686,11 +686,12 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                         if (!GearingManager.DisplayEnglishUnits)
                         {
                             // Limits are kept in mph and converted when metric is shown, so 30-130
-                            // mph become about 48-209 km/h.
+                            // mph become 49-209 km/h, whole numbers inside the mph range, as a
+                            // clamped speed must be whole for the parses of its label.
                             ValueUnitStructure convertMinValue = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.SpeedMilePerHour, minValue);
                             ValueUnitStructure convertMaxValue = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.SpeedMilePerHour, maxValue);
-                            minValue = convertMinValue.Value;
-                            maxValue = convertMaxValue.Value;
+                            minValue = Math.Ceiling(convertMinValue.Value);
+                            maxValue = Math.Floor(convertMaxValue.Value);
                         }
 
                         // "x != min && x < min" is the same as x < min; a value equal to a limit
@@ -740,8 +741,9 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                         {
                             ValueUnitStructure convertMinValue = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.WeightKilogram, minValue);
                             ValueUnitStructure convertMaxValue = UnitConversionManager.Instance.ConvertFromEnglishToMetric(Unit.WeightKilogram, maxValue);
-                            minValue = convertMinValue.Value;
-                            maxValue = convertMaxValue.Value;
+                            // Whole limits, as a clamped weight is parsed as a whole number.
+                            minValue = Math.Ceiling(convertMinValue.Value);
+                            maxValue = Math.Floor(convertMaxValue.Value);
                         }
 
                         int selectedWeight = Convert.ToInt32(questionInfo.SelectedValue);
@@ -2212,16 +2214,16 @@ namespace Torlalor.LorvoRix.PowerSpec.VehicleGearing
                     double value;
                     try
                     {
-                        // value is looked up but the drag term below uses its own 0.608 factor.
                         value = m_CDList[CdString];
                     }
                     catch (Exception)
                     {
-                        value = 0;
+                        // A setup missing from the list keeps the classic day cab's 0.608.
+                        value = 0.608;
                     }
 
                     //group3
-                    double Pd = FindFrontArea() * 0.608 / 156000.0;	// Power For Drag
+                    double Pd = FindFrontArea() * value / 156000.0;	// Power For Drag
                     double Pg = m_Weight * grade / 37500;			// Power For Grade
 
                     // group 4

@@ -191,6 +191,16 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				start.Run("help");
 				List<QuestionInfo> questions = new List<QuestionInfo> { new QuestionInfo(CalculationId.Tire_Size, "Tire", "rev/mi", typeof(string), "502.5", 0, 0, false, true, string.Empty) };
 				Assert.Equal(CalculatorErrorCode.CalculationFailed, new GearingCalculator().ValidateInputs(questions, new List<AnswerInfo>()));
+				// The metric weight bands are in 1000 kg: the top one of the 110,000 lb scale ends at 50.
+				double min = 0, max = 0;
+				GearingCalculator.GetMinMaxMetric(null, "Over 36,000", ref min, ref max);
+				Assert.Equal(50, max);
+				// The speed a setup holds takes its looked-up drag: the lower drag of cab 1 gives a higher speed.
+				var performance = new GearingCalculator.GearingCalculatorPerformanceData(USEngines.USEnginesType.Isx15, "US_LineHaulTruckload", false, 502, 1, 1.26, 2.64, 1650, 450, 80000, 10, 65,
+					ProfileManagement.GearingCategory.LineHaul, new Dictionary<string, double> { { "0-2-0", 0.5928 }, { "1-2-0", 0.5472 } }, new Dictionary<string, double>(), USEmission.USEmissionType.EPA2013, "FR1", 1800, 0) { Sleeper = 2 };
+				double dayCab = performance.CalculateSpeed(1, 1);
+				performance.CabStyle = 1;
+				Assert.True(performance.CalculateSpeed(1, 1) > dayCab);
 			}
 		}
 
