@@ -19,7 +19,8 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 		/// <summary>A 4.2 spec file (root Version below 5.0, 4.2 system and question names) goes through
 		/// SpecUpgradeManager: its names are mapped by SystemNameMap.SystemNameId_42 and
 		/// ProfileConfiguration.Question_Text_42, and the upgraded spec is stored with the file's value
-		/// (Idle_Shutdown_Enable 0; the template's default is 1). Without --market: every part runs as US_Canada.</summary>
+		/// (Idle_Shutdown_Enable 0; the template's default is 1), also after a record whose system name the 4.2 names lack,
+		/// which is skipped. Without --market: every part runs as US_Canada.</summary>
 		[Fact]
 		public void A42SpecFileIsUpgradedStoredAndListed()
 		{
@@ -45,7 +46,7 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 					m_Info = new FeatureSpecInfo { m_SpecTitle = "Old", m_SpecID = "PC000001-1", m_PSVersion = "4.2.0.0", IsHotSpec = true, m_PCID = pcid + "|PC2",
 						m_ExpirationDate = "01/01/2000 00:00:00|12/31/2099 00:00:00", Passwords = new[] { "Master", "NewMaster", "NewReset" }.Select(text => { System.Text.StringBuilder encrypted; new SecurityService().EncryptString(text, out encrypted); return encrypted.ToString(); }).ToArray() },
 					m_ProfileAnswer = new ProfileAnswer(answers),
-					m_SpecData = new SpecData(new[] { new SpecValueStructure(SystemName42.Idle_Shutdown_Enable.ToString(), ((int)SystemName42.Idle_Shutdown_Enable).ToString(), "0", "0") }),
+					m_SpecData = new SpecData(new[] { new SpecValueStructure("Newer_Parameter", "9999", "5", "0"), new SpecValueStructure(SystemName42.Idle_Shutdown_Enable.ToString(), ((int)SystemName42.Idle_Shutdown_Enable).ToString(), "0", "0") }),
 				});
 				string file = Path.Combine(start.DataPath, "old.par");
 				using (StreamWriter writer = new StreamWriter(file))

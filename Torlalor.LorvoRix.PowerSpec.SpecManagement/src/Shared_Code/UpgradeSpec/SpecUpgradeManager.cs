@@ -254,9 +254,10 @@ namespace Torlalor.LorvoRix.PowerSpec.SpecManagement.Shared_Code.UpgradeSpec
                         continue;
                     }
                     TemplateStructure templateData = new TemplateStructure();
-                    // An unknown system name makes Enum.Parse throw, which ends the loop and
-                    // returns only the parameters gathered so far.
-                    templateData.SystemNameId = GetSysNameIdFor50((int)(SystemName)Enum.Parse(typeof(SystemName), featureSpec_4x.m_SpecData.m_Records[i].m_SystemName, true));
+                    // A system name not in the enum has no 5.x id, so its record is skipped like
+                    // an unmapped one and the loop goes on with the next.
+                    SystemName systemName;
+                    templateData.SystemNameId = Enum.TryParse(featureSpec_4x.m_SpecData.m_Records[i].m_SystemName, true, out systemName) ? GetSysNameIdFor50((int)systemName) : -1;
                     if (templateData.SystemNameId > 0)
                     {
                         // the value of these parameters is not taken over
