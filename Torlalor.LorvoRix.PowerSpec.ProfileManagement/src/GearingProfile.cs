@@ -925,8 +925,8 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
             else
             {
                 bool isHpDl = true;
-                // Only engine values 41, 51 and 53 clear the flag. The vocational checks below
-                // apply only to those engines.
+                // Only engine values 41, 51 and 53 clear the flag. The application and road class D
+                // checks below apply only to those engines; the road class B and C check to engine 11.
                 int eType = profileDiction[QuestionId.Engine].EnglishValue;
                 if (eType == 41 || eType == 51 || eType == 53)
                 {
@@ -950,7 +950,7 @@ namespace Torlalor.LorvoRix.PowerSpec.ProfileManagement
                 // whenever RoadClass_B does, or the dictionary lookup throws. For example, B=15
                 // and C=10 sum to 25, which is over 20, so with engine 11 under 55000 the class
                 // becomes VOCSTRAIGHT.
-                if (!isHpDl && profileDiction.ContainsKey(QuestionId.RoadClass_B) && (profileDiction[QuestionId.RoadClass_B].EnglishValue + profileDiction[QuestionId.RoadClass_C].EnglishValue) > 20 && (profileDiction[QuestionId.Engine].EnglishValue == 11) && profileDiction[QuestionId.GVW].EnglishValue < 55000)
+                if (profileDiction.ContainsKey(QuestionId.RoadClass_B) && (profileDiction[QuestionId.RoadClass_B].EnglishValue + profileDiction[QuestionId.RoadClass_C].EnglishValue) > 20 && (profileDiction[QuestionId.Engine].EnglishValue == 11) && profileDiction[QuestionId.GVW].EnglishValue < 55000)
                 {
                     gearingClass = GearingCategory.VOCSTRAIGHT;
                 }

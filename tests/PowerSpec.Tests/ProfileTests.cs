@@ -193,6 +193,12 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 			Assert.Equal(GearingCategory.LNH, GearingProfile.GetGearingClass(answers));
 			answers[QuestionId.Application] = new Profile { QuestionId = (int)QuestionId.Application, EnglishLabel = "Dump" };
 			Assert.Equal(GearingCategory.HVH, GearingProfile.GetGearingClass(answers));
+			// Engine 11 under 55000 with road classes B and C over 20 (15 + 10).
+			answers[QuestionId.Engine].EnglishValue = 11;
+			answers[QuestionId.GVW].EnglishValue = 50000;
+			answers[QuestionId.RoadClass_B] = new Profile { QuestionId = (int)QuestionId.RoadClass_B, EnglishValue = 15 };
+			answers[QuestionId.RoadClass_C] = new Profile { QuestionId = (int)QuestionId.RoadClass_C, EnglishValue = 10 };
+			Assert.Equal(GearingCategory.VOCSTRAIGHT, GearingProfile.GetGearingClass(answers));
 		}
 
 		[Fact]
