@@ -144,6 +144,12 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				Assert.Null(merged.Descendants("DATE").Last().Element("TRIP"));
 				Assert.False(File.Exists(device));
 				Assert.Contains("appended with new records: qc.xml", File.ReadAllText(Path.Combine(Path.GetDirectoryName(pc), "ActivityLog.xml")));
+
+				// A log over 512 KB in fewer than 50 runs is trimmed to 256 KB.
+				string log = Path.Combine(Path.GetDirectoryName(pc), "ActivityLog.xml");
+				Write(log, "<ActivityLog>" + string.Concat(Enumerable.Repeat("<Date Time=\"T\"><Log Description=\"" + new string('y', 200000) + "\" /></Date>", 3)) + "</ActivityLog>");
+				Assert.Equal(0, start.Run("sync", "QC5600").Code);
+				Assert.True(new FileInfo(log).Length <= 256000);
 			}
 		}
 

@@ -507,8 +507,8 @@ namespace Torlalor.LorvoRix.SyncManger
 
             while ((activityFile.Length / 1000) > 256)
             {
-                // Removes the 50 oldest Date rows per pass and throws if fewer than 50 remain.
-                for (int row = 0; row < 50; row++)
+                // Removes the 50 oldest Date rows per pass, or all that remain when fewer do.
+                for (int row = 0; row < 50 && row < m_LogDataset.Tables["Date"].Rows.Count; row++)
                 {
                     m_LogDataset.Tables["Date"].Rows[row].Delete();
                 }
