@@ -456,10 +456,11 @@ namespace Torlalor.LorvoRix.ReportManager
             {
                 LoggingManager.Logger.Log(LoggingLevels.Exception, "From FormatCompareReport.cs: CreateDataSource caught an exception:" + ex.Message + ex.TargetSite);
                 LoggingManager.Logger.WriteLogToFile();
+                throw;
             }
 
-            // If anything throws, the partly filled table is still returned, so the report may
-            // show fewer rows.
+            // A failure while building the table is thrown on after it is logged, so no report is
+            // made from a partly filled table.
             return dt.DefaultView;
         }
 
@@ -566,6 +567,7 @@ namespace Torlalor.LorvoRix.ReportManager
             {
                 LoggingManager.Logger.Log(LoggingLevels.Exception, "From FormatCompareReport.cs: AddDataToTableForCompareReport caught an exception:" + ex.Message + ex.TargetSite);
                 LoggingManager.Logger.WriteLogToFile();
+                throw;
             }            
         }
 
@@ -603,6 +605,7 @@ namespace Torlalor.LorvoRix.ReportManager
             {
                 LoggingManager.Logger.Log(LoggingLevels.Exception, "From FormatCompareReport.cs: AddDataToCompareReportTable caught an exception:" + ex.Message + ex.TargetSite);
                 LoggingManager.Logger.WriteLogToFile();
+                throw;
             }
         }
 
@@ -850,8 +853,8 @@ namespace Torlalor.LorvoRix.ReportManager
                 List<Trip> TripDataList;
                 foreach (string vehicleId in this.selectedItems)
                 {
-                    // Convert.ToInt32 throws on an ID that is not numeric. The exception is caught
-                    // below, and the entries built so far are returned.
+                    // Convert.ToInt32 throws on an ID that is not numeric. The exception is logged
+                    // below and thrown on.
                     Vehicle vehicle = ReportManager.Instance.Query.GetVehicleById(Convert.ToInt32(vehicleId));
                     TripDataList = new List<Trip>();
                     foreach (Trip tripData in this.m_TripInfo)
@@ -877,6 +880,7 @@ namespace Torlalor.LorvoRix.ReportManager
             {
                 LoggingManager.Logger.Log(LoggingLevels.Exception, "From FormatCompareReport.cs: GetTripDataForVehicles caught an exception:" + ex.Message + ex.TargetSite);
                 LoggingManager.Logger.WriteLogToFile();
+                throw;
             }
 
             return ReportDictionary;
@@ -911,7 +915,7 @@ namespace Torlalor.LorvoRix.ReportManager
                     }
 
                     // FirstOrDefault returns null for an unknown group ID, and the next line then
-                    // throws; the exception is caught and logged.
+                    // throws; the exception is logged and thrown on.
                     TripGroup tripGroup = this.m_ObjConfigureTripGroup.TripGroupData.Where(TripGroup => TripGroup.GroupId.ToString() == group).FirstOrDefault();
                     reportDictionary.Add(tripGroup.GroupName, tripDataList);
                     m_ItemSourceForChart.Add(tripGroup.GroupName);
@@ -925,6 +929,7 @@ namespace Torlalor.LorvoRix.ReportManager
             {
                 LoggingManager.Logger.Log(LoggingLevels.Exception, "From FormatCompareReport.cs: GetTripDataForGroups caught an exception:" + ex.Message + ex.TargetSite);
                 LoggingManager.Logger.WriteLogToFile();
+                throw;
             }
 
             return reportDictionary;

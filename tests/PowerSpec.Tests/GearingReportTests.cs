@@ -1,6 +1,11 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 
+using Torlalor.LorvoRix.Common.EcmDataManagement;
+using Torlalor.LorvoRix.ReportManager;
 using Xunit;
 
 namespace Torlalor.LorvoRix.PowerSpec.Tests
@@ -77,6 +82,28 @@ namespace Torlalor.LorvoRix.PowerSpec.Tests
 				Assert.Matches(@"\nGrade At First Gear +25.63 +32.1\r?\n", text);
 				// The road's grade and the assessment as "report gearing china" gives them for T49 (1.28, Assesment 07).
 				Assert.Matches(@"\nGrade Ability For Road ORTopo +1.28 +[\d.]+\r?\n(.*\n)*? +Assesment 07 +Assesment \d+", text);
+			}
+		}
+
+		[Fact]
+		public void TripCompareReportOfTwoVehiclesOfOneNameIsNotMadeFromPartOfThem()
+		{
+			using (StartFixture start = new StartFixture())
+			{
+				foreach (string esn in new[] { "11112222", "33334444" })
+				{
+					start.Run("fleet", "add-vehicle", "1", "Truck1", esn);
+				}
+				ReportManager.ReportManager.Instance.Init(start.DataPath);
+				try
+				{
+					var parameters = new ObservableCollection<TripTemplateParameter> { new TripTemplateParameter(SystemName.SYSTEM_TRIP_DISTANCE, "Dist") };
+					Assert.Throws<ArgumentException>(() => new FormatCompareReport("1,2", parameters, new List<Trip>(), "Dist", true));
+				}
+				finally
+				{
+					ReportManager.ReportManager.Instance.Dispose();
+				}
 			}
 		}
 	}
