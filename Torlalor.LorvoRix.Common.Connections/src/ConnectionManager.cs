@@ -140,17 +140,17 @@ namespace Torlalor.LorvoRix.Common.Connections
             // Every poller first waits until the installed-device list is loaded, because
             // ManualConnectionSettings and the detected list depend on it.
             m_InstalledDevicesEvent.WaitOne();
+            // Guards against overlapping runs from repeated queueing. The check and the set
+            // are not atomic, and StopAllPolling sets this flag to true to stop new runs. It
+            // stands before the try, so that a run turned away here leaves the flag set.
+            if (m_ComportPollingisRunning)
+            {
+                return;
+            }
+
+            m_ComportPollingisRunning = true;
             try
             {
-                // Guards against overlapping runs from repeated queueing. The check and the set
-                // are not atomic, and StopAllPolling sets this flag to true to stop new runs.
-                if (m_ComportPollingisRunning)
-                {
-                    return;
-                }
-
-                m_ComportPollingisRunning = true;
-
                 if (Instance.DemoMode)
                 {
                     return;
@@ -219,16 +219,16 @@ namespace Torlalor.LorvoRix.Common.Connections
             bool previousStatus = true;
 
             m_InstalledDevicesEvent.WaitOne();
+            if (m_ComportRRPollingisRunning)
+            {
+                return;
+            }
+
+            m_ComportRRPollingisRunning = true;
             try
             {
                 bool isJ1587 = false;
 
-                if (m_ComportRRPollingisRunning)
-                {
-                    return;
-                }
-
-                m_ComportRRPollingisRunning = true;
                 if (ProtocolSettings.Equals("J1587", StringComparison.InvariantCultureIgnoreCase))
                 {
                     isJ1587 = true;
@@ -748,7 +748,7 @@ namespace Torlalor.LorvoRix.Common.Connections
             try
             {
                 // The flag is set before handling, which waits for any road-relay status read to
-                // finish. It is cleared afterwards, but not when the handler throws.
+                // finish. It is cleared afterwards, also when the handler throws.
                 IsRRReadDataInProgress = true;
                 bool connected = true;
                 if (!Instance.DemoMode)
@@ -759,6 +759,7 @@ namespace Torlalor.LorvoRix.Common.Connections
             }
             catch (Exception ex)
             {
+                IsRRReadDataInProgress = false;
                 Logging.LoggingManager.Logger.Log(Logging.LoggingLevels.Error, ex, "Failed in UsbCreationEventArrived(object sender, EventArrivedEventArgs e)");
                 throw;
             }
@@ -768,8 +769,14 @@ namespace Torlalor.LorvoRix.Common.Connections
         private void UsbDeletionEventArrived(object sender, EventArrivedEventArgs e)
         {
              IsRRReadDataInProgress = true;
-             UsbEventHandler(e, false);
-            IsRRReadDataInProgress = false;
+            try
+            {
+                UsbEventHandler(e, false);
+            }
+            finally
+            {
+                IsRRReadDataInProgress = false;
+            }
         }
 
         private void UsbEventHandler(EventArrivedEventArgs e, bool isConnected)
@@ -949,6 +956,7 @@ namespace Torlalor.LorvoRix.Common.Connections
             }
             catch (Exception e)
             {
+                IsRRReadDataInProgress = false;
                 Logging.LoggingManager.Logger.Log(Logging.LoggingLevels.Error, e, "Failed in UsbCallbackHandler(string device, bool isConnected)");
                 throw;
             }
@@ -963,15 +971,14 @@ namespace Torlalor.LorvoRix.Common.Connections
         {
             m_InstalledDevicesEvent.WaitOne();
 
+            if (m_WifiPollingisRunning)
+            {
+                return;
+            }
+
+            m_WifiPollingisRunning = true;
             try
             {
-                if (m_WifiPollingisRunning)
-                {
-                    return;
-                }
-
-                m_WifiPollingisRunning = true;
-
                 if (Instance.DemoMode)
                 {
                     return;
@@ -1483,8 +1490,9 @@ namespace Torlalor.LorvoRix.Common.Connections
         }
 
         /// <summary>
-        /// Setting the COM and Wi-Fi running flags to true makes later polling runs return at once.
-        /// The hardware loop ends after its current pass.
+        /// Setting the COM and Wi-Fi running flags to true makes later polling runs return at once,
+        /// until SelectedDeviceChanged starts the polling again. The hardware loop ends after its
+        /// current pass.
         /// </summary>
         public void StopAllPolling()
         {
@@ -1511,10 +1519,13 @@ namespace Torlalor.LorvoRix.Common.Connections
                     OnDatalinkAdapterDetected(this, hardwarePluggedIn);
 
                     // Starts the hardware poller only once. StopAllPolling or Dispose clear the
-                    // flag so it can be started again.
+                    // flag so it can be started again; the COM and Wi-Fi polling that
+                    // StopAllPolling stopped starts again with it.
                     if (m_HardwareThreadRunning == false)
                     {
                         m_HardwareThreadRunning = true;
+                        m_ComportPollingisRunning = false;
+                        m_WifiPollingisRunning = false;
                         ThreadPool.QueueUserWorkItem(new WaitCallback(PollingHardwareCallback), null);
                     }
 
