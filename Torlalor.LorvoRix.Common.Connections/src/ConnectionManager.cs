@@ -419,8 +419,13 @@ namespace Torlalor.LorvoRix.Common.Connections
                     if (m_DetectedDevices.Count > 0)
                     {
                         // Works on a snapshot, because the handlers below can remove entries from
-                        // m_DetectedDevices during the loop.
-                        List<KeyValuePair<int, InstalledDeviceInformation>> eachItem = m_DetectedDevices.ToList();
+                        // m_DetectedDevices during the loop. The snapshot is taken under the lock
+                        // that AddDetectedDevices adds under, as the COM poller can add meanwhile.
+                        List<KeyValuePair<int, InstalledDeviceInformation>> eachItem;
+                        lock (m_Sync)
+                        {
+                            eachItem = m_DetectedDevices.ToList();
+                        }
                         foreach (KeyValuePair<int, InstalledDeviceInformation> pair in eachItem)
                         {
                             try
@@ -2017,7 +2022,10 @@ namespace Torlalor.LorvoRix.Common.Connections
                     if (m_RoadRelayClientId != -1 &&
                         (!m_DetectedDevices.ContainsKey(m_RoadRelayClientId) || !m_DetectedDevices.ContainsValue(ManualConnectionSettings)))
                     {
-                        m_DetectedDevices.Add(m_RoadRelayClientId, ManualConnectionSettings);
+                        lock (m_Sync)
+                        {
+                            m_DetectedDevices.Add(m_RoadRelayClientId, ManualConnectionSettings);
+                        }
                         return true;
                     }
                 }
@@ -2036,7 +2044,10 @@ namespace Torlalor.LorvoRix.Common.Connections
                     {
                         if (!m_DetectedDevices.ContainsKey(clientHandle) || !m_DetectedDevices.ContainsValue(ManualConnectionSettings))
                         {
-                            m_DetectedDevices.Add(clientHandle, ManualConnectionSettings);
+                            lock (m_Sync)
+                            {
+                                m_DetectedDevices.Add(clientHandle, ManualConnectionSettings);
+                            }
                         }
                     }
 
