@@ -226,7 +226,7 @@ static int ReadNamed(const char *name, uint8_t *value, int bufferSize, int *elem
 		int index = Find(name);
 		if (index < 0)
 		{
-			ipcl_set_error(2, 4, "Parameter not found: '%s'", name);
+			ipcl_set_error(2, 4, "Not found: '%s'", name);
 		}
 		else
 		{
@@ -265,7 +265,7 @@ IPCL_EXPORT int32_t ReadMultipleData(uint8_t clientId, const char **names, int32
 			int index = Find(names[i]);
 			if (index < 0)
 			{
-				ipcl_set_error(2, 4, "Parameter not found: '%s'", names[i]);
+				ipcl_set_error(2, 4, "Not found: '%s'", names[i]);
 				request.count = -1;
 				break;
 			}
@@ -351,7 +351,7 @@ IPCL_EXPORT int8_t WriteMultipleData(uint8_t clientId, const char **names, int32
 	{
 		result = 0;
 		for (int i = 0; i < count && result == 0; i++)
-			if (Find(names[i]) < 0) { ipcl_set_error(2, 4, "Parameter not found: '%s'", names[i]); result = -1; }
+			if (Find(names[i]) < 0) { ipcl_set_error(2, 4, "Not found: '%s'", names[i]); result = -1; }
 		for (int i = 0, position = 0; i < count && result == 0; position += lengths[i++])
 		{
 			int index = Find(names[i]);
